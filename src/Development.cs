@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+using LightShaft.Scripts;
+using StylizedFog;
+using TMPro;
+using WELVEREN;
+
+public class Development : MonoBehaviour
+{
+	public static Development instance;
+
+	void Awake()
+	{
+		if (instance == null)
+        {
+			instance = this;
+			DontDestroyOnLoad(gameObject);
+        }
+		else
+        {
+			DestroyImmediate(gameObject);
+        }
+    }
+}

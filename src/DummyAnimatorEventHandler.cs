@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DummyAnimatorEventHandler : MonoBehaviour
+{
+    public void HandleAnimatorEvent(AnimationEvent animationEvent)
+    {
+    }
+}

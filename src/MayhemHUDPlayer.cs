@@ -1,0 +1,27 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+public class MayhemHUDPlayer : MonoBehaviour
+{
+    [SerializeField]
+    private TextMeshProUGUI playerName;
+
+    [SerializeField]
+    private TextMeshProUGUI playerScore;
+
+    [SerializeField]
+    [Header("Optional")]
+    private Image color;
+
+    public void Set(string name, int points)
+    {
+        playerName.text = name;
+        playerScore.text = "" + points;
+    }
+
+    public void SetColor(int teamId)
+    {
+        color.color = WELVEREN.GameMode.GetTeamColor(teamId);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Rewired;
+
+public class VirtualInputField : MonoBehaviour
+{
+}

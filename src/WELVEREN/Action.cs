@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// A single action triggered through DoAction.
+    /// </summary>
+    public interface Action
+    {
+        void DoAction();
+    }
+}

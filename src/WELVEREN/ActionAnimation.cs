@@ -1,0 +1,11 @@
+namespace WELVEREN
+{
+	/// <summary>
+	/// None is the default value, meaning no action animation.
+	/// </summary>
+	public enum ActionAnimation
+	{
+		None,
+		Stab
+	}
+} //WELVEREN

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// An Item with no behaviour of its own beyond what Item gives.
+    /// </summary>
+    public class CabinetLock : Item
+    {
+    }
+}

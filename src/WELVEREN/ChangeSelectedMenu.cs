@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Has no members; attaching it does nothing.
+    /// </summary>
+    public class ChangeSelectedMenu : MonoBehaviour
+    {
+       
+    }
+}

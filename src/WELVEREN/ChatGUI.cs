@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace WELVEREN
+{
+    public class ChatGUI : MonoBehaviour
+    {
+    }
+}

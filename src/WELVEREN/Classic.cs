@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace WELVEREN {
+    /// <summary>
+    /// Game mode marker with no behaviour of its own.
+    /// </summary>
+    public class Classic : MonoBehaviour {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Adds nothing to Menu.
+    /// </summary>
+    public class CreateCustomGame : Menu
+    {
+
+    }
+}

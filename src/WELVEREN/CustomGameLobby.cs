@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    public class CustomGameLobby : GameLobby
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Uses the base behaviour with no changes.
+    /// </summary>
+    public class DadCrowdControl : CrowdControl
+    {
+    }
+}

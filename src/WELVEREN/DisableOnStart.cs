@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN {
+public class DisableOnStart : MonoBehaviour
+{
+    void Awake()
+    {
+        gameObject.SetActive(false);
+    }
+}
+}

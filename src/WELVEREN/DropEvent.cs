@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+	/// <summary>
+	/// Adds nothing to WELVERENEvent.
+	/// </summary>
+	public class DropEvent: WELVERENEvent
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Adds nothing to Menu.
+    /// </summary>
+    public class EndGameScreen : Menu
+    {
+    }
+}

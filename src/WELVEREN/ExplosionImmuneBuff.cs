@@ -1,0 +1,11 @@
+using UnityEngine;
+namespace WELVEREN
+{
+    /// <summary>
+    /// Marker type with no behaviour.
+    /// </summary>
+    public class ExplosionImmuneBuff : Buff
+    {
+
+    }
+}

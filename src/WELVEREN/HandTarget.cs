@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Marker component with no members of its own.
+    /// </summary>
+    public class HandTarget : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+namespace WELVEREN
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class InputManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// A component with no members of its own.
+    /// </summary>
+    public class ItemSelectorSlot : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using WELVEREN.Networking;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Only holds a reference to the room code field; it has no logic.
+    /// </summary>
+    public class JoinRoomCodeButton : MonoBehaviour
+    {
+        public TMP_InputField roomCodeField;
+   
+    }
+}

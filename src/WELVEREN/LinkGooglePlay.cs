@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Has no members; attaching it does nothing.
+    /// </summary>
+    public class LinkGooglePlay : MonoBehaviour
+    {
+    }
+}

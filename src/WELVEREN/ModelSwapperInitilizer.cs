@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// A component with no members of its own.
+    /// </summary>
+    public class ModelSwapperInitilizer : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Component with no members yet, so adding it to an object has no effect.
+    /// </summary>
+    public class PartyLeaderButton : MonoBehaviour
+    {
+        
+    }
+}

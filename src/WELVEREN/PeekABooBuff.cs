@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Adds no effect beyond the base lifetime scaling.
+    /// </summary>
+    public class PeekABooBuff : Buff
+    {
+        protected override void ApplyBuff()
+        {
+
+            base.ApplyBuff();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using WELVEREN.Networking;
+namespace WELVEREN
+{
+    /// <summary>
+    /// Has no members; attaching it does nothing.
+    /// </summary>
+    public class SelectMatchmakingButton : MonoBehaviour
+    {
+      
+    }
+}

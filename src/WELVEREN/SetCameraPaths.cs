@@ -1,0 +1,17 @@
+using UnityEngine;
+using PhotonVoiceWords.CommonStatic;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Start is empty, so cameraPaths is not applied by this class.
+    /// </summary>
+    public class SetCameraPaths : MonoBehaviour
+    {
+        public WELVEREN_CameraPath[] cameraPaths;
+
+        void Start()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    /// <summary>
+    /// Little class that removes the specified type of menu instead of all of them
+    /// </summary>
+    public class SpecificMenuPrompt : MenuPrompt
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WELVEREN
+{
+    public class Splitscreen_Button : MonoBehaviour
+    {
+        public void ConnectToSplitscreen()
+        {
+            NetworkManager.instance.ConnectToLocalPlay();
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using Photon.Pun;
+using Photon.Pun.UtilityScripts;
+using System.Collections.Generic;
+using UnityEngine;
+using static global::Character;
+
+namespace WELVEREN
+{
+    public class StorageChore : Chore
+    {
+        public List<Item> toStore;
+        public List<ItemZone> storageBoxes;
+        [SerializeField] List<Item> currentlyStored;
+
+        /// <summary>
+        /// Lists must be filled in the inspector; a null list throws here.
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            currentlyStored = new List<Item>();
+
+            for (int i = 0; i < toStore.Count; i++)
+            {
+                toStore[i].onPickUp += StorageChore_onPickUp;
+            }
+
+            for (int i = 0; i < storageBoxes.Count; i++)
+            {
+                storageBoxes[i].onItemEntered += ItemEntered;
+                storageBoxes[i].onItemExited += ItemExited;
+            }
+        }
+
+        private void StorageChore_onPickUp(Item me)
+        {
+            BeginChore(me.GetCharacter());
+        }
+
+        public void ItemEntered(Item i)
+        {
+            if (toStore.Contains(i))
+            {
+                // No duplicate check: an item entering twice counts twice and can complete the
+                // chore early.
+                currentlyStored.Add(i);
+                if (currentlyStored.Count == toStore.Count)
+                {
+                    if (phoView.IsMine)
+                    {
+                        // Credit goes to the last character to touch the final item; only the
+                        // owner sends it.
+                        phoView.RPC("CompleteChore", RpcTarget.All, i.GetLastCharacter().phoView.ViewID);
+                    }
+                }
+            } 
+        }
+
+        public void ItemExited(Item i)
+        {
+            if (currentlyStored.Contains(i))
+            {
+                currentlyStored.Remove(i);
+            } 
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace WELVEREN;
+
+/// <summary>
+/// Carries no logic of its own.
+/// </summary>
+public class SubRoomTrigger : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+namespace WELVEREN;
+
+/// <summary>
+/// Adds nothing over Interactable.
+/// </summary>
+public class ToasterOven : Interactable
+{
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using TMPro;
+using WELVEREN.Networking;
+namespace WELVEREN
+{
+    /// <summary>
+    /// Has no members; attaching it does nothing.
+    /// </summary>
+    public class ToggleButton : MonoBehaviour
+    {
+       
+    }
+}

@@ -1,0 +1,9 @@
+using Rewired;
+using UnityEngine;
+
+namespace WELVEREN
+{
+	public class ToiletValve : Interactable
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Rewired;
+using Microsoft.Xbox;
+
+namespace WELVEREN
+{
+    public class XboxPartyManager : PartyManager
+    {
+    }
+}
