@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WELVEREN.Networking;
 
 public class CameraMode_ArrowSelection : ArrowSelection<CameraMode_ArrowSelection.GamemodeCameraOptions>
 {

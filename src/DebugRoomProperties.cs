@@ -37,7 +37,7 @@ public class DebugRoomProperties : MonoBehaviourPunCallbacks
         base.OnJoinedRoom();
     }
 
-    public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
+    public override void OnRoomPropertiesUpdate(ExitGames.Client.Photon.Hashtable propertiesThatChanged)
     {
         base.OnRoomPropertiesUpdate(propertiesThatChanged);
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LightShaft.Scripts;
-using StylizedFog;
 using TMPro;
 using WELVEREN;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WELVEREN.Networking;
 
 public class Gamemode_ArrowSelection : ArrowSelection<GamemodeSettings_Data>
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using WELVEREN;
-using static WELVEREN.ShadowSelect;
+using static ShadowSelect;
 
 /// <summary>
 /// Graphics options. Each SetX returns early when the value is unchanged, otherwise it stores the
@@ -419,7 +419,7 @@ public class GraphicsSave : SaveFile
         PhysicsFrameRate = i;
     }
     private void ApplyPhysicsFrameRate() {
-        Time.fixedDeltaTime = ((WELVEREN.PhysicsFramerate.GetFixedTimeStepValue(PhysicsFrameRate)));
+        Time.fixedDeltaTime = ((PhysicsFramerate.GetFixedTimeStepValue(PhysicsFrameRate)));
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 using UnityEngine.UI;
 using WELVEREN;
 

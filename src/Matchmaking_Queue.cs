@@ -1,5 +1,5 @@
 using UnityEngine;
-using WELVEREN.NetworkManager;
+using static WELVEREN.NetworkManager;
 
 [CreateAssetMenu(fileName = "MatchmakingQueue", menuName = "Scriptables\\Matchmaking")]
 public class Matchmaking_Queue : ScriptableObject

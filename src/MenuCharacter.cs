@@ -10,7 +10,7 @@ public class MenuCharacter : MonoBehaviour
     public GameObject controller; 
     public bool useRootMotion = false; 
     Animator anim; 
-    CharacterType characterType = CharacterType.Boy;
+    CharacterType characterType = CharacterType.Baby;
 
     void Start()
     {

@@ -4,7 +4,6 @@ using Photon.Pun;
 using WELVEREN;
 using Photon.Realtime;
 using ExitGames.Client.Photon;
-using WELVEREN.Network;
 
 /// <summary>
 /// Syncs per-player data through Photon custom properties; each Photon player may carry up to four
@@ -287,7 +286,7 @@ public class NetworkPlayers : MonoBehaviourPunCallbacks
         return DaddyPerkTwo == null ? -1 : (int)DaddyPerkTwo;
     }
 
-    public static int GetPlayersTeam(Player p, int partyMember)
+    public static int GetPlayersTeam(Player p, int partyMember = 0)
     {
         object teamID = p.CustomProperties[PlayerProperties.TEAMIDs[partyMember]];
         // A missing team key reads as team 0.

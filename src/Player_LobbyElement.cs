@@ -68,6 +68,6 @@ public class Player_LobbyElement : MonoBehaviour
         colorTimer = 0.0f;
         startColor = background.color;
         // Boy maps to the baby colour, and any other type maps to the daddy colour.
-        targetColor = characterType == CharacterType.Boy ? babyColor : daddyColor;
+        targetColor = characterType == CharacterType.Baby ? babyColor : daddyColor;
     }
 }

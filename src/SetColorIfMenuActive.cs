@@ -8,7 +8,7 @@ public class SetColorIfMenuActive : MonoBehaviour
 {
     public Color menuOpen;
     public Color menuClosed;
-    public Menu myMenu;
+    public WELVEREN.Menu myMenu;
     public Image myImage;
 
     // Update is called once per frame

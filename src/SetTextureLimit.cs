@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using UnityEngine.UIElements;
+using UnityEngine.UI;
 
 /// <summary>
 /// Sets QualitySettings.masterTextureLimit from 0 to 3, wrapping at both ends.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UIElements;
 
 public class ShadowSelect : ArrowSelection<ShadowSelect.WELVERENShadow>
 {

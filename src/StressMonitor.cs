@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class StressMonitor : DaddyWatchScreen
+public class StressMonitor : WELVEREN.DaddyWatchScreen
 {
     public Image stressBar;
 

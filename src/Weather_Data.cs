@@ -1,5 +1,5 @@
 using UnityEngine;
-using WELVEREN.Weather;
+using static WELVEREN.Weather;
 
 [CreateAssetMenu(menuName = "ScriptableObjects/Weather/Generic")]
 public class Weather_Data : ScriptableObject

@@ -6,7 +6,6 @@ namespace WELVEREN
     using Homebrew;
     using UnityEngine;
     using UnityEngine.AI;
-    using WELVEREN.StateMachines;
 
     /// <summary>
     /// Base bot that runs at most one WELVERENEvent at a time and moves through its NavMeshAgent.

@@ -82,7 +82,7 @@ namespace WELVEREN
             });
             SetDetectedControls(new GameControlSprite.Control[]
             {
-                GameControlSprite.Control.Grab
+                GameControlSprite.Control.Interact
             });
         }
         protected override void InitializeVehicleControls()

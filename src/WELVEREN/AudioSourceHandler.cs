@@ -40,7 +40,7 @@ namespace WELVEREN
         /// </summary>
         public void Reload()
         {
-            if(soundType == SoundType.Low)
+            if(soundType == SoundType.Quiet)
             {
                 aud.volume = 0.33f;
             }

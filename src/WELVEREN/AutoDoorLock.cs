@@ -17,7 +17,7 @@ public class AutoDoorLock : Interactable
     // Start is called before the first frame update
     protected override void Start()
     {
-        SetDetectedControls(GameControlSprite.Control.A);
+        SetDetectedControls(GameControlSprite.Control.Interact);
         SetDetectedMessages("Lock");
         base.Start();
     }
@@ -115,7 +115,7 @@ public class AutoDoorLock : Interactable
         SetUIInfo(autoDoor.locked ? unlocked : lock_s, 0);
 
         // The prompt text is set even for bots, but the base detection step is skipped for them.
-        if (c.characterType == Character.Type.BOT) return;
+        if (c.IsBot()) return;
 
         base.Detected(c);
 

@@ -42,7 +42,7 @@ namespace WELVEREN
         {
 			lockedRotation = gameObject.transform.rotation;
             // if not in a match, don't use this script.
-            if (GameManager.instance != null && GameManager.instance.GetGameState() == GameManager.GameState.Lobby) enabled = false;
+            if (GameManager.instance != null && GameManager.instance.GetGameState() == GameManager.GameState.Menus) enabled = false;
             else
             { 
 				// A low sleep threshold lets the door rest only when nearly still.

@@ -137,7 +137,7 @@ namespace WELVEREN
 			if (charCol)
 			{
 				// Don't do damage 
-				if (charCol.GetCharacter().characterType == Character.Type.Fido)
+				if (charCol.GetCharacter().characterType == CharacterType.Baby)
 					return;
 
 				if (GetCharacter() == null)
@@ -149,7 +149,7 @@ namespace WELVEREN
 				if (GetRigidbody().velocity.magnitude < 1.5f)
 					return;
 
-				if (charCol.colliderType == CharacterColliderType.Main && charCol.GetCharacter().stance.GetCurrentStance() == Stance.Type.Stand)
+				if (charCol.colliderType == CharacterColliderType.Main && charCol.GetCharacter().stance.GetCurrentStance() == Stance.StanceState.Standing)
 				{
 					// canImpactDamageTime is shared by every target, so the car deals damage at
 					// most once per impactDamageCooldown (0.1 s) across all characters hit.
@@ -162,7 +162,7 @@ namespace WELVEREN
 					// The trip is sent on every qualifying hit, even while damage is on cooldown.
 					charCol.GetCharacter().phoView.RPC("Tripped", RpcTarget.All, new object[] { });
 				}
-				else if (charCol.colliderType == CharacterColliderType.Effector)
+				else if (charCol.colliderType == CharacterColliderType.Main)
 				{
 					if (Time.time > canImpactDamageTime)
 					{
@@ -576,7 +576,7 @@ namespace WELVEREN
 			if (GetCharacter())
 			{
 				// Return passeneger seat, not person
-				if (detector.characterType == Character.Type.Fido)
+				if (detector.characterType == CharacterType.Baby)
 					return passengerSeat;
 
 				return GetCharacter();

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-namespace WELVEREN;
+namespace WELVEREN
+{
 /// <summary>
 /// Bathroom sink with hot and cold taps, a shut-off valve and a drain plug; it reports leaking and
 /// overflowing for SinkDrain.
@@ -218,4 +219,5 @@ public class BathroomSink : MonoBehaviour, LeakingInterface, OverflowInterface
         }
         return false;
     }
+}
 }

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Photon.Pun;
 using UnityEngine;
 

@@ -66,11 +66,11 @@ namespace WELVEREN
                 if (!cC.GetCharacter().phoView.IsMine) return;
 
                 // Mum characters are ignored by this collision entirely.
-                if (cC.GetCharacter().characterType == CharacterType.Mum) return;
+                if (cC.GetCharacter().characterType == CharacterType.Baby) return;
 
                 // A headshot needs both the head collider and a Daddy character. It sends
                 // throwHeadshotDamage as a negative health change to all clients.
-                if (cC.colliderType == CharacterCollider.ColliderType.Head && cC.GetCharacter().characterType == CharacterType.Daddy)
+                if (cC.colliderType == CharacterColliderType.Head && cC.GetCharacter().characterType == CharacterType.Daddy)
                 {
                     PlaySound(headShotSound, false);
                     cC.GetCharacter().phoView.RPC("PlayHitEffect", RpcTarget.All, new object[] { col.GetContact(0).point });

@@ -201,7 +201,7 @@ namespace WELVEREN
             }
             else
             {
-                if(c.characterType == Character.CharacterType.Player)
+                if(c.characterType == CharacterType.Baby)
                 {
                     SetUIInfo(enterBlender);
                 }
@@ -229,7 +229,7 @@ namespace WELVEREN
                 blenderInteractable.Interact(interactor);
             }
 
-          else if( interactor.characterType == Character.CharacterType.Player && blenderCup != null && blenderCup.BlenderVehicle.GetVehicleState() == BlenderVehicle.VehicleState.Normal)
+          else if( interactor.characterType == CharacterType.Baby && blenderCup != null && blenderCup.BlenderVehicle.GetVehicleState() == BlenderVehicle.VehicleState.None)
             {
                 Debug.Log("Entering with the blender....");
                 blenderCup.BlenderVehicle.Interact(interactor);

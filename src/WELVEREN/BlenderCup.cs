@@ -84,7 +84,7 @@ namespace WELVEREN
                     {
                         // The cup detaches once the base is no longer the active held item or the
                         // holder's inventory is busy.
-                        if(attachedBase.myCharacter.inventory.curItem != attachedBase || attachedBase.myCharacter.inventory.GetInventoryState() == Inventory.InventoryState.PickingUp || attachedBase.myCharacter.inventory.GetInventoryState() != Inventory.InventoryState.Normal)
+                        if(attachedBase.myCharacter.inventory.curItem != attachedBase || attachedBase.myCharacter.inventory.GetInventoryState() == Inventory.InventoryState.PickingUp || attachedBase.myCharacter.inventory.GetInventoryState() != Inventory.InventoryState.None)
                         {
                             SetAttachedBase(null);
                             // SetAttachedBase(null) already calls SetKinematic(false); the second
@@ -278,7 +278,7 @@ namespace WELVEREN
 
             if(blendedItem is Character)
             {
-                if((blendedItem as Character).characterType == Character.CharacterType.Player)
+                if((blendedItem as Character).characterType == CharacterType.Baby)
                 {
                     GameMode.ScorePointPartyPoints(blendedItem as Character, juicy_babyPoints, juicy_message);
                 }

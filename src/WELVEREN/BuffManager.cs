@@ -35,7 +35,7 @@ namespace WELVEREN
 
         }
 
-        public virtual Buff Buff(Buff toAdd, float lifeTime)
+        public virtual Buff Buff(Buff toAdd, float lifeTime = -1f)
         {
             ShouldRewardMultiBuffAchievement(toAdd);
             // Single-instance types reuse their pooled object instead of spawning another copy.

@@ -226,7 +226,7 @@ namespace WELVEREN
         {
             if (GetCharacter())
             {
-                if(detector.characterType == CharacterType.Mum)
+                if(detector.characterType == CharacterType.Baby)
                 {
                     // While ridden, Mum targets the passenger seat and everyone else targets the
                     // rider.

@@ -376,7 +376,7 @@ namespace WELVEREN
                 && !character.buffManager.ContainsBuff(underwaterBuff.GetType()) 
                 && character.animController.GetBone(HumanBodyBones.Chest).transform.position.y < WaterHeight 
                 && character.myVehicle == null 
-                && character.GetItemState() == global::Character.ItemState.NORMAL)
+                && character.GetItemState() == Character.ItemState.Detectable)
                 {
                     character.buffManager.Buff(underwaterBuff, -1.0f);
                 }

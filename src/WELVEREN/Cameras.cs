@@ -239,7 +239,7 @@ namespace WELVEREN
 			{
 				// Third person is forced while ragdolled, dead, in a vehicle that asks for it,
 				// controlling another character, watching an MVP, or in a zone that forces it.
-				this.forceThirdPerson = (this.myCharacter.ragdoll.GetRagdollState() != Ragdoll.State.Off || this.myCharacter.dead || (this.myCharacter.myVehicle != null && this.myCharacter.myVehicle.ShouldForceThirdPerson()) || this.myCharacter.myCharacter != null || this.myCharacter.mLook.MVP != null || (this.myCharacter.mLook.CameraZone && this.myCharacter.mLook.CameraZone.ForceThirdPerson));
+				this.forceThirdPerson = (this.myCharacter.ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE || this.myCharacter.dead || (this.myCharacter.myVehicle != null && this.myCharacter.myVehicle.ShouldForceThirdPerson()) || this.myCharacter.myCharacter != null || this.myCharacter.mLook.MVP != null || (this.myCharacter.mLook.CameraZone && this.myCharacter.mLook.CameraZone.ForceThirdPerson));
 				this.forceFirstPerson = (this.myCharacter.mLook.CameraZone && this.myCharacter.mLook.CameraZone.ForceFirstPerson);
 				if (this.myCharacter.mLook.MVP)
 				{
@@ -383,7 +383,7 @@ namespace WELVEREN
 			// full half and players 1 and 2 split the other half.
 			if (partyCount == 2)
 			{
-				if (this.save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.Horizonal)
+				if (this.save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.Horizontal)
 				{
 					rect.width = 1f - border;
 					rect.height = 0.5f;
@@ -415,7 +415,7 @@ namespace WELVEREN
 			}
 			else if (partyCount == 3)
 			{
-				if (this.save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.Horizonal)
+				if (this.save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.Horizontal)
 				{
 					rect.width = 1f - border;
 					rect.height = 0.5f;

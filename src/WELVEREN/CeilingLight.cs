@@ -108,7 +108,7 @@ namespace WELVEREN {
         public override void Interact (Character character) {
             if (GetVehicleState () != VehicleState.None)
                 return;
-            if (character.GetItemState () != Item.ItemState.None)
+            if (character.GetItemState () != Item.ItemState.Detectable)
                 return;
             AddPoints (character);
             base.Interact (character);

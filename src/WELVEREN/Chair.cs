@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Photon.Pun;
 using Homebrew;
-using UnityEngine.Audio;	
 using ExitGames.Client.Photon;
 using Object = UnityEngine.Object;
 
@@ -253,7 +252,7 @@ namespace WELVEREN
 
 				// A standing Daddy hit on the main collider only trips; damage and points need a
 				// head hit or a collider other than the main one.
-				if (charCol.colliderType == CharacterColliderType.Main && charCol.GetCharacter().stance.GetCurrentStance() == StanceState.Standing)
+				if (charCol.colliderType == CharacterColliderType.Main && charCol.GetCharacter().stance.GetCurrentStance() == Stance.StanceState.Standing)
 				{
 					charCol.GetCharacter().phoView.RPC("Tripped", RpcTarget.All);
 					return;

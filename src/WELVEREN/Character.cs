@@ -435,7 +435,7 @@ namespace WELVEREN
 
         protected override bool UseNetworkPosition()
         {
-            return base.UseNetworkPosition() && movement.CurrentMovementState != Movement.MovementState.Climbing && pickingUp == null && CurrentItemState != ItemState.Grabbing;
+            return base.UseNetworkPosition() && movement.CurrentMovementState != Movement.MovementState.Climbing && pickingUp == null && CurrentItemState != ItemState.BeingMoved;
         }
         #endregion
 
@@ -488,7 +488,7 @@ namespace WELVEREN
             }
             else if (animationEvent.stringParameter == "LeftFoot")
             {
-                if (!movement.IsGrounded() || ragdoll.GetRagdollState() != Ragdoll.RagdollState.Standing || movement.CurrentMovementState == Movement.MovementState.Climbing || movement.CurrentMovementState == Movement.MovementState.InVehicle)
+                if (!movement.IsGrounded() || ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE || movement.CurrentMovementState == Movement.MovementState.Climbing || movement.CurrentMovementState == Movement.MovementState.InVehicle)
                 {
                     return;
                 }
@@ -525,7 +525,7 @@ namespace WELVEREN
             }
             else if (animationEvent.stringParameter == "RightFoot")
             {
-                if (!movement.IsGrounded() || ragdoll.GetRagdollState() != Ragdoll.RagdollState.Standing || movement.CurrentMovementState == Movement.MovementState.Climbing || movement.CurrentMovementState == Movement.MovementState.InVehicle)
+                if (!movement.IsGrounded() || ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE || movement.CurrentMovementState == Movement.MovementState.Climbing || movement.CurrentMovementState == Movement.MovementState.InVehicle)
                 {
                     return;
                 }
@@ -605,7 +605,7 @@ namespace WELVEREN
         #endregion
         
         #region INITIALIZATION
-        public void SetPlayerId(int i, int team)
+        public void SetPlayerId(int i, int team = 0)
         {
             playerId = i;
 
@@ -956,7 +956,7 @@ namespace WELVEREN
 
         #region HEALTH
         [PunRPC]
-        public virtual void ChangeHealth(float amount, int characterIdDamager)
+        public virtual void ChangeHealth(float amount, int characterIdDamager = -1)
         {
             if (!phoView.IsMine) { return; }
 
@@ -1568,16 +1568,16 @@ namespace WELVEREN
                 {
                     if (room.Type == Room.RoomType.Outdoor)
                     {
-                        if (GameMode.instance.Settings.MapOptions.timeOfDay == TimeOfDay.Day)
+                        if (GameMode.instance.Settings.MapOptions.timeOfDay == TimeOfDay_Data.TimeOfDay.Daytime)
                         {
-                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Clear)
+                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Sunny)
                             {
                                 PlaySound(outdoorAmbienceStart, false, null);
                             }
                         }
                         else
                         {
-                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Clear)
+                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Sunny)
                             {
                                 PlaySound(outdoorNightTimeAmbienceStart, false, null);
                             }
@@ -1588,16 +1588,16 @@ namespace WELVEREN
                 {
                     if (room.Type != Room.RoomType.Outdoor)
                     {
-                        if (GameMode.instance.Settings.MapOptions.timeOfDay == TimeOfDay.Day)
+                        if (GameMode.instance.Settings.MapOptions.timeOfDay == TimeOfDay_Data.TimeOfDay.Daytime)
                         {
-                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Clear)
+                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Sunny)
                             {
                                 PlaySound(outdoorAmbienceStop, false, null);
                             }
                         }
                         else
                         {
-                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Clear)
+                            if (GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.None || GameMode.instance.Settings.MapOptions.weather == Weather.WeatherType.Sunny)
                             {
                                 PlaySound(outdoorNightTimeAmbienceStop, false, null);
                             }
@@ -2213,12 +2213,12 @@ namespace WELVEREN
 
             if (!phoView.IsMine)
             {
-                if (CurrentItemState == ItemState.InAir || CurrentItemState == ItemState.Default)
+                if (CurrentItemState == ItemState.InAir || CurrentItemState == ItemState.Detectable)
                 {
-                    if (movement.IsGrounded() && ragdoll.GetRagdollState() == Ragdoll.RagdollState.Standing && myVehicle == null && GetItemState() != ItemState.Held && movement.GetMovementState() != Movement.MovementState.Climbing)
+                    if (movement.IsGrounded() && ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE && myVehicle == null && GetItemState() != ItemState.Held && movement.GetMovementState() != Movement.MovementState.Climbing)
                     {
                     }
-                    else if (ragdoll.GetRagdollState() != Ragdoll.RagdollState.Standing)
+                    else if (ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE)
                     {
                         float speed = 10;
 
@@ -2234,7 +2234,7 @@ namespace WELVEREN
 
             stance.Update();
 
-            if (GetItemState() == ItemState.Default ||GetItemState()  == ItemState.InAir)
+            if (GetItemState() == ItemState.Detectable ||GetItemState()  == ItemState.InAir)
             {
                 inventory.Update();
                 movement.Update();
@@ -2314,7 +2314,7 @@ namespace WELVEREN
                             holdTimer = 0;
                         }
                     }
-                    if (GetItemState() == ItemState.Default || GetItemState() == ItemState.InAir)
+                    if (GetItemState() == ItemState.Detectable || GetItemState() == ItemState.InAir)
                     {
                         if (!isBot)
                         {
@@ -2330,7 +2330,7 @@ namespace WELVEREN
                 ragdoll.Update();
 
 
-                if (GetItemState() == ItemState.Default || GetItemState() == ItemState.InAir)
+                if (GetItemState() == ItemState.Detectable || GetItemState() == ItemState.InAir)
                 {
                     if (!isBot)
                     {

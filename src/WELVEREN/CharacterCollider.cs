@@ -1,4 +1,3 @@
-using cowsins;
 using UnityEngine;
 
 // This class controls Character Colliders

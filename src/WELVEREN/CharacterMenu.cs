@@ -1,4 +1,3 @@
-using cowsins;
 using Photon.Pun;
 using UnityEngine;
 

@@ -475,7 +475,7 @@ namespace WELVEREN {
         }
         void ControllerButtonClick(int index) {
             // Item switching is sent to every client, and only while the character is grounded.
-            if(myCharacter.characterState.GetState() == CharacterBehaviour.STATE.Grounded) {
+            if(myCharacter.characterState.GetState() == CharacterState.State.NONE) {
                 myCharacter.phoView.RPC("SwitchItemRPC", RpcTarget.All, new object[] { index });
             }
         }

@@ -57,7 +57,7 @@ namespace WELVEREN
         public void AddMessage(string message, Character character)
         {
             //---Create a new "chat message" from the prefab and assign the correct details
-            newChatMessage = Instantiate(character.characterType == CharacterType.ROBOT ? babyChatMessage : daddyChatMessage);
+            newChatMessage = Instantiate(character.characterType == CharacterType.Baby ? babyChatMessage : daddyChatMessage);
             // Setting the parent this way keeps the world transform, so LocalReset afterwards
             // clears the position, rotation and scale left over from that.
             newChatMessage.gameObject.transform.parent = layout.transform;
@@ -66,7 +66,7 @@ namespace WELVEREN
             Player owner = character.mainOwner;
 
             //---Determine which icon to use
-            Skin_Data skin = character.characterType == CharacterType.ROBOT ? babySkins.GetSkinByName(NetworkPlayers.GetPlayerProperty(owner, NetworkPlayers.PlayerProperties.BabySkins[id]).ToString()) : daddySkins.GetSkinByName(NetworkPlayers.GetPlayerProperty(owner, NetworkPlayers.PlayerProperties.DaddySkins[id]).ToString());
+            Skin_Data skin = character.characterType == CharacterType.Baby ? babySkins.GetSkinByName(NetworkPlayers.GetPlayerProperty(owner, NetworkPlayers.PlayerProperties.BabySkins[id]).ToString()) : daddySkins.GetSkinByName(NetworkPlayers.GetPlayerProperty(owner, NetworkPlayers.PlayerProperties.DaddySkins[id]).ToString());
             Sprite icon = skin.Icon;
             
             //---Fill in

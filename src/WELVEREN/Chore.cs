@@ -1,10 +1,8 @@
 using Photon.Pun;
-using Photon.Pun.UtilityScripts;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UIElements;
 using static UnityEngine.EventSystems.EventTrigger;
 
 namespace WELVEREN

@@ -62,11 +62,11 @@ namespace WELVEREN
             if (!CharacterForwardIfFacing(characterCollider.GetCharacter().transform.forward)) return;
             // Climbing needs either CanClimb or the jump button held.
             if (!characterCollider.GetCharacter().movement.CanClimb() && !characterCollider.GetCharacter().controls.jumpButton) return;
-            if (characterCollider.colliderType != CharacterColliderType.Main && characterCollider.colliderType != CharacterColliderType.Legs) return;
+            if (characterCollider.colliderType != CharacterColliderType.Main && characterCollider.colliderType != CharacterColliderType.Leg) return;
             // The character must be more than 0.05 below the trigger's position to start.
             if (characterCollider.GetCharacter().transform.position.y > (transform.position.y - 0.05f)) return;
 
-            if (characterCollider.GetCharacter().movement.CurrentMovementState == global::Movement.MovementState.Climbing) return;
+            if (characterCollider.GetCharacter().movement.CurrentMovementState == Movement.MovementState.Climbing) return;
             if (characterCollider.GetCharacter().characterType == CharacterType.Baby)
             {
                 if (characterCollider.GetCharacter().phoView.IsMine)

@@ -21,9 +21,9 @@ namespace WELVEREN
             SetKinematic(true);
             SetUpJiggle();
             
-            SetDetectedControls(GameControlSprite.Control.A);
+            SetDetectedControls(GameControlSprite.Control.Interact);
             SetDetectedMessages(openString);
-            SetUIInfo(openString, GameControlSprite.Control.A);
+            SetUIInfo(openString, GameControlSprite.Control.Interact);
 
 
             angularYLimit = configurableJoint.angularYLimit;

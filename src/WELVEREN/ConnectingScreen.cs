@@ -80,8 +80,8 @@ namespace WELVEREN
                 HandleTimeout();
                 // Success needs a connected status, no pending invite and Photon ready; a pending
                 // invite switches to the join message instead.
-                bool success = NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected && NetworkManager.instance.JoiningInviteState == NetworkManager.JoiningInvite.None && Photon.Pun.PhotonNetwork.IsConnectedAndReady;
-                bool joiningInvite = NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected && NetworkManager.instance.JoiningInviteState != NetworkManager.JoiningInvite.None;
+                bool success = NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected && NetworkManager.instance.JoiningInviteState == NetworkManager.InviteState.None && Photon.Pun.PhotonNetwork.IsConnectedAndReady;
+                bool joiningInvite = NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected && NetworkManager.instance.JoiningInviteState != NetworkManager.InviteState.None;
                 if (success)
                 {
                     DisplayState = Displaying.None;
@@ -101,7 +101,7 @@ namespace WELVEREN
 
             }else if(DisplayState == Displaying.JoiningFriendsGame)
             {
-                if (NetworkManager.instance.JoiningInviteState == NetworkManager.JoiningInvite.None)
+                if (NetworkManager.instance.JoiningInviteState == NetworkManager.InviteState.None)
                 {
                     DisplayState = Displaying.None;
                     menu.CloseMenu();

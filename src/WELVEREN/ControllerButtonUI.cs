@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WELVEREN.Networking;
 using Rewired;
-using WELVEREN.PartySystem;
 
 namespace WELVEREN
 {

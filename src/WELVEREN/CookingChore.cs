@@ -1,7 +1,6 @@
 using Homebrew;
 using UnityEngine;
 using Photon.Pun;
-using Photon.Pun.UtilityScripts;
 using System.Linq;
 
 namespace WELVEREN

@@ -14,7 +14,7 @@ namespace WELVEREN
         [SerializeField] WELVERENMenu customGame_Menu;
 
         [SerializeField] private TMP_InputField gameName;
-        public SwitchManager requireRoomCode;
+        public WELVERENToggle requireRoomCode;
 
         [SerializeField] GeneralLoading_Menu loading_screen;
 

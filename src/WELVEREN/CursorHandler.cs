@@ -11,7 +11,7 @@ namespace WELVEREN
             if (PartyManager.instance.PartyMembers.Count == 0)
                 return;
 
-            if (WELVEREN.GameManager.instance.GetGameState() == WELVEREN.GameManager.GameState.MainMenu)
+            if (WELVEREN.GameManager.instance.GetGameState() == WELVEREN.GameManager.GameState.Menus)
             {
                 if (!PartyManager.instance.PartyMembers[0].UsingController() )
                 {

@@ -113,7 +113,7 @@ namespace WELVEREN {
                     if (item != null) {
                         // Items are bounced only when lying free or flying; held or otherwise busy
                         // items are skipped.
-                        if (item.GetItemState () != Item.ItemState.None && item.GetItemState () != Item.ItemState.InAir) {
+                        if (item.GetItemState () != Item.ItemState.Detectable && item.GetItemState () != Item.ItemState.InAir) {
                             return;
                         }
                     }

@@ -57,7 +57,7 @@ namespace WELVEREN {
 
                     Item item = rb.GetComponent<Item>();
                     // Items being held or used are not bounced; only idle or airborne ones are.
-                    if (item && item.GetItemState() != Item.ItemState.Idle && item.GetItemState() != Item.ItemState.InAir) return;
+                    if (item && item.GetItemState() != Item.ItemState.Detectable && item.GetItemState() != Item.ItemState.InAir) return;
                     BounceARigidbody(rb);
                 }
                 return;
@@ -120,7 +120,7 @@ namespace WELVEREN {
         Vector3 GetForce(Character c) {
             // Three times downward speed, clamped; e.g. 5 m/s gives 15, 1 m/s rises to 7 standing
             // or 10 ragdolled.
-            if(c.ragdoll.RagdollingState != Ragdoll.RagdollState.None)
+            if(c.ragdoll.RagdollingState != Ragdoll.RagdollState.NONE)
                 return Vector3.up * Mathf.Clamp(Mathf.Abs(c.ragdoll.puppetMaster.muscles[0].rigidbody.velocity.y) * 3f, minRagdoll, maxForce);
             else 
                 return Vector3.up * Mathf.Clamp(Mathf.Abs(c.Rigidbody.velocity.y) * 3f, minForce, maxForce);

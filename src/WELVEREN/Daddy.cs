@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using WELVEREN.ServerSystem;
 using ExitGames.Client.Photon;
-using ExitGames.Client.Photon.StructWrapping;
 
 namespace WELVEREN
 {
@@ -264,7 +262,7 @@ namespace WELVEREN
         public bool CheckIfItemWasThrownByBaby(Collision col)
         {
             Item tempItem = col.collider.attachedRigidbody.GetComponent<Item>();
-            if (tempItem != null && tempItem.lastCharacter && tempItem.lastCharacter.characterType == CharacterType.Baby && tempItem.GetDropType() == Item.DropType.Thrown && ragdoll.GetRagdollState() == RagdollController.RagdollState.Animated)
+            if (tempItem != null && tempItem.lastCharacter && tempItem.lastCharacter.characterType == CharacterType.Baby && tempItem.GetDropType() == Item.DropType.Thrown && ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE)
             {
                 return true;
             }

@@ -18,7 +18,7 @@ namespace WELVEREN
             if (id == 1)
                 return typeof(DaddyPerks.DeftDaddy);
             if (id == 2)
-                return typeof(DaddyPerks.AceInTheHole);
+                return typeof(DaddyPerks.DaddySenses);
             if (id == 3)
                 return typeof(DaddyPerks.TrashyDaddy);
             return null;

@@ -152,7 +152,7 @@ namespace WELVEREN
             bool interactableInUse = myCharacter.GetInteractables().Count > 0 ? myCharacter.GetInteractables()[0].preventCharacterDetectionDuringUse : false;
             bool doesntHaveShard = myCharacter.inventory.leftHandShard || myCharacter.inventory.rightHandShard;
             // Any of these conditions stops detection and clears the target.
-            if (myCharacter.dead || myCharacter.curEvent != null || myCharacter.inventory.GetInventoryState() != Inventory.InventoryState.closed || usingItem || myCharacter.IsPaused()
+            if (myCharacter.dead || myCharacter.curEvent != null || myCharacter.inventory.GetInventoryState() != Inventory.InventoryState.None || usingItem || myCharacter.IsPaused()
                 || myCharacter.inventory.HasMoveable() || isTyping || doesntHaveShard || !myCharacter.CanDetect || interactableInUse)
             {
                 SetDetectionState(DetectionState.NODETECTING);

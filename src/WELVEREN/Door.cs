@@ -253,7 +253,7 @@ namespace WELVEREN
 		{
 			base.UpdateInteracting();
 
-			if (Interacting.characterType == CharacterType.Mommy)
+			if (Interacting.characterType == CharacterType.Baby)
 			{
 				if (Interacting.inventory.curItem is Key && lockState == LockState.Locked)
 				{
@@ -288,7 +288,7 @@ namespace WELVEREN
 					}
 					else if ((lockState == LockState.None || Interacting.characterType == CharacterType.Daddy ||
 					          (IsBabyBehindLockedDoor(Interacting) && AllowBabyToOpenFromInsideWhenLocked) ||
-					          (Interacting.characterType == CharacterType.Mommy && Interacting.inventory.curItem is Key))
+					          (Interacting.characterType == CharacterType.Baby && Interacting.inventory.curItem is Key))
 					         && targetState == DoorState.Open)
 					{
 						if (doorState != DoorState.Opening)

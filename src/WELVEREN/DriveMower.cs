@@ -332,7 +332,7 @@ namespace WELVEREN
 
                 // A standing player's main collider is tripped instead of damaged; a sugar buff
                 // makes them immune to the trip.
-                if (characterCollider.colliderType == CharacterColliderType.Main && characterCollider.GetCharacter().stance.GetCurrentStance() == CharacterStance.Standing)
+                if (characterCollider.colliderType == CharacterColliderType.Main && characterCollider.GetCharacter().stance.GetCurrentStance() == Stance.StanceState.Standing)
                 {
                     // TRIP THE PLAYER
                     if (characterCollider.GetCharacter().buffManager.ContainsBuff(typeof(SugarBuff)))
@@ -763,7 +763,7 @@ namespace WELVEREN
 
             SetDetectedControls(new GameControlSprite.Control[1]
             {
-                GameControlSprite.Control.Action
+                GameControlSprite.Control.Interact
             });
         }
 

@@ -1,7 +1,6 @@
 using Homebrew;
 using UnityEngine;
 using UnityEngine.UI;
-using WELVEREN.Data;
 
 namespace WELVEREN
 {
@@ -91,7 +90,7 @@ namespace WELVEREN
             {
                 Rewired.Controller c = PartyManager.LastController;
 
-                Data.MenuControlIcons_Data icons = Data.MenuControlIcons_Data.Data;
+                MenuControlIcons_Data icons = MenuControlIcons_Data.Data;
 
                 // Any pad not recognised as PlayStation by its hardware GUID falls back to Xbox
                 // icons.

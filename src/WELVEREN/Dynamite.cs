@@ -1,7 +1,6 @@
 using UnityEngine;
 using Photon.Pun;
 using Homebrew;
-using HighlightingSystem;
 
 namespace WELVEREN
 {

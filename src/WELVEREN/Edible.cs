@@ -157,7 +157,7 @@ namespace WELVEREN
 		public float GetBiteTime()
 		{
 
-			if(GetCharacter().stance.GetCurrentStance() == Stance.StanceType.Stand)
+			if(GetCharacter().stance.GetCurrentStance() == Stance.StanceState.Standing)
 			{
 				return biteTimes[(int)biteType] / myCharacter.animController.GetAnim().GetFloat(ConsumeSpeed);
 			}

@@ -1,4 +1,3 @@
-using HighlightingSystem;
 using Homebrew;
 using Photon.Pun;
 using System.Collections;

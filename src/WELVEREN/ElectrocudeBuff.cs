@@ -22,7 +22,7 @@ namespace WELVEREN
             base.DuringBuff();
             timer += Time.deltaTime;
 
-            if (toBuff.ragdoll.GetRagdollState() == PuppetMasterState.Dead && lifeTime == -1f && timer > 1f)
+            if (toBuff.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Dead && lifeTime == -1f && timer > 1f)
             {
                 SetState(State.Inactive);
             }

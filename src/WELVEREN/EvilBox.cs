@@ -150,7 +150,7 @@ namespace WELVEREN {
             // Characters of the Daddy type cannot charge the box.
             if (buff.Character.characterType == CharacterType.Daddy) return;
             lastPuker = buff.Character;
-            if (buff.Type == PukeBuff.PukeType.Barf) {
+            if (buff.Type == PukeBuff.PukeType.Green) {
                 hitWithPuke = true;
                 SetEvilBoxState(EvilBoxState.Activating);
             }

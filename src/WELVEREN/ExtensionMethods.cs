@@ -506,7 +506,7 @@ namespace WELVEREN
             boxCol.center = Vector3.Lerp(startCol.center, endCol.center, time);
             boxCol.size = Vector3.Lerp(startCol.size, endCol.size, time);
         }
-        public static void ExplosionForce(Vector3 position, float radius, float force, LayerMask layersToEffect, bool breakThings = false, Character characterResponisble = null)
+        public static void ExplosionForce(this Vector3 position, float radius, float force, LayerMask layersToEffect, bool breakThings = false, Character characterResponisble = null)
         {
             List<Rigidbody> rigidbodies = new();
             Collider[] collidersAffect = Physics.OverlapSphere(position, radius, layersToEffect);

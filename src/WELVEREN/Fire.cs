@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using ExitGames.Client.Photon.StructWrapping;
 using Homebrew;
 using Photon.Pun;
 using Photon.Realtime;

@@ -28,7 +28,7 @@ namespace WELVEREN
         /// </summary>
         protected override void ApplyBuff()
         {
-            if (toBuff.characterType == CharacterType.Player)
+            if (toBuff.characterType == CharacterType.Baby)
             {
                 GameMode.ScorePointPartyPoints(toBuff, caught_fire_points, caught_fire_message);
             }
@@ -38,7 +38,7 @@ namespace WELVEREN
             toBuff.PlaySound(burnSoundPlay);
             toBuff.movement.AddToSpeed(1f);
             toBuff.stats.tickMultiplier = 2;
-            if(toBuff.phoView.IsMine && toBuff.characterType == CharacterType.Player && toBuff)
+            if(toBuff.phoView.IsMine && toBuff.characterType == CharacterType.Baby && toBuff)
             {
                 Debug.Log("Ayy");
                 WELVERENAchievementManager.UnlockAchievement(toBuff.LinkedPartyMember, BabyOnFireAchievementIdentifier);
@@ -71,7 +71,7 @@ namespace WELVEREN
             {
                 nextFireSpawnTime = Time.time + 1f / fireSpawnPerSecond;
                 SpawnFire();
-                if (toBuff.characterType == CharacterType.Player)
+                if (toBuff.characterType == CharacterType.Baby)
                 {
                     GameMode.ScorePointPartyPoints(toBuff, fire_tick_points, fire_tick_message);
                 }

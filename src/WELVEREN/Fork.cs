@@ -1,7 +1,6 @@
-using DG.Tweening;
 using Homebrew;
 using Photon.Pun;
-using ProfileSave;
+using static ProfileSave;
 using RootMotion.FinalIK;
 using UnityEngine;
 
@@ -125,7 +124,7 @@ namespace WELVEREN
                 if (!myCharacter)
                     SetStabState(StabState.None);
 
-                else if (myCharacter.iKController.GetRightHandState() == IKController.HandState.Stowed) 
+                else if (myCharacter.iKController.GetRightHandState() == IKController.HandState.None) 
                     SetStabState(StabState.None);
             }
         }

@@ -13,7 +13,7 @@ namespace WELVEREN
         {
             base.Update();
             // This is checked every frame, so the drawer cannot stay open behind a closed door.
-            if (door.GetDoorState() == DoorState.Closed)
+            if (door.GetDoorState() == Door.DoorState.Closed)
             {
                 ForceClose();
             }

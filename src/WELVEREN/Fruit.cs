@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Homebrew;
 using Photon.Pun;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Homebrew;
 using UnityEngine;
-using UnityEngine.Assertions.Must;
 
 namespace WELVEREN
 {

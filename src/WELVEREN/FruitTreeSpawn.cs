@@ -1,6 +1,5 @@
 using UnityEngine;
 using Photon.Pun;
-using Lean.Pool;
 using Homebrew;
 
 namespace WELVEREN

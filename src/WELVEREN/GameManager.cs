@@ -8,10 +8,6 @@ using UnityEngine;
 using ExitGames.Client.Photon;
 using UnityEngine.SceneManagement;
 using Michsky.LSS;
-using AdvancedSceneManager.Models;
-using AdvancedSceneManager.Utility;
-using AdvancedSceneManager.Models.Enums;
-using UnityEngine.AddressableAssets;
 using Homebrew;
 using System.Security.Cryptography;
 

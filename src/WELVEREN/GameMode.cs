@@ -275,7 +275,7 @@ namespace WELVEREN
 
         protected virtual void HandleCharacter(Character c)
         {
-            if (c.characterType == Character.CharacterType.Baby)
+            if (c.characterType == CharacterType.Baby)
             {
                 c.SetHealth(gamemodeSettingsCreatedWith.BonusGameOptions.BabyHealth);
             }

@@ -1,4 +1,5 @@
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 /// <summary>
 /// Adds only a PropaneTrigger reference; the interaction itself comes from Valve.
@@ -11,4 +12,5 @@ public class GasValve : Valve
 	{
 		base.CompleteInteraction();
 	}
+}
 }

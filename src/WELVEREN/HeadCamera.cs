@@ -1,5 +1,4 @@
 using UnityEngine;
-using WELVEREN.Extensions;
 using System.Collections.Generic;
 using Homebrew;
 using Photon.Pun;

@@ -29,7 +29,7 @@ public class HingeJointDoorLock : Interactable
     // Start is called before the first frame update
     protected override void Start()
     {
-        SetDetectedControls(GameControlSprite.Control.A);
+        SetDetectedControls(GameControlSprite.Control.Interact);
         SetDetectedMessages("Lock");
         base.Start();
 
@@ -143,7 +143,7 @@ public class HingeJointDoorLock : Interactable
         if (disabled) return;
         SetUIInfo(hingeJointDoor.locked ? unlocked : lock_s, 0);
 
-        if (c.characterType == Character.Type.BOT) return;
+        if (c.IsBot()) return;
 
         base.Detected(c);
 

@@ -219,7 +219,7 @@ namespace WELVEREN
             // The head looks only when the detection state is non-aggressive, the point is not far
             // behind the character in local z, and no TreeBuff is active. Otherwise the weight
             // fades out at 1 per second.
-            if (myCharacter.detection.GetDetectionState() == Detection.DetectionState.NonAggresive &&
+            if (myCharacter.detection.GetDetectionState() == Detection.DetectionState.Detecting &&
                 myCharacter.transform.InverseTransformPoint(lookAtPosTarget).z > -8 &&
                 !myCharacter.buffManager.ContainsBuff(typeof(TreeBuff)))
             {
@@ -334,9 +334,9 @@ namespace WELVEREN
                 // by 0.1.
                 targetShootPos = myCharacter.animController.GetBone(HumanBodyBones.RightShoulder).position +
                                  myCharacter.cameras.GetForwardVector() *
-                                 (myCharacter.characterType == Character.CharacterType.Lobo ? 0.525f : 0.8f) +
+                                 (myCharacter.characterType == CharacterType.Baby ? 0.525f : 0.8f) +
                                  myCharacter.transform.right *
-                                 (myCharacter.characterType == Character.CharacterType.Lobo ? 0.05f : 0.15f) -
+                                 (myCharacter.characterType == CharacterType.Baby ? 0.05f : 0.15f) -
                                  Vector3.down * 0.1f + shootPosOffset;
 
                 // The direction reduces to the camera forward, because the shoulder position
@@ -551,7 +551,7 @@ namespace WELVEREN
                     {
                         myCharacter.animController.SetRightHandClosed(true);
                     }
-                    else if (currentInteractableTarget != myCharacter.GetInteractables()[0] && currentInteractableTarget.GetInteractState() == Interactable.InteractState.NotBeingUsed)
+                    else if (currentInteractableTarget != myCharacter.GetInteractables()[0] && currentInteractableTarget.GetInteractState() == Interactable.InteractState.None)
                     {
                         if (currentInteractableTarget.rightHandTarget != null)
                         {
@@ -709,7 +709,7 @@ namespace WELVEREN
                     {
                         myCharacter.animController.SetLeftHandClosed(true);
                     }
-                    else if (currentInteractableTarget != myCharacter.GetInteractables()[0] && currentInteractableTarget.GetInteractState() == Interactable.InteractState.NotBeingUsed)
+                    else if (currentInteractableTarget != myCharacter.GetInteractables()[0] && currentInteractableTarget.GetInteractState() == Interactable.InteractState.None)
                     {
                         SetHandState(ref leftHandState, ref leftHandSettings, HandState.Retracting, currentInteractableTarget.leftHandTarget.transform);
                     }

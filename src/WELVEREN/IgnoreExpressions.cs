@@ -46,7 +46,7 @@ namespace WELVEREN
         {
             ignoreExpressions = true;
             // Only Sirius shows the lips and sets blend shape 3 to full weight.
-            if (characterType == CharacterType.Sirius)
+            if (characterType == CharacterType.Daddy)
             {
                 lips.gameObject.SetActive(true);
                 headMesh.SetBlendShapeWeight(3, 100);

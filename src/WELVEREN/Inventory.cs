@@ -177,7 +177,7 @@ namespace WELVEREN
                 }
                     
 
-                if (myCharacter.detection.GetDetectionState() == CharacterDetection.DetectionState.None)
+                if (myCharacter.detection.GetDetectionState() == Detection.DetectionState.Detecting)
                 {
                     // The D-pad maps to slots 0 to 3, so with one slot there is nothing to pick.
                     if (heldItems.Length > 1)

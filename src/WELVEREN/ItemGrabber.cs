@@ -145,7 +145,7 @@ namespace WELVEREN {
 
             // The old target is already released when this returns, so a busy item leaves the
             // grabber empty rather than still holding the previous one.
-            if (toControl != null && toControl.CurrentItemState != ItemState.Idle)
+            if (toControl != null && toControl.CurrentItemState != ItemState.Detectable)
                 return;
 
             if (toControl != null && !(toControl is Character)) {

@@ -62,7 +62,7 @@ namespace WELVEREN
 
                 // Index i is used both as the item spawn ID and as the button index, so both lists
                 // must share one order.
-                ItemManager.instance.ChangeItemSpawnState(i, options[i] ? ItemManager.ItemSpawnState.On : ItemManager.ItemSpawnState.Off);
+                ItemManager.instance.ChangeItemSpawnState(i, options[i] ? ItemManager.ItemSpawnState.ON : ItemManager.ItemSpawnState.OFF);
                 SetItemState(i, options[i]);
             }
 

@@ -88,7 +88,7 @@ namespace WELVEREN {
                 return -1;
             }
 
-            if (!DeveloperMode.IsOn && GameManager.instance && GameManager.instance.GetGameState() == GameState.SANDBOX)
+            if (!DeveloperMode.IsOn && GameManager.instance && GameManager.instance.GetGameState() == GameManager.GameState.InTutorial)
             {
                 Instantiate(Resources.Load<Item>(itemData.prefabPath), position, rotation);
 

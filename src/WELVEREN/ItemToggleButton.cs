@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
-using WELVEREN.Networking;
 using Rewired;
-using WELVEREN.PartySystem;
 
 namespace WELVEREN
 {

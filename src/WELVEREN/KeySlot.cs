@@ -64,7 +64,7 @@ namespace WELVEREN
 
 			SetDetectedControls(new GameControlSprite.Control[]
 				{
-					GameControlSprite.Control.E
+					GameControlSprite.Control.Interact
 				});
 		}
 
@@ -128,7 +128,7 @@ namespace WELVEREN
 					if (ch.inventory.curItem is Key)
 					{
 						//Extra points if killer is the first to put in key
-						if(ch.characterType == Character.CharacterType.Killer && !pointAwarded)
+						if(ch.characterType == CharacterType.Baby && !pointAwarded)
 						{
 							GameMode.ScorePointPartyPoints(Interacting, 250, pointMessage);
 							pointAwarded = true;

@@ -50,7 +50,7 @@ namespace WELVEREN
 			
 			SetDetectedControls(new GameControlSprite.Control[]
 				{
-					GameControlSprite.Control.E
+					GameControlSprite.Control.Interact
 				});
 
 			// The prompt offers the opposite of the starting state, and targetState is set to

@@ -86,7 +86,7 @@ namespace WELVEREN
                 var c = hit.collider.gameObject.GetComponent<CharacterCollider>();
 
                 //You'll have to hit something that you can use a skill on to execute it
-                if (c && c.GetCharacter() != GetCharacter() && c.colliderType == CharacterColliderType.generic)
+                if (c && c.GetCharacter() != GetCharacter() && c.colliderType == CharacterColliderType.Main)
                 {
                     // This runs every frame the beam rests on a target, so the buff is reapplied
                     // for the full duration each frame.

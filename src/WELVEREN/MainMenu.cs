@@ -4,8 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
-using static GameManager;
-using static PartyManager;
+using static WELVEREN.GameManager;
+using static WELVEREN.PartyManager;
 
 namespace WELVEREN
 {

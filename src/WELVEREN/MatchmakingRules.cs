@@ -1,6 +1,4 @@
 using UnityEngine;
-using PhotonVoiceWords.CommonStatic;
-using PhotonVoiceWords.MatchMaking;
 
 namespace WELVEREN
 {

@@ -481,7 +481,7 @@ namespace WELVEREN
             }
 
 
-            Room current = PhotonNetwork.CurrentRoom;
+            Photon.Realtime.Room current = PhotonNetwork.CurrentRoom;
             ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
             hash.Add(REAL_PLAYER_COUNT_sqlcolumn, playerCount);
 

@@ -2,7 +2,7 @@ using Photon.Pun;
 using Photon.Realtime;
 using System.Collections.Generic;
 using UnityEngine;
-using static WELVEREN.ProfileSave;
+using static ProfileSave;
 
 namespace WELVEREN
 {

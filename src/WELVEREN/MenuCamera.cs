@@ -47,7 +47,7 @@ namespace WELVEREN
             if ((GameManager.instance.State == GameManager.GameState.LoadingGame)
             || (GameManager.instance.State == GameManager.GameState.LoadingMenu)
             || (GameManager.instance.State == GameManager.GameState.GameOver)
-            || (GameMode.instance && GameMode.instance._State == GameMode.MatchState.GameplayOver)
+            || (GameMode.instance && GameMode.instance._State == GameMode.State.Gameover)
             || (GameManager.instance.State == GameManager.GameState.InGame && GameMode.instance == null))
             {
                 return true;

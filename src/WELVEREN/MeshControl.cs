@@ -173,7 +173,7 @@ namespace WELVEREN
             }
         }
 
-        public void SetOutlineRenderers(MeshRenderer[] newMeshes)
+        public void SetOutlineRenderers(params MeshRenderer[] newMeshes)
         {
             this.outlineMeshes = newMeshes;
             // Null entries leave a null filter at the same index; DrawOutline skips those indices.

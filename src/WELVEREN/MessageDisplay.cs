@@ -57,7 +57,7 @@ namespace WELVEREN
         {
             DisplayMessage(message.text, message.delayTime, message.displayTime, message.fadeMultiplier);
         }
-        public void DisplayMessage(string text, float delayTime, float displayTime, float fadeMultiplier = 1f)
+        public void DisplayMessage(string text, float delayTime = 0f, float displayTime = 3f, float fadeMultiplier = 1f)
         {
             // Any state other than None means a message is running, so the new one waits in the
             // queue.

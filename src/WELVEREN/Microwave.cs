@@ -2,7 +2,6 @@ using System.Runtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityStandardAssets.Characters.ThirdPerson;
 using Photon;
 using Photon.Pun;
 using ExitGames.Client.Photon;

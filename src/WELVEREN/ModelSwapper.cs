@@ -136,7 +136,7 @@ namespace WELVEREN
                 ChildMeToBodyPart[] children = GetComponentsInChildren<ChildMeToBodyPart>(true);
                 for(int i = 0; i < children.Length; i++)
                 {
-                    if (children[i].bodyPartTarget == ChildMeToBodyPart.BodyPart.Body)
+                    if (children[i].bodyPartTarget == ChildMeToBodyPart.BodyPartTarget.None)
                     {
                         children[i].Child(iKController, currentModel.anim);
                     }

@@ -248,7 +248,7 @@ namespace WELVEREN
                 }
                 else if(myCharacter.IsPaused())
                 {
-                    if (myCharacter.ragdoll.GetRagdollState () == Ragdoll.RagdollState.Animated)
+                    if (myCharacter.ragdoll.GetRagdollState () == Ragdoll.RagdollState.NONE)
                     {
                         wasPaused = true;
                     }
@@ -587,7 +587,7 @@ namespace WELVEREN
 
             // A kinematic or non-animated body moves to the bobbing centre points. Otherwise the
             // steadier no-bob points are used.
-            if (myCharacter.GetRigidbody().isKinematic || myCharacter.ragdoll.GetRagdollState() != Ragdoll.RagdollState.Animated)
+            if (myCharacter.GetRigidbody().isKinematic || myCharacter.ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE)
             {
                 posLerp = Mathf.Clamp(posLerp + Time.deltaTime * 4, 0, 1);
             }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using PuppetMasterSpace;
 using System;
 using Homebrew;
 using Photon.Pun;
@@ -602,7 +601,7 @@ namespace WELVEREN
             }
             else if (movementState != MovementState.Climbing)
             {
-                if (myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NotRagdolling)
+                if (myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE)
                 {
                     // Air control adds to velocity each step instead of replacing it, so it nudges
                     // a jump without cancelling its momentum.
@@ -935,7 +934,7 @@ namespace WELVEREN
             }
             else
             {
-                if (myCharacter.ragdoll.GetRagdollState() != Ragdoll.RagdollState.NotRagdolling)
+                if (myCharacter.ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE)
                 {
                     return;
                 }
@@ -980,7 +979,7 @@ namespace WELVEREN
                 airHeight = hit.distance;
             }
 
-            if (myCharacter.myVehicle == null && airHeight > ragdollHeight && myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NotRagdolling && myCharacter.GetRigidbody().velocity.y < -3)
+            if (myCharacter.myVehicle == null && airHeight > ragdollHeight && myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE && myCharacter.GetRigidbody().velocity.y < -3)
             {
                 if (myCharacter.characterType == CharacterType.Baby && GameMode.instance is DaddysNightmare)
                 {

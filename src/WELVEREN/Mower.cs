@@ -1,13 +1,10 @@
 using UnityEngine;
 using Photon.Pun;
 using UnityEngine.UI;
-using HutongGames.PlayMaker;
-using XboxCtrlrInput;
 using UnityEngine.SceneManagement;
 using Homebrew;
 using FIMSpace.Jiggling;
 
-using SWS;
 
 namespace WELVEREN
 {

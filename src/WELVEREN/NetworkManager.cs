@@ -154,7 +154,7 @@ namespace WELVEREN
                 return;
             }
 
-            Room room = PhotonNetwork.CurrentRoom;
+            Photon.Realtime.Room room = PhotonNetwork.CurrentRoom;
 
             ExitGames.Client.Photon.Hashtable roomprops = new ExitGames.Client.Photon.Hashtable();
             roomprops.Add(RoomProperties.GAMEMODE_NAME, gamemode);
@@ -298,7 +298,7 @@ namespace WELVEREN
             }
             if(PhotonNetwork.IsMasterClient == true)
             {
-                if(GameManager.instance.State == EGameState.None)
+                if(GameManager.instance.State == GameManager.GameState.Menus)
                 {
                     if(Matchmaking_Menu.MatchmakingState == Matchmaking_Menu.Matchmaking.Starting || Matchmaking_Menu.MatchmakingState == Matchmaking_Menu.Matchmaking.Complete)
                     {
@@ -306,10 +306,10 @@ namespace WELVEREN
                     }
                     else
                     {
-                        PhotonNetwork.CurrentRoom.IsOpen = realCount < PhotonNetwork.CurrentRoom.MaxPlayers && WELVEREN.WELVERENLobby.CountdownState == LobbyCountdown.CountdownState.None && !WELVEREN.WELVERENLobby.Locked;
+                        PhotonNetwork.CurrentRoom.IsOpen = realCount < PhotonNetwork.CurrentRoom.MaxPlayers && WELVEREN.WELVERENLobby.CountdownState == WELVEREN.WELVERENLobby.Countdown.None && !WELVEREN.WELVERENLobby.Locked;
                     }
                 }
-                else if(GameManager.instance.State != EGameState.None)
+                else if(GameManager.instance.State != GameManager.GameState.Menus)
                 {
                     if(PhotonNetwork.CurrentRoom.IsOpen == true)
                     {
@@ -922,7 +922,7 @@ namespace WELVEREN
             {
                 return;
             }
-            Room room = PhotonNetwork.CurrentRoom;
+            Photon.Realtime.Room room = PhotonNetwork.CurrentRoom;
 
             ExitGames.Client.Photon.Hashtable roomprops = new ExitGames.Client.Photon.Hashtable();
             roomprops.Add(prop, value);
@@ -1271,7 +1271,7 @@ namespace WELVEREN
             if(roomCodeIsActive == true)
             {
                 currentRoomCode = GetRandomRoomCode();
-                Room room = PhotonNetwork.CurrentRoom;
+                Photon.Realtime.Room room = PhotonNetwork.CurrentRoom;
 
                 ExitGames.Client.Photon.Hashtable roomprops = new ExitGames.Client.Photon.Hashtable();
                 roomprops.Add(RoomProperties.ROOMCODE, currentRoomCode);

@@ -125,7 +125,7 @@ namespace WELVEREN
         {
             myPool.AddToPool(this);
         }
-        public void SetTarget(WELVERENObject target, Character targetCharacter, string infoDisplay, string control)
+        public void SetTarget(WELVERENObject target, Character targetCharacter, string infoDisplay, string control = "")
         {
             targetObject = target;
             controlSprite.SetCharacter(targetCharacter);

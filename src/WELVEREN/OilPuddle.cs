@@ -1,6 +1,5 @@
 using UnityEngine;
 using Photon.Pun;
-using DG.Tweening;
 using Homebrew;
 
 namespace WELVEREN

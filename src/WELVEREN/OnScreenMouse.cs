@@ -30,7 +30,7 @@ namespace WELVEREN
             // component updates.
             var type = myCharacter.controls.GetControlType();
 
-            if(type == Controls.Type.MouseKeyboard || type == Controls.Type.Joystick)
+            if(type == Controls.Type.Keyboard || type == Controls.Type.Joystick)
             {
                 // Look input moves the cursor by 10 units per unit of input each frame, and the
                 // result is clamped so it stays within the screen bounds.

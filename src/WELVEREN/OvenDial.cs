@@ -91,7 +91,7 @@ namespace WELVEREN
 
             // Only players are blocked by the lock; other character types can still use a locked
             // oven.
-            if (myLock.ovenLocked && detector.characterType == Character.CharacterType.Player)
+            if (myLock.ovenLocked && detector.characterType == CharacterType.Baby)
             {
                 return false;
             }

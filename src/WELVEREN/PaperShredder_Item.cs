@@ -1,6 +1,5 @@
 using System;
 using FIMSpace.Jiggling;
-using FIMSpace.Jiggling_Base;
 using Homebrew;
 using Photon.Pun;
 using UnityEngine;

@@ -174,7 +174,7 @@ namespace WELVEREN
             {
                 // The cooldown restarts even when the holder's type is not rewarded.
                 if (characterToEffect == CharacterTypeOption.Both || 
-                    (characterToEffect == CharacterTypeOption.Player && myCharacter.characterType == CharacterType.Player) || 
+                    (characterToEffect == CharacterTypeOption.Baby && myCharacter.characterType == CharacterType.Baby) || 
                     characterToEffect == CharacterTypeOption.Daddy && myCharacter.characterType == CharacterType.Daddy)
                 {
                     GameMode.ScorePointPartyPoints(myCharacter, shootPoints, pointMessage);

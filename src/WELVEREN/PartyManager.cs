@@ -32,7 +32,7 @@ namespace WELVEREN
 
 				for (int i = 0; i < instance.PartyMembers.Count; i++)
 				{
-					if (instance.PartyMembers[i].MultiplayerPriviledge != PartyMember.Priviledges.allowed)
+					if (instance.PartyMembers[i].MultiplayerPriviledge != PartyMember.Priviledge.Allowed)
 					{
 						return false;
 					}
@@ -87,7 +87,7 @@ namespace WELVEREN
 				for (int i = 0; i < instance.PartyMembers.Count; i++)
 				{
 					// If a single member has been restricted, we disable the feature for the entire party
-					if (instance.PartyMembers[i].CommuncateWithOthersPriviledge != PartyMember.Priviledges.allowed)
+					if (instance.PartyMembers[i].CommuncateWithOthersPriviledge != PartyMember.Priviledge.Allowed)
 					{
 						return false;
 					}
@@ -105,7 +105,7 @@ namespace WELVEREN
 				for (int i = 0; i < instance.PartyMembers.Count; i++)
 				{
 					// If a single member has been restricted, we disable the feature for the entire party
-					if (instance.PartyMembers[i].CommunicateCrossPlatformPriviledge != PartyMember.Priviledges.allowed)
+					if (instance.PartyMembers[i].CommunicateCrossPlatformPriviledge != PartyMember.Priviledge.Allowed)
 					{
 						return false;
 					}
@@ -123,7 +123,7 @@ namespace WELVEREN
 				for (int i = 0; i < instance.PartyMembers.Count; i++)
 				{
 					// If a single member has been restricted, we disable the feature for the entire party
-					if (instance.PartyMembers[i].CrossPlatformPriviledge != PartyMember.Priviledges.allowed)
+					if (instance.PartyMembers[i].CrossPlatformPriviledge != PartyMember.Priviledge.Allowed)
 					{
 						return false;
 					}
@@ -141,7 +141,7 @@ namespace WELVEREN
 				for (int i = 0; i < instance.PartyMembers.Count; i++)
 				{
 					// If a single member has been restricted, we disable the feature for the entire party
-					if (instance.PartyMembers[i].SocialNetworkSharing != PartyMember.Priviledges.allowed)
+					if (instance.PartyMembers[i].SocialNetworkSharing != PartyMember.Priviledge.Allowed)
 					{
 						return false;
 					}
@@ -191,7 +191,7 @@ namespace WELVEREN
 				for (int i = 0; i < instance.PartyMembers.Count; i++)
 				{
 					// If a single member has been restricted, we disable the feature for the entire party
-					if (instance.PartyMembers[i].ViewUGCPriviledge != PartyMember.Priviledges.allowed)
+					if (instance.PartyMembers[i].ViewUGCPriviledge != PartyMember.Priviledge.Allowed)
 					{
 						return false;
 					}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Rewired;
 using Photon.Pun;
-using ExitGames.Client.Photon.StructWrapping;
 using System.IO;
 using System;
 using Homebrew;

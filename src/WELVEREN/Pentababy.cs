@@ -2,7 +2,7 @@ using Photon.Pun;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UIElements;
+using Homebrew;
 using WELVEREN;
 using FIMSpace.Jiggling;
 

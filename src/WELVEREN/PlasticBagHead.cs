@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Homebrew;
-using ExtEvents;
 
 namespace WELVEREN
 {

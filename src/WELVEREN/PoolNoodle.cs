@@ -1,4 +1,5 @@
 using UnityEngine;
+using Photon.Pun;
 
 namespace WELVEREN
 {
@@ -113,7 +114,7 @@ namespace WELVEREN
                         return;
                     }
 
-                    if (characterCollider.GetCharacter().characterType == Character.CharacterType.Dad)
+                    if (characterCollider.GetCharacter().characterType == CharacterType.Daddy)
                     {
                         return;
                     }

@@ -462,7 +462,7 @@ namespace WELVEREN
 
                 // -101 health with a shock death type; beyond 100 so the hit is lethal from full
                 // health.
-                GetCharacter().ChangeHealth(-101f, Link.DeathType.Shocked);
+                GetCharacter().ChangeHealth(-101f, -1);
 
                 Debug.LogError("ZAPPING ");
                 ExitVehicle();

@@ -452,7 +452,7 @@ namespace WELVEREN
             c.ChangeHealth(-101);
             // A baby scores the fork-in-outlet points named after the item. Any other character
             // type scores the smaller broke-outlet award.
-            if(c.characterType == Character.CharacterType.Baby)
+            if(c.characterType == CharacterType.Baby)
                 GameMode.ScorePointPartyPoints(c, electrocutePoints, toLock.GetWELVERENName() + message);
             else GameMode.ScorePointPartyPoints(c, brokeOutletPoints, brokeMessage);
 

@@ -40,7 +40,7 @@ namespace WELVEREN
         /// Logs and does nothing when no Prompt exists in the scene; the other static entry points
         /// assume an instance.
         /// </summary>
-        public static void DisplayPrompt(string title, string message, string accept_message, string decline_message, UnityAction acceptEvent = null, UnityAction declineEvent = null)
+        public static void DisplayPrompt(string title, string message, string accept_message, string decline_message = "", UnityAction acceptEvent = null, UnityAction declineEvent = null)
         {
             if (instance == null)
             {

@@ -1,4 +1,5 @@
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 /// <summary>
 /// Behaves as Valve; the override only forwards to the base.
@@ -11,4 +12,5 @@ public class PropaneValve : Valve
 	{
 		base.SetOff();
 	}
+}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Homebrew;
-using ExtEvents;
 using Photon.Pun;
 
 namespace WELVEREN
@@ -231,7 +230,7 @@ namespace WELVEREN
                     // ragdolled, target, so it goes out once per client.
                     if(toBuff.phoView.IsMine)
                     {
-                        if(characterCol.GetCharacter().ragdoll.GetRagdollState() == DollState.Animated)
+                        if(characterCol.GetCharacter().ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE)
                         characterCol.GetCharacter().phoView.RPC("RagdollForced", RpcTarget.All, 3f, sprayForce * ((col.bounds.center - GetRaycastHitPos()).normalized) * 2.0f);
                     }
 

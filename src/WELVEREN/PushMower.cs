@@ -1,13 +1,10 @@
 using UnityEngine;
 using Photon.Pun;
 using UnityEngine.UI;
-using HutongGames.PlayMaker;
-using XboxCtrlrInput;
 using UnityEngine.SceneManagement;
 using Homebrew;
 using FIMSpace.Jiggling;
 
-using SWS;
 
 namespace WELVEREN
 {
@@ -80,7 +77,7 @@ namespace WELVEREN
 
                     // Only the driver's own client sends the knockdown, and only for a Daddy who
                     // is still animated, so one hit ragdolls once.
-                    if (myCharacter.phoView.IsMine && character.characterType == CharacterType.Daddy && character.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Animated)
+                    if (myCharacter.phoView.IsMine && character.characterType == CharacterType.Daddy && character.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE)
                     {
                         character.SendRagdollForced(myCharacter.phoView.Owner, 3f, this.transform.forward * 7.5f);
                     }

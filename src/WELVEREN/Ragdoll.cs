@@ -628,7 +628,7 @@ public class Ragdoll
 		}
 	}
 
-	public void FixArm(bool fix)
+	public void FixArm(bool fix = true)
 	{
 		if (fix)
 		{

@@ -52,7 +52,7 @@ namespace WELVEREN {
             if (exploded) return;
             // myCharacter is used with no null check, so this assumes a driver is still in the car
             // when it explodes.
-            GameMode.ScorePointPartyPoints(myCharacter, explosionPoints, myCharacter.characterType == Character.CharacterType.Baby ? explosionPointsMessage : explosionPointsMessage_daddy);
+            GameMode.ScorePointPartyPoints(myCharacter, explosionPoints, myCharacter.characterType == CharacterType.Baby ? explosionPointsMessage : explosionPointsMessage_daddy);
 
             Debug.Log("Ayyy");
 
@@ -113,7 +113,7 @@ namespace WELVEREN {
             {
                 PlaySound(startSound);
                 runningSound = true;
-                if (myCharacter.characterType == Character.CharacterType.Baby)
+                if (myCharacter.characterType == CharacterType.Baby)
                 {
                     GameMode.ScorePointPartyPoints(myCharacter, 100, babyDrivingMessage);
                 }

@@ -61,7 +61,7 @@ public abstract class RichPresence : MonoBehaviourPunCallbacks
         time_since_update = Time.time;
         string mode = GamemodeSettings.instance.ActiveSettings.GamemodeName;
 
-        if (state == GameManager.GameState.Lobby && PhotonNetwork.InRoom)
+        if (state == GameManager.GameState.Menus && PhotonNetwork.InRoom)
         {
             if (PhotonNetwork.OfflineMode)
             {
@@ -75,7 +75,7 @@ public abstract class RichPresence : MonoBehaviourPunCallbacks
                 UpdateRichPresence(mode, In_an_online_lobby + count);
             }
         }
-        else if (state == GameManager.GameState.Lobby && !PhotonNetwork.InRoom)
+        else if (state == GameManager.GameState.Menus && !PhotonNetwork.InRoom)
         {
             UpdateRichPresence(mode, In_the_menus);
         }

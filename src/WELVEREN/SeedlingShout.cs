@@ -1,4 +1,3 @@
-using Ex;
 using Photon.Pun;
 using UnityEngine;
 
@@ -45,7 +44,7 @@ namespace WELVEREN
             
             // Blasts everything within radius from the mouth, passing this character in, then
             // costs energy and plays the effect.
-            toBuff.bodyParts.mouthPos.position.ExplosionForce(radius, power, layersToEffect, true, character : toBuff);
+            toBuff.bodyParts.mouthPos.position.ExplosionForce(radius, power, layersToEffect, true, characterResponisble : toBuff);
             toBuff.ChangeEnergy(-energyCost);
 
             toBuff.animController.SetTrigger(seedlingShout);

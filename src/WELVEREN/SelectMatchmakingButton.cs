@@ -1,5 +1,4 @@
 using UnityEngine;
-using WELVEREN.Networking;
 namespace WELVEREN
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PhotonVoiceWords.CommonStatic;
 
 namespace WELVEREN
 {

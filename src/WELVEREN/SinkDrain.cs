@@ -2,7 +2,8 @@ using Homebrew;
 using Photon.Pun;
 using UnityEngine;
 
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 /// <summary>
 /// Draws a sink's water line from whichever source is wired in: a faucet, an overflowable or a
@@ -211,4 +212,5 @@ public class SinkDrain : WELVERENObject
 			sinkPipe.DestroyJoint();
 		}
 	}
+}
 }

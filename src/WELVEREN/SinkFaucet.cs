@@ -2,7 +2,8 @@ using Homebrew;
 using Photon.Pun;
 using UnityEngine;
 
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 /// <summary>
 /// Faucet handle toggled by a character; water runs only while both the faucet and its SinkValve
@@ -296,9 +297,10 @@ public class SinkFaucet : Interactable
 		base.UpdateNonOwner();
 		// Remote state is applied only while nobody is interacting locally, so the handle lerp is
 		// not cut short.
-		if (networkState != faucetState && state == InteractState.Ready)
+		if (networkState != faucetState && state == InteractState.None)
 		{
 			SetFaucetState(networkState);
 		}
 	}
+}
 }

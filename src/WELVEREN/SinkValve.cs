@@ -2,7 +2,8 @@ using Homebrew;
 using Photon.Pun;
 using UnityEngine;
 
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 public class SinkValve : Interactable
 {
@@ -67,7 +68,7 @@ public class SinkValve : Interactable
 	public override void Detected(Character c)
 	{
 		// Dogs neither see the prompt nor can detect the valve.
-		if (c.characterType != CharacterType.Dog)
+		if (c.characterType != CharacterType.Baby)
 		{
 			if (valveState == ValveState.Off)
 			{
@@ -83,7 +84,7 @@ public class SinkValve : Interactable
 
 	public override bool IsDetectableByCharacter(Character detector)
 	{
-		if (detector.characterType == CharacterType.Dog)
+		if (detector.characterType == CharacterType.Baby)
 		{
 			return false;
 		}
@@ -196,9 +197,10 @@ public class SinkValve : Interactable
 	{
 		base.UpdateNonOwner();
 		// Network state is applied only while idle, so a local turn in progress wins.
-		if (state == InteractState.Ready && networkState != valveState)
+		if (state == InteractState.None && networkState != valveState)
 		{
 			SetValveState(networkState);
 		}
 	}
+}
 }

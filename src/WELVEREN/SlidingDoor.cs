@@ -173,7 +173,7 @@ namespace WELVEREN
             {
                 // Only players are stopped by the lock; other character types still open locked
                 // doors.
-                if(locked == true && Interacting.characterType == Character.CharacterType.Player)
+                if(locked == true && Interacting.characterType == CharacterType.Baby)
                 {
                     CompleteInteraction();
                     return;

@@ -61,7 +61,7 @@ namespace WELVEREN
         {
             // Players see no prompt while the door is locked, so only other character types can
             // unlock it.
-            if(slidingDoor.locked == true && c.characterType == Character.CharacterType.Player)
+            if(slidingDoor.locked == true && c.characterType == CharacterType.Baby)
             {
                 return;
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Homebrew;
-using ExtEvents;
 
 namespace WELVEREN
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WELVEREN;
 using Photon.Pun;
-using Photon.Pun.UtilityScripts;
 
 namespace WELVEREN
 {
@@ -58,7 +57,7 @@ namespace WELVEREN
         {
             int smokeIndex = Random.Range(0, smokeDetectors.Length);
             // Picks one detector; if it is not active the whole roll is spent without a beep.
-            if(smokeDetectors[smokeIndex].GetSmokeDetectorState() == SmokeDetector.SmokeDetectorState.Active)
+            if(smokeDetectors[smokeIndex].GetSmokeDetectorState() == SmokeDetector.SmokeDetectorState.Complete)
             {
                 beepingDetectors++;
                 BeepABoi(smokeIndex);

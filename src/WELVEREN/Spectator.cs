@@ -212,7 +212,7 @@ namespace WELVEREN
 				Rect rect = default(Rect);
 				if (num == 2)
 				{
-					if (save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.HorizontalStretch)
+					if (save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.Horizontal)
 					{
 						// Two players stacked top and bottom: slot 0 takes the upper half.
 						rect.width = 1f - num2;
@@ -230,7 +230,7 @@ namespace WELVEREN
 				}
 				else if (num == 3)
 				{
-					if (save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.HorizontalStretch)
+					if (save.GraphicsSave.splitscreenMode == GraphicsSave.SplitscreenMode.Horizontal)
 					{
 						// Three players: slot 0 takes the top strip, slots 1 and 2 share the
 						// bottom half left and right.

@@ -394,7 +394,7 @@ namespace WELVEREN
             // Once full size is reached, a sitting ragdoll's colliders become triggers.
             if (ragdollScaleTime >= 1)
             {
-                if (myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Sitting)
+                if (myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE)
                 {
                     myCharacter.ragdoll.SetRagdollCollidersAsTrigger(true);
                 }

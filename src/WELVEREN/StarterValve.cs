@@ -1,6 +1,7 @@
 using UnityEngine;
 
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 public class StarterValve : Interactable
 {
@@ -59,4 +60,5 @@ public class StarterValve : Interactable
 			PlaySound(grillStart);
 		}
 	}
+}
 }

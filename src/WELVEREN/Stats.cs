@@ -52,7 +52,7 @@ namespace WELVEREN
         int lastTickTime, lastSickTick;
         bool isDrowning, isSuffocating, isPooping;
         [SerializeField, Homebrew.Foldout("Debug", false)]
-        bool isBurning;
+        bool isBurning, isFreezing;
         [SerializeField]
         bool onFire;
         float  playBubblesEveryXSeconds = 5;

@@ -27,7 +27,7 @@ namespace WELVEREN
             // as PlatformHandler.instance.
             steamInstance = (SteamHandler)PlatformHandler.instance;
             StartCoroutine(InitializeCallbacks());
-            PlatformHandler.instance.SetAuthenticated(SteamManager.Initialized ? AuthenticationStatus.Authenticated : AuthenticationStatus.Failed);
+            PlatformHandler.instance.SetAuthenticated(SteamManager.Initialized ? AuthenticationStatus.Authenticated : AuthenticationStatus.FailedAuthentication);
         }
 
         private void Awake()

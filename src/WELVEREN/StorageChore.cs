@@ -1,8 +1,7 @@
 using Photon.Pun;
-using Photon.Pun.UtilityScripts;
 using System.Collections.Generic;
 using UnityEngine;
-using static global::Character;
+using static WELVEREN.Character;
 
 namespace WELVEREN
 {

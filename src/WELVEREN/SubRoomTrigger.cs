@@ -1,10 +1,12 @@
 using UnityEngine;
 
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 /// <summary>
 /// Carries no logic of its own.
 /// </summary>
 public class SubRoomTrigger : MonoBehaviour
 {
+}
 }

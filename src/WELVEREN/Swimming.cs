@@ -223,7 +223,7 @@ namespace WELVEREN
         
             // While animated, the character stays glued to the vehicle's origin so the vehicle
             // transform alone moves it.
-            if (myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Animated)
+            if (myCharacter.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE)
             {
                 myCharacter.transform.localPosition = Vector3.zero;
                 myCharacter.transform.localRotation = Quaternion.identity;

@@ -103,7 +103,7 @@ namespace WELVEREN
                 return;
             }
             // Play time hides the point headers. Nothing here turns them back on.
-            if (statToSortBy == ProfileSave.StatId.PlayTime)
+            if (statToSortBy == ProfileSave.StatId.NONE)
             {
                 for (int i = 0; i < pointHeaders.Length; i++)
                 {

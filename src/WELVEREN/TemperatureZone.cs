@@ -42,7 +42,7 @@ namespace WELVEREN
             {
                 character.stats.SetBurning(false);
             }
-            foreach (VehicleM vehicle in vehiclesInTheZone)
+            foreach (Vehicle vehicle in vehiclesInTheZone)
             {
                 if (vehicle.GetCharacter())
                 {
@@ -68,7 +68,7 @@ namespace WELVEREN
             {
                 character.stats.SetFreezing(false);
             }
-            foreach (VehicleM vehicle in vehiclesInTheZone)
+            foreach (Vehicle vehicle in vehiclesInTheZone)
             {
                 if (vehicle.GetCharacter())
                 {
@@ -100,7 +100,7 @@ namespace WELVEREN
                 }
             }
 
-            foreach (VehicleM vehicle in vehiclesInTheZone)
+            foreach (Vehicle vehicle in vehiclesInTheZone)
             {
                 if (vehicle.GetCharacter() != null)
                 {
@@ -139,7 +139,7 @@ namespace WELVEREN
             base.OnCharacterEntered(entered);
 
             // Plays the cold baby sound on about 30% of cold entries (Random.value <= 0.3).
-            if (entered.characterType == Character.CharacterType.Baby && type == Type.Cold && UnityEngine.Random.value <= 0.3)
+            if (entered.characterType == CharacterType.Baby && type == Type.Cold && UnityEngine.Random.value <= 0.3)
             {
                 SoundManager.PlaySound(coldBaby, entered.gameObject);
             }

@@ -1,8 +1,10 @@
-namespace WELVEREN;
+namespace WELVEREN
+{
 
 /// <summary>
 /// Adds nothing over Interactable.
 /// </summary>
 public class ToasterOven : Interactable
 {
+}
 }

@@ -1,4 +1,3 @@
-using FIMSpace.FProceduralAnimation;
 using Rewired;
 using UnityEngine;
 

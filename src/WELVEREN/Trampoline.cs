@@ -51,7 +51,7 @@ namespace WELVEREN
             {
                 // A ragdolled body is bounced once, by its pelvis; ragdollBounce resets on the
                 // next entry.
-                if (ragdollBounce && c.ragdoll.GetRagdollState() != Ragdoll.RagdollState.Animated && otherC.colliderSubType == CharacterColliderSubType.Pelvis)
+                if (ragdollBounce && c.ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE && otherC.colliderSubType == CharacterColliderSubType.Pelvis)
                     phoView.RPC("BounceRoot", RpcTarget.All, c.phoView.ViewID);
                 return;
             }

@@ -148,7 +148,7 @@ namespace WELVEREN
 
         protected override bool ExitBeingUsedStateCondition()
         {
-            if(myCharacter.ragdoll.GetRagdollState() != RagdollState.Detached)
+            if(myCharacter.ragdoll.GetRagdollState() != Ragdoll.RagdollState.NONE)
             {
                 return true;
             }

@@ -1,8 +1,6 @@
 using Homebrew;
 using Photon.Pun;
 using UnityEngine;
-using VectorExtenstionMethods;
-using WELVEREN.Network;
 
 namespace WELVEREN {
     /// <summary>
@@ -237,7 +235,7 @@ namespace WELVEREN {
         }
 
         protected override void UpdateRigidbody() {
-            if (rbControl == RigidbodyControl.OwnerControl) {
+            if (rbControl == RigidbodyControl.Owner) {
                 // Under owner control, only non-owners see a Detectable can as kinematic. The
                 // owner and other item states stay dynamic.
                 SetKinematic(phoView.IsMine == false && myItem.GetItemState() == Item.ItemState.Detectable);
@@ -288,7 +286,7 @@ namespace WELVEREN {
         public virtual void CollisionAction(Collision col) {
             CharacterCollider cc = col.collider.gameObject.GetComponent<CharacterCollider>();
             if (cc) {
-                if (cc.GetCharacter().characterType == Character.CharacterType.DWARF) {
+                if (cc.GetCharacter().characterType == CharacterType.Baby) {
                     return;
                 }
 
@@ -305,7 +303,7 @@ namespace WELVEREN {
                 }
 
                 if (cc.colliderType == CharacterColliderType.Main && cc.GetCharacter().stance.GetCurrentStance() ==
-                    Stance.StanceType.Standing) {
+                    Stance.StanceState.Standing) {
                     if (cc.GetCharacter().buffManager.ContainsBuff(typeof(SugarBuff))) {
                         return;
                     }

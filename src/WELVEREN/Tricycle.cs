@@ -120,7 +120,7 @@ namespace WELVEREN
 
             if (chr)
             {
-				if (chr.GetCharacter().characterType == CharacterType.FB)
+				if (chr.GetCharacter().characterType == CharacterType.Baby)
 				{
 					return;
 				}
@@ -141,7 +141,7 @@ namespace WELVEREN
                 }
                 // A standing character struck on its main collider takes carDamage and is tripped;
                 // any other stance or collider part takes a flat 100 damage instead.
-                if (chr.colliderType == CharacterColliderType.Main && chr.GetCharacter().stance.GetCurrentStance() == Stance.Standing)
+                if (chr.colliderType == CharacterColliderType.Main && chr.GetCharacter().stance.GetCurrentStance() == Stance.StanceState.Standing)
                 {
 					// Damage is limited to once per impactDamageCooldown (0.1 s), but the trip RPC
 					// below is sent on every qualifying contact.
@@ -505,7 +505,7 @@ namespace WELVEREN
 			// detects the driver.
 			if (GetCharacter()) //if we have a character
 			{
-				if(detector.characterType == CharacterType.FB)
+				if(detector.characterType == CharacterType.Baby)
 				{
 					return passengerSeat;
 				}
@@ -557,7 +557,7 @@ namespace WELVEREN
 		protected override void InitializeDetectedMessages()
 		{
 			SetDetectedMessages(new string[1] { "Enter" });
-			SetDetectedControls(new GameControlSprite.Control[1] { GameControlSprite.Control.Action });
+			SetDetectedControls(new GameControlSprite.Control[1] { GameControlSprite.Control.Interact });
 		}
 
 		protected override void EnterEnteringState()

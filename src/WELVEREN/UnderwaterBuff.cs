@@ -35,7 +35,7 @@ namespace WELVEREN
 				{
 					// Enters swimming only when the player is free: not riding, not dead, not
 					// climbing and holding no item.
-					if (this.toBuff.myCharacter == null && this.toBuff.myVehicle == null && !this.toBuff.dead && this.toBuff.movement.CurrentMovementState != Movement.MovementState.Climbing && this.toBuff.GetItemState() == Character.ItemState.None)
+					if (this.toBuff.myCharacter == null && this.toBuff.myVehicle == null && !this.toBuff.dead && this.toBuff.movement.CurrentMovementState != Movement.MovementState.Climbing && this.toBuff.GetItemState() == Character.ItemState.Detectable)
 					{
 						// Reuses this player's existing swimming object before spawning a new
 						// networked one.

@@ -269,7 +269,7 @@ namespace WELVEREN
         {
             if (vehicleState != VehicleState.None)
                 return;
-            if (character.GetItemState() != Item.ItemState.None)
+            if (character.GetItemState() != Item.ItemState.Detectable)
                 return;
 
             myCharacter = character;

@@ -104,7 +104,7 @@ namespace WELVEREN
             return null;
         }
 
-        public static void IncrementStatForAchievement(PartyMember partyMember, string WELVERENIdentifier, ProfileSave.AchievementStatId statId, int increment)
+        public static void IncrementStatForAchievement(PartyMember partyMember, string WELVERENIdentifier, ProfileSave.AchievementStatId statId, int increment = 1)
         {
             Debug.Log("Incrementing stat: " + statId.ToString() + " by " + increment.ToString());
             if(partyMember == null)

@@ -136,7 +136,7 @@ namespace WELVEREN
         /// Skipped when a keyboard player presses while an input field is selected, so typing keys
         /// do not trigger the button.
         /// </summary>
-        public virtual void Pressed(PartyMember presser)
+        public virtual void Pressed(PartyMember presser = null)
         {
             if (presser && presser.RewiredPlayer.controllers.GetLastActiveController().type == ControllerType.Keyboard && EventSystem.current.currentSelectedGameObject && EventSystem.current.currentSelectedGameObject.GetComponent<TMP_InputField>())
             {

@@ -277,7 +277,7 @@ namespace WELVEREN
         /// are able to close.
         /// </summary>
         /// <returns></returns>
-        public virtual bool CanClose(ExpectedCloseFunction callOnClose)
+        public virtual bool CanClose(ExpectedCloseFunction callOnClose = null)
         {
             // Open sub menus are asked one by one; one refusal stops the close, and closed or null
             // entries never block it.

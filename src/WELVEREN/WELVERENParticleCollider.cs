@@ -80,7 +80,7 @@ namespace WELVEREN
             {
                 // Slide points go only to a holder of type Player, and with no holder set none are
                 // given.
-                if (myCharacter && myCharacter.characterType == CharacterType.Player)
+                if (myCharacter && myCharacter.characterType == CharacterType.Baby)
                 {
                     GameMode.ScorePointPartyPoints(myCharacter, slidePoints, partyMessage);
                 }

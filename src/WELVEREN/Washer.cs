@@ -98,13 +98,13 @@ namespace WELVEREN {
             }
 
             // Order matters: a closed door starts the countdown before any open-door checks run.
-            if((state == WasherState.On || state == WasherState.Door) && door.GetDoorState() == DoorState.Closed) {
+            if((state == WasherState.On || state == WasherState.Door) && door.GetDoorState() == Door.DoorState.Closed) {
                 SetState(WasherState.CountingDown);
             } else if(state == WasherState.Running && DeadInside()) {
                 SetState(WasherState.Ejecting);
-            } else if(state == WasherState.Running && door.GetDoorState() != DoorState.Closed) {
+            } else if(state == WasherState.Running && door.GetDoorState() != Door.DoorState.Closed) {
                 SetState(WasherState.Ejecting);
-            } else if((state == WasherState.On || state == WasherState.CountingDown) && door.GetDoorState() != DoorState.Closed) {
+            } else if((state == WasherState.On || state == WasherState.CountingDown) && door.GetDoorState() != Door.DoorState.Closed) {
                 SetState(WasherState.Door);
             } else if(state == WasherState.CountingDown) {
                 countDown -= Time.deltaTime;
@@ -276,7 +276,7 @@ namespace WELVEREN {
 
             // Points are given only for starting from Off with the door closed, so pressing On
             // repeatedly scores nothing extra.
-            if(state == WasherState.Off && door.GetDoorState() == DoorState.Closed) {
+            if(state == WasherState.Off && door.GetDoorState() == Door.DoorState.Closed) {
                 GameMode.ScorePointPartyPoints(powerer, power_on_points, power_on_message);
             }
             SetState(WasherState.On);
@@ -288,7 +288,7 @@ namespace WELVEREN {
 
             // Points are given only for interrupting an active cycle with the door closed.
             if(state == WasherState.Running || state == WasherState.CountingDown) {
-                if(door.GetDoorState() == DoorState.Closed) {
+                if(door.GetDoorState() == Door.DoorState.Closed) {
                     GameMode.ScorePointPartyPoints(powerOffer, power_off_points, power_off_message);
                 }
             }

@@ -244,7 +244,7 @@ namespace WELVEREN
         protected override void OnCharacterExited(Character exited)
         {
             base.OnCharacterExited(exited);
-            if (exited.characterType == Character.CharacterType.Baby)
+            if (exited.characterType == CharacterType.Baby)
             {
                 baby = exited.GetComponent<Baby>();
             }

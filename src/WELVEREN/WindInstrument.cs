@@ -183,7 +183,7 @@ namespace WELVEREN
 
             // Reapplied every frame so the cursor stays unlocked and visible for the note UI on
             // keyboard and mouse.
-            if (myCharacter.controls.GetControlType() == GameControls.ControlType.KeyboardMouse)
+            if (myCharacter.controls.GetControlType() == Controls.Type.Keyboard)
             {
                 Cursor.lockState = CursorLockMode.None;
                 Cursor.visible = true;

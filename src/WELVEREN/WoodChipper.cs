@@ -1,5 +1,4 @@
 using FIMSpace.Jiggling;
-using FIMSpace.Jiggling_Base;
 using Homebrew;
 using Photon.Pun;
 using UnityEngine;

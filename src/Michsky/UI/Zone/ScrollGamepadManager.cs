@@ -18,7 +18,7 @@ namespace Michsky.UI.Zone
 
         void Update()
         {
-            GameInput input;
+            PartyMember input;
             float scrollInput = 0f;
 
             // The first party member with a nonzero scroll wins; the rest are ignored that frame.
