@@ -317,7 +317,7 @@ namespace WELVEREN
             stuckInOutlet = true;
         }
 
-        protected override void SplatCharacter(CharacterCollider ccHit, bool RPCOthers, Vector3 localPosition, Quaternion localRotation, bool usePositions)
+        protected override void SplatCharacter(CharacterCollider ccHit, bool RPCOthers, Vector3 localPosition, Quaternion localRotation, bool usePositions = false)
         {
             // Only the Daddy's owning client counts the achievement stat, so each stab is counted
             // once.
@@ -345,7 +345,7 @@ namespace WELVEREN
                 ccHit.GetCharacter().buffManager.Buff(stabBuff, stabTime);
         }
 
-        protected override void SplatPhotonObject(PhotonView photonObjectHit, bool RPCOthers, Vector3 localPosition, Quaternion localRotation, bool usePositions)
+        protected override void SplatPhotonObject(PhotonView photonObjectHit, bool RPCOthers, Vector3 localPosition, Quaternion localRotation, bool usePositions = false)
         {
             if (myCharacter)
                 Drop();

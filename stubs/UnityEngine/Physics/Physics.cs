@@ -12,8 +12,8 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
