@@ -7,11 +7,14 @@ namespace Host
 {
     public static class Scenes
     {
-        public const string First = "MainUI";
+        public const string First = "Logo";
 
         public static void Register()
         {
+            Boot.Forget();
+            SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", MainUI);
+            SceneManager.RegisterScene("TheHouse_Scene", House);
         }
 
         /// <summary>The menus: patch notes and the news panel, the word filter.</summary>
@@ -31,6 +34,13 @@ namespace Host
             words.CreationString = Data.BannedWords;
             words.Initialize();
             new GameObject("ForbiddenTermsChecker").AddComponent<ForbiddenTermsChecker>().bannedWords = words;
+        }
+
+        /// <summary>The house: in the menus its camera is the menu camera.</summary>
+        public static void House()
+        {
+            var cam = new GameObject("MenuCamera");
+            Set(cam.AddComponent<WELVEREN.MenuCamera>(), "cam", cam.AddComponent<Camera>());
         }
 
         /// <summary>A child object holding one component, as a scene would nest it.</summary>

@@ -1,0 +1,54 @@
+// The logo scene and the managers prefab that its ManagersSpawner spawns.
+using UnityEngine;
+using UnityEngine.UI;
+using Photon.Pun;
+using WELVEREN;
+
+namespace Host
+{
+    public static class Boot
+    {
+        /// <summary>The first scene: the logo fader that loads the menus and the house, and the managers.</summary>
+        public static void Logo()
+        {
+            var canvas = new GameObject("Logo_Canvas");
+            canvas.AddComponent<Canvas>();
+            var fade = new GameObject("Fader");
+            fade.transform.SetParent(canvas.transform, false);
+            fade.AddComponent<Image>();
+            var fader = fade.AddComponent<Fader>();
+            fader.onStartCall = Fader.OnStartCall.FadeLogoInAndOut;
+            fader.displayTime = 1;
+            fader.eyes = Scenes.Child<Image>(canvas, "Eyes");
+            new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Managers;
+        }
+
+        static GameObject managers;
+
+        /// <summary>The DontDestroyOnLoad managers, one prefab as the spawners hand it on.</summary>
+        public static GameObject Managers => managers ??= EngineLoop.Asset(() =>
+        {
+            var go = new GameObject("Managers");
+            go.AddComponent<PhotonView>();
+            go.AddComponent<GameManager>();
+            go.AddComponent<NetworkManager>();
+            go.AddComponent<GameSaver>();
+            go.AddComponent<SoundManager>();
+            go.AddComponent<Globals>();
+            var factory = go.AddComponent<PartyManagerFactory>();
+            factory.partyManager_no_platform = PartyManager<PartyManager, PartyMember>("PartyManager");
+            factory.steamManager = PartyManager<SteamPartyManager, SteamPartyMember>("SteamPartyManager");
+            return go;
+        });
+
+        static T PartyManager<T, M>(string name) where T : PartyManager where M : PartyMember
+        {
+            var manager = new GameObject(name).AddComponent<T>();
+            Scenes.Set(manager, "partyMemberPrefab", new GameObject(typeof(M).Name).AddComponent<M>());
+            return manager;
+        }
+
+        /// <summary>Forgets the prefabs, for a test's fresh engine.</summary>
+        public static void Forget() => managers = null;
+    }
+}
