@@ -23,6 +23,12 @@ namespace Host
             new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Managers;
         }
 
+        /// <summary>The assets the boot loads from Resources.</summary>
+        public static void RegisterAssets()
+        {
+            Resources.Register("DISCORD", EngineLoop.Asset(() => new GameObject("DISCORD").AddComponent<DiscordRichPresence>().gameObject));
+        }
+
         static GameObject managers;
 
         /// <summary>The DontDestroyOnLoad managers, one prefab as the spawners hand it on.</summary>
@@ -35,6 +41,8 @@ namespace Host
             go.AddComponent<GameSaver>();
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
+            go.AddComponent<WELVERENGraphics>();
+            Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
             var factory = go.AddComponent<PartyManagerFactory>();
             factory.partyManager_no_platform = PartyManager<PartyManager, PartyMember>("PartyManager");
             factory.steamManager = PartyManager<SteamPartyManager, SteamPartyMember>("SteamPartyManager");
@@ -44,9 +52,15 @@ namespace Host
         static T PartyManager<T, M>(string name) where T : PartyManager where M : PartyMember
         {
             var manager = new GameObject(name).AddComponent<T>();
-            Scenes.Set(manager, "partyMemberPrefab", new GameObject(typeof(M).Name).AddComponent<M>());
+            var member = new GameObject(typeof(M).Name).AddComponent<M>();
+            member.MenuControls = member.gameObject.AddComponent<PartyMemberMenuControls>();
+            Scenes.Set(member.MenuControls, "partyMember", member);
+            Scenes.Set(manager, "partyMemberPrefab", member);
             return manager;
         }
+
+        /// <summary>A post-processing profile per local player.</summary>
+        static UnityEngine.PostProcessing.PostProcessingProfile Profile() => ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();
 
         /// <summary>Forgets the prefabs, for a test's fresh engine.</summary>
         public static void Forget() => managers = null;

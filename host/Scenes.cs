@@ -12,28 +12,10 @@ namespace Host
         public static void Register()
         {
             Boot.Forget();
+            Boot.RegisterAssets();
             SceneManager.RegisterScene("Logo", Boot.Logo);
-            SceneManager.RegisterScene("MainUI", MainUI);
+            SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", House);
-        }
-
-        /// <summary>The menus: patch notes and the news panel, the word filter.</summary>
-        public static void MainUI()
-        {
-            var notes = new GameObject("PatchNotes").AddComponent<WELVERENPatchNotesWebRequest>();
-            var news = new GameObject("News_Menu");
-            news.SetActive(false);
-            var menu = news.AddComponent<News_Menu>();
-            Set(menu, "requestor", notes);
-            Set(menu, "player", news.AddComponent<LightShaft.Scripts.YoutubePlayer>());
-            Set(menu, "patchNotes", Child<TextMeshProUGUI>(news, "PatchNotes"));
-            Set(menu, "title", Child<TextMeshProUGUI>(news, "Title"));
-            Set(menu, "url", Child<OpenURL>(news, "PatchNotesButton"));
-
-            var words = ScriptableObject.CreateInstance<BannedWordsList>();
-            words.CreationString = Data.BannedWords;
-            words.Initialize();
-            new GameObject("ForbiddenTermsChecker").AddComponent<ForbiddenTermsChecker>().bannedWords = words;
         }
 
         /// <summary>The house: in the menus its camera is the menu camera.</summary>
@@ -51,16 +33,23 @@ namespace Host
             return go.AddComponent<T>();
         }
 
+        /// <summary>Reads a serialized field, private ones too.</summary>
+        public static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
+
         /// <summary>Sets a serialized field the way the inspector does, private ones too.</summary>
         public static void Set(object target, string field, object value)
         {
-            var type = target.GetType();
+            Field(target.GetType(), field).SetValue(target, value);
+        }
+
+        static System.Reflection.FieldInfo Field(System.Type type, string field)
+        {
             System.Reflection.FieldInfo f = null;
             for (; f == null && type != null; type = type.BaseType)
             {
                 f = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             }
-            f.SetValue(target, value);
+            return f ?? throw new System.MissingFieldException(field);
         }
     }
 }

@@ -26,6 +26,13 @@ public static class Engine
         EngineLoop.Step();
     }
 
+    /// <summary>Starts the program as the host does: the logo scene, until the house scene is active and the title screen open.</summary>
+    public static void Boot()
+    {
+        Load(Host.Scenes.First);
+        Assert.True(StepUntil(() => UnityEngine.Object.FindObjectsOfType<WELVEREN.SplashScreen>() is var s && s.Length > 0 && s[0].TransitionState == WELVEREN.WELVERENMenu.Transition.Open, 900));
+    }
+
     /// <summary>A root object of a loaded scene by name, active or not.</summary>
     public static GameObject Root(string name, string scene = null)
     {
@@ -40,7 +47,7 @@ public static class Engine
         {
             if (done()) return true;
             EngineLoop.Step();
-            System.Threading.Thread.Sleep(5);
+            System.Threading.Thread.Sleep(1);
         }
         return done();
     }

@@ -19,12 +19,12 @@ public class MenuTests
         Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "https://patchnotes-host.example=" + server.Url);
         try
         {
-            Engine.Load("MainUI");
+            Engine.Boot();
             var request = UnityEngine.Object.FindObjectsOfType<WELVERENPatchNotesWebRequest>()[0];
             Assert.True(Engine.StepUntil(() => request.receivedNotes != null && request.receivedNotes.Title == "Patch 9"));
             Assert.Equal(WELVERENPatchNotes.GameStatus.Warning, request.receivedNotes.status);
 
-            var news = Engine.Root("News_Menu");
+            var news = UnityEngine.Object.FindObjectsOfType<News_Menu>(true)[0].gameObject;
             news.SetActive(true);
             Assert.Equal("Patch 9", news.transform.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Equal("- fixed", news.transform.Find("PatchNotes").GetComponent<TMPro.TextMeshProUGUI>().text);
@@ -34,6 +34,7 @@ public class MenuTests
         {
             Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", null);
             stop.Cancel();
+            File.Delete(file);
         }
     }
 
@@ -44,10 +45,10 @@ public class MenuTests
         Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "https://patchnotes-host.example=http://127.0.0.1:9");
         try
         {
-            Engine.Load("MainUI");
-            var request = UnityEngine.Object.FindObjectsOfType<WELVERENPatchNotesWebRequest>()[0];
             bool logged = false;
             Application.logMessageReceived += (text, stack, type) => logged |= type == LogType.Error && text.Contains("patchnotes: Error");
+            Engine.Boot();
+            var request = UnityEngine.Object.FindObjectsOfType<WELVERENPatchNotesWebRequest>()[0];
             Assert.True(Engine.StepUntil(() => logged));
             Assert.Equal("", request.receivedNotes.Title);
         }
@@ -61,7 +62,7 @@ public class MenuTests
     public void BannedWordsAreCensoredWholeAndCleanNamesPass()
     {
         Engine.Fresh();
-        Engine.Load("MainUI");
+        Engine.Boot();
         Assert.True(ForbiddenTermsChecker.instance.CensorWord("Big_BadWord99", out string censored));
         Assert.Equal("CENSORED", censored);
         Assert.False(ForbiddenTermsChecker.instance.CensorWord("Friendly Baby", out string kept));

@@ -1,0 +1,156 @@
+// The "MainUI" scene: the title screen, the connecting screen, the main menu and its panels, the prompts, the news panel and the word filter.
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Michsky.UI.Zone;
+using WELVEREN;
+
+namespace Host
+{
+    public static class MainUI
+    {
+        /// <summary>The scene's main menu, for tests: the menus it switches between are its fields.</summary>
+        public static void Build()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var canvasGo = new GameObject("Canvas");
+            var canvas = canvasGo.AddComponent<Canvas>();
+            Transform root = canvasGo.transform;
+
+            var prompt = new GameObject("Prompt");
+            prompt.transform.SetParent(root, false);
+            var promptScript = prompt.AddComponent<Prompt>();
+            Scenes.Set(promptScript, "mainPrompt", PromptMenu<WELVERENPromptMenu>(prompt.transform, "MainPrompt"));
+            var create = PromptMenu<CreateCustomGamePrompt>(prompt.transform, "CreateCustomGamePrompt");
+            Scenes.Set(create, "gameName", Scenes.Child<TMP_InputField>(create.gameObject, "GameName"));
+            Scenes.Set(promptScript, "createPrompt", create);
+            var join = PromptMenu<JoinViaCodePrompt>(prompt.transform, "JoinViaCodePrompt");
+            Scenes.Set(join, "roomCode", Scenes.Child<TMP_InputField>(join.gameObject, "RoomCode"));
+            Scenes.Set(promptScript, "joinWithCodePrompt", join);
+            Scenes.Set(promptScript, "searchPrompt", PromptMenu<WELVERENSearchPrompt>(prompt.transform, "SearchPrompt"));
+
+            var mainMenu = new GameObject("MainMenu");
+            mainMenu.transform.SetParent(root, false);
+            var main = mainMenu.AddComponent<MainMenu>();
+            Scenes.Set(main, "canvas", canvas);
+            Scenes.Set(main, "background_animator", mainMenu.AddComponent<Animator>());
+
+            var loading = Menu<WELVERENMenu>(root, "GeneralLoading");
+            var general = loading.gameObject.AddComponent<GeneralLoading_Menu>();
+            general.Menu = loading;
+            Scenes.Set(general, "status_text", Scenes.Child<TextMeshProUGUI>(loading.gameObject, "Status"));
+            Scenes.Set(main, "general_loading_menu", general);
+            Scenes.Set(create, "loading_screen", general);
+            Scenes.Set(join, "loading_screen", general);
+
+            var cursor = new GameObject("Cursor");
+            cursor.SetActive(false);
+            cursor.transform.SetParent(root, false);
+            var welverenCursor = cursor.AddComponent<WELVERENCursor>();
+            welverenCursor.circleCursor = new GameObject("Circle");
+            welverenCursor.circleCursor.transform.SetParent(cursor.transform, false);
+            Scenes.Set(main, "cursor", welverenCursor);
+
+            // The main panels: the play menu first, swapped for the others by MainMenu.
+            var panels = Menu<MainPanelManager>(root, "MainPanels");
+            Scenes.Set(main, "mainPanels", panels);
+            var play = Menu<WELVERENMenu>(panels.transform, "Play");
+            Scenes.Set(play.gameObject.AddComponent<Play_Menu>(), "menu", play);
+            panels.panels.Add(play);
+            Scenes.Set(main, "play", play);
+            Scenes.Set(main, "splitscreen", Menu<WELVERENMenu>(panels.transform, "Splitscreen"));
+            Scenes.Set(main, "customGame", Menu<WELVERENMenu>(panels.transform, "CustomGame"));
+            Scenes.Set(main, "customLobbies", Menu<WELVERENMenu>(panels.transform, "CustomLobbies"));
+            Scenes.Set(create, "main_panels", panels);
+            Scenes.Set(create, "customGame_Menu", Scenes.Get(main, "customGame"));
+
+            // The title screen; its connecting screen closes it once connected, which opens the main panels.
+            var splash = Menu<SplashScreen>(root, "SplashScreen");
+            Scenes.Set(splash, "anim", splash.gameObject.AddComponent<Animator>());
+            Scenes.Set(splash, "connecting", Scenes.Child<CanvasGroup>(splash.gameObject, "Connecting"));
+            var connecting = Scenes.Child<ConnectingScreen>(splash.gameObject, "ConnectingScreen");
+            connecting.gameObject.SetActive(false);
+            Scenes.Set(connecting, "menu", splash);
+            Scenes.Set(connecting, "status_text", Scenes.Child<TextMeshProUGUI>(connecting.gameObject, "Status"));
+            Scenes.Set(splash, "initialConnectingScreen", connecting);
+            splash.onClose.AddPersistentListener(panels.OpenMenu);
+            Scenes.Set(main, "splashScreen", splash);
+
+            // The connecting screen shown on an accepted invite or after leaving a local room.
+            var reconnecting = Menu<WELVERENMenu>(root, "ConnectingScreen");
+            var reconnect = reconnecting.gameObject.AddComponent<ConnectingScreen>();
+            Scenes.Set(reconnect, "menu", reconnecting);
+            Scenes.Set(reconnect, "status_text", Scenes.Child<TextMeshProUGUI>(reconnecting.gameObject, "Status"));
+            reconnecting.onClose.AddPersistentListener(panels.OpenMenu);
+            Scenes.Set(main, "connectingScreen", reconnecting);
+
+            // The black overlay that fades over the menus at start, starts the menu music and hides itself.
+            var fadeCanvas = new GameObject("FadeCanvas");
+            fadeCanvas.transform.SetParent(root, false);
+            var fade = Scenes.Child<Image>(fadeCanvas, "Fader");
+            var fader = fade.gameObject.AddComponent<Fader>();
+            fader.onStartCall = Fader.OnStartCall.FadeOut;
+            fader.fadeTime = 0.5f;
+
+            News(root);
+            var words = ScriptableObject.CreateInstance<BannedWordsList>();
+            words.CreationString = Data.BannedWords;
+            words.Initialize();
+            new GameObject("ForbiddenTermsChecker").AddComponent<ForbiddenTermsChecker>().bannedWords = words;
+        }
+
+        /// <summary>Patch notes fetched at start, and the news panel that shows them.</summary>
+        static void News(Transform root)
+        {
+            var notes = new GameObject("PatchNotes").AddComponent<WELVERENPatchNotesWebRequest>();
+            var news = new GameObject("News_Menu");
+            news.transform.SetParent(root, false);
+            news.SetActive(false);
+            var menu = news.AddComponent<News_Menu>();
+            Scenes.Set(menu, "requestor", notes);
+            Scenes.Set(menu, "player", news.AddComponent<LightShaft.Scripts.YoutubePlayer>());
+            Scenes.Set(menu, "patchNotes", Scenes.Child<TextMeshProUGUI>(news, "PatchNotes"));
+            Scenes.Set(menu, "title", Scenes.Child<TextMeshProUGUI>(news, "Title"));
+            Scenes.Set(menu, "url", Scenes.Child<OpenURL>(news, "PatchNotesButton"));
+        }
+
+        /// <summary>A closed menu: its object stays inactive until it opens.</summary>
+        public static T Menu<T>(Transform parent, string name) where T : WELVERENMenu
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A menu button: a uGUI Button with a WELVERENButton and its "Text" label.</summary>
+        public static WELVERENButton Button(Transform parent, string name, UnityAction onClick = null)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            var button = go.AddComponent<Button>();
+            if (onClick != null) button.onClick.AddPersistentListener(onClick);
+            var w = go.AddComponent<WELVERENButton>();
+            Scenes.Set(w, "button", button);
+            Scenes.Set(w, "texts", new[] { Scenes.Child<TextMeshProUGUI>(go, "Text") });
+            return w;
+        }
+
+        /// <summary>A prompt with its title, message, accept (A) and decline (B) buttons.</summary>
+        static T PromptMenu<T>(Transform parent, string name) where T : WELVERENPromptMenu
+        {
+            var prompt = Menu<T>(parent, name);
+            prompt.title = Scenes.Child<TextMeshProUGUI>(prompt.gameObject, "Title");
+            Scenes.Set(prompt, "message", Scenes.Child<TextMeshProUGUI>(prompt.gameObject, "Message"));
+            var accept = Button(prompt.transform, "Accept");
+            var decline = Button(prompt.transform, "Decline");
+            Scenes.Set(prompt, "accept", accept);
+            Scenes.Set(prompt, "decline", decline);
+            Scenes.Set(prompt, "a_button", accept);
+            Scenes.Set(prompt, "b_button", decline);
+            return prompt;
+        }
+    }
+}
