@@ -26,6 +26,14 @@ namespace Host
         /// <summary>The assets the boot loads from Resources.</summary>
         public static void RegisterAssets()
         {
+            Color[] colors = { new Color(0.9f, 0.2f, 0.2f), new Color(0.2f, 0.4f, 0.9f), new Color(0.2f, 0.8f, 0.3f), new Color(0.9f, 0.8f, 0.2f) };
+            for (int i = 0; i < colors.Length; i++)
+            {
+                var c = ScriptableObject.CreateInstance<PlayerColors_Data>();
+                c.CursorColor = c.BorderColor = colors[i];
+                c.BackgroundColor = Color.white;
+                Resources.Register("Party/Colors/" + i, c);
+            }
             Resources.Register("DISCORD", EngineLoop.Asset(() => new GameObject("DISCORD").AddComponent<DiscordRichPresence>().gameObject));
         }
 

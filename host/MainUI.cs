@@ -60,6 +60,12 @@ namespace Host
             Scenes.Set(play.gameObject.AddComponent<Play_Menu>(), "menu", play);
             panels.panels.Add(play);
             Scenes.Set(main, "play", play);
+            panels.rbBumper.AddPersistentListener(panels.NextPage);
+            panels.leftBumper.AddPersistentListener(panels.PrevPage);
+            var exit = Scenes.Child<ExitGame>(play.gameObject, "ExitGame");
+            Scenes.Set(exit, "fade", Scenes.Child<Animator>(exit.gameObject, "Fade"));
+            Button(play.transform, "Exit", exit.PromptQuitGame);
+            Button(play.transform, "Classic", main.OpenClassicVersion);
             Scenes.Set(main, "splitscreen", Menu<WELVERENMenu>(panels.transform, "Splitscreen"));
             Scenes.Set(main, "customGame", Menu<WELVERENMenu>(panels.transform, "CustomGame"));
             Scenes.Set(main, "customLobbies", Menu<WELVERENMenu>(panels.transform, "CustomLobbies"));

@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Rewired;
+using WELVEREN;
+using Xunit;
+
+/// <summary>Jobs 3 and 4: sign-in and identity, the main-menu shell.</summary>
+public class ShellTests
+{
+    static void ConnectToTheMainMenu()
+    {
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => UnityEngine.Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.IsOpen == true));
+        EngineLoop.Step(70);
+    }
+
+    [Fact]
+    public void PlatformFreeMemberKeepsItsStandaloneIdAcrossStarts()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        PartyMember member = PartyManager.instance.PartyMembers[0];
+        string guid = PlayerPrefs.GetString("NONAUTHPLAYER");
+        Assert.Equal("STANDALONE" + guid, member.OnlineID);
+        Assert.Equal(member.OnlineID, member.GetSaveFileName());
+        Assert.True(Guid.TryParse(guid, out _));
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        ConnectToTheMainMenu();
+        Assert.Equal("STANDALONE" + guid, PartyManager.instance.PartyMembers[0].OnlineID);
+    }
+
+    [Fact]
+    public void SteamMembersTakeTheSteamIdAndPersonaName()
+    {
+        Engine.Fresh();
+        Environment.SetEnvironmentVariable("STEAM_ENABLED", "1");
+        Environment.SetEnvironmentVariable("STEAM_ID", "76561190000000042");
+        Environment.SetEnvironmentVariable("STEAM_PERSONA_NAME", "Dana");
+        try
+        {
+            ConnectToTheMainMenu();
+            Assert.IsType<SteamPartyManager>(PartyManager.instance);
+            PartyMember member = PartyManager.instance.PartyMembers[0];
+            Assert.Equal("STEAM76561190000000042", member.OnlineID);
+            Assert.Equal("STEAM76561190000000042", member.GetSaveFileName());
+            Assert.Equal("Dana", member.WELVEREN_Name);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
+            Environment.SetEnvironmentVariable("STEAM_ID", null);
+            Environment.SetEnvironmentVariable("STEAM_PERSONA_NAME", null);
+        }
+    }
+
+    [Fact]
+    public void OneRestrictedMemberRestrictsTheParty()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        Assert.True(PartyManager.CanPlayMultiplayer);
+        Host.Scenes.Set(PartyManager.instance.PartyMembers[0], "p_onlineMultiplayer", PartyMember.Priviledge.Pending);
+        Assert.False(PartyManager.CanPlayMultiplayer);
+    }
+
+    [Fact]
+    public void ExitPromptQuitsOnlyAfterAccept()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        GameObject exit = GameObject.FindObjectsOfType<WELVERENButton>().First(b => b.name == "Exit").gameObject;
+        UIInput.Click(exit);
+        EngineLoop.Step(2);
+        var prompt = UnityEngine.Object.FindObjectsOfType<WELVERENPromptMenu>().First(p => p.name == "MainPrompt");
+        Assert.Equal("Exit Game", prompt.title.text);
+        ReInput.PressButton(0, "B");
+        EngineLoop.Step(70);
+        Assert.False(Application.QuitRequested);
+        Assert.False(prompt.IsOpen);
+
+        UIInput.Click(exit);
+        EngineLoop.Step(2);
+        UIInput.Click(prompt.transform.Find("Accept").gameObject);
+        EngineLoop.Step();
+        Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void ClassicVersionThatIsNotThereIsLogged()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        string error = null;
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) error = text; };
+        UIInput.Click(GameObject.FindObjectsOfType<WELVERENButton>().First(b => b.name == "Classic").gameObject);
+        Assert.Equal("Could not find classic version.", error);
+    }
+}
