@@ -735,6 +735,7 @@ namespace WELVEREN
         private void ConnectToPhotonForInvite()
         {
             OnScreenLog.Add("Connecting to photon now.");
+            ConnectToPhoton();
         }
 
         public void ChangeRegion(RegionButton regionButton)
@@ -778,6 +779,10 @@ namespace WELVEREN
             {
                 SetOfflineMode(true);
                 CreateLocalGame();
+            }
+            if (disconnectType == DisconnectType.AcceptingInvite)
+            {
+                ConnectToPhotonForInvite();
             }
             disconnectType = DisconnectType.None;
         }
