@@ -45,7 +45,7 @@ namespace Host
             var go = new GameObject("Managers");
             go.AddComponent<PhotonView>();
             go.AddComponent<GameManager>();
-            go.AddComponent<NetworkManager>();
+            go.AddComponent<NetworkManager>().playerNames = Data.RandomNames();
             go.AddComponent<GameSaver>();
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();

@@ -101,6 +101,7 @@ namespace Host
             fader.fadeTime = 0.5f;
 
             News(root);
+            SocialMenus.Build(root);
             var words = ScriptableObject.CreateInstance<BannedWordsList>();
             words.CreationString = Data.BannedWords;
             words.Initialize();

@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using Photon.Realtime;
+using TMPro;
+using UnityEngine.EventSystems;
 using Photon.Pun;
 using Steamworks;
 using UnityEngine;
@@ -15,6 +19,29 @@ public class SocialTests
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => UnityEngine.Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.IsOpen == true));
     }
+
+    /// <summary>Connects and creates a custom room, as the create prompt does.</summary>
+    static void InARoom()
+    {
+        ConnectToTheMainMenu();
+        NetworkManager.instance.CreateCustomGame("Den", false);
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        EngineLoop.Step(2);
+    }
+
+    /// <summary>Another client's player as the server reports it: the local player's properties with its own name and gamertag.</summary>
+    static Player Remote(string name, string gamertag)
+    {
+        var p = (Player)Activator.CreateInstance(typeof(Player), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { false }, null);
+        foreach (var entry in PhotonNetwork.LocalPlayer.CustomProperties) p.CustomProperties[entry.Key] = entry.Value;
+        p.CustomProperties[NetworkPlayers.PlayerProperties.NAMES[0]] = name;
+        p.CustomProperties[NetworkPlayers.PlayerProperties.Gamertag[0]] = gamertag;
+        return p;
+    }
+
+    static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
+
+    static void Click(string name) => UIInput.Click(UnityEngine.Object.FindObjectsOfType<WELVERENButton>(true).First(b => b.name == name).gameObject);
 
     static WELVERENPromptMenu MainPrompt => UnityEngine.Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
 
@@ -69,5 +96,41 @@ public class SocialTests
         {
             Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
         }
+    }
+
+    // Job 16: chat.
+    [Fact]
+    public void MenuChatSendsEscapedLinesCountsUnreadAndDropsMutedAndBlockedSenders()
+    {
+        Engine.Fresh();
+        InARoom();
+        Click("ChatButton");
+        EngineLoop.Step();
+        var chat = UnityEngine.Object.FindObjectsOfType<WELVERENMenuChat>()[0];
+        chat.inputField.text = "hi <b>daddy";
+        Click("Send");
+        EngineLoop.Step(2);
+        string me = PartyManager.instance.PartyMembers[0].WELVEREN_Name;
+        var lines = chat.message_prefab.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToList();
+        Assert.Equal(new[] { me + ": hi <noparse><</noparse>b>daddy\n" }, lines);
+        Assert.Equal("", chat.inputField.text);
+
+        Click("CloseChat");
+        EngineLoop.Step(70);
+        chat.ReceiveMessage(Remote("Kid", "KID1"), 0, "hello");
+        EngineLoop.Step();
+        Assert.Equal(1, chat.UnreadCount);
+        Assert.Equal("1", Find<TextMeshProUGUI>("Count").text);
+        Assert.True(Find<Transform>("Bubble").gameObject.activeSelf);
+
+        NetworkManager.instance.MutePlayer("KID1");
+        chat.ReceiveMessage(Remote("Kid", "KID1"), 0, "muted");
+        PartyManager.instance.PartyMembers[0].GameSaveData.profileSave.BlockPlayer(PartyManager.instance.PartyMembers[0], "TOT2");
+        chat.ReceiveMessage(Remote("Tot", "TOT2"), 0, "blocked");
+        Host.Scenes.Set(PartyManager.instance.PartyMembers[0], "p_communicateCrossPlatform", PartyMember.Priviledge.Disallowed);
+        var console = Remote("Pal", "PAL3");
+        console.CustomProperties[NetworkPlayers.PlayerProperties.Platform] = (int)NetworkManager.Platform.Xbox;
+        chat.ReceiveMessage(console, 0, "cross-platform");
+        Assert.Equal(1, chat.UnreadCount);
     }
 }

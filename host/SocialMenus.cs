@@ -1,0 +1,90 @@
+// The social parts of the "MainUI" scene: the profile menu (mute, block, kick) and the menu chat with its unread bubble.
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Photon.Pun;
+using WELVEREN;
+
+namespace Host
+{
+    public static class SocialMenus
+    {
+        /// <summary>Adds the profile menu and the menu chat under the canvas.</summary>
+        public static void Build(Transform root)
+        {
+            Profile(root);
+            Chat(root);
+        }
+
+        /// <summary>The profile menu a lobby row opens: name, wins, perks, cosmetics and the safety buttons.</summary>
+        static void Profile(Transform root)
+        {
+            var menu = MainUI.Menu<WELVERENMenu>(root, "ViewProfile");
+            var go = menu.gameObject;
+            var profile = go.AddComponent<ViewProfile_Menu>();
+            Scenes.Set(profile, "playerName_text", Scenes.Child<TextMeshProUGUI>(go, "PlayerName"));
+            Scenes.Set(profile, "babyWins_text", Scenes.Child<TextMeshProUGUI>(go, "BabyWins"));
+            Scenes.Set(profile, "daddyWins_text", Scenes.Child<TextMeshProUGUI>(go, "DaddyWins"));
+            var mute = MainUI.Button(go.transform, "Mute");
+            mute.onPartyMemberClicked.AddPersistentListener(profile.MutePlayer);
+            Scenes.Set(profile, "muteButton_button", mute);
+            var block = MainUI.Button(go.transform, "Block");
+            block.onPartyMemberClicked.AddPersistentListener(profile.BlockPlayer);
+            Scenes.Set(profile, "blockButton_button", block);
+            var platform = MainUI.Button(go.transform, "ViewPlatformProfile");
+            platform.onPartyMemberClicked.AddPersistentListener(profile.ViewPlatformProfile);
+            Scenes.Set(profile, "viewProfile_button", platform);
+            Scenes.Set(profile, "kickPlayer_button", MainUI.Button(go.transform, "Kick", profile.KickPlayer));
+            Scenes.Set(profile, "exitButton", MainUI.Button(go.transform, "Exit", menu.CloseMenu));
+            foreach (var type in new[] { "baby", "daddy" })
+            {
+                var display = Scenes.Child<PlayerDisplay_Image>(go, type + "Display");
+                Scenes.Set(display, "image", display.gameObject.AddComponent<RawImage>());
+                Scenes.Set(profile, type + "_display", display);
+                var perks = Scenes.Child<PerkDisplay>(go, type + "Perks");
+                Scenes.Set(perks, "perkOne", Scenes.Child<Image>(perks.gameObject, "PerkOne"));
+                Scenes.Set(perks, "perkTwo", Scenes.Child<Image>(perks.gameObject, "PerkTwo"));
+                Scenes.Set(profile, type + "_perks", perks);
+            }
+        }
+
+        /// <summary>A lobby row for a player; its button opens the profile menu on that player.</summary>
+        public static LobbyPlayer PlayerRow(Transform parent)
+        {
+            var row = Scenes.Child<LobbyPlayer>(parent.gameObject, "LobbyPlayer");
+            Scenes.Set(row, "player_name", Scenes.Child<TextMeshProUGUI>(row.gameObject, "Name"));
+            Scenes.Set(row, "platform_icon", Scenes.Child<Image>(row.gameObject, "PlatformIcon"));
+            var profile = Object.FindObjectsOfType<ViewProfile_Menu>(true)[0];
+            MainUI.Button(row.transform, "ViewProfile", () =>
+            {
+                profile.ViewPlayer(row);
+                profile.GetComponent<WELVERENMenu>().OpenMenu();
+            });
+            return row;
+        }
+
+        /// <summary>The menu chat: its input field, send button and message template, and the chat button with the unread bubble.</summary>
+        static void Chat(Transform root)
+        {
+            var menu = MainUI.Menu<WELVERENMenu>(root, "MenuChat");
+            var go = menu.gameObject;
+            var view = go.AddComponent<PhotonView>();
+            var chat = go.AddComponent<WELVERENMenuChat>();
+            chat.phoView = view;
+            chat.inputField = Scenes.Child<TMP_InputField>(go, "InputField");
+            var messages = new GameObject("Messages");
+            messages.transform.SetParent(go.transform, false);
+            chat.message_prefab = Scenes.Child<TextMeshProUGUI>(messages, "Message");
+            Scenes.Set(chat, "menu", menu);
+            MainUI.Button(go.transform, "Send").onPartyMemberClicked.AddPersistentListener(chat.SendChatMessage);
+            MainUI.Button(go.transform, "CloseChat", chat.Close).Button.onClick.AddPersistentListener(menu.CloseMenu);
+
+            var button = MainUI.Button(root, "ChatButton", menu.OpenMenu);
+            var bubble = button.gameObject.AddComponent<UnreadChatBubble>();
+            bubble.chatMenu = chat;
+            bubble.bubble = new GameObject("Bubble");
+            bubble.bubble.transform.SetParent(button.transform, false);
+            bubble.unreadMessages = Scenes.Child<TextMeshProUGUI>(bubble.bubble, "Count");
+        }
+    }
+}
