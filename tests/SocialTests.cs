@@ -98,6 +98,64 @@ public class SocialTests
         }
     }
 
+    // Job 15: player safety.
+    [Fact]
+    public void ProfileShowsNameAndWinsAndMuteAndBlockFlipTheButtonsAndTheBlockIsSaved()
+    {
+        Engine.Fresh();
+        InARoom();
+        var kid = Remote("Kid", "KID1");
+        kid.CustomProperties[NetworkPlayers.PlayerProperties.BabyWins[0]] = 3;
+        var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
+        row.SetPhotonPlayer(kid, 0);
+        UIInput.Click(row.transform.Find("ViewProfile").gameObject);
+        EngineLoop.Step();
+        Assert.Equal("Kid", Find<TextMeshProUGUI>("PlayerName").text);
+        Assert.Equal("BABY WINS: 3", Find<TextMeshProUGUI>("BabyWins").text);
+
+        var accept = ((WELVERENButton)Host.Scenes.Get(MainPrompt, "accept")).gameObject;
+        Click("Mute");
+        EngineLoop.Step(70);
+        UIInput.Click(accept);
+        Assert.Equal("Unmute Player", Find<WELVERENButton>("Mute").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+        Assert.True(NetworkManager.instance.IsMuted("KID1"));
+        EngineLoop.Step(70);
+        Click("Block");
+        EngineLoop.Step(70);
+        UIInput.Click(accept);
+        Assert.Equal("Unblock Player", Find<WELVERENButton>("Block").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        ConnectToTheMainMenu();
+        Assert.True(Engine.StepUntil(() => PartyManager.instance.IsBlocked("KID1")));
+        Assert.False(NetworkManager.instance.IsMuted("KID1"));
+    }
+
+    [Fact]
+    public void BannedNamesShowCensoredAndWithoutUgcRemoteNamesComeFromTheFriendlyList()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        NetworkManager.instance.CreateCustomGame("Badword Den", false);
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        EngineLoop.Step(2);
+        Assert.Equal("CENSORED", WELVERENRoomProperties.CustomRoomName);
+        var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
+        var label = row.transform.Find("Name").GetComponent<TextMeshProUGUI>();
+        row.SetPhotonPlayer(Remote("xXrudewordXx", "RUDE1"), 0);
+        Assert.Equal("CENSORED", label.text);
+        row.SetPhotonPlayer(Remote("Kid", "KID1"), 0);
+        Assert.Equal("Kid", label.text);
+
+        Host.Scenes.Set(PartyManager.instance.PartyMembers[0], "p_viewUGC", PartyMember.Priviledge.Disallowed);
+        row.SetPhotonPlayer(Remote("Tot", "TOT2"), 0);
+        Assert.Contains(label.text, NetworkManager.instance.playerNames.FriendlyNameList);
+        Assert.Equal("Custom Game", WELVERENRoomProperties.CustomRoomName);
+        row.SetPhotonPlayer(PhotonNetwork.LocalPlayer, 0);
+        Assert.Equal(PartyManager.instance.PartyMembers[0].WELVEREN_Name, label.text);
+    }
+
     // Job 16: chat.
     [Fact]
     public void MenuChatSendsEscapedLinesCountsUnreadAndDropsMutedAndBlockedSenders()
@@ -132,5 +190,41 @@ public class SocialTests
         console.CustomProperties[NetworkPlayers.PlayerProperties.Platform] = (int)NetworkManager.Platform.Xbox;
         chat.ReceiveMessage(console, 0, "cross-platform");
         Assert.Equal(1, chat.UnreadCount);
+    }
+
+    // Job 17: Discord presence.
+    [Fact]
+    public void DiscordPresenceFollowsTheRoomAndTheMenusAndDiscordPerksUnlock()
+    {
+        Engine.Fresh();
+        Environment.SetEnvironmentVariable("DISCORD_RUNNING", "1");
+        try
+        {
+            InARoom();
+            Assert.NotNull(DiscordRichPresence.instance);
+            Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "In a Lobby (1 of 8)", 120));
+            var activity = Discord.ActivityManager.LastActivity.Value;
+            Assert.Equal(PhotonNetwork.CurrentRoom.Name, activity.Secrets.Join);
+            Assert.Equal(PartyManager.instance.PartyMembers[0].WELVEREN_Name + " Party", activity.Party.Id);
+            Assert.Equal(1, activity.Party.Size.CurrentSize);
+
+            NetworkManager.instance.QuitCustomGame();
+            Assert.True(Engine.StepUntil(() => !PhotonNetwork.InRoom));
+            Assert.Equal("In a Lobby (1 of 8)", Discord.ActivityManager.LastActivity?.State);
+            Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "In the menus", 70));
+            Assert.Equal("", Discord.ActivityManager.LastActivity.Value.Secrets.Join);
+
+            var member = PartyManager.instance.PartyMembers[0];
+            var skin = ScriptableObject.CreateInstance<Skin_Data>();
+            skin.StatId = ProfileSave.StatId.DISCORD;
+            skin.StatValueRequirement = 1;
+            Assert.False(skin.IsUnlocked(member));
+            DiscordRichPresence.instance.UnlockDiscordPerks(0);
+            Assert.True(skin.IsUnlocked(member));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("DISCORD_RUNNING", null);
+        }
     }
 }
