@@ -86,5 +86,40 @@ namespace Host
             bubble.bubble.transform.SetParent(button.transform, false);
             bubble.unreadMessages = Scenes.Child<TextMeshProUGUI>(bubble.bubble, "Count");
         }
+    
+        /// <summary>The in-game chat each owned character instantiates through Photon: input field, chat window and speech bubble.</summary>
+        public static void RegisterAssets(Skin_List babySkins, Skin_List daddySkins)
+        {
+            Resources.Register("Chat/ChatSystem", EngineLoop.Asset(() =>
+            {
+                var go = new GameObject("ChatSystem");
+                go.AddComponent<RectTransform>();
+                var chat = go.AddComponent<ChatSystem>();
+                chat.phoView = go.AddComponent<PhotonView>();
+                chat.chatInputField = Scenes.Child<TMP_InputField>(go, "ChatInputField");
+                chat.chatWindow = Scenes.Child<ChatWindow>(go, "ChatWindow");
+                chat.chatWindow.chatRectTransform = Scenes.Child<RectTransform>(chat.chatWindow.gameObject, "Backing");
+                var scroll = Scenes.Child<ScrollRect>(chat.chatWindow.chatRectTransform.gameObject, "Scroll");
+                Scenes.Set(chat.chatWindow, "scrollRect", scroll);
+                chat.chatWindow.layout = Scenes.Child<VerticalLayoutGroup>(scroll.gameObject, "Messages");
+                chat.chatWindow.babyChatMessage = chat.chatWindow.daddyChatMessage = ChatMessage();
+                chat.chatWindow.babySkins = babySkins;
+                chat.chatWindow.daddySkins = daddySkins;
+                chat.chatBox = Scenes.Child<MeshRenderer>(go, "ChatBox").gameObject.AddComponent<ChatBox>();
+                Scenes.Child<TextMeshPro>(chat.chatBox.gameObject, "Text");
+                chat.phoView.ObservedComponents.Add(chat.chatBox);
+                return go;
+            }));
+        }
+
+        /// <summary>One line of the chat window: the sender's name, icon and message.</summary>
+        static ChatMessage ChatMessage()
+        {
+            var line = new GameObject("ChatMessage").AddComponent<ChatMessage>();
+            line.playerName = Scenes.Child<TextMeshProUGUI>(line.gameObject, "Name");
+            line.playerMessage = Scenes.Child<TextMeshProUGUI>(line.gameObject, "Message");
+            line.playerIcon = Scenes.Child<Image>(line.gameObject, "Icon");
+            return line;
+        }
     }
 }
