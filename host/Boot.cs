@@ -43,6 +43,7 @@ namespace Host
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();
             Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
+            Prefabs.AddManagers(go);
             var factory = go.AddComponent<PartyManagerFactory>();
             factory.partyManager_no_platform = PartyManager<PartyManager, PartyMember>("PartyManager");
             factory.steamManager = PartyManager<SteamPartyManager, SteamPartyMember>("SteamPartyManager");

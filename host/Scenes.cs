@@ -13,16 +13,19 @@ namespace Host
         {
             Boot.Forget();
             Boot.RegisterAssets();
+            Data.RegisterMatch();
+            Prefabs.Register();
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
-            SceneManager.RegisterScene("TheHouse_Scene", House);
+            SceneManager.RegisterScene("TheHouse_Scene", Host.House.Build);
+            SceneManager.RegisterScene("Menu", Menu);
         }
 
-        /// <summary>The house: in the menus its camera is the menu camera.</summary>
-        public static void House()
+        /// <summary>The menu scene a match returns to: the menus over the house.</summary>
+        public static void Menu()
         {
-            var cam = new GameObject("MenuCamera");
-            Set(cam.AddComponent<WELVEREN.MenuCamera>(), "cam", cam.AddComponent<Camera>());
+            Host.MainUI.Build();
+            Host.House.Build();
         }
 
         /// <summary>A child object holding one component, as a scene would nest it.</summary>
