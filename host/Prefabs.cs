@@ -17,6 +17,12 @@ namespace Host
             Resources.Register("Resources/Gamemode/PointParty", Networked<Mayhem_Gamemode>("PointParty"));
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
+            Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
+            Resources.Register("Chat/ChatSystem", EngineLoop.Asset(Chat));
+            for (int i = 0; i < 4; i++)
+            {
+                Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
+            }
         }
 
         /// <summary>The match's managers on the managers prefab: map and mode settings, player properties, the game prefabs.</summary>
@@ -29,6 +35,88 @@ namespace Host
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
             prefabs.daddy = Character<Daddy>("Daddy", CharacterType.Daddy);
             prefabs.cribPrefab = Crib();
+        }
+
+        /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
+        static CharacterUI Hud()
+        {
+            var hud = new GameObject("PlayerHUD").AddComponent<CharacterUI>();
+            hud.gameObject.AddComponent<Canvas>();
+            hud.babyStuff = new GameObject("BabyStuff").transform;
+            hud.babyStuff.SetParent(hud.transform, false);
+            hud.daddyStuff = new GameObject("DaddyStuff").transform;
+            hud.daddyStuff.SetParent(hud.transform, false);
+            hud.babyInventory = Inventory(hud.babyStuff, "BabyInventory");
+            hud.dadInventoryUI = Inventory(hud.daddyStuff, "DadInventory");
+            Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "pingDisplay", "buffHUD", "breakFreeMiniGame", "onScreenControls");
+            Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
+            Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
+            Scenes.Set(hud.onScreenControls, "myCharacterUI", hud);
+
+            hud.TabMenu_Panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(hud.transform, "TabMenu_Panels");
+            var tab = MainUI.Menu<TabMenu>(hud.TabMenu_Panels.transform, "TabMenu");
+            hud.TabMenu_Panels.panels.Add(tab);
+            Scenes.Set(hud, "tabMenu", tab);
+            var slot = Scenes.Child<MayhemTabPlayerSlot>(tab.gameObject, "PlayerSlot");
+            Slots(slot.gameObject, slot);
+            Scenes.Set(tab, "player_prefab", slot);
+            Scenes.Set(tab, "cursor", Cursor(tab.transform));
+            Slots(tab.gameObject, tab);
+
+            var pause = Scenes.Child<Pause_Menu>(hud.gameObject, "Pause_Menu");
+            var panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(pause.transform, "PausePanels");
+            for (int i = 0; i < 3; i++)
+            {
+                var panel = MainUI.Menu<WELVERENMenu>(panels.transform, "Panel" + i);
+                panels.panels.Add(panel);
+                panels.panel_buttons.Add(MainUI.Button(panels.transform, "PanelButton" + i).gameObject);
+            }
+            Scenes.Set(pause, "panelManager", panels);
+            Scenes.Set(pause, "cursor", Cursor(pause.transform));
+            Scenes.Set(hud, "pauseMenu", pause);
+            return hud;
+        }
+
+        /// <summary>A character's chat: the input field and window for its HUD, and the speech bubble that moves onto the character.</summary>
+        static GameObject Chat()
+        {
+            var go = new GameObject("ChatSystem");
+            go.AddComponent<RectTransform>();
+            var chat = go.AddComponent<ChatSystem>();
+            chat.phoView = go.AddComponent<PhotonView>();
+            var bubble = new GameObject("ChatBox");
+            bubble.transform.SetParent(go.transform, false);
+            bubble.AddComponent<MeshRenderer>();
+            Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
+            chat.chatBox = bubble.AddComponent<ChatBox>();
+            Slots(go, chat, "chatWindow");
+            return go;
+        }
+
+        /// <summary>A gamepad inventory of four slots with their images.</summary>
+        static DpadInventoryUI Inventory(Transform parent, string name)
+        {
+            var inventory = Scenes.Child<DpadInventoryUI>(parent.gameObject, name);
+            var slots = new DpadInventoryUI.ItemSlot[4];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                slots[i] = new DpadInventoryUI.ItemSlot { background = Scenes.Child<UnityEngine.UI.Image>(inventory.gameObject, "Slot" + i), itemSlot = Scenes.Child<UnityEngine.UI.Image>(inventory.gameObject, "Item" + i) };
+            }
+            Scenes.Set(inventory, "slots", slots);
+            Slots(inventory.gameObject, inventory);
+            return inventory;
+        }
+
+        /// <summary>A menu cursor, inactive until a member uses it.</summary>
+        static WELVERENCursor Cursor(Transform parent)
+        {
+            var cursor = new GameObject("Cursor");
+            cursor.SetActive(false);
+            cursor.transform.SetParent(parent, false);
+            var c = cursor.AddComponent<WELVERENCursor>();
+            c.circleCursor = new GameObject("Circle");
+            c.circleCursor.transform.SetParent(cursor.transform, false);
+            return c;
         }
 
         /// <summary>A prefab Photon instantiates: a PhotonView observing the component.</summary>
@@ -61,6 +149,8 @@ namespace Host
             var c = go.AddComponent<T>();
             c.characterType = type;
             c.commandsView = Scenes.Child<PhotonView>(go, "Commands");
+            c.crowdControl = go.AddComponent<CrowdControl>();
+            c.buffManager = go.AddComponent<BuffManager>();
             var ik = Scenes.Child<IKController>(go, "IK");
             ik.commonHandTargets = ik.gameObject.AddComponent<CommonHandTargets>();
             Slots(ik.gameObject, ik.commonHandTargets);
@@ -79,11 +169,18 @@ namespace Host
             {
                 var muscle = Scenes.Child<Rigidbody>(c.ragdoll.puppetMaster.gameObject, "Muscle" + i);
                 c.ragdoll.puppetMaster.muscles[i] = new RootMotion.Dynamics.Muscle { joint = muscle.gameObject.AddComponent<ConfigurableJoint>() };
+                muscle.gameObject.AddComponent<SphereCollider>();
             }
-            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory })
+            foreach (string trigger in new[] { "standingTrigger", "proningTrigger" })
+            {
+                var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
+                Scenes.Set(c.stance, trigger, part);
+            }
+            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
+            ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
             return c;
         });
 
@@ -101,23 +198,30 @@ namespace Host
             return mesh.gameObject;
         }
 
-        /// <summary>Fills a prefab part's empty engine slots (Transforms, GameObjects, engine components) with blank children named like the slots, as the prefab wires them.</summary>
-        static void Slots(GameObject owner, object part)
+        /// <summary>Fills a prefab part's empty slots with blank children named like the slots, as the prefab wires them:
+        /// Transforms, GameObjects and engine components, and the game's own components named in parts, filled the same way.</summary>
+        static void Slots(GameObject owner, object part, params string[] parts)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = part.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(all))
                 {
-                    Type type = f.FieldType;
-                    bool slot = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Namespace == "UnityEngine");
+                    Type type = f.FieldType == typeof(Collider) ? typeof(CapsuleCollider) : f.FieldType;
+                    bool game = Array.IndexOf(parts, f.Name) >= 0;
+                    bool slot = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (game || type.Namespace?.StartsWith("UnityEngine") == true || type.Namespace == "TMPro"));
                     if (!slot || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(part) as Object != null)
                     {
                         continue;
                     }
                     var go = new GameObject(f.Name);
                     go.transform.SetParent(owner.transform, false);
-                    f.SetValue(part, type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : go.AddComponent(type));
+                    object value = type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : go.AddComponent(type);
+                    f.SetValue(part, value);
+                    if (game)
+                    {
+                        Slots(go, value);
+                    }
                 }
             }
         }
