@@ -181,11 +181,12 @@ namespace Host
                 Slots(go, part);
             }
             ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            Play.Character(c);
             return c;
         });
 
         /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points.</summary>
-        static GameObject Skin()
+        public static GameObject Skin()
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
@@ -200,7 +201,7 @@ namespace Host
 
         /// <summary>Fills a prefab part's empty slots with blank children named like the slots, as the prefab wires them:
         /// Transforms, GameObjects and engine components, and the game's own components named in parts, filled the same way.</summary>
-        static void Slots(GameObject owner, object part, params string[] parts)
+        public static void Slots(GameObject owner, object part, params string[] parts)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = part.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -209,6 +210,11 @@ namespace Host
                 {
                     Type type = f.FieldType == typeof(Collider) ? typeof(CapsuleCollider) : f.FieldType;
                     bool game = Array.IndexOf(parts, f.Name) >= 0;
+                    if (type.IsClass && type.IsSerializable && type.Assembly == typeof(Character).Assembly && f.GetValue(part) is object nested && !(nested is Object))
+                    {
+                        Slots(owner, nested);
+                        continue;
+                    }
                     bool slot = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (game || type.Namespace?.StartsWith("UnityEngine") == true || type.Namespace == "TMPro"));
                     if (!slot || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(part) as Object != null)
                     {

@@ -15,6 +15,7 @@ namespace Host
             Boot.RegisterAssets();
             Data.RegisterMatch();
             Prefabs.Register();
+            Play.Register();
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", Host.House.Build);
