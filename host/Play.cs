@@ -51,11 +51,16 @@ namespace Host
             return buff;
         }
 
-        /// <summary>The parts of a character its play reads: the camera's audio listener, the vitals over a detected baby,
+        /// <summary>The parts of a character its play reads: the camera's audio listener and outline camera, the vitals over a detected baby,
         /// the buffs its code applies, the special moves, and the skins with their scripts (the original and a tree skin).</summary>
         public static void Character(Character c)
         {
             ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<AkAudioListener>();
+            var outline = Scenes.Child<Camera>(c.gameObject, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
+            Scenes.Set(outline, "character", c);
+            Scenes.Set(c.cameras, "outlineCam", outline);
+            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~0);
+            c.transform.Find("Colliders").tag = StaticStrings.CHARACTERTAG;
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
             c.babyWorldUIPrfab.uiStats = new[] { Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Health), Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Sickness), Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Energy) };

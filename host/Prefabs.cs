@@ -90,6 +90,7 @@ namespace Host
             Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
             chat.chatBox = bubble.AddComponent<ChatBox>();
             Slots(go, chat, "chatWindow");
+            chat.chatInputField.gameObject.SetActive(false);
             return go;
         }
 
@@ -191,7 +192,7 @@ namespace Host
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
-            foreach (var bone in new[] { HumanBodyBones.RightHand, HumanBodyBones.LeftHand, HumanBodyBones.Head })
+            foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
             {
                 new GameObject(bone.ToString()).transform.SetParent(mesh.transform, false);
             }
