@@ -26,6 +26,13 @@ namespace Host
                 }
                 Resources.Register("Buffs/" + buff.GetType().Name, buff);
             }
+            Resources.Register("Perks/Daddy/DaddySensesTrigger", EngineLoop.Asset(() =>
+            {
+                var go = new GameObject("DaddySensesTrigger");
+                go.AddComponent<SphereCollider>().isTrigger = true;
+                go.AddComponent<DaddySensesTrigger>();
+                return go;
+            }));
             foreach (Type move in SpecialMoves)
             {
                 Resources.Register("SpecialMoves/" + move.Name, EngineLoop.Asset(() =>
@@ -35,6 +42,24 @@ namespace Host
                     return m;
                 }));
             }
+        }
+
+        /// <summary>The player's HUD parts play reads: the daddy's heart restart game, closed until he passes out, and the first on-screen control prompt.</summary>
+        public static void Hud(CharacterUI hud)
+        {
+            var game = Scenes.Child<HeartRestartGame>(hud.gameObject, "HeartRestartGame");
+            game.gameObject.SetActive(false);
+            game.gameObject.AddComponent<FIMSpace.Jiggling.FJiggling_Simple>();
+            game.targetAreaImage = Scenes.Child<UnityEngine.UI.Image>(game.gameObject, "TargetArea");
+            game.targetAreaTransform = game.targetAreaImage.gameObject.AddComponent<RectTransform>();
+            game.targetAreaTransform.anchorMin = new Vector2(0, 0.45f);
+            game.targetAreaTransform.anchorMax = new Vector2(1, 0.55f);
+            game.lightningEffect = new ParticleSystemArray(new[] { Scenes.Child<ParticleSystem>(game.gameObject, "Lightning") });
+            Prefabs.Slots(game.gameObject, game);
+            hud.heartRestartGame = game;
+            var control = Scenes.Child<OnScreenControl>(hud.onScreenControls.gameObject, "Control");
+            Prefabs.Slots(control.gameObject, control, "sprite");
+            hud.onScreenControls.onScreenControls.Add(control);
         }
 
         /// <summary>A buff as its prefab holds it: the icon with its countdown label, and the parts its code reads.</summary>
@@ -51,7 +76,7 @@ namespace Host
             return buff;
         }
 
-        /// <summary>The parts of a character its play reads: the camera's audio listener and outline camera, the vitals over a detected baby,
+        /// <summary>The parts of a character its play reads: the camera's audio listener and outline camera, the vitals over a detected baby, the (idle) bot driver,
         /// the buffs its code applies, the special moves, and the skins with their scripts (the original and a tree skin).</summary>
         public static void Character(Character c)
         {
@@ -64,6 +89,8 @@ namespace Host
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
             c.babyWorldUIPrfab.uiStats = new[] { Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Health), Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Sickness), Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Energy) };
+            c.myAI = Scenes.Child<AICharacter>(c.gameObject, "AI");
+            Prefabs.Slots(c.myAI.gameObject, c.myAI);
             c.fireBuff = Resources.Load<FireBuff>("Buffs/FireBuff");
             c.ragdoll.trippedBuff = Resources.Load<Buff>("Buffs/TrippedDebuff");
             c.specialMovesList = ScriptableObject.CreateInstance<Perk_List>();

@@ -74,6 +74,7 @@ namespace Host
             Scenes.Set(pause, "panelManager", panels);
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
             Scenes.Set(hud, "pauseMenu", pause);
+            Play.Hud(hud);
             return hud;
         }
 

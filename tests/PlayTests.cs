@@ -1,0 +1,104 @@
+using System.Linq;
+using Photon.Pun;
+using Rewired;
+using UnityEngine;
+using WELVEREN;
+using Xunit;
+
+/// <summary>Playing a match as the baby and the daddy: stats, hugs, pass-out and revive, buffs, skins and special moves (jobs 27, 28, 32, 35).</summary>
+public class PlayTests
+{
+    /// <summary>Boots to a local room (with a pad player as the daddy when asked), lets each member's customization and the
+    /// host's options be set as the menus set them, and starts the match.</summary>
+    static void StartMatch(bool withDaddy, bool aloneAsDaddy = false, System.Action<CustomizationSave> customize = null, System.Action<GamemodeSettings> options = null)
+    {
+        Engine.Fresh();
+        Joystick pad = withDaddy ? ReInput.ConnectJoystick() : null;
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
+        if (withDaddy)
+        {
+            pad.Press("Left Trigger", true);
+            pad.Press("Right Trigger", true);
+            Assert.True(Engine.StepUntil(() => PartyManager.PartySize == 2, 120));
+            pad.Release("Left Trigger");
+            pad.Release("Right Trigger");
+        }
+        new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        foreach (PartyMember member in PartyManager.instance.PartyMembers)
+        {
+            customize?.Invoke(member.GameSaveData.CustomizationSave);
+            member.GameSaveData.CustomizationSave.OnUpdated(member);
+        }
+        options?.Invoke(GamemodeSettings.instance);
+        if (withDaddy || aloneAsDaddy)
+        {
+            NetworkPlayers.SetRemotePlayerTeam(PhotonNetwork.LocalPlayer, withDaddy ? 1 : 0, 1);
+        }
+        MapSettings.StartGameWithMapSettings();
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
+        EngineLoop.Step(5);
+    }
+
+    static T Active<T>() where T : Character => Character.ActiveCharacters.OfType<T>().Single();
+
+    /// <summary>Whether a trigger or bool is set on the character's model animator (read from the animator's parameters).</summary>
+    static bool Triggered(Character c, string trigger) => ((System.Collections.Generic.Dictionary<string, bool>)Host.Scenes.Get(c.modelSwapper.GetBabyMesh().anim, "bools")).TryGetValue(trigger, out bool set) && set;
+
+    [Fact]
+    public void BabyWithItsPerkIsHuggedAndWavedAtByTheDaddyAndDrowningKillsItWithTheDamageCounted()
+    {
+        StartMatch(true, customize: save => save.SetBabyPerkOne(0));
+        var baby = Active<Baby>();
+        var daddy = Active<Daddy>();
+        Assert.NotNull(baby.GetComponent<BabyPerks.EarlyWalker>());
+
+        daddy.transform.position = baby.transform.position - new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == baby, 10));
+        ReInput.PressButton(1, "Interact");
+        EngineLoop.Step(2);
+        Assert.True(Triggered(daddy, "Wave"));
+        ReInput.PressButton(1, "Drop");
+        EngineLoop.Step(2);
+        Assert.Equal(daddy, baby.CharacterHuggingMe);
+        Assert.True(daddy.stats.Energy <= 80.5f);
+
+        baby.stats.SetDrowning(true);
+        EngineLoop.Step(600);
+        Assert.True(baby.stats.oxygen < 25 && baby.stats.health == 100);
+        Assert.True(Engine.StepUntil(() => baby.dead, 900));
+        Assert.True(PartyManager.instance.PartyMembers[0].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Damage_Taken) >= 100);
+    }
+
+    [Fact]
+    public void DaddyWithItsSpecAndSensesPassesOutAtZeroHealthAndThreeBeatsOfTheHeartGameReviveIt()
+    {
+        StartMatch(false, true, save => { save.SetDaddySpec(1); save.SetDaddyPerkOne(2); });
+        var daddy = Active<Daddy>();
+        Assert.IsType<Pushups>(daddy.specialMove);
+        Assert.NotNull(daddy.GetComponent<DaddyPerks.DaddySenses>());
+        Assert.NotNull(daddy.GetComponentInChildren<DaddySensesTrigger>());
+
+        daddy.ChangeHealth(-200);
+        EngineLoop.Step();
+        Assert.True(daddy.GetPassedOut());
+        Assert.False(daddy.dead);
+        Assert.True(daddy.buffManager.ContainsBuff(typeof(PassedOutDebuff)));
+        var game = daddy.PlayerHUD.heartRestartGame;
+        Assert.True(game.gameObject.activeSelf);
+        for (int beat = 0; beat < 3; beat++)
+        {
+            Assert.True(Engine.StepUntil(() => game.slider.value > 0.47f && game.slider.value < 0.53f, 120));
+            ReInput.PressButton(0, "Jump");
+            EngineLoop.Step(8);
+        }
+        EngineLoop.Step();
+        Assert.False(daddy.GetPassedOut());
+        Assert.False(daddy.buffManager.ContainsBuff(typeof(PassedOutDebuff)));
+        Assert.False(game.gameObject.activeSelf);
+        Assert.Equal(100, daddy.stats.health);
+        Assert.Equal(100, daddy.stats.Energy);
+    }
+}
