@@ -101,4 +101,55 @@ public class PlayTests
         Assert.Equal(100, daddy.stats.health);
         Assert.Equal(100, daddy.stats.Energy);
     }
+
+    [Fact]
+    public void BuffByNameSlowsForItsLifetimeOnTheHudAndFireBurns()
+    {
+        StartMatch(false);
+        var baby = Active<Baby>();
+        float speed = baby.movement.GetSpeedAdditives();
+        baby.phoView.RPC("Buff", RpcTarget.All, "SlowBuff", 2f);
+        EngineLoop.Step();
+        Assert.True(baby.buffManager.ContainsBuff(typeof(SlowBuff)));
+        Buff slow = Assert.Single(baby.PlayerHUD.BuffHUD.ActiveBuffs());
+        Assert.Equal(baby.PlayerHUD.BuffHUD.transform, slow.transform.parent);
+        Assert.Equal("1", slow.text.text);
+        Assert.Equal(speed - 0.75f, baby.movement.GetSpeedAdditives(), 3);
+        EngineLoop.Step(125);
+        Assert.False(baby.buffManager.ContainsBuff(typeof(SlowBuff)));
+        Assert.Empty(baby.PlayerHUD.BuffHUD.ActiveBuffs());
+        Assert.Equal(speed, baby.movement.GetSpeedAdditives(), 3);
+
+        baby.phoView.RPC("Buff", RpcTarget.All, "FireBuff", -1f);
+        EngineLoop.Step(250);
+        Assert.True(baby.stats.IsOnFire());
+        Assert.True(baby.stats.health < 90);
+    }
+
+    [Fact]
+    public void TreeSkinShoutsOnActionOnlyWhenTheHostAllowsBabySkinsAndTheDanceSpecialMovePlays()
+    {
+        StartMatch(false, customize: save => { save.SetBabySkin("Tree Baby"); save.SetBabySpec(0); });
+        var baby = Active<Baby>();
+        Assert.IsType<TreeSkins>(baby.MySkinScript);
+        ReInput.PressButton(0, "ObjectAction");
+        EngineLoop.Step(2);
+        Assert.True(Triggered(baby, "SeedlingShout"));
+        Assert.True(baby.stats.Energy < 80);
+
+        Assert.IsType<DanceMove>(baby.specialMove);
+        ReInput.PressButton(0, "Dance");
+        EngineLoop.Step(2);
+        Assert.True(Triggered(baby, "DanceMove"));
+        EngineLoop.Step(60);
+        Assert.False(Triggered(baby, "DanceMove"));
+
+        StartMatch(false, customize: save => save.SetBabySkin("Tree Baby"), options: settings => settings.SetSkinBuffs(Perk_ArrowSelection.BuffOption.Daddy_Only));
+        baby = Active<Baby>();
+        Assert.Equal(Perk_ArrowSelection.BuffOption.Daddy_Only, GameMode.instance.SkinBuffsAllowed);
+        ReInput.PressButton(0, "ObjectAction");
+        EngineLoop.Step(2);
+        Assert.False(Triggered(baby, "SeedlingShout"));
+        Assert.Equal(100, baby.stats.Energy);
+    }
 }

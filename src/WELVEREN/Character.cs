@@ -2240,7 +2240,7 @@ namespace WELVEREN
                 movement.Update();
 
 
-                if (phoView.IsMine && MySkinScript && !dead)
+                if (phoView.IsMine && MySkinScript && MySkinScript.enabled && !dead)
                 {
                     if (MySkinScript.UseAbilityDown() && MySkinScript.CanUseSkinAbility())
                     {
