@@ -18,7 +18,6 @@ namespace Host
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
-            Resources.Register("Chat/ChatSystem", EngineLoop.Asset(Chat));
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -35,6 +34,8 @@ namespace Host
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
             prefabs.daddy = Character<Daddy>("Daddy", CharacterType.Daddy);
             prefabs.cribPrefab = Crib();
+            prefabs.playerDisplay = SocialMenus.Display(prefabs.baby.modelSwapper, prefabs.daddy.modelSwapper);
+            SocialMenus.RegisterAssets(prefabs.baby.modelSwapper.skinList, prefabs.daddy.modelSwapper.skinList);
         }
 
         /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
@@ -75,22 +76,6 @@ namespace Host
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
             Scenes.Set(hud, "pauseMenu", pause);
             return hud;
-        }
-
-        /// <summary>A character's chat: the input field and window for its HUD, and the speech bubble that moves onto the character.</summary>
-        static GameObject Chat()
-        {
-            var go = new GameObject("ChatSystem");
-            go.AddComponent<RectTransform>();
-            var chat = go.AddComponent<ChatSystem>();
-            chat.phoView = go.AddComponent<PhotonView>();
-            var bubble = new GameObject("ChatBox");
-            bubble.transform.SetParent(go.transform, false);
-            bubble.AddComponent<MeshRenderer>();
-            Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
-            chat.chatBox = bubble.AddComponent<ChatBox>();
-            Slots(go, chat, "chatWindow");
-            return go;
         }
 
         /// <summary>A gamepad inventory of four slots with their images.</summary>
@@ -176,11 +161,16 @@ namespace Host
                 var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
+            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
-            ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
+            Slots(c.babyWorldUIPrfab.gameObject, c.babyWorldUIPrfab);
+            var eye = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
+            eye.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            eye.AddComponent<AkAudioListener>();
+            Scenes.Set(c.cameras, "hBAO", eye.AddComponent<HBAO_Integrated>());
             return c;
         });
 

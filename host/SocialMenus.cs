@@ -48,6 +48,30 @@ namespace Host
             }
         }
 
+        /// <summary>The preview rig the profile's images take from the pool: a camera, its light, and a menu baby and daddy
+        /// wearing the characters' skins (their IK stays off, as no character drives it).</summary>
+        public static PlayerDisplay Display(ModelSwapper baby, ModelSwapper daddy) => EngineLoop.Asset(() =>
+        {
+            var display = new GameObject("PlayerDisplay").AddComponent<PlayerDisplay>();
+            Scenes.Set(display, "cam", Scenes.Child<Camera>(display.gameObject, "Camera"));
+            Scenes.Set(display, "displayLight", Scenes.Child<Light>(display.gameObject, "Light"));
+            foreach (var like in new[] { baby, daddy })
+            {
+                var ik = Scenes.Child<IKController>(display.gameObject, like.isBaby ? "Baby" : "Daddy");
+                ik.enabled = false;
+                ik.gameObject.AddComponent<Animator>();
+                var swapper = ik.gameObject.AddComponent<ModelSwapper>();
+                swapper.isBaby = like.isBaby;
+                swapper.isMenuModel = true;
+                swapper.skinList = like.skinList;
+                swapper.hatList = like.hatList;
+                swapper.glassesList = like.glassesList;
+                swapper.skinColorData = like.skinColorData;
+                Scenes.Set(display, like.isBaby ? "babySwapper" : "daddySwapper", swapper);
+            }
+            return display;
+        });
+
         /// <summary>A lobby row for a player; its button opens the profile menu on that player.</summary>
         public static LobbyPlayer PlayerRow(Transform parent)
         {
@@ -86,7 +110,7 @@ namespace Host
             bubble.bubble.transform.SetParent(button.transform, false);
             bubble.unreadMessages = Scenes.Child<TextMeshProUGUI>(bubble.bubble, "Count");
         }
-    
+
         /// <summary>The in-game chat each owned character instantiates through Photon: input field, chat window and speech bubble.</summary>
         public static void RegisterAssets(Skin_List babySkins, Skin_List daddySkins)
         {

@@ -20,14 +20,14 @@ public class MatchTests
     }
 
     /// <summary>The splitscreen button: offline, into the local room.</summary>
-    static void ToLocalRoom()
+    internal static void ToLocalRoom()
     {
         new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
     }
 
     /// <summary>The lobby's countdown ends: the map loads and the mode begins.</summary>
-    static void StartMatch()
+    internal static void StartMatch()
     {
         MapSettings.StartGameWithMapSettings();
         Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));

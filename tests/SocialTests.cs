@@ -99,7 +99,7 @@ public class SocialTests
     }
 
     // Job 15: player safety.
-    [Fact(Skip = "needs the player display rig with the character skins of the match branch")]
+    [Fact]
     public void ProfileShowsNameAndWinsAndMuteAndBlockFlipTheButtonsAndTheBlockIsSaved()
     {
         Engine.Fresh();
@@ -112,6 +112,9 @@ public class SocialTests
         EngineLoop.Step();
         Assert.Equal("Kid", Find<TextMeshProUGUI>("PlayerName").text);
         Assert.Equal("BABY WINS: 3", Find<TextMeshProUGUI>("BabyWins").text);
+        var models = UnityEngine.Object.FindObjectsOfType<ModelSwapper>().Where(m => m.isMenuModel).ToList();
+        Assert.Equal(new[] { "OG Baby", "OG Daddy" }, models.Select(m => m.CurrentSkin.skinDisplayName).OrderBy(n => n));
+        Assert.NotNull(Find<UnityEngine.UI.RawImage>("babyDisplay").texture);
 
         var accept = ((WELVERENButton)Host.Scenes.Get(MainPrompt, "accept")).gameObject;
         Click("Mute");
@@ -192,8 +195,39 @@ public class SocialTests
         Assert.Equal(1, chat.UnreadCount);
     }
 
+    [Fact]
+    public void InAMatchReturnTypesTheBubbleSendsItToTheChatWindowAndShowChatOffHidesIt()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        MatchTests.ToLocalRoom();
+        MatchTests.StartMatch();
+        EngineLoop.Step();
+        var baby = Character.ActiveCharacters[0];
+        var box = baby.chatBox;
+        Assert.False(box.chatBoxImage.enabled);
+        Input.TapKey(KeyCode.Return);
+        EngineLoop.Step(2);
+        Assert.True(baby.PlayerHUD.chatInputField.gameObject.activeSelf);
+        Assert.True(box.chatBoxImage.enabled);
+        baby.PlayerHUD.chatInputField.text = "hi daddy";
+        Input.TapKey(KeyCode.Return);
+        EngineLoop.Step(2);
+        Assert.Equal("hi daddy", box.chatBoxText.text);
+        Assert.False(baby.PlayerHUD.chatInputField.gameObject.activeSelf);
+        var line = Assert.Single(baby.PlayerHUD.chatWindow.layout.GetComponentsInChildren<ChatMessage>());
+        Assert.Equal(PartyManager.instance.PartyMembers[0].WELVEREN_Name, line.playerName.text);
+        Assert.Equal("hi daddy", line.playerMessage.text);
+        Assert.True(Engine.StepUntil(() => !box.chatBoxImage.enabled, 400));
+
+        var member = PartyManager.instance.PartyMembers[0];
+        member.GameSaveData.GameplaySave.SetShowChat(false);
+        member.SaveGame();
+        Assert.False(box.gameObject.activeSelf);
+    }
+
     // Job 17: Discord presence.
-    [Fact(Skip = "needs the menus' GamemodeSettings of the network/match branches")]
+    [Fact]
     public void DiscordPresenceFollowsTheRoomAndTheMenusAndDiscordPerksUnlock()
     {
         Engine.Fresh();
@@ -213,6 +247,9 @@ public class SocialTests
             Assert.Equal("In a Lobby (1 of 8)", Discord.ActivityManager.LastActivity?.State);
             Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "In the menus", 70));
             Assert.Equal("", Discord.ActivityManager.LastActivity.Value.Secrets.Join);
+            MatchTests.ToLocalRoom();
+            MatchTests.StartMatch();
+            Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "Playing as Baby", 70));
 
             var member = PartyManager.instance.PartyMembers[0];
             var skin = ScriptableObject.CreateInstance<Skin_Data>();
