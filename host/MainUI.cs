@@ -61,10 +61,7 @@ namespace Host
             panels.panels.Add(play);
             Scenes.Set(main, "play", play);
             Scenes.Set(main, "splitscreen", Menu<WELVERENMenu>(panels.transform, "Splitscreen"));
-            Scenes.Set(main, "customGame", Menu<WELVERENMenu>(panels.transform, "CustomGame"));
-            Scenes.Set(main, "customLobbies", Menu<WELVERENMenu>(panels.transform, "CustomLobbies"));
             Scenes.Set(create, "main_panels", panels);
-            Scenes.Set(create, "customGame_Menu", Scenes.Get(main, "customGame"));
 
             // The title screen; its connecting screen closes it once connected, which opens the main panels.
             var splash = Menu<SplashScreen>(root, "SplashScreen");
@@ -94,6 +91,7 @@ namespace Host
             fader.onStartCall = Fader.OnStartCall.FadeOut;
             fader.fadeTime = 0.5f;
 
+            NetworkMenus.Build(main, panels, play, create, join);
             News(root);
             var words = ScriptableObject.CreateInstance<BannedWordsList>();
             words.CreationString = Data.BannedWords;

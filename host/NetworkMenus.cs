@@ -1,0 +1,231 @@
+// The MainUI scene's online parts: the play menu's controls (quick play, custom games, region, players online), the matchmaking menu, the custom lobby list, the online custom-game lobby, the create/join prompts' controls, and the map and mode settings the lobbies start.
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Photon.Pun;
+using Michsky.UI.Zone;
+using WELVEREN;
+
+namespace Host
+{
+    public static class NetworkMenus
+    {
+        /// <summary>The quick-play button's queue, for tests.</summary>
+        public static Matchmaking_Queue Queue { get; private set; }
+
+        /// <summary>Builds the online menus into the main menu's panels and hands them to the main menu and the prompts.</summary>
+        public static void Build(MainMenu main, MainPanelManager panels, WELVERENMenu play, CreateCustomGamePrompt create, JoinViaCodePrompt join)
+        {
+            var map = Data.House();
+            var classic = Data.Classic();
+            Resources.Register(map.DataPath, map);
+            Resources.Register(classic.DataPath, classic);
+            Queue = Data.ClassicQueue(map, classic);
+            Settings(map, classic);
+
+            var matchmaking = Matchmaking(main, panels, play);
+            var quickPlay = MainUI.Button(play.transform, "QuickPlay");
+            quickPlay.Button.onClick.AddPersistentListener(() => panels.SetSwapIndex(0));
+            quickPlay.Button.onClick.AddPersistentListener(() => panels.SwapOutPanel((WELVERENMenu)Scenes.Get(matchmaking, "menu")));
+            quickPlay.Button.onClick.AddPersistentListener(() => matchmaking.BeginMatchmaking(Queue));
+            var customGames = MainUI.Button(play.transform, "CustomGames").gameObject.AddComponent<CustomLobbies_Button>();
+            customGames.GetComponent<Button>().onClick.AddPersistentListener(customGames.ConnectToCustomLobbies);
+            Region(play.transform);
+            var online = Scenes.Child<ShowPlayersOnline>(play.gameObject, "PlayersOnline");
+            online.playersOnline = Scenes.Child<TextMeshProUGUI>(online.gameObject, "Count");
+            online.loading = new GameObject("Loading");
+            online.loading.transform.SetParent(online.transform, false);
+
+            Scenes.Set(main, "customGame", Lobby(panels.transform));
+            Scenes.Set(create, "customGame_Menu", Scenes.Get(main, "customGame"));
+            Scenes.Set(main, "customLobbies", Lobbies(panels.transform));
+
+            var code = Toggle(create.transform, "RequireRoomCode");
+            create.requireRoomCode = code;
+            ((WELVERENButton)Scenes.Get(create, "accept")).Button.onClick.AddPersistentListener(create.CreateCustomGame);
+            ((WELVERENButton)Scenes.Get(join, "accept")).Button.onClick.AddPersistentListener(join.JoinGameWithCode);
+        }
+
+        /// <summary>The map and game-mode settings the lobbies edit and start: networked, kept across loads into the match.</summary>
+        static void Settings(Map_Data map, GamemodeSettings_Data mode)
+        {
+            var go = new GameObject("GameSettings");
+            go.AddComponent<PhotonView>();
+            go.AddComponent<DontDestroyOnLoad>();
+            Scenes.Set(go.AddComponent<MapSettings>(), "defaultMap", map);
+            Scenes.Set(go.AddComponent<GamemodeSettings>(), "defaultGamemode", mode);
+        }
+
+        /// <summary>The matchmaking panel: queue name, status, player count, countdown and the quit button.</summary>
+        static Matchmaking_Menu Matchmaking(MainMenu main, MainPanelManager panels, WELVERENMenu play)
+        {
+            var menu = MainUI.Menu<WELVERENMenu>(panels.transform, "Matchmaking");
+            var view = menu.gameObject.AddComponent<PhotonView>();
+            var matchmaking = menu.gameObject.AddComponent<Matchmaking_Menu>();
+            view.ObservedComponents.Add(matchmaking);
+            Scenes.Set(matchmaking, "menu", menu);
+            Scenes.Set(matchmaking, "photonView", view);
+            Scenes.Set(matchmaking, "main_panels", panels);
+            Scenes.Set(matchmaking, "playMenu", play);
+            Scenes.Set(matchmaking, "connectingScreen", Scenes.Get(main, "connectingScreen"));
+            foreach (var text in new[] { "matchmakingQueueName_text", "status_text", "playerCount_text", "countdown_text" })
+            {
+                Scenes.Set(matchmaking, text, Scenes.Child<TextMeshProUGUI>(menu.gameObject, text));
+            }
+            Scenes.Set(matchmaking, "quit_button", MainUI.Button(menu.transform, "Quit", matchmaking.PromptLeaveMatchmaking).gameObject);
+            return matchmaking;
+        }
+
+        /// <summary>The region picker: its label opens the selector, whose buttons (the template and one per region) connect there.</summary>
+        static void Region(Transform parent)
+        {
+            var go = new GameObject("Region");
+            go.transform.SetParent(parent, false);
+            var region = go.AddComponent<ChangeRegion>();
+            var label = MainUI.Button(go.transform, "Label");
+            label.onPartyMemberClicked.AddPersistentListener(region.ToggleSelector);
+            Scenes.Set(region, "region", Label(label));
+            var selector = new GameObject("Selector");
+            selector.transform.SetParent(go.transform, false);
+            Scenes.Set(region, "selector", selector);
+            var button = MainUI.Button(selector.transform, "US East");
+            var template = button.gameObject.AddComponent<RegionButton>();
+            Scenes.Set(template, "displayNameText", Label(button));
+            Scenes.Set(template, "displayName", "US East");
+            Scenes.Set(template, "regionCode", "us");
+            OnClick(button, template, ConnectToRegion);
+            Scenes.Set(region, "defaultRegion", template);
+            Scenes.Set(region, "regions", new[]
+            {
+                new ChangeRegion.RegionInfo { DisplayName = "Europe", RegionCode = "eu" },
+                new ChangeRegion.RegionInfo { DisplayName = "Asia", RegionCode = "asia" },
+            });
+        }
+
+        /// <summary>A ping label as the player HUD holds it, hidden until the ping reaches the player's warning level.</summary>
+        public static PingDisplay Ping(Transform parent)
+        {
+            var go = new GameObject("Ping");
+            go.transform.SetParent(parent, false);
+            var ping = go.AddComponent<PingDisplay>();
+            ping.pingText = Scenes.Child<TextMeshProUGUI>(go, "Text");
+            return ping;
+        }
+
+        /// <summary>The online custom-game lobby (the "CustomGame" panel): the team columns with a row template, the headers, the countdown and the host's buttons.</summary>
+        static WELVERENMenu Lobby(Transform parent)
+        {
+            var menu = MainUI.Menu<WELVERENMenu>(parent, "CustomGame");
+            var go = menu.gameObject;
+            var view = go.AddComponent<PhotonView>();
+            var lobby = go.AddComponent<Online_Lobby>();
+            view.ObservedComponents.Add(lobby);
+            Scenes.Set(lobby, "menu", menu);
+            Scenes.Set(lobby, "babyColor", Color.blue);
+            Scenes.Set(lobby, "daddyColor", Color.red);
+            Scenes.Set(lobby, "open_color", Color.green);
+            Scenes.Set(lobby, "locked_color", Color.red);
+            var babies = Scenes.Child<RectTransform>(go, "Babies");
+            Scenes.Set(lobby, "babbies", babies);
+            Scenes.Set(lobby, "daddies", Scenes.Child<RectTransform>(go, "Daddies"));
+            Scenes.Set(lobby, "lobbyPlayer_prefab", Row(babies.gameObject));
+            foreach (var text in new[] { "customGameName_text", "teamSwitchDisabled_print", "lockedRoom_print", "gamemode_name", "players_in_lobby" })
+            {
+                Scenes.Set(lobby, text, Scenes.Child<TextMeshProUGUI>(go, text));
+            }
+            var countdown = new GameObject("Countdown");
+            countdown.transform.SetParent(go.transform, false);
+            Scenes.Set(lobby, "countdown", countdown);
+            Scenes.Set(lobby, "anim", countdown.AddComponent<Animator>());
+            Scenes.Set(lobby, "countdown_text", Scenes.Child<TextMeshProUGUI>(countdown, "Text"));
+
+            Scenes.Set(lobby, "startGame_button", MainUI.Button(go.transform, "StartGame", lobby.BeginCountdown));
+            var exit = MainUI.Button(go.transform, "Exit");
+            exit.onPartyMemberClicked.AddPersistentListener(lobby.ExitMenu);
+            Scenes.Set(lobby, "exitGame_button", exit);
+            var switchTeams = MainUI.Button(go.transform, "SwitchTeams");
+            switchTeams.onPartyMemberClicked.AddPersistentListener(lobby.SwitchTeam);
+            Scenes.Set(lobby, "switchTeams_button", switchTeams);
+            Scenes.Set(lobby, "allowTeamSwitching_button", MainUI.Button(go.transform, "AllowTeamSwitching", lobby.ToggleAllowTeamSwitching));
+            var lockRoom = MainUI.Button(go.transform, "LockRoom", lobby.ToggleRoomLock);
+            Scenes.Set(lockRoom, "toRecolor", new[] { lockRoom.gameObject.AddComponent<Image>() });
+            Scenes.Set(lobby, "lockRoom_button", lockRoom);
+            return menu;
+        }
+
+        /// <summary>A lobby row: name, background, platform icon, perk icons and the host's switch-team button.</summary>
+        static LobbyPlayer Row(GameObject parent)
+        {
+            var row = Scenes.Child<LobbyPlayer>(parent, "LobbyPlayer");
+            var go = row.gameObject;
+            Scenes.Set(row, "player_name", Scenes.Child<TextMeshProUGUI>(go, "Name"));
+            Scenes.Set(row, "background", go.AddComponent<Image>());
+            Scenes.Set(row, "platform_icon", Scenes.Child<Image>(go, "Platform"));
+            var perks = Scenes.Child<PerkDisplay>(go, "Perks");
+            Scenes.Set(perks, "perkOne", Scenes.Child<Image>(perks.gameObject, "PerkOne"));
+            Scenes.Set(perks, "perkTwo", Scenes.Child<Image>(perks.gameObject, "PerkTwo"));
+            Scenes.Set(row, "perkDisplay", perks);
+            var switchTeam = MainUI.Button(go.transform, "SwitchTeam");
+            OnClick(switchTeam, row, SwitchTeam);
+            Scenes.Set(row, "switchTeamButton", switchTeam);
+            return row;
+        }
+
+        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code and create.</summary>
+        static WELVERENMenu Lobbies(Transform parent)
+        {
+            var menu = MainUI.Menu<WELVERENMenu>(parent, "CustomLobbies");
+            var go = menu.gameObject;
+            var lobbies = go.AddComponent<CustomLobbies_Menu>();
+            Scenes.Set(lobbies, "Menu", menu);
+            var listings = new GameObject("Listings");
+            listings.transform.SetParent(go.transform, false);
+            var listing = MainUI.Button(listings.transform, "Listing").gameObject.AddComponent<CustomGameListing>();
+            Scenes.Set(listing, "button", listing.GetComponent<Button>());
+            Scenes.Set(listing, "welveren_button", listing.GetComponent<WELVERENButton>());
+            foreach (var text in new[] { "gameName", "gameMode", "gamePlayers", "lockedText" })
+            {
+                Scenes.Set(listing, text, Scenes.Child<TextMeshProUGUI>(listing.gameObject, text));
+            }
+            var inProgress = new GameObject("InProgress");
+            inProgress.transform.SetParent(listing.transform, false);
+            Scenes.Set(listing, "INPROGESS", inProgress);
+            OnClick(listing.GetComponent<WELVERENButton>(), listing, JoinCustomGame);
+            Scenes.Set(lobbies, "gameListing_prefab", listing);
+            Scenes.Set(lobbies, "search_text", Scenes.Child<TextMeshProUGUI>(go, "SearchText"));
+            Scenes.Set(lobbies, "search_inputField", Scenes.Child<TMP_InputField>(go, "Search"));
+            Scenes.Set(lobbies, "clearSearchButton", MainUI.Button(go.transform, "ClearSearch", lobbies.ClearSearch));
+            MainUI.Button(go.transform, "Refresh", lobbies.RefreshGameList);
+            MainUI.Button(go.transform, "JoinViaCode", lobbies.JoinViaCode);
+            MainUI.Button(go.transform, "Create", lobbies.CreateCustomGame);
+            return menu;
+        }
+
+        /// <summary>An on/off switch: a WELVERENToggle with its animator and "On"/"Off" label.</summary>
+        static WELVERENToggle Toggle(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            var toggle = go.AddComponent<WELVERENToggle>();
+            Scenes.Set(toggle, "toggle_anim", go.AddComponent<Animator>());
+            Scenes.Set(toggle, "onOffText", Scenes.Child<TextMeshProUGUI>(go, "OnOff"));
+            return toggle;
+        }
+
+        /// <summary>A button's persistent call with an object of its own template as the argument: a clone's call gets the clone, as Unity's does.</summary>
+        static void OnClick<T>(WELVERENButton button, T arg, System.Action<T> call) where T : Object
+        {
+            button.Button.onClick.AddPersistentListener((UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), arg, call.Method));
+        }
+
+        /// <summary>A button's "Text" label.</summary>
+        static TextMeshProUGUI Label(WELVERENButton button) => ((TextMeshProUGUI[])Scenes.Get(button, "texts"))[0];
+
+        static void ConnectToRegion(RegionButton button) => button.GetComponentInParent<ChangeRegion>().ConnectToRegion(button);
+
+        static void SwitchTeam(LobbyPlayer row) => row.GetComponentInParent<WELVERENLobby>().SwitchTeam(row);
+
+        static void JoinCustomGame(CustomGameListing listing) => listing.GetComponentInParent<CustomLobbies_Menu>().JoinCustomGame(listing);
+    }
+}
