@@ -202,11 +202,12 @@ namespace Host
             return menu;
         }
 
-        /// <summary>An on/off switch: a WELVERENToggle with its animator and "On"/"Off" label.</summary>
+        /// <summary>An on/off switch: a uGUI Button with a WELVERENToggle, its animator and "On"/"Off" label.</summary>
         static WELVERENToggle Toggle(Transform parent, string name)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
+            go.AddComponent<Button>();
             var toggle = go.AddComponent<WELVERENToggle>();
             Scenes.Set(toggle, "toggle_anim", go.AddComponent<Animator>());
             Scenes.Set(toggle, "onOffText", Scenes.Child<TextMeshProUGUI>(go, "OnOff"));

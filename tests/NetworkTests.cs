@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Photon.Pun;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using WELVEREN;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Jobs 7-10: region and counters, matchmaking, custom games, the online lobby.</summary>
+public class NetworkTests
+{
+    /// <summary>Starts the program and connects from the title screen, until the play menu is open.</summary>
+    static string Online()
+    {
+        string data = Engine.Fresh();
+        Application.logMessageReceived += (t, st, ty) => { if (ty != LogType.Log) File.AppendAllText("/tmp/net.log", ty + ": " + t + "\n" + st + "\n"); }; // TEMP
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected && Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
+        EngineLoop.Step(2);
+        return data;
+    }
+
+    static string Panel() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>(true).First().CurrentPanel?.name;
+
+    static GameObject Find(string name, Component under = null) =>
+        (under == null ? Object.FindObjectsOfType<Transform>(true) : under.GetComponentsInChildren<Transform>(true)).First(t => t.name == name).gameObject;
+
+    static T Find<T>() where T : Component => Object.FindObjectsOfType<T>(true).First();
+
+    static string Text(string name, Component under) => Find(name, under).GetComponent<TextMeshProUGUI>().text;
+
+    static WELVERENPromptMenu MainPrompt => Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
+
+    /// <summary>From the play menu: the custom games button, then the list's create button, a name, the code switch on, accept; until in the room.</summary>
+    static void CreateCustomGame(string name)
+    {
+        UIInput.Click(Find("CustomGames"));
+        Assert.True(Engine.StepUntil(() => Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));
+        UIInput.Click(Find("Create", Find<CustomLobbies_Menu>()));
+        EngineLoop.Step();
+        var prompt = Find<CreateCustomGamePrompt>();
+        Find("GameName", prompt).GetComponent<TMP_InputField>().text = name;
+        UIInput.Click(Find("RequireRoomCode", prompt));
+        UIInput.Click(Find("Accept", prompt));
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom && Panel() == "CustomGame" && Find<Online_Lobby>().isActiveAndEnabled));
+        EngineLoop.Step(2);
+    }
+
+    [Fact]
+    public void RegionPickerReconnectsThereAndTheCountersShow()
+    {
+        string data = Online();
+        var region = Find<ChangeRegion>();
+        Assert.Equal("1", Text("Count", Find<ShowPlayersOnline>()));
+        Assert.Equal("Region: Us East", Find("Label", region).GetComponentInChildren<TextMeshProUGUI>().text);
+
+        UIInput.Click(Find("Label", region));
+        EngineLoop.Step();
+        UIInput.Click(region.GetComponentsInChildren<RegionButton>().First(b => b.RegionCode == "eu").gameObject);
+        Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.ChangingRegion));
+        Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected));
+        EngineLoop.Step();
+        Assert.Equal("eu", PhotonNetwork.PhotonServerSettings.AppSettings.FixedRegion);
+        Assert.Equal("Region: Europe", Find("Label", region).GetComponentInChildren<TextMeshProUGUI>().text);
+        var member = PartyManager.instance.PartyMembers[0];
+        Assert.Contains("\"eu\"", File.ReadAllText(Path.Combine(data, "Saves", member.SaveId + ".txt")));
+
+        var ping = Host.NetworkMenus.Ping(new GameObject("HUD").transform);
+        try
+        {
+            Environment.SetEnvironmentVariable("PHOTON_PING_MS", "400");
+            ping.DeterminePingStatus(member.GameSaveData);
+            Assert.True(ping.gameObject.activeSelf);
+            Assert.Equal("400 ms", ping.pingText.text);
+            Environment.SetEnvironmentVariable("PHOTON_PING_MS", "100");
+            ping.DeterminePingStatus(member.GameSaveData);
+            Assert.False(ping.gameObject.activeSelf);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PHOTON_PING_MS", null);
+        }
+    }
+
+    /// <summary>Clicks quick play and records the matchmaking status text's changes until the condition holds.</summary>
+    static List<string> QuickPlay(Func<bool> until, int frames)
+    {
+        var status = Find("status_text").GetComponent<TextMeshProUGUI>();
+        var seen = new List<string>();
+        UIInput.Click(Find("QuickPlay"));
+        Assert.True(Engine.StepUntil(() =>
+        {
+            if (seen.LastOrDefault() != status.text) seen.Add(status.text);
+            return until();
+        }, frames));
+        return seen;
+    }
+
+    [Fact]
+    public void QuickPlayAloneCreatesAGameRoomAndTimesOut()
+    {
+        Online();
+        var queue = Host.NetworkMenus.Queue;
+        bool inGameRoom = false;
+        var seen = QuickPlay(() =>
+        {
+            inGameRoom |= PhotonNetwork.InRoom && NetworkManager.CurrentRoomType == NetworkManager.RoomType.Game && (int)PhotonNetwork.CurrentRoom.CustomProperties["C0"] == 1;
+            return MainPrompt.IsOpen;
+        }, (int)(queue.giveUpTime * 60) + 120);
+        Assert.True(inGameRoom);
+        Assert.Equal(new[] { "Connecting to Lobby...", "Searching for room...", "Searching for players..." }, seen.Skip(seen.IndexOf("Connecting to Lobby...")));
+        Assert.Equal("Matchmaking timed out.", Text("Message", MainPrompt));
+        Assert.True(Engine.StepUntil(() => !PhotonNetwork.InRoom));
+    }
+
+    [Fact]
+    public void QuickPlayWithOnePlayerEnoughAssignsTeamsCountsDownAndLoadsTheMap()
+    {
+        Online();
+        var queue = Host.NetworkMenus.Queue;
+        queue.minPlayers = 1;
+        var seen = QuickPlay(() => GameManager.instance.State != GameManager.GameState.Menus, (int)((queue.startTimeIfMinimumsHit + 4) * 60));
+        Assert.Equal("Starting in...", seen.Last());
+        Assert.Equal(Matchmaking_Menu.Matchmaking.Complete, Matchmaking_Menu.MatchmakingState);
+        Assert.True(PhotonNetwork.LocalPlayer.CustomProperties["T0"] is int team && team >= 0 && team < queue.teams.Length);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == queue.map.loadName && !SceneManager.GetSceneByName("MainUI").isLoaded));
+    }
+
+    [Fact]
+    public void CreateCustomGameWithACodeMakesAListedCustomRoom()
+    {
+        Online();
+        UIInput.Click(Find("CustomGames"));
+        Assert.True(Engine.StepUntil(() => Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));
+        UIInput.Click(Find("Refresh", Find<CustomLobbies_Menu>()));
+        EngineLoop.Step(2);
+        Assert.DoesNotContain(Find<CustomLobbies_Menu>().GetComponentsInChildren<CustomGameListing>(), l => l.gameObject.activeSelf);
+
+        CreateCustomGame("Rudeword Room");
+        var room = PhotonNetwork.CurrentRoom.CustomProperties;
+        Assert.Equal(NetworkManager.RoomType.Custom, NetworkManager.CurrentRoomType);
+        Assert.Equal("Rudeword Room", room["N"]);
+        Assert.Matches("^[A-Z1-9]{4}$", (string)room["C1"]);
+        Assert.DoesNotContain("O", (string)room["C1"]);
+        Assert.Equal(1, room["C0"]);
+        Assert.Equal("Classic", room["GMN"]);
+        Assert.Equal("CENSORED", Text("customGameName_text", Find<Online_Lobby>()));
+    }
+
+    [Fact]
+    public void JoinByCodeRefusesShortCodesAndReportsUnknownOnes()
+    {
+        Online();
+        UIInput.Click(Find("CustomGames"));
+        Assert.True(Engine.StepUntil(() => Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));
+        var prompt = Find<JoinViaCodePrompt>();
+        foreach (var (code, title) in new[] { ("AB", "Invalid Input"), ("ZZZZ", "Room code not found") })
+        {
+            UIInput.Click(Find("JoinViaCode", Find<CustomLobbies_Menu>()));
+            EngineLoop.Step();
+            Find("RoomCode", prompt).GetComponent<TMP_InputField>().text = code;
+            UIInput.Click(Find("Accept", prompt));
+            Assert.True(Engine.StepUntil(() => MainPrompt.IsOpen));
+            Assert.Equal(title, MainPrompt.title.text);
+            Assert.False(PhotonNetwork.InRoom);
+            UIInput.Click(Find("Accept", MainPrompt));
+            EngineLoop.Step();
+        }
+    }
+}
