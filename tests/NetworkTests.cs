@@ -18,7 +18,6 @@ public class NetworkTests
     static string Online()
     {
         string data = Engine.Fresh();
-        Application.logMessageReceived += (t, st, ty) => { if (ty != LogType.Log) File.AppendAllText("/tmp/net.log", ty + ": " + t + "\n" + st + "\n"); }; // TEMP
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected && Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
@@ -172,5 +171,57 @@ public class NetworkTests
             UIInput.Click(Find("Accept", MainPrompt));
             EngineLoop.Step();
         }
+    }
+
+    [Fact]
+    public void LobbyHostLocksAllowsSwitchingSwitchesATeamAndExits()
+    {
+        Online();
+        CreateCustomGame("Friendly Room");
+        var lobby = Find<Online_Lobby>();
+        UIInput.Click(Find("LockRoom", lobby));
+        Assert.True(Engine.StepUntil(() => !PhotonNetwork.CurrentRoom.IsOpen));
+        Assert.Equal("Locked", Text("Text", Find("LockRoom", lobby).transform));
+
+        Assert.False(Find("teamSwitchDisabled_print", lobby).activeSelf);
+        UIInput.Click(Find("AllowTeamSwitching", lobby));
+        EngineLoop.Step();
+        Assert.Equal("Allow Team Swap", Text("Text", Find("AllowTeamSwitching", lobby).transform));
+        Assert.True(Find("teamSwitchDisabled_print", lobby).activeSelf);
+        Assert.False(Find("SwitchTeams", lobby).activeSelf);
+
+        var row = lobby.GetComponentsInChildren<LobbyPlayer>().Single();
+        Assert.Equal("Babies", row.transform.parent.name);
+        UIInput.Click(Find("SwitchTeam", row));
+        Assert.True(Engine.StepUntil(() => NetworkPlayers.GetPlayersTeam(PhotonNetwork.LocalPlayer) == NetworkManager.DADDY));
+        EngineLoop.Step();
+        Assert.Equal("Daddies", lobby.GetComponentsInChildren<LobbyPlayer>().Single().transform.parent.name);
+
+        UIInput.Click(Find("Exit", lobby));
+        EngineLoop.Step();
+        Assert.Equal("Exit", MainPrompt.title.text);
+        UIInput.Click(Find("Accept", MainPrompt));
+        Assert.True(Engine.StepUntil(() => !PhotonNetwork.InRoom && Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));
+    }
+
+    [Fact]
+    public void LobbyCountdownTicksThreeTwoOneAndStartsTheMap()
+    {
+        Online();
+        CreateCustomGame("Friendly Room");
+        var lobby = Find<Online_Lobby>();
+        var texts = new List<string>();
+        var countdown = Find("Text", Find("Countdown", lobby).transform).GetComponent<TextMeshProUGUI>();
+        AkSoundEngine.Posted.Clear();
+        UIInput.Click(Find("StartGame", lobby));
+        Assert.True(Engine.StepUntil(() =>
+        {
+            if (texts.LastOrDefault() != countdown.text) texts.Add(countdown.text);
+            return GameManager.instance.State != GameManager.GameState.Menus;
+        }, 400));
+        Assert.Equal(new[] { "3", "2", "1", "0" }, texts.Skip(texts.IndexOf("3")));
+        Assert.Equal(new[] { "Countdown3", "Countdown2", "Countdown1", "Countdown_Begin" }, AkSoundEngine.Posted.Select(p => p.Name).Where(n => n.StartsWith("Countdown")));
+        Assert.Equal(GameManager.GameState.LoadingGame, GameManager.instance.State);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && !SceneManager.GetSceneByName("MainUI").isLoaded));
     }
 }
