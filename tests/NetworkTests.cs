@@ -116,6 +116,7 @@ public class NetworkTests
         Assert.Equal(new[] { "Connecting to Lobby...", "Searching for room...", "Searching for players..." }, seen.Skip(seen.IndexOf("Connecting to Lobby...")));
         Assert.Equal("Matchmaking timed out.", Text("Message", MainPrompt));
         Assert.True(Engine.StepUntil(() => !PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen && NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected));
     }
 
     [Fact]
@@ -169,7 +170,7 @@ public class NetworkTests
             Assert.Equal(title, MainPrompt.title.text);
             Assert.False(PhotonNetwork.InRoom);
             UIInput.Click(Find("Accept", MainPrompt));
-            EngineLoop.Step();
+            Assert.True(Engine.StepUntil(() => Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));
         }
     }
 

@@ -244,7 +244,7 @@ namespace WELVEREN
             if(swapIntoMainPanels)
             {
                 // Returns early so an already shown panel is not swapped and reopened.
-                if(mainPanels.CurrentPanel == toOpen)
+                if(mainPanels.CurrentPanel == toOpen && toOpen.IsOpen)
                 {
                     return;
                 }
