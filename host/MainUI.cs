@@ -99,6 +99,7 @@ namespace Host
 
             NetworkMenus.Build(main, panels, play, create, join);
             News(root);
+            SocialMenus.Build(root);
             var words = ScriptableObject.CreateInstance<BannedWordsList>();
             words.CreationString = Data.BannedWords;
             words.Initialize();
