@@ -41,8 +41,7 @@ namespace Host
             Scenes.Set(create, "customGame_Menu", Scenes.Get(main, "customGame"));
             Scenes.Set(main, "customLobbies", Lobbies(panels.transform));
 
-            var code = Toggle(create.transform, "RequireRoomCode");
-            create.requireRoomCode = code;
+            create.requireRoomCode = Toggle(create.transform, "RequireRoomCode");
             ((WELVERENButton)Scenes.Get(create, "accept")).Button.onClick.AddPersistentListener(create.CreateCustomGame);
             ((WELVERENButton)Scenes.Get(join, "accept")).Button.onClick.AddPersistentListener(join.JoinGameWithCode);
         }
