@@ -17,10 +17,8 @@ namespace Host
         /// <summary>Builds the online menus into the main menu's panels and hands them to the main menu and the prompts.</summary>
         public static void Build(MainMenu main, MainPanelManager panels, WELVERENMenu play, CreateCustomGamePrompt create, JoinViaCodePrompt join)
         {
-            var map = Data.House();
-            var classic = Data.Classic();
-            Resources.Register(map.DataPath, map);
-            Resources.Register(classic.DataPath, classic);
+            var map = Resources.Load<Map_Data>("Map/TheHouse_Data");
+            var classic = Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic");
             Queue = Data.ClassicQueue(map, classic);
             Settings(map, classic);
 

@@ -25,11 +25,9 @@ namespace Host
             }
         }
 
-        /// <summary>The match's managers on the managers prefab: map and mode settings, player properties, the game prefabs.</summary>
+        /// <summary>The match's managers on the managers prefab: player properties, the game prefabs.</summary>
         public static void AddManagers(GameObject managers)
         {
-            Scenes.Set(managers.AddComponent<MapSettings>(), "defaultMap", Resources.Load<Map_Data>("Map/TheHouse_Data"));
-            Scenes.Set(managers.AddComponent<GamemodeSettings>(), "defaultGamemode", Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             managers.AddComponent<NetworkPlayers>();
             var prefabs = managers.AddComponent<GamePrefabs>();
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
