@@ -95,6 +95,7 @@ namespace Host
             fader.fadeTime = 0.5f;
 
             News(root);
+            SettingsMenus.Build(canvasGo);
             var words = ScriptableObject.CreateInstance<BannedWordsList>();
             words.CreationString = Data.BannedWords;
             words.Initialize();
