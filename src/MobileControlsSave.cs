@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Touch layout. Only the control list is marked for serialisation; flipped, lockJoystick and
-/// lookSensitivity are private and not marked.
+/// Touch layout: the control list, flip, joystick lock and look sensitivity, all kept in the
+/// save.
 /// </summary>
 [System.Serializable]
 public class MobileControlsSave
@@ -12,9 +12,9 @@ public class MobileControlsSave
 
     [SerializeField]
     private List<ControlsSave> controls;
-    private bool flipped = false;
-    private bool lockJoystick = false;
-    private float lookSensitivity;
+    [SerializeField] private bool flipped = false;
+    [SerializeField] private bool lockJoystick = false;
+    [SerializeField] private float lookSensitivity;
 
 
     /// <summary>
