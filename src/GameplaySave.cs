@@ -32,8 +32,7 @@ public class GameplaySave : SaveFile
     }
 
     /// <summary>
-    /// Copy constructor. firstPersonMode and UIScaling are not copied and keep their field
-    /// initialiser values (true and 50).
+    /// Copy constructor. UIScaling is not copied and keeps its field initialiser value (50).
     /// </summary>
     public GameplaySave(GameplaySave save) {
         ShowedCrossPlayPromptOnce = save.ShowedCrossPlayPromptOnce;
@@ -45,6 +44,7 @@ public class GameplaySave : SaveFile
         showPingMin = save.showPingMin;
         showBlueTextTips = save.showBlueTextTips;
         ShowStatNumbers = save.ShowStatNumbers;
+        firstPersonMode = save.firstPersonMode;
     }
     public void SetOGMode(bool ogMode) {
         this.OG_MODE = ogMode;

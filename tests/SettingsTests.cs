@@ -224,4 +224,180 @@ public class SettingsTests
         Assert.Equal("File not found", Object.FindObjectsOfType<WELVERENPromptMenu>().First(p => p.name == "MainPrompt").title.text);
         Assert.Equal("OG Baby", Member.GameSaveData.CustomizationSave.babySkinName);
     }
+
+    // ---------- 21: audio ----------
+
+    static float Rtpc(string name) => AkSoundEngine.RTPCs[(name, null)];
+
+    [Fact]
+    public void AudioMenuSetsTheWwiseLevelsAndTheSaveKeepsThem()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Open("AudioButton");
+        var menu = Object.FindObjectsOfType<Audio_Menu>().Single();
+        Control<WELVERENSlider>(menu, "master_slider").Slider.value = 80;
+        Control<WELVERENSlider>(menu, "music_slider").Slider.value = 40;
+        Control<WELVERENSlider>(menu, "sfx_slider").Slider.value = 90;
+        UIInput.Click(Control<WELVERENToggle>(menu, "classicMusic_toggle").gameObject);
+        Assert.Equal(80, Rtpc("master_volume"));
+        Assert.Equal(32, Rtpc("music_volume"));
+        Assert.Equal(72, Rtpc("sfx_volume"));
+        Assert.True(Member.GameSaveData.AudioSave.ClassicMusic);
+        UIInput.Click(menu.transform.Find("Save").gameObject);
+        UIInput.Click(menu.transform.Find("Back").gameObject);
+        EngineLoop.Step(90);
+
+        Restart();
+        Assert.Equal(80, Rtpc("master_volume"));
+        Assert.Equal(32, Rtpc("music_volume"));
+        Assert.True(Member.GameSaveData.AudioSave.ClassicMusic);
+        PartyManager.instance.AddPartyMember(1);
+        EngineLoop.Step();
+        PartyManager.instance.PartyMembers[1].GameSaveData.AudioSave.masterVolume = 10;
+        PartyManager.instance.PartyMembers[1].SaveGame();
+        Assert.Equal(80, Rtpc("master_volume"));
+    }
+
+    [Fact]
+    public void ClosingAudioWithoutSavingRevertsTheChanges()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Open("AudioButton");
+        var menu = Object.FindObjectsOfType<Audio_Menu>().Single();
+        Control<WELVERENSlider>(menu, "music_slider").Slider.value = 10;
+        EngineLoop.Step();
+        Assert.True(((GameObject)Get(menu, "save_changes")).activeSelf);
+        UIInput.Click(menu.transform.Find("Back").gameObject);
+        Assert.Equal(50, Member.GameSaveData.AudioSave.musicVolume);
+    }
+
+    // ---------- 22: graphics ----------
+
+    [Fact]
+    public void GraphicsMenuDrivesScreenQualityEffectsAndPhysicsAndIsSaved()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Open("GraphicsButton");
+        var menu = Object.FindObjectsOfType<Graphics_Menu>().Single();
+        UIInput.Click(Control<ResolutionSelection>(menu, "resolution_selection").transform.Find("Next").gameObject);
+        UIInput.Click(Control<ScreenModeSelection>(menu, "screen_mode_selection").transform.Find("Previous").gameObject);
+        UIInput.Click(Control<TextureQualitySelect>(menu, "texture_quality_selection").transform.Find("Next").gameObject);
+        UIInput.Click(Control<ShadowSelect>(menu, "shadow_selection").transform.Find("Previous").gameObject);
+        UIInput.Click(Control<PhysicsFramerate>(menu, "physics_selection").transform.Find("Next").gameObject);
+        Control<WELVERENSlider>(menu, "resolution_scale").Slider.value = 150;
+        UIInput.Click(Control<WELVERENToggle>(menu, "bloom_toggle").gameObject);
+        UIInput.Click(Control<WELVERENToggle>(menu, "vsync_toggle").gameObject);
+
+        Assert.Equal(800, Screen.width);
+        Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
+        Assert.Equal(1, QualitySettings.masterTextureLimit);
+        Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+        Assert.Equal(150, QualitySettings.resolutionScalingFixedDPIFactor);
+        Assert.Equal(1, QualitySettings.vSyncCount);
+        Assert.False(PPFXProfiles.GetPPFXProfile(0).bloom.enabled);
+        UIInput.Click(menu.transform.Find("Save").gameObject);
+        Assert.Equal(1.5f / 60, Time.fixedDeltaTime, 4);
+
+        Restart();
+        Assert.Equal(800, Screen.width);
+        Assert.Equal(1, QualitySettings.masterTextureLimit);
+        Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+        Assert.False(PPFXProfiles.GetPPFXProfile(0).bloom.enabled);
+        Assert.Equal(1.5f / 60, Time.fixedDeltaTime, 4);
+        Assert.Equal(GraphicsSave.SplitscreenMode.Horizontal, Member.GameSaveData.GraphicsSave.splitscreenMode);
+    }
+
+    // ---------- 23: gameplay and HUD ----------
+
+    [Fact]
+    public void GameplaySettingsReachTheHudAndPingWarningAndAreSaved()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.IsConnectedAndReady));
+        // A HUD canvas and ping panel as the match's player HUD holds them.
+        var hud = new GameObject("HUD");
+        hud.SetActive(false);
+        var canvasScaler = hud.AddComponent<UnityEngine.UI.CanvasScaler>();
+        canvasScaler.referenceResolution = new Vector2(1920, 1080);
+        Set(hud.AddComponent<WELVERENCanvasScaler>(), "scaler", canvasScaler);
+        hud.SetActive(true);
+        var ping = new GameObject("Ping").AddComponent<PingDisplay>();
+        ping.pingText = ping.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        int updates = 0;
+        GameplaySave.OnGamePlaySaveUpdated counted = id => updates++;
+        GameplaySave.OnLocalGamePlaySaveUpdatedOrLoaded += counted;
+        System.Environment.SetEnvironmentVariable("PHOTON_PING_MS", "500");
+        try
+        {
+            Open("GameplayButton");
+            var menu = Object.FindObjectsOfType<GameplaySettings_Menu>().Single();
+            Control<WELVERENSlider>(menu, "uiScaling_slider").Slider.value = 100;
+            Control<WELVERENSlider>(menu, "pingWarning_slider").Slider.value = 600;
+            UIInput.Click(Control<WELVERENToggle>(menu, "chat").gameObject);
+            UIInput.Click(Control<WELVERENToggle>(menu, "crossPlatform").gameObject);
+            UIInput.Click(Control<WELVERENToggle>(menu, "statNumbers").gameObject);
+            UIInput.Click(menu.transform.Find("Save").gameObject);
+            Assert.Equal(1, updates);
+            EngineLoop.Step();
+            Assert.Equal(new Vector2(960, 540), canvasScaler.referenceResolution);
+            ping.DeterminePingStatus(Member.GameSaveData);
+            Assert.False(ping.gameObject.activeSelf);
+            Control<WELVERENSlider>(menu, "pingWarning_slider").Slider.value = 400;
+            ping.DeterminePingStatus(Member.GameSaveData);
+            Assert.True(ping.gameObject.activeSelf);
+            Assert.Equal("500 ms", ping.pingText.text);
+            UIInput.Click(menu.transform.Find("Save").gameObject);
+        }
+        finally
+        {
+            GameplaySave.OnLocalGamePlaySaveUpdatedOrLoaded -= counted;
+            System.Environment.SetEnvironmentVariable("PHOTON_PING_MS", null);
+        }
+
+        Restart();
+        var save = Member.GameSaveData.GameplaySave;
+        Assert.Equal(100, save.HUDScale);
+        Assert.Equal(400, save.showPingMin);
+        Assert.False(save.showChat);
+        Assert.False(save.crossPlayEnabled);
+        Assert.False(save.ShowStatNumbers);
+        Assert.True(save.showToolTips);
+    }
+
+    [Fact]
+    public void ClosingTheGameplayMenuKeepsTheCameraModeTheGameChose()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Member.GameSaveData.GameplaySave.SetFirstPersonMode(false);
+        Open("GameplayButton");
+        UIInput.Click(Find("Gameplay").transform.Find("Back").gameObject);
+        Assert.False(Member.GameSaveData.GameplaySave.firstPersonMode);
+    }
+
+    [Fact]
+    public void OlderToggleOptionsKeepTheirPlayerPrefsKeys()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        var options = new Options { gameplay = new GameplayOptions() };
+        options.Awake();
+        Assert.True(options.gameplay.preferWide.isOn);
+        options.gameplay.preferWide.Set(false);
+        Assert.Equal(0, PlayerPrefs.GetInt("PreferWide"));
+        PlayerPrefs.Save();
+
+        Restart();
+        options = new Options { gameplay = new GameplayOptions() };
+        options.Awake();
+        Assert.False(options.gameplay.preferWide.isOn);
+        Assert.True(options.gameplay.useBlackBars.isOn);
+        options.Reset();
+        Assert.True(options.gameplay.preferWide.isOn);
+    }
 }
