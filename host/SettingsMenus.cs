@@ -264,6 +264,7 @@ namespace Host
             slider.maxValue = max;
             slider.minValue = min;
             slider.onValueChanged.AddPersistentListener(onChange);
+            go.AddComponent<Button>();
             var w = go.AddComponent<WELVERENSlider>();
             Set(w, "p_slider", slider);
             return w;
@@ -273,6 +274,7 @@ namespace Host
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
+            go.AddComponent<Button>();
             var toggle = go.AddComponent<WELVERENToggle>();
             Set(toggle, "toggle_anim", go.AddComponent<Animator>());
             Set(toggle, "onOffText", Child<TextMeshProUGUI>(go, "OnOff"));

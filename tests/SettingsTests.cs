@@ -400,4 +400,91 @@ public class SettingsTests
         options.Reset();
         Assert.True(options.gameplay.preferWide.isOn);
     }
+
+    // ---------- 24: controls ----------
+
+    static string Key(Controls_Menu menu, string action) => menu.transform.Find(action + "/Key").GetComponent<TMPro.TextMeshProUGUI>().text;
+
+    static string Bound(Rewired.Controller controller, string action) =>
+        Member.RewiredPlayer.controllers.maps.GetMap(controller, "Default", "Default").AllMaps.First(m => m.actionDescriptiveName == action).elementIdentifierName;
+
+    [Fact]
+    public void KeyboardRebindListensForTheNextKeyReplacesTheConflictAndHoldsAfterARestart()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Open("KeyboardControlsButton");
+        var menu = Object.FindObjectsOfType<KeyboardControls_Menu>().Single();
+        Assert.Equal("Space", Key(menu, "Jump"));
+        UIInput.Click(menu.transform.Find("Jump").gameObject);
+        EngineLoop.Step();
+        Assert.True(menu.transform.Find("Listening").gameObject.activeSelf);
+        Input.TapKey(KeyCode.C);
+        EngineLoop.Step(2);
+        Assert.Equal("C", Key(menu, "Jump"));
+        Assert.Equal("MISSING", Key(menu, "Crouch"));
+        Control<WELVERENSlider>(menu, "aim_sensitivity").Slider.value = 2.5f;
+        UIInput.Click(Control<WELVERENToggle>(menu, "invert_y").gameObject);
+        UIInput.Click(menu.transform.Find("Save").gameObject);
+        UIInput.Click(menu.transform.Find("Back").gameObject);
+        EngineLoop.Step(90);
+
+        Restart();
+        var keyboard = Member.RewiredPlayer.controllers.Keyboard;
+        Assert.Equal("C", Bound(keyboard, "Jump"));
+        Assert.DoesNotContain(Member.RewiredPlayer.controllers.maps.GetMap(keyboard, "Default", "Default").AllMaps, m => m.actionDescriptiveName == "Crouch");
+        Assert.Equal(2.5f, Member.GameSaveData.keyboardControls.mouseSensitivity);
+        Assert.True(Member.GameSaveData.keyboardControls.invertY);
+
+        Open("KeyboardControlsButton");
+        menu = Object.FindObjectsOfType<KeyboardControls_Menu>().Single();
+        UIInput.Click(menu.transform.Find("RestoreDefaults").gameObject);
+        Assert.Equal("Space", Bound(keyboard, "Jump"));
+        Assert.Equal("C", Bound(keyboard, "Crouch"));
+        Assert.Equal("Space", Key(menu, "Jump"));
+        Assert.Equal(1f, Member.GameSaveData.keyboardControls.mouseSensitivity);
+        Assert.False(Member.GameSaveData.keyboardControls.invertY);
+    }
+
+    [Fact]
+    public void GamepadRebindTakesTheNextButtonAndHoldsAfterARestart()
+    {
+        Engine.Fresh();
+        var pad = Rewired.ReInput.ConnectJoystick();
+        Engine.Boot();
+        Open("GamepadControlsButton");
+        var menu = Object.FindObjectsOfType<GamepadControls_Menu>().Single();
+        Assert.False(menu.NoController);
+        Assert.Equal("A", Key(menu, "Jump"));
+        UIInput.Click(menu.transform.Find("Jump").gameObject);
+        pad.Press("Y");
+        EngineLoop.Step(2);
+        Assert.Equal("Y", Key(menu, "Jump"));
+        Assert.Equal("MISSING", Key(menu, "Dance"));
+        Control<WELVERENSlider>(menu, "aim_sensitivity").Slider.value = 5;
+        UIInput.Click(menu.transform.Find("Save").gameObject);
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        pad = Rewired.ReInput.ConnectJoystick();
+        Engine.Boot();
+        Assert.Equal("Y", Bound(pad, "Jump"));
+        Assert.Equal(5f, Member.GameSaveData.gamepadControls.mouseSensitivity);
+        Open("GamepadControlsButton");
+        menu = Object.FindObjectsOfType<GamepadControls_Menu>().Single();
+        UIInput.Click(menu.transform.Find("RestoreDefaults").gameObject);
+        Assert.Equal("A", Bound(pad, "Jump"));
+        Assert.Equal(3f, Member.GameSaveData.gamepadControls.mouseSensitivity);
+    }
+
+    [Fact]
+    public void GamepadMenuWithoutAPadShowsTheNoControllerNotice()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Open("GamepadControlsButton");
+        var menu = Object.FindObjectsOfType<GamepadControls_Menu>().Single();
+        Assert.True(menu.NoController);
+        Assert.Equal("no controller detected for player:\n" + Member.WELVEREN_Name, Control<TMPro.TextMeshProUGUI>(menu, "noController_tmp").text);
+    }
 }
