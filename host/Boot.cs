@@ -26,6 +26,14 @@ namespace Host
         /// <summary>The assets the boot loads from Resources.</summary>
         public static void RegisterAssets()
         {
+            Color[] colors = { new Color(0.9f, 0.2f, 0.2f), new Color(0.2f, 0.4f, 0.9f), new Color(0.2f, 0.8f, 0.3f), new Color(0.9f, 0.8f, 0.2f) };
+            for (int i = 0; i < colors.Length; i++)
+            {
+                var c = ScriptableObject.CreateInstance<PlayerColors_Data>();
+                c.CursorColor = c.BorderColor = colors[i];
+                c.BackgroundColor = Color.white;
+                Resources.Register("Party/Colors/" + i, c);
+            }
             Resources.Register("DISCORD", EngineLoop.Asset(() => new GameObject("DISCORD").AddComponent<DiscordRichPresence>().gameObject));
         }
 
@@ -37,12 +45,13 @@ namespace Host
             var go = new GameObject("Managers");
             go.AddComponent<PhotonView>();
             go.AddComponent<GameManager>();
-            go.AddComponent<NetworkManager>();
+            go.AddComponent<NetworkManager>().playerNames = Data.RandomNames();
             go.AddComponent<GameSaver>();
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();
             Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
+            Prefabs.AddManagers(go);
             var factory = go.AddComponent<PartyManagerFactory>();
             factory.partyManager_no_platform = PartyManager<PartyManager, PartyMember>("PartyManager");
             factory.steamManager = PartyManager<SteamPartyManager, SteamPartyMember>("SteamPartyManager");
