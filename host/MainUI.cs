@@ -100,6 +100,7 @@ namespace Host
             NetworkMenus.Build(main, panels, play, create, join);
             News(root);
             SocialMenus.Build(root);
+            SettingsMenus.Build(canvasGo);
             var words = ScriptableObject.CreateInstance<BannedWordsList>();
             words.CreationString = Data.BannedWords;
             words.Initialize();
