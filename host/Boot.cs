@@ -60,6 +60,7 @@ namespace Host
         static T PartyManager<T, M>(string name) where T : PartyManager where M : PartyMember
         {
             var manager = new GameObject(name).AddComponent<T>();
+            manager.devPlayers = Data.DevPlayers();
             var member = new GameObject(typeof(M).Name).AddComponent<M>();
             member.MenuControls = member.gameObject.AddComponent<PartyMemberMenuControls>();
             Scenes.Set(member.MenuControls, "partyMember", member);

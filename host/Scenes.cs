@@ -16,6 +16,7 @@ namespace Host
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", House);
+            DevTools.Register();
         }
 
         /// <summary>The house: in the menus its camera is the menu camera.</summary>

@@ -23,7 +23,7 @@ public class DevRoomHelper : MonoBehaviour
     static DevRoomHelper instance;
     void Awake()
     {
-        PlayerPrefs.GetString("devRoomCode");
+        devRoomCode = PlayerPrefs.GetString("DevRoomCode");
         if (instance != null)
         {
             Destroy(gameObject);

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Touch layout. Only the control list is marked for serialisation; flipped, lockJoystick and
-/// lookSensitivity are private and not marked.
+/// Touch layout: the controls' positions and sizes, whether they are flipped, the joystick lock and
+/// the look sensitivity.
 /// </summary>
 [System.Serializable]
 public class MobileControlsSave
@@ -12,8 +12,11 @@ public class MobileControlsSave
 
     [SerializeField]
     private List<ControlsSave> controls;
+    [SerializeField]
     private bool flipped = false;
+    [SerializeField]
     private bool lockJoystick = false;
+    [SerializeField]
     private float lookSensitivity;
 
 

@@ -326,6 +326,7 @@ namespace WELVEREN
             // Current scale as a ratio of the default width; for example, a width of 150 against a
             // default of 100 gives 1.5.
             float current = lastEdit.sizeDelta.x / defaultSize.x;
+            scalingSlider.Slider.value = current;
         }
 
         void UpdateScale()
@@ -336,6 +337,7 @@ namespace WELVEREN
 
                 var defaultRect = defaults[index];
                 Vector2 defaultSize = defaultRect.SizeDelta;
+                lastEdit.sizeDelta = defaultSize * scalingSlider.Slider.value;
             }
         }
 
@@ -593,6 +595,8 @@ namespace WELVEREN
             }
 
             var data = PartyManager.instance.PartyMembers[0].GameSaveData;
+            data.MobileControls = new MobileControlsSave(editableElements, flipped, !joystick.snapStickToTouch, lookSensitivity.Slider.value);
+            PartyManager.instance.PartyMembers[0].SaveGame();
 
             Debug.Log("Successfully saved!");
             ExitWithoutSaving();
