@@ -50,6 +50,7 @@ namespace Host
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();
+            Scenes.Set(go.GetComponent<WELVERENGraphics>(), "developmentGraphics", ScriptableObject.CreateInstance<SpecificGraphics>());
             Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
             var factory = go.AddComponent<PartyManagerFactory>();
             factory.partyManager_no_platform = PartyManager<PartyManager, PartyMember>("PartyManager");

@@ -31,6 +31,7 @@ namespace Host
             new GameObject("DeveloperMode").AddComponent<DeveloperMode>();
             new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Boot.Managers;
             new GameObject("GamemodeSettings").AddComponent<GamemodeSettings>();
+            new GameObject("Scriptables").AddComponent<Scriptables>().specialCameraEffectData = ScriptableObject.CreateInstance<SpecialCameraEffectData>();
             var cam = new GameObject("ScreenshotCamera");
             cam.AddComponent<Camera>();
             cam.AddComponent<Screenshot>().screenShotName = "DevShot";
@@ -64,8 +65,9 @@ namespace Host
             var code = Scenes.Child<TMP_InputField>(canvas, "DevRoomCode");
             var pref = code.gameObject.AddComponent<InputFieldPlayerPref>();
             pref.inputField = code;
-            var helper = Scenes.Child<DevRoomHelper>(canvas, "DevRoomHelper");
-            helper.phoView = helper.gameObject.AddComponent<PhotonView>();
+            var view = Scenes.Child<PhotonView>(canvas, "DevRoomHelper");
+            var helper = view.gameObject.AddComponent<DevRoomHelper>();
+            helper.phoView = view;
             helper.viewId = 900;
             code.onEndEdit.AddPersistentListener(pref.SaveDevRoomCode);
             code.onEndEdit.AddPersistentListener(helper.SetDevRoomCode);

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using WELVEREN;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>Jobs 38 (mobile touch controls), 39 (AI bots) and 40 (developer and debug tools).</summary>
 public class DevToolsTests
@@ -71,5 +72,101 @@ public class DevToolsTests
         Assert.Equal(0f, jump.anchorMin.x);
         Assert.Equal(saved, jump.anchoredPosition);
         Assert.Equal(new Vector2(150, 150), ((RectTransform)Under(MobileControls.instance, "Throw").transform).sizeDelta);
+    }
+
+    [Fact]
+    public void PlatformGatesHideTheMobileOnlyPartsOnThisPlatform()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        var canvas = Engine.Root("Canvas").transform;
+        Assert.False(canvas.Find("MobileOnlyHint").gameObject.activeSelf);
+        Assert.False(canvas.Find("HiddenOnPC").gameObject.activeSelf);
+        Assert.True(canvas.Find("HiddenOnXbox").gameObject.activeSelf);
+        Assert.Null(canvas.Find("NotMobileHint"));
+    }
+
+    // Job 40: developer and debug tools.
+
+    [Fact]
+    public void DeveloperModeMakesTheOfflineLocalRoomWithTheDevPlayers()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        Assert.True(DeveloperMode.IsOn);
+        Assert.True(PhotonNetwork.OfflineMode);
+        Assert.Equal("Local", PhotonNetwork.CurrentRoom.Name);
+        Assert.Equal(2, PartyManager.PartySize);
+        Assert.Equal(1, NetworkPlayers.GetPlayersTeam(PartyManager.instance.PartyMembers[1]));
+    }
+
+    [Fact]
+    public void DeveloperModeStandsDownWhenTheGameIsAlreadyRunning()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        Assert.False(DeveloperMode.IsOn);
+        Assert.Null(Engine.Root("DeveloperMode"));
+        Assert.False(PhotonNetwork.InRoom);
+        Assert.Equal(1, PartyManager.PartySize);
+    }
+
+    [Fact]
+    public void ScreenshotFrameRateAndSoundTesterInTheTestScene()
+    {
+        string data = Engine.Fresh();
+        string dir = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(data);
+        Directory.SetCurrentDirectory(data);
+        try
+        {
+            Engine.Load(Host.DevTools.TestScene);
+            Input.TapKey(KeyCode.P);
+            EngineLoop.Step();
+            Assert.True(File.Exists(Path.Combine(data, "Screenshots", "DevShot.png")));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(dir);
+        }
+        Assert.DoesNotContain(AkSoundEngine.Posted, p => p.Name == Host.Data.SoundToTest);
+        EngineLoop.Step(61);
+        Assert.Contains(AkSoundEngine.Posted, p => p.Name == Host.Data.SoundToTest);
+        Assert.Equal(60f, (float)Host.Scenes.Get(Engine.Root("GUIFPS").GetComponent<GUIFPS>(), "fps"), 0);
+    }
+
+    [Fact]
+    public void DevelopmentRoomJoinsItsRoomAndLoadsItsScene()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.Equal("MAY_DEVELOPMENT_2020", PhotonNetwork.CurrentRoom.Name);
+        Assert.False(PhotonNetwork.OfflineMode);
+        Assert.Single(Object.FindObjectsOfType<DevelopmentRoom>());
+        EngineLoop.Step();
+        Assert.True(PhotonNetwork.IsMessageQueueRunning);
+    }
+
+    [Fact]
+    public void TypedDevRoomCodeIsKeptAcrossARestart()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        var field = Engine.Root("Canvas").GetComponentInChildren<TMPro.TMP_InputField>();
+        UIInput.Select(field.gameObject);
+        field.text = "DADS42";
+        UIInput.Submit(field.gameObject);
+        Assert.Equal("DADS42", Object.FindObjectsOfType<DevRoomHelper>()[0].GetDevRoomCode());
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.Equal("DADS42", Engine.Root("Canvas").GetComponentInChildren<TMPro.TMP_InputField>().text);
+        Assert.Equal("DADS42", Object.FindObjectsOfType<DevRoomHelper>()[0].GetDevRoomCode());
     }
 }
