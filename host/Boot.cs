@@ -45,13 +45,14 @@ namespace Host
             var go = new GameObject("Managers");
             go.AddComponent<PhotonView>();
             go.AddComponent<GameManager>();
-            go.AddComponent<NetworkManager>();
+            go.AddComponent<NetworkManager>().playerNames = Data.RandomNames();
             go.AddComponent<GameSaver>();
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();
             Scenes.Set(go.GetComponent<WELVERENGraphics>(), "developmentGraphics", ScriptableObject.CreateInstance<SpecificGraphics>());
             Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
+            Prefabs.AddManagers(go);
             var factory = go.AddComponent<PartyManagerFactory>();
             factory.partyManager_no_platform = PartyManager<PartyManager, PartyMember>("PartyManager");
             factory.steamManager = PartyManager<SteamPartyManager, SteamPartyMember>("SteamPartyManager");

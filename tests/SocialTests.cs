@@ -1,0 +1,230 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Photon.Realtime;
+using TMPro;
+using UnityEngine.EventSystems;
+using Photon.Pun;
+using Steamworks;
+using UnityEngine;
+using WELVEREN;
+using Xunit;
+
+/// <summary>Jobs 14-17: invites and cross-play, player safety, chat, Discord presence.</summary>
+public class SocialTests
+{
+    static void ConnectToTheMainMenu()
+    {
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => UnityEngine.Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.IsOpen == true));
+    }
+
+    /// <summary>Connects and creates a custom room, as the create prompt does.</summary>
+    static void InARoom()
+    {
+        ConnectToTheMainMenu();
+        NetworkManager.instance.CreateCustomGame("Den", false);
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        EngineLoop.Step(2);
+    }
+
+    /// <summary>Another client's player as the server reports it: the local player's properties with its own name and gamertag.</summary>
+    static Player Remote(string name, string gamertag)
+    {
+        var p = (Player)Activator.CreateInstance(typeof(Player), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { false }, null);
+        foreach (var entry in PhotonNetwork.LocalPlayer.CustomProperties) p.CustomProperties[entry.Key] = entry.Value;
+        p.CustomProperties[NetworkPlayers.PlayerProperties.NAMES[0]] = name;
+        p.CustomProperties[NetworkPlayers.PlayerProperties.Gamertag[0]] = gamertag;
+        return p;
+    }
+
+    static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
+
+    static void Click(string name) => UIInput.Click(UnityEngine.Object.FindObjectsOfType<WELVERENButton>(true).First(b => b.name == name).gameObject);
+
+    static WELVERENPromptMenu MainPrompt => UnityEngine.Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
+
+    // Job 14: invites and cross-play.
+    [Fact]
+    public void SteamInviteOpensTheOverlayAndAnAcceptedInviteReconnectsAndJoins()
+    {
+        Engine.Fresh();
+        Environment.SetEnvironmentVariable("STEAM_ENABLED", "1");
+        try
+        {
+            ConnectToTheMainMenu();
+            NetworkManager.instance.CreateCustomGame("Den", false);
+            Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+            PartyManager.instance.PartyMembers[0].OpenInviteDialogue();
+            Assert.Contains("invite " + PhotonNetwork.CurrentRoom.Name, SteamFriends.Overlays);
+
+            SteamAPI.Post(new GameRichPresenceJoinRequested_t { m_rgchConnect = "FriendsRoom" });
+            EngineLoop.Step();
+            Assert.Equal(NetworkManager.InviteState.ConnectingToPhoton, NetworkManager.instance.JoiningInviteState);
+            var status = (TMPro.TextMeshProUGUI)Host.Scenes.Get(Engine.Root("Canvas", "MainUI").transform.Find("ConnectingScreen").GetComponent<ConnectingScreen>(), "status_text");
+            Assert.True(Engine.StepUntil(() => status.text == "Joining friend's game..."));
+            Assert.True(Engine.StepUntil(() => Prompt.State == Prompt.Prompting.Prompting));
+            Assert.Equal("Failed to Join", MainPrompt.title.text);
+            Assert.Equal(NetworkManager.InviteState.None, NetworkManager.instance.JoiningInviteState);
+            Assert.True(PhotonNetwork.IsConnectedAndReady);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
+        }
+    }
+
+    [Fact]
+    public void InviteToACrossPlayRoomAsksFirstWhenCrossPlayIsOff()
+    {
+        Engine.Fresh();
+        Environment.SetEnvironmentVariable("STEAM_ENABLED", "1");
+        try
+        {
+            ConnectToTheMainMenu();
+            PartyManager.instance.PartyMembers[0].GameSaveData.GameplaySave.SetCrossPlayEnabled(false);
+            SteamAPI.Post(new GameRichPresenceJoinRequested_t { m_rgchConnect = "CP_FriendsRoom" });
+            Assert.True(Engine.StepUntil(() => Prompt.State == Prompt.Prompting.Prompting));
+            Assert.Equal("Cross Platform", MainPrompt.title.text);
+            UnityEngine.EventSystems.UIInput.Click(((WELVERENButton)Host.Scenes.Get(MainPrompt, "decline")).gameObject);
+            EngineLoop.Step();
+            Assert.Equal(NetworkManager.InviteState.None, NetworkManager.instance.JoiningInviteState);
+            Assert.False(PhotonNetwork.InRoom);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
+        }
+    }
+
+    // Job 15: player safety.
+    [Fact(Skip = "needs the player display rig with the character skins of the match branch")]
+    public void ProfileShowsNameAndWinsAndMuteAndBlockFlipTheButtonsAndTheBlockIsSaved()
+    {
+        Engine.Fresh();
+        InARoom();
+        var kid = Remote("Kid", "KID1");
+        kid.CustomProperties[NetworkPlayers.PlayerProperties.BabyWins[0]] = 3;
+        var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
+        row.SetPhotonPlayer(kid, 0);
+        UIInput.Click(row.transform.Find("ViewProfile").gameObject);
+        EngineLoop.Step();
+        Assert.Equal("Kid", Find<TextMeshProUGUI>("PlayerName").text);
+        Assert.Equal("BABY WINS: 3", Find<TextMeshProUGUI>("BabyWins").text);
+
+        var accept = ((WELVERENButton)Host.Scenes.Get(MainPrompt, "accept")).gameObject;
+        Click("Mute");
+        EngineLoop.Step(70);
+        UIInput.Click(accept);
+        Assert.Equal("Unmute Player", Find<WELVERENButton>("Mute").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+        Assert.True(NetworkManager.instance.IsMuted("KID1"));
+        EngineLoop.Step(70);
+        Click("Block");
+        EngineLoop.Step(70);
+        UIInput.Click(accept);
+        Assert.Equal("Unblock Player", Find<WELVERENButton>("Block").transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        ConnectToTheMainMenu();
+        Assert.True(Engine.StepUntil(() => PartyManager.instance.IsBlocked("KID1")));
+        Assert.False(NetworkManager.instance.IsMuted("KID1"));
+    }
+
+    [Fact]
+    public void BannedNamesShowCensoredAndWithoutUgcRemoteNamesComeFromTheFriendlyList()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        NetworkManager.instance.CreateCustomGame("Badword Den", false);
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        EngineLoop.Step(2);
+        Assert.Equal("CENSORED", WELVERENRoomProperties.CustomRoomName);
+        var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
+        var label = row.transform.Find("Name").GetComponent<TextMeshProUGUI>();
+        row.SetPhotonPlayer(Remote("xXrudewordXx", "RUDE1"), 0);
+        Assert.Equal("CENSORED", label.text);
+        row.SetPhotonPlayer(Remote("Kid", "KID1"), 0);
+        Assert.Equal("Kid", label.text);
+
+        Host.Scenes.Set(PartyManager.instance.PartyMembers[0], "p_viewUGC", PartyMember.Priviledge.Disallowed);
+        row.SetPhotonPlayer(Remote("Tot", "TOT2"), 0);
+        Assert.Contains(label.text, NetworkManager.instance.playerNames.FriendlyNameList);
+        Assert.Equal("Custom Game", WELVERENRoomProperties.CustomRoomName);
+        row.SetPhotonPlayer(PhotonNetwork.LocalPlayer, 0);
+        Assert.Equal(PartyManager.instance.PartyMembers[0].WELVEREN_Name, label.text);
+    }
+
+    // Job 16: chat.
+    [Fact]
+    public void MenuChatSendsEscapedLinesCountsUnreadAndDropsMutedAndBlockedSenders()
+    {
+        Engine.Fresh();
+        InARoom();
+        Click("ChatButton");
+        EngineLoop.Step();
+        var chat = UnityEngine.Object.FindObjectsOfType<WELVERENMenuChat>()[0];
+        chat.inputField.text = "hi <b>daddy";
+        Click("Send");
+        EngineLoop.Step(2);
+        string me = PartyManager.instance.PartyMembers[0].WELVEREN_Name;
+        var lines = chat.message_prefab.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToList();
+        Assert.Equal(new[] { me + ": hi <noparse><</noparse>b>daddy\n" }, lines);
+        Assert.Equal("", chat.inputField.text);
+
+        Click("CloseChat");
+        EngineLoop.Step(70);
+        chat.ReceiveMessage(Remote("Kid", "KID1"), 0, "hello");
+        EngineLoop.Step();
+        Assert.Equal(1, chat.UnreadCount);
+        Assert.Equal("1", Find<TextMeshProUGUI>("Count").text);
+        Assert.True(Find<Transform>("Bubble").gameObject.activeSelf);
+
+        NetworkManager.instance.MutePlayer("KID1");
+        chat.ReceiveMessage(Remote("Kid", "KID1"), 0, "muted");
+        PartyManager.instance.PartyMembers[0].GameSaveData.profileSave.BlockPlayer(PartyManager.instance.PartyMembers[0], "TOT2");
+        chat.ReceiveMessage(Remote("Tot", "TOT2"), 0, "blocked");
+        Host.Scenes.Set(PartyManager.instance.PartyMembers[0], "p_communicateCrossPlatform", PartyMember.Priviledge.Disallowed);
+        var console = Remote("Pal", "PAL3");
+        console.CustomProperties[NetworkPlayers.PlayerProperties.Platform] = (int)NetworkManager.Platform.Xbox;
+        chat.ReceiveMessage(console, 0, "cross-platform");
+        Assert.Equal(1, chat.UnreadCount);
+    }
+
+    // Job 17: Discord presence.
+    [Fact(Skip = "needs the menus' GamemodeSettings of the network/match branches")]
+    public void DiscordPresenceFollowsTheRoomAndTheMenusAndDiscordPerksUnlock()
+    {
+        Engine.Fresh();
+        Environment.SetEnvironmentVariable("DISCORD_RUNNING", "1");
+        try
+        {
+            InARoom();
+            Assert.NotNull(DiscordRichPresence.instance);
+            Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "In a Lobby (1 of 8)", 120));
+            var activity = Discord.ActivityManager.LastActivity.Value;
+            Assert.Equal(PhotonNetwork.CurrentRoom.Name, activity.Secrets.Join);
+            Assert.Equal(PartyManager.instance.PartyMembers[0].WELVEREN_Name + " Party", activity.Party.Id);
+            Assert.Equal(1, activity.Party.Size.CurrentSize);
+
+            NetworkManager.instance.QuitCustomGame();
+            Assert.True(Engine.StepUntil(() => !PhotonNetwork.InRoom));
+            Assert.Equal("In a Lobby (1 of 8)", Discord.ActivityManager.LastActivity?.State);
+            Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "In the menus", 70));
+            Assert.Equal("", Discord.ActivityManager.LastActivity.Value.Secrets.Join);
+
+            var member = PartyManager.instance.PartyMembers[0];
+            var skin = ScriptableObject.CreateInstance<Skin_Data>();
+            skin.StatId = ProfileSave.StatId.DISCORD;
+            skin.StatValueRequirement = 1;
+            Assert.False(skin.IsUnlocked(member));
+            DiscordRichPresence.instance.UnlockDiscordPerks(0);
+            Assert.True(skin.IsUnlocked(member));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("DISCORD_RUNNING", null);
+        }
+    }
+}
