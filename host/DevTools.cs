@@ -25,12 +25,12 @@ namespace Host
             SceneManager.RegisterScene(RoomScene, Room);
         }
 
-        /// <summary>DeveloperMode before the managers it lets spawn, the game mode settings, a camera with the screenshot tool, the debug panels and the platform-gated hints.</summary>
+        /// <summary>DeveloperMode before the managers it lets spawn, the house map to play on, a camera with the screenshot tool, the debug panels and the platform-gated hints.</summary>
         public static void Test()
         {
             new GameObject("DeveloperMode").AddComponent<DeveloperMode>();
             new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Boot.Managers;
-            new GameObject("GamemodeSettings").AddComponent<GamemodeSettings>();
+            House.Build();
             new GameObject("Scriptables").AddComponent<Scriptables>().specialCameraEffectData = ScriptableObject.CreateInstance<SpecialCameraEffectData>();
             var cam = new GameObject("ScreenshotCamera");
             cam.AddComponent<Camera>();
@@ -49,13 +49,20 @@ namespace Host
             Scenes.Child<DisableNotMobile>(canvas, "NotMobileHint");
         }
 
-        /// <summary>DevelopmentRoom and the dev lobby panel that keeps the dev room code.</summary>
+        /// <summary>DevelopmentRoom with the characters it spawns, and the dev lobby panel that keeps the dev room code.</summary>
         public static void Room()
         {
             var room = new GameObject("DevelopmentRoom");
             room.AddComponent<PhotonView>();
             var dev = room.AddComponent<DevelopmentRoom>();
             Scenes.Set(dev, "sceneToLoad", "TheHouse_Scene");
+            var prefabs = Boot.Managers.GetComponent<GamePrefabs>();
+            Scenes.Set(dev, "baby_prefab", prefabs.baby);
+            Scenes.Set(dev, "daddy_prefab", prefabs.daddy);
+            foreach (var (field, value) in new[] { ("BabySkin", "OG Baby"), ("DaddySkin", "OG Daddy"), ("BabyHatName", "No Hat"), ("DaddyHatName", "No Hat"), ("BabyGlassesName", "No Glasses"), ("DaddyGlassesName", "No Glasses") })
+            {
+                Scenes.Set(dev, field, value);
+            }
             var spawn = new GameObject("SpawnPosition");
             Scenes.Set(dev, "spawnPosition", spawn.transform);
 

@@ -29,7 +29,9 @@ namespace Host
         public static void AddManagers(GameObject managers)
         {
             Scenes.Set(managers.AddComponent<MapSettings>(), "defaultMap", Resources.Load<Map_Data>("Map/TheHouse_Data"));
-            Scenes.Set(managers.AddComponent<GamemodeSettings>(), "defaultGamemode", Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
+            var gamemodeSettings = managers.AddComponent<GamemodeSettings>();
+            Scenes.Set(gamemodeSettings, "defaultGamemode", Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
+            Scenes.Set(gamemodeSettings, "settingsOnAwake", Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             managers.AddComponent<NetworkPlayers>();
             var prefabs = managers.AddComponent<GamePrefabs>();
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
