@@ -45,13 +45,15 @@ namespace Host
         }
 
         /// <summary>The map and game-mode settings the lobbies edit and start: networked, kept across loads into the match.</summary>
-        static void Settings(Map_Data map, GamemodeSettings_Data mode)
+        public static void Settings(Map_Data map, GamemodeSettings_Data mode)
         {
             var go = new GameObject("GameSettings");
             go.AddComponent<PhotonView>();
             go.AddComponent<DontDestroyOnLoad>();
             Scenes.Set(go.AddComponent<MapSettings>(), "defaultMap", map);
-            Scenes.Set(go.AddComponent<GamemodeSettings>(), "defaultGamemode", mode);
+            var gamemode = go.AddComponent<GamemodeSettings>();
+            Scenes.Set(gamemode, "defaultGamemode", mode);
+            Scenes.Set(gamemode, "settingsOnAwake", mode);
         }
 
         /// <summary>The matchmaking panel: queue name, status, player count, countdown and the quit button.</summary>

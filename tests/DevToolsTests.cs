@@ -1,0 +1,172 @@
+using System.IO;
+using System.Linq;
+using Photon.Pun;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using WELVEREN;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Jobs 38 (mobile touch controls), 39 (AI bots) and 40 (developer and debug tools).</summary>
+public class DevToolsTests
+{
+    static GameObject Under(Component root, string name) => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+
+    // Job 38: mobile controls.
+
+    [Fact]
+    public void TouchButtonsPressTheirRewiredActions()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        MobileControls.Create();
+        UIInput.Click(Under(MobileControls.instance, "Jump"));
+        EngineLoop.Step();
+        Assert.True(ReInput.players.GetPlayer(0).GetButtonDown("Jump"));
+        EngineLoop.Step();
+        Assert.False(ReInput.players.GetPlayer(0).GetButton("Jump"));
+        // With neither a character nor a spectator to drive, the controls remove themselves.
+        Assert.True(MobileControls.instance == null);
+    }
+
+    [Fact]
+    public void EditedTouchLayoutIsSavedAndComesBackAfterARestart()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        MobileControls.CreateEditMode();
+        EngineLoop.Step();
+        var controls = MobileControls.instance;
+        Assert.Equal(MobileControls.EditState.EditMode, controls.State);
+        var jump = (RectTransform)Under(controls, "Jump").transform;
+        var start = jump.anchoredPosition;
+        // The element follows the finger from where it was grabbed.
+        Input.SetMousePosition(new Vector3(1500, 600, 0));
+        controls.SetEditTarget(jump);
+        Input.SetMousePosition(new Vector3(1560, 630, 0));
+        EngineLoop.Step();
+        controls.ClearTarget();
+        Assert.Equal(start + new Vector2(60, 30), jump.anchoredPosition);
+        // The selected element scales with the slider, against its prefab size.
+        var throwButton = (RectTransform)Under(controls, "Throw").transform;
+        controls.SetEditTarget(throwButton);
+        controls.ClearTarget();
+        Under(controls, "Scale").GetComponentInChildren<UnityEngine.UI.Slider>().value = 1.5f;
+        EngineLoop.Step();
+        Assert.Equal(new Vector2(150, 150), throwButton.sizeDelta);
+        UIInput.Click(Under(controls, "Flip"));
+        Assert.Equal(0f, jump.anchorMin.x);
+        var saved = jump.anchoredPosition;
+        UIInput.Click(Under(controls, "Save"));
+        EngineLoop.Step();
+        Assert.True(MobileControls.instance == null);
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        Engine.Boot();
+        MobileControls.CreateEditMode();
+        EngineLoop.Step();
+        jump = (RectTransform)Under(MobileControls.instance, "Jump").transform;
+        Assert.Equal(0f, jump.anchorMin.x);
+        Assert.Equal(saved, jump.anchoredPosition);
+        Assert.Equal(new Vector2(150, 150), ((RectTransform)Under(MobileControls.instance, "Throw").transform).sizeDelta);
+    }
+
+    [Fact]
+    public void PlatformGatesHideTheMobileOnlyPartsOnThisPlatform()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        var canvas = Engine.Root("Canvas").transform;
+        Assert.False(canvas.Find("MobileOnlyHint").gameObject.activeSelf);
+        Assert.False(canvas.Find("HiddenOnPC").gameObject.activeSelf);
+        Assert.True(canvas.Find("HiddenOnXbox").gameObject.activeSelf);
+        Assert.Null(canvas.Find("NotMobileHint"));
+    }
+
+    // Job 40: developer and debug tools.
+
+    [Fact]
+    public void DeveloperModeMakesTheOfflineLocalRoomWithTheDevPlayers()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        Assert.True(DeveloperMode.IsOn);
+        Assert.True(PhotonNetwork.OfflineMode);
+        Assert.Equal("Local", PhotonNetwork.CurrentRoom.Name);
+        Assert.Equal(2, PartyManager.PartySize);
+        Assert.Equal(1, NetworkPlayers.GetPlayersTeam(PartyManager.instance.PartyMembers[1]));
+    }
+
+    [Fact]
+    public void DeveloperModeStandsDownWhenTheGameIsAlreadyRunning()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        Assert.False(DeveloperMode.IsOn);
+        Assert.Null(Engine.Root("DeveloperMode"));
+        Assert.False(PhotonNetwork.InRoom);
+        Assert.Equal(1, PartyManager.PartySize);
+    }
+
+    [Fact]
+    public void ScreenshotFrameRateAndSoundTesterInTheTestScene()
+    {
+        string data = Engine.Fresh();
+        string dir = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(data);
+        Directory.SetCurrentDirectory(data);
+        try
+        {
+            Engine.Load(Host.DevTools.TestScene);
+            Input.TapKey(KeyCode.P);
+            EngineLoop.Step();
+            Assert.True(File.Exists(Path.Combine(data, "Screenshots", "DevShot.png")));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(dir);
+        }
+        Assert.DoesNotContain(AkSoundEngine.Posted, p => p.Name == Host.Data.SoundToTest);
+        EngineLoop.Step(61);
+        Assert.Contains(AkSoundEngine.Posted, p => p.Name == Host.Data.SoundToTest);
+        Assert.Equal(60f, (float)Host.Scenes.Get(Engine.Root("GUIFPS").GetComponent<GUIFPS>(), "fps"), 0);
+    }
+
+    [Fact]
+    public void DevelopmentRoomJoinsItsRoomAndLoadsItsScene()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.Equal("MAY_DEVELOPMENT_2020", PhotonNetwork.CurrentRoom.Name);
+        Assert.False(PhotonNetwork.OfflineMode);
+        Assert.Single(Object.FindObjectsOfType<DevelopmentRoom>());
+        EngineLoop.Step();
+        Assert.True(PhotonNetwork.IsMessageQueueRunning);
+    }
+
+    [Fact]
+    public void TypedDevRoomCodeIsKeptAcrossARestart()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        var field = Engine.Root("Canvas").GetComponentInChildren<TMPro.TMP_InputField>();
+        UIInput.Select(field.gameObject);
+        field.text = "DADS42";
+        UIInput.Submit(field.gameObject);
+        Assert.Equal("DADS42", Object.FindObjectsOfType<DevRoomHelper>()[0].GetDevRoomCode());
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.Equal("DADS42", Engine.Root("Canvas").GetComponentInChildren<TMPro.TMP_InputField>().text);
+        Assert.Equal("DADS42", Object.FindObjectsOfType<DevRoomHelper>()[0].GetDevRoomCode());
+    }
+}
