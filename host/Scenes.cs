@@ -19,6 +19,7 @@ namespace Host
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", Host.House.Build);
             SceneManager.RegisterScene("Menu", Menu);
+            DevTools.Register();
         }
 
         /// <summary>The menu scene a match returns to: the menus over the house.</summary>
