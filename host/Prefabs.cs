@@ -18,6 +18,7 @@ namespace Host
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
+            SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -32,8 +33,7 @@ namespace Host
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
             prefabs.daddy = Character<Daddy>("Daddy", CharacterType.Daddy);
             prefabs.cribPrefab = Crib();
-            prefabs.playerDisplay = SocialMenus.Display(prefabs.baby.modelSwapper, prefabs.daddy.modelSwapper);
-            SocialMenus.RegisterAssets(prefabs.baby.modelSwapper.skinList, prefabs.daddy.modelSwapper.skinList);
+            prefabs.playerDisplay = SocialMenus.Display();
         }
 
         /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>

@@ -115,7 +115,7 @@ namespace Host
 
         static void Equip(this Perk_Button button, PartyMember clicker) => button.GetComponentInParent<Customization_Menu>().EquipPerk(button);
 
-        static ModelSwapper Swapper(GameObject display, bool baby, Skin_List skins, Skin_List hats, Skin_List glasses)
+        internal static ModelSwapper Swapper(GameObject display, bool baby, Skin_List skins, Skin_List hats, Skin_List glasses)
         {
             var go = new GameObject(baby ? "Baby" : "Daddy");
             go.transform.SetParent(display.transform, false);

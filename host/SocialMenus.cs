@@ -48,27 +48,15 @@ namespace Host
             }
         }
 
-        /// <summary>The preview rig the profile's images take from the pool: a camera, its light, and a menu baby and daddy
-        /// wearing the characters' skins (their IK stays off, as no character drives it).</summary>
-        public static PlayerDisplay Display(ModelSwapper baby, ModelSwapper daddy) => EngineLoop.Asset(() =>
+        /// <summary>The preview rig the profile's images take from the pool: a camera, its light, and a baby and a daddy
+        /// that wear any of the customization's skins.</summary>
+        public static PlayerDisplay Display() => EngineLoop.Asset(() =>
         {
             var display = new GameObject("PlayerDisplay").AddComponent<PlayerDisplay>();
             Scenes.Set(display, "cam", Scenes.Child<Camera>(display.gameObject, "Camera"));
             Scenes.Set(display, "displayLight", Scenes.Child<Light>(display.gameObject, "Light"));
-            foreach (var like in new[] { baby, daddy })
-            {
-                var ik = Scenes.Child<IKController>(display.gameObject, like.isBaby ? "Baby" : "Daddy");
-                ik.enabled = false;
-                ik.gameObject.AddComponent<Animator>();
-                var swapper = ik.gameObject.AddComponent<ModelSwapper>();
-                swapper.isBaby = like.isBaby;
-                swapper.isMenuModel = true;
-                swapper.skinList = like.skinList;
-                swapper.hatList = like.hatList;
-                swapper.glassesList = like.glassesList;
-                swapper.skinColorData = like.skinColorData;
-                Scenes.Set(display, like.isBaby ? "babySwapper" : "daddySwapper", swapper);
-            }
+            Scenes.Set(display, "babySwapper", SettingsMenus.Swapper(display.gameObject, true, Data.BabySkins(), Data.Hats(), Data.Glasses()));
+            Scenes.Set(display, "daddySwapper", SettingsMenus.Swapper(display.gameObject, false, Data.DaddySkins(), Data.Hats(), Data.Glasses()));
             return display;
         });
 

@@ -43,6 +43,9 @@ public class SocialTests
 
     static void Click(string name) => UIInput.Click(UnityEngine.Object.FindObjectsOfType<WELVERENButton>(true).First(b => b.name == name).gameObject);
 
+    /// <summary>The skin a profile preview image's pooled display wears.</summary>
+    static string Preview(string image, string swapper) => ((ModelSwapper)Host.Scenes.Get(Host.Scenes.Get(Find<PlayerDisplay_Image>(image), "p_display"), swapper)).CurrentSkin.skinDisplayName;
+
     static WELVERENPromptMenu MainPrompt => UnityEngine.Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
 
     // Job 14: invites and cross-play.
@@ -106,14 +109,15 @@ public class SocialTests
         InARoom();
         var kid = Remote("Kid", "KID1");
         kid.CustomProperties[NetworkPlayers.PlayerProperties.BabyWins[0]] = 3;
+        kid.CustomProperties[NetworkPlayers.PlayerProperties.BabySkins[0]] = "Discord Baby";
         var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
         row.SetPhotonPlayer(kid, 0);
         UIInput.Click(row.transform.Find("ViewProfile").gameObject);
         EngineLoop.Step();
         Assert.Equal("Kid", Find<TextMeshProUGUI>("PlayerName").text);
         Assert.Equal("BABY WINS: 3", Find<TextMeshProUGUI>("BabyWins").text);
-        var models = UnityEngine.Object.FindObjectsOfType<ModelSwapper>().Where(m => m.isMenuModel).ToList();
-        Assert.Equal(new[] { "OG Baby", "OG Daddy" }, models.Select(m => m.CurrentSkin.skinDisplayName).OrderBy(n => n));
+        Assert.Equal("Discord Baby", Preview("babyDisplay", "babySwapper"));
+        Assert.Equal("OG Daddy", Preview("daddyDisplay", "daddySwapper"));
         Assert.NotNull(Find<UnityEngine.UI.RawImage>("babyDisplay").texture);
 
         var accept = ((WELVERENButton)Host.Scenes.Get(MainPrompt, "accept")).gameObject;
