@@ -50,6 +50,7 @@ namespace Host
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();
+            Scenes.Set(go.GetComponent<WELVERENGraphics>(), "developmentGraphics", ScriptableObject.CreateInstance<SpecificGraphics>());
             Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
             Prefabs.AddManagers(go);
             var factory = go.AddComponent<PartyManagerFactory>();
@@ -61,6 +62,7 @@ namespace Host
         static T PartyManager<T, M>(string name) where T : PartyManager where M : PartyMember
         {
             var manager = new GameObject(name).AddComponent<T>();
+            manager.devPlayers = Data.DevPlayers();
             var member = new GameObject(typeof(M).Name).AddComponent<M>();
             member.MenuControls = member.gameObject.AddComponent<PartyMemberMenuControls>();
             Scenes.Set(member.MenuControls, "partyMember", member);

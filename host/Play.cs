@@ -76,11 +76,10 @@ namespace Host
             return buff;
         }
 
-        /// <summary>The parts of a character its play reads: the camera's audio listener and outline camera, the vitals over a detected baby, the (idle) bot driver,
+        /// <summary>The parts of a character its play reads: the outline camera, the vitals over a detected baby, the (idle) bot driver,
         /// the buffs its code applies, the special moves, and the skins with their scripts (the original and a tree skin).</summary>
         public static void Character(Character c)
         {
-            ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<AkAudioListener>();
             var outline = Scenes.Child<Camera>(c.gameObject, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
             Scenes.Set(outline, "character", c);
             Scenes.Set(c.cameras, "outlineCam", outline);

@@ -18,23 +18,22 @@ namespace Host
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
-            Resources.Register("Chat/ChatSystem", EngineLoop.Asset(Chat));
+            SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
             }
         }
 
-        /// <summary>The match's managers on the managers prefab: map and mode settings, player properties, the game prefabs.</summary>
+        /// <summary>The match's managers on the managers prefab: player properties, the game prefabs.</summary>
         public static void AddManagers(GameObject managers)
         {
-            Scenes.Set(managers.AddComponent<MapSettings>(), "defaultMap", Resources.Load<Map_Data>("Map/TheHouse_Data"));
-            Scenes.Set(managers.AddComponent<GamemodeSettings>(), "defaultGamemode", Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             managers.AddComponent<NetworkPlayers>();
             var prefabs = managers.AddComponent<GamePrefabs>();
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
             prefabs.daddy = Character<Daddy>("Daddy", CharacterType.Daddy);
             prefabs.cribPrefab = Crib();
+            prefabs.playerDisplay = SocialMenus.Display();
         }
 
         /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
@@ -76,23 +75,6 @@ namespace Host
             Scenes.Set(hud, "pauseMenu", pause);
             Play.Hud(hud);
             return hud;
-        }
-
-        /// <summary>A character's chat: the input field and window for its HUD, and the speech bubble that moves onto the character.</summary>
-        static GameObject Chat()
-        {
-            var go = new GameObject("ChatSystem");
-            go.AddComponent<RectTransform>();
-            var chat = go.AddComponent<ChatSystem>();
-            chat.phoView = go.AddComponent<PhotonView>();
-            var bubble = new GameObject("ChatBox");
-            bubble.transform.SetParent(go.transform, false);
-            bubble.AddComponent<MeshRenderer>();
-            Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
-            chat.chatBox = bubble.AddComponent<ChatBox>();
-            Slots(go, chat, "chatWindow");
-            chat.chatInputField.gameObject.SetActive(false);
-            return go;
         }
 
         /// <summary>A gamepad inventory of four slots with their images.</summary>
@@ -178,11 +160,14 @@ namespace Host
                 var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
+            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
-            ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            var eye = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
+            eye.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            eye.AddComponent<AkAudioListener>();
+            Scenes.Set(c.cameras, "hBAO", eye.AddComponent<HBAO_Integrated>());
             Play.Character(c);
             return c;
         });
@@ -212,11 +197,6 @@ namespace Host
                 {
                     Type type = f.FieldType == typeof(Collider) ? typeof(CapsuleCollider) : f.FieldType;
                     bool game = Array.IndexOf(parts, f.Name) >= 0;
-                    if (type.IsClass && type.IsSerializable && type.Assembly == typeof(Character).Assembly && f.GetValue(part) is object nested && !(nested is Object))
-                    {
-                        Slots(owner, nested);
-                        continue;
-                    }
                     bool slot = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (game || type.Namespace?.StartsWith("UnityEngine") == true || type.Namespace == "TMPro"));
                     if (!slot || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(part) as Object != null)
                     {
