@@ -1,4 +1,4 @@
-// What playing a character loads: its remaining parts and skins, the buffs by name, the special moves, the tablet shop (no art).
+// What playing a character loads: its remaining parts and skins, the HUD's heart game, the buffs by name, the special moves, the perk triggers (no art).
 using System;
 using System.Linq;
 using UnityEngine;
