@@ -110,7 +110,27 @@ namespace Host
             {
                 daddy.passedOutDebuffPrefab = Resources.Load<PassedOutDebuff>("Buffs/PassedOutDebuff");
                 Scenes.Set(tree.SkinPrefab.GetComponent<TreeDaddy>(), "treeFormBuff", Resources.Load<Buff>("Buffs/TreeBuff"));
+                daddy.daddyWatch = Watch(c.transform);
             }
+        }
+
+        /// <summary>The daddy's watch: its baby monitor with the eight displays of a baby's health, temperature and sickness.</summary>
+        static DaddyWatch Watch(Transform parent)
+        {
+            var watch = Scenes.Child<DaddyWatch>(parent.gameObject, "DaddyWatch");
+            var monitor = Scenes.Child<BabyMonitor>(watch.gameObject, "BabyMonitor");
+            monitor.babyDisplays = new BabyDisplay[8];
+            for (int i = 0; i < monitor.babyDisplays.Length; i++)
+            {
+                var display = Scenes.Child<BabyDisplay>(monitor.gameObject, "BabyDisplay" + i);
+                foreach (object part in new object[] { display, display.hp, display.temp, display.sick })
+                {
+                    Prefabs.Slots(display.gameObject, part);
+                }
+                monitor.babyDisplays[i] = display;
+            }
+            Scenes.Set(watch, "babyMonitor", monitor);
+            return watch;
         }
 
         /// <summary>A liquid gauge for one stat: its image with the material it copies, its label.</summary>

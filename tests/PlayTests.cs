@@ -48,7 +48,7 @@ public class PlayTests
     static bool Triggered(Character c, string trigger) => ((System.Collections.Generic.Dictionary<string, bool>)Host.Scenes.Get(c.modelSwapper.GetBabyMesh().anim, "bools")).TryGetValue(trigger, out bool set) && set;
 
     [Fact]
-    public void BabyWithItsPerkIsHuggedAndWavedAtByTheDaddyAndDrowningKillsItWithTheDamageCounted()
+    public void BabyWithItsPerkIsHuggedAndWavedAtByTheDaddyAndDrowningKillsItWithTheDamageCountedAndOnTheDaddysWatch()
     {
         StartMatch(true, customize: save => save.SetBabyPerkOne(0));
         var baby = Active<Baby>();
@@ -65,9 +65,16 @@ public class PlayTests
         Assert.Equal(daddy, baby.CharacterHuggingMe);
         Assert.True(daddy.stats.Energy <= 80.5f);
 
+        var display = daddy.daddyWatch.GetComponentInChildren<BabyMonitor>().babyDisplays[0];
+        Assert.True(display.gameObject.activeSelf);
+        Assert.Equal("100%", display.hp.text.text);
+
         baby.stats.SetDrowning(true);
         EngineLoop.Step(600);
         Assert.True(baby.stats.oxygen < 25 && baby.stats.health == 100);
+        Assert.True(Engine.StepUntil(() => baby.stats.health < 90, 900));
+        EngineLoop.Step();
+        Assert.Equal(Mathf.Round(baby.stats.health) + "%", display.hp.text.text);
         Assert.True(Engine.StepUntil(() => baby.dead, 900));
         Assert.True(PartyManager.instance.PartyMembers[0].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Damage_Taken) >= 100);
     }
