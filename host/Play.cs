@@ -1,6 +1,7 @@
 // What playing a character loads: its remaining parts and skins, the HUD's heart game, the buffs by name, the special moves, the perk triggers (no art).
 using System;
 using System.Linq;
+using Photon.Pun;
 using UnityEngine;
 using WELVEREN;
 
@@ -132,6 +133,80 @@ namespace Host
             Scenes.Set(watch, "babyMonitor", monitor);
             return watch;
         }
+
+        /// <summary>The house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the DadMart with its budget,
+        /// the delivery drone over the porch floor where it drops the box, and the event system its screen is clicked through.</summary>
+        public static void House(Map map)
+        {
+            var tablet = new GameObject("Tablet");
+            tablet.transform.SetParent(map.rooms[0].transform, false);
+            tablet.transform.localPosition = new Vector3(0, 0.5f, -2);
+            tablet.AddComponent<PhotonView>();
+            tablet.AddComponent<Rigidbody>();
+            var box = Scenes.Child<BoxCollider>(tablet, "Colliders");
+            box.size = Vector3.one * 0.3f;
+            box.tag = StaticStrings.OBJECTTAG;
+            var item = tablet.AddComponent<Tablet>();
+            item.SetWELVERENName("Tablet");
+            Scenes.Set(item, "tabletHUD", TabletHud(tablet.transform));
+
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            var mart = new GameObject("DadMart");
+            var view = mart.AddComponent<PhotonView>();
+            var shop = mart.AddComponent<DadMart>();
+            view.ObservedComponents.Add(shop);
+            Scenes.Set(shop, "phoView", view);
+            var drone = new GameObject("DeliveryDrone");
+            drone.transform.SetParent(mart.transform, false);
+            drone.transform.position = new Vector3(0, 5, 20);
+            var delivery = drone.AddComponent<DroneDelivery>();
+            delivery.phoView = drone.AddComponent<PhotonView>();
+            delivery.Drone = drone.AddComponent<Drone>();
+            Prefabs.Slots(drone, delivery.Drone);
+            Prefabs.Slots(drone, delivery);
+            Scenes.Set(delivery, "box_prefab", EngineLoop.Asset(() =>
+            {
+                var b = new GameObject("DeliveryBox");
+                b.AddComponent<BoxCollider>();
+                var deliveryBox = b.AddComponent<DeliveryBox>();
+                Prefabs.Slots(b, deliveryBox);
+                return deliveryBox;
+            }));
+            Scenes.Set(shop, "deliveryDrone", delivery);
+            var porch = Scenes.Child<BoxCollider>(mart, "Porch");
+            porch.transform.position = new Vector3(0, 0, 20);
+            porch.size = new Vector3(4, 0.1f, 4);
+        }
+
+        /// <summary>The tablet's screen: a home menu whose Shop button opens the item order menu, the no-wifi screen and the tablet's cursor.</summary>
+        static TabletHUD TabletHud(Transform tablet)
+        {
+            var hud = Scenes.Child<TabletHUD>(tablet.gameObject, "TabletHUD");
+            hud.gameObject.AddComponent<RectTransform>();
+            Scenes.Set(hud, "canvas", hud.gameObject.AddComponent<Canvas>());
+            var cursor = Scenes.Child<RectTransform>(hud.gameObject, "Cursor").gameObject.AddComponent<WELVERENCursor>();
+            cursor.border = hud.GetComponent<RectTransform>();
+            Scenes.Set(cursor, "isWorldCursor", true);
+            Prefabs.Slots(cursor.gameObject, cursor, "tooltip");
+            cursor.circleCursor.AddComponent<Animator>();
+            Scenes.Set(hud, "cursor", cursor);
+            Prefabs.Slots(hud.gameObject, hud);
+            var home = MainUI.Menu<WELVERENMenu>(hud.transform, "Home");
+            var shop = MainUI.Menu<WELVERENMenu>(hud.transform, "Shop");
+            MainUI.Button(home.transform, "ShopButton", () => hud.OpenMenu(1));
+            Scenes.Set(hud, "menus", new[] { home, shop });
+            Scenes.Set(hud, "homeMenu", home);
+            var order = shop.gameObject.AddComponent<ItemOrder_Menu>();
+            Prefabs.Slots(shop.gameObject, order);
+            var button = Scenes.Child<ItemOrder_Button>(Scenes.Child<RectTransform>(shop.gameObject, "Items").gameObject, "ItemButton");
+            Scenes.Set(button, "button", MainUI.Button(button.transform, "Button", (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), button, typeof(Play).GetMethod(nameof(Order), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))));
+            Prefabs.Slots(button.gameObject, button);
+            Scenes.Set(order, "prefab", button);
+            return hud;
+        }
+
+        /// <summary>An item button's click as the inspector wires it: the order menu's OrderItem with that button.</summary>
+        static void Order(ItemOrder_Button button) => button.GetComponentInParent<ItemOrder_Menu>().OrderItem(button);
 
         /// <summary>A liquid gauge for one stat: its image with the material it copies, its label.</summary>
         public static BabyLiquidUIStat Stat(Transform parent, BabyLiquidUIStat.StatType type)

@@ -3,6 +3,7 @@ using Photon.Pun;
 using Rewired;
 using UnityEngine;
 using WELVEREN;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Playing a match as the baby and the daddy: stats, hugs, pass-out and revive, buffs, skins and special moves (jobs 27, 28, 32, 35).</summary>
@@ -158,5 +159,47 @@ public class PlayTests
         EngineLoop.Step(2);
         Assert.False(Triggered(baby, "SeedlingShout"));
         Assert.Equal(100, baby.stats.Energy);
+    }
+
+    [Fact]
+    public void TheDaddysTabletOrdersAnItemWithinTheBudgetAndTheDroneDeliversIt()
+    {
+        StartMatch(false, true);
+        var daddy = Active<Daddy>();
+        var tablet = Object.FindObjectsOfType<Tablet>().Single();
+        daddy.transform.position = tablet.transform.position - new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == tablet, 10));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => tablet.CurrentItemState == Item.ItemState.Held, 60));
+        ReInput.PressButton(0, "ObjectAction");
+        Assert.True(Engine.StepUntil(() => tablet.CurrentItemState == Item.ItemState.BeingUsed, 60));
+        var hud = (TabletHUD)Host.Scenes.Get(tablet, "tabletHUD");
+        Assert.True(hud.gameObject.activeSelf && hud.AtHomeScreen());
+
+        UIInput.Click(hud.transform.Find("Home/ShopButton").gameObject);
+        EngineLoop.Step();
+        var order = hud.GetComponentInChildren<ItemOrder_Menu>();
+        var button = order.GetComponentsInChildren<ItemOrder_Button>().First(b => b.LinkedData != null);
+        UIInput.Click(button.transform.Find("Button").gameObject);
+        EngineLoop.Step();
+        Assert.Equal(DadMart.Cart.OrderPending, DadMart.CartStatus);
+        Assert.Equal(button.LinkedData.ItemCost, DadMart.CurrentCartCost);
+        Assert.Equal("1", ((TMPro.TextMeshProUGUI)Host.Scenes.Get(order, "itemsInCartNumber_text")).text);
+
+        Assert.True(Engine.StepUntil(() => DadMart.CartStatus == DadMart.Cart.DeliveryInProgress, 360));
+        Assert.Equal(0, DadMart.ItemsInCart);
+        Assert.Equal(10000 - button.LinkedData.ItemCost, Host.Scenes.Get(Object.FindObjectsOfType<DadMart>().Single(), "remainingDaddyDollars"));
+        var drone = Object.FindObjectsOfType<DroneDelivery>().Single();
+        var box = drone.GetComponentInChildren<DeliveryBox>();
+        var delivered = Object.FindObjectsOfType<Item>(true).Single(i => i.name.StartsWith(button.LinkedData.itemName));
+        EngineLoop.Step();
+        Assert.False(delivered.gameObject.activeSelf);
+
+        drone.gameObject.SendMessage("DropPackage");
+        Physics.SendCollision(box.GetComponent<Collider>(), Engine.Root("DadMart").transform.Find("Porch").GetComponent<Collider>(), Vector3.down, box.transform.position, Vector3.up);
+        Assert.True(delivered.gameObject.activeSelf);
+        Assert.True(Vector3.Distance(box.transform.position, delivered.transform.position) < 1);
+        EngineLoop.Step(2);
+        Assert.Equal(DadMart.Cart.Idle, DadMart.CartStatus);
     }
 }
