@@ -44,14 +44,30 @@ namespace Host
             ((WELVERENButton)Scenes.Get(join, "accept")).Button.onClick.AddPersistentListener(join.JoinGameWithCode);
         }
 
-        /// <summary>The map and game-mode settings the lobbies edit and start: networked, kept across loads into the match.</summary>
+        /// <summary>The map, game-mode and item settings the lobbies edit and start: networked, kept across loads into the match.
+        /// Each has its own PhotonView, as their RPCs share names (SyncSettingsToPlayer).</summary>
         static void Settings(Map_Data map, GamemodeSettings_Data mode)
         {
             var go = new GameObject("GameSettings");
-            go.AddComponent<PhotonView>();
             go.AddComponent<DontDestroyOnLoad>();
-            Scenes.Set(go.AddComponent<MapSettings>(), "defaultMap", map);
-            Scenes.Set(go.AddComponent<GamemodeSettings>(), "defaultGamemode", mode);
+            Scenes.Set(Networked<MapSettings>(go), "defaultMap", map);
+            Scenes.Set(Networked<GamemodeSettings>(go, "GamemodeSettings"), "defaultGamemode", mode);
+            RulesMenus.Spawner(Networked<WELVEREN.ItemSpawner>(go, "ItemSpawner"));
+        }
+
+        /// <summary>A component observed by a PhotonView: on the object, or on a child of that name.</summary>
+        public static T Networked<T>(GameObject go, string child = null) where T : Component
+        {
+            if (child != null)
+            {
+                var parent = go.transform;
+                go = new GameObject(child);
+                go.transform.SetParent(parent, false);
+            }
+            var view = go.AddComponent<PhotonView>();
+            var component = go.AddComponent<T>();
+            view.ObservedComponents.Add(component);
+            return component;
         }
 
         /// <summary>The matchmaking panel: queue name, status, player count, countdown and the quit button.</summary>
@@ -148,6 +164,7 @@ namespace Host
             var lockRoom = MainUI.Button(go.transform, "LockRoom", lobby.ToggleRoomLock);
             Scenes.Set(lockRoom, "toRecolor", new[] { lockRoom.gameObject.AddComponent<Image>() });
             Scenes.Set(lobby, "lockRoom_button", lockRoom);
+            RulesMenus.Build(menu);
             return menu;
         }
 

@@ -14,6 +14,7 @@ namespace Host
             Boot.Forget();
             Boot.RegisterAssets();
             Data.RegisterMatch();
+            Data.RegisterItems();
             Prefabs.Register();
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);

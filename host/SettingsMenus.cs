@@ -256,7 +256,7 @@ namespace Host
             return control;
         }
 
-        static WELVERENSlider Slider(Transform parent, string name, float min, float max, UnityAction<float> onChange)
+        public static WELVERENSlider Slider(Transform parent, string name, float min, float max, UnityAction<float> onChange)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
@@ -270,12 +270,13 @@ namespace Host
             return w;
         }
 
-        static WELVERENToggle Toggle(Transform parent, string name, UnityAction<bool> onChange)
+        public static WELVERENToggle Toggle(Transform parent, string name, UnityAction<bool> onChange)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             go.AddComponent<Button>();
             var toggle = go.AddComponent<WELVERENToggle>();
+            Set(toggle, "button", go.GetComponent<Button>());
             Set(toggle, "toggle_anim", go.AddComponent<Animator>());
             Set(toggle, "onOffText", Child<TextMeshProUGUI>(go, "OnOff"));
             toggle.onToggleChanged.AddPersistentListener(onChange);
@@ -283,7 +284,7 @@ namespace Host
         }
 
         /// <summary>An arrow picker with its options, its label and its Previous/Next buttons.</summary>
-        static S Picker<S, T>(Transform parent, string name, UnityAction<T> onSelect, params T[] options) where S : ArrowSelection<T>
+        public static S Picker<S, T>(Transform parent, string name, UnityAction<T> onSelect, params T[] options) where S : ArrowSelection<T>
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);

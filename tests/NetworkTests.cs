@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 public class NetworkTests
 {
     /// <summary>Starts the program and connects from the title screen, until the play menu is open.</summary>
-    static string Online()
+    internal static string Online()
     {
         string data = Engine.Fresh();
         Engine.Boot();
@@ -37,7 +37,7 @@ public class NetworkTests
     static WELVERENPromptMenu MainPrompt => Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
 
     /// <summary>From the play menu: the custom games button, then the list's create button, a name, the code switch on, accept; until in the room.</summary>
-    static void CreateCustomGame(string name)
+    internal static void CreateCustomGame(string name)
     {
         UIInput.Click(Find("CustomGames"));
         Assert.True(Engine.StepUntil(() => Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));

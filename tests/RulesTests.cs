@@ -1,0 +1,146 @@
+using System.Linq;
+using Photon.Pun;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using WELVEREN;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Jobs 11-13: the host's game rules, map settings and item spawn rules, from the online lobby into the match.</summary>
+public class RulesTests
+{
+    static GameObject Find(string name, Component under) => under.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+
+    static T Find<T>() where T : Component => Object.FindObjectsOfType<T>(true).First();
+
+    static string Selected(string picker, Component under) => Find("Selected", Find(picker, under).transform).GetComponent<TextMeshProUGUI>().text;
+
+    static void Slide(string slider, Component under, float value) => Find(slider, under).GetComponent<Slider>().value = value;
+
+    /// <summary>Online, in a new custom room's lobby, with the lobby's sub-menu open.</summary>
+    static T OpenLobbyMenu<T>(string name) where T : Component
+    {
+        NetworkTests.Online();
+        NetworkTests.CreateCustomGame("Rules Room");
+        UIInput.Click(Find(name + "Button", Find<Online_Lobby>()));
+        EngineLoop.Step(2);
+        var menu = Find<T>();
+        Assert.True(menu.GetComponent<WELVERENMenu>().IsOpen);
+        return menu;
+    }
+
+    /// <summary>The lobby's start button: the countdown, the map loads and the mode begins.</summary>
+    static void StartMatch()
+    {
+        UIInput.Click(Find("StartGame", Find<Online_Lobby>()));
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 1200));
+        EngineLoop.Step();
+    }
+
+    static GamemodeSettings_JSON Sent() => JsonUtility.FromJson<GamemodeSettings_JSON>((string)Host.Scenes.Get(GamemodeSettings.instance, "serialized_JSON"));
+
+    [Fact]
+    public void GameRulesSetTheModeAndItsOptionsForTheRoomAndTheMatch()
+    {
+        var rules = OpenLobbyMenu<GameRules_Menu>("GameRules");
+        Assert.Equal("Classic", Selected("Gamemode", rules));
+        Assert.False(Find("FreeForAll", rules).activeSelf);
+        Assert.True(Find("AllowBabyRespawns", rules).activeSelf);
+
+        UIInput.Click(Find("Next", Find("Gamemode", rules).transform));
+        EngineLoop.Step();
+        Assert.Equal("Point Party", Selected("Gamemode", rules));
+        Assert.Equal("Point Party", PhotonNetwork.CurrentRoom.CustomProperties[NetworkManager.RoomProperties.GAMEMODE_NAME]);
+        Slide("TimeLimitSlider", rules, 7);
+        Slide("BabyHealth", rules, 150);
+        UIInput.Click(Find("AllowBabyRespawns", rules));
+        UIInput.Click(Find("Next", Find("Perks", rules).transform));
+        UIInput.Click(Find("Next", Find("CameraMode", rules).transform));
+        EngineLoop.Step();
+        Assert.Equal("First Person Only", Selected("CameraMode", rules));
+
+        var sent = Sent();
+        Assert.Equal("Point Party", sent.GamemodeName);
+        Assert.Equal(7, sent.Options.TimeLimit);
+        Assert.Equal(150, sent.BonusGameOptions.BabyHealth);
+        Assert.False(sent.Options.AllowBabyRespawns);
+        Assert.Equal(Perk_ArrowSelection.BuffOption.Off, sent.Options.perks);
+        Assert.Equal(1000, sent.Options.pointsToWin);
+
+        StartMatch();
+        Assert.IsType<Mayhem_Gamemode>(GameMode.instance);
+        Assert.Equal(7, GameMode.instance.TotalMinutes());
+        Assert.Equal(Perk_ArrowSelection.BuffOption.Off, GameMode.instance.PerksAllowed);
+        Assert.Equal(CameraMode_ArrowSelection.GamemodeCameraOptions.First_Person_Only, GameMode.AllowedCameraMode);
+        Assert.False(GameMode.instance.Settings.Options.AllowBabyRespawns);
+        Assert.Equal(150, GameMode.instance.Settings.BonusGameOptions.BabyHealth);
+    }
+
+    [Fact]
+    public void MapSettingsTurnARoomOffAndSetNightAndTheHeatWaveForTheMatch()
+    {
+        var settings = OpenLobbyMenu<MapSettings_Menu>("MapSettings");
+        var layout = settings.GetComponentInChildren<MapLayout>();
+        UIInput.Click(Find("Kitchen", layout));
+        EngineLoop.Step();
+        Assert.False(MapSettings.instance.ActiveSettings.rooms[1].isOn);
+        Assert.Contains("\"isOn\": false", (string)Host.Scenes.Get(MapSettings.instance, "serializedJSON"));
+        UIInput.Click(Find("Nursery", layout));
+        EngineLoop.Step();
+        Assert.True(MapSettings.instance.ActiveSettings.rooms[0].isOn);
+        Assert.True(layout.mapButtons[0].isOn);
+
+        UIInput.Click(Find("Next", Find("TimeOfDay", settings).transform));
+        for (int i = 0; i < 3; i++)
+        {
+            UIInput.Click(Find("Next", Find("Weather", settings).transform));
+        }
+        EngineLoop.Step();
+        Assert.Equal("Heatwave", Selected("Weather", settings));
+        Assert.Equal(TimeOfDay_Data.TimeOfDay.Nighttime, Sent().MapOptions.timeOfDay);
+        Assert.Equal(Weather.WeatherType.Heatwave, Sent().MapOptions.weather);
+
+        StartMatch();
+        Assert.Equal(Room.RoomState.Disabled, Map.instance.rooms[1]._RoomState);
+        Assert.Equal(Room.RoomState.Enabled, Map.instance.rooms[0]._RoomState);
+        Assert.Equal("NighttimeSky", RenderSettings.skybox.name);
+        Assert.Equal(Weather.WeatherType.Heatwave, Map.Weather.type);
+        var baby = Assert.Single(Character.ActiveCharacters);
+        Assert.False(baby.buffManager.ContainsBuff(typeof(HeatWave_Buff)));
+        baby.transform.position = Find("Yard", Map.instance).transform.position;
+        EngineLoop.Step(3);
+        Assert.True(baby.buffManager.ContainsBuff(typeof(HeatWave_Buff)));
+    }
+
+    [Fact]
+    public void ItemRulesLeaveOnlyTheChosenItemToTheMatchSpawners()
+    {
+        var items = OpenLobbyMenu<ItemRules_Menu>("ItemRules");
+        var buttons = items.GetComponentsInChildren<ItemToggleButton>().Where(b => b.gameObject.activeSelf).ToArray();
+        Assert.Equal(new[] { "Book", "Hammer", "Toaster" }, buttons.Select(b => b.ItemName));
+        Assert.Equal("Medium", Selected("AllItems", items));
+
+        UIInput.Click(Find("Previous", Find("AllItems", items).transform));
+        UIInput.Click(Find("Previous", Find("AllItems", items).transform));
+        EngineLoop.Step();
+        Assert.Equal("Off", Selected("AllItems", items));
+        UIInput.Click(buttons[1].gameObject);
+        EngineLoop.Step();
+        var rates = ItemSpawner.instance.CurrentSettings.itemSettings.Select(s => s.spawnRate);
+        Assert.Equal(new[] { ItemSpawner.ItemSpawnRate.Off, ItemSpawner.ItemSpawnRate.High, ItemSpawner.ItemSpawnRate.Off }, rates);
+        Assert.Equal(new[] { 0, 4, 0 }, ItemSpawner.instance.MasterItemList.itemResourceData.Select(ItemSpawner.GetItemWeight));
+        Assert.Contains("\"spawnRate\": 3", (string)Host.Scenes.Get(ItemSpawner.instance, "serializedJSON"));
+
+        StartMatch();
+        var area = Find<SpawnArea>();
+        area.spawnAmount = 20;
+        area.SpawnItem();
+        EngineLoop.Step();
+        var spawned = Object.FindObjectsOfType<Item>().Where(i => !(i is Character)).Select(i => i.name).ToArray();
+        Assert.NotEmpty(spawned);
+        Assert.All(spawned, n => Assert.Equal("Hammer(Clone)", n));
+        Assert.Equal(-1, ItemSpawner.SpawnItem(ItemSpawner.instance.GetData(0), Vector3.zero, Quaternion.identity, PhotonNetwork.MasterClient));
+    }
+}
