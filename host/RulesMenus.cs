@@ -142,17 +142,24 @@ namespace Host
             yard.RoomName = "Yard";
             yard.haveOutlets = false;
             Set(yard, "type", Room.RoomType.Outdoor);
-            var bounds = Child<BoxCollider>(yard.gameObject, "Bounds");
-            bounds.gameObject.layer = 31;
-            bounds.isTrigger = true;
-            bounds.size = new Vector3(10, 10, 10);
-            var occlusion = yard.gameObject.AddComponent<RoomOcclusion>();
-            occlusion.OcclusionTriggers = new Collider[] { bounds };
-            Set(Child<OcclusionDoor>(yard.gameObject, "BackDoor"), "connectedRooms", new List<RoomOcclusion> { occlusion });
-            Child<RoomPortal>(yard.gameObject, "Window").linkedRooms.Add(occlusion);
+            var rooms = map.rooms.Append(yard).Select(Occlusion).ToList();
+            Set(Child<OcclusionDoor>(yard.gameObject, "BackDoor"), "connectedRooms", rooms);
+            Child<RoomPortal>(yard.gameObject, "Window").linkedRooms.AddRange(rooms);
 
             var area = Child<BoxCollider>(map.rooms[map.rooms.Length - 1].gameObject, "ItemSpawnArea").gameObject.AddComponent<SpawnArea>();
             area.spawnOnStart = false;
+        }
+
+        /// <summary>A room's occlusion trigger (10 m around it), by which characters and objects know the room they are in.</summary>
+        static RoomOcclusion Occlusion(Room room)
+        {
+            var bounds = Child<BoxCollider>(room.gameObject, "Bounds");
+            bounds.gameObject.layer = 31;
+            bounds.isTrigger = true;
+            bounds.size = new Vector3(10, 10, 10);
+            var occlusion = room.gameObject.AddComponent<RoomOcclusion>();
+            occlusion.OcclusionTriggers = new Collider[] { bounds };
+            return occlusion;
         }
     }
 }

@@ -143,4 +143,82 @@ public class RulesTests
         Assert.All(spawned, n => Assert.Equal("Hammer(Clone)", n));
         Assert.Equal(-1, ItemSpawner.SpawnItem(ItemSpawner.instance.GetData(0), Vector3.zero, Quaternion.identity, PhotonNetwork.MasterClient));
     }
+
+    [Fact]
+    public void RespawnTimeAndPointsShowOnlyWhileSomeoneRespawns()
+    {
+        var rules = OpenLobbyMenu<GameRules_Menu>("GameRules");
+        Assert.False(GamemodeSettings.instance.ActiveSettings.Options.AllowBabyRespawns);
+        Assert.True(Find("RespawnTime", rules).activeSelf);
+        UIInput.Click(Find("AllowDaddyRespawns", rules));
+        EngineLoop.Step();
+        Assert.False(Find("RespawnTime", rules).activeSelf);
+        Assert.False(Find("PointsToWin", rules).activeSelf);
+        UIInput.Click(Find("AllowBabyRespawns", rules));
+        EngineLoop.Step();
+        Assert.True(Find("RespawnTime", rules).activeSelf);
+        Assert.True(Find("PointsToWin", rules).activeSelf);
+    }
+
+    [Fact]
+    public void ItemSearchShowsTheMatchingItemsAndClearShowsAll()
+    {
+        var items = OpenLobbyMenu<ItemRules_Menu>("ItemRules");
+        Find("Search", items).GetComponent<TMP_InputField>().text = "HAM";
+        EngineLoop.Step();
+        Assert.Equal(new[] { "Hammer" }, items.GetComponentsInChildren<ItemToggleButton>().Select(b => b.ItemName));
+        Assert.True(Find("ClearSearch", items).activeSelf);
+        UIInput.Click(Find("ClearSearch", items));
+        EngineLoop.Step();
+        Assert.Equal(3, items.GetComponentsInChildren<ItemToggleButton>().Length);
+        Assert.False(Find("ClearSearch", items).activeSelf);
+    }
+
+    /// <summary>A joiner starts from the defaults; the host's RPCs to it (SyncSettingsToPlayer) bring the host's rules, and its open menus redraw.</summary>
+    [Fact]
+    public void AJoinerTakesTheHostsRulesMapAndItemsAndItsMenuShowsThem()
+    {
+        var rules = OpenLobbyMenu<GameRules_Menu>("GameRules");
+        UIInput.Click(Find("Next", Find("Gamemode", rules).transform));
+        Slide("TimeLimitSlider", rules, 9);
+        MapSettings.instance.SetRoom(1, false);
+        ItemSpawner.instance.SetSpawnRate(0, ItemSpawner.ItemSpawnRate.Off);
+        string mode = (string)Host.Scenes.Get(GamemodeSettings.instance, "serialized_JSON");
+        string map = (string)Host.Scenes.Get(MapSettings.instance, "serializedJSON");
+        string items = (string)Host.Scenes.Get(ItemSpawner.instance, "serializedJSON");
+
+        UIInput.Click(Find("Previous", Find("Gamemode", rules).transform));
+        MapSettings.instance.InitializeFromMapData(MapSettings.instance.ReferenceData);
+        ItemSpawner.instance.SetSpawnRate(0, ItemSpawner.ItemSpawnRate.Medium);
+        EngineLoop.Step();
+        Assert.Equal("Classic", Selected("Gamemode", rules));
+        Assert.Equal(5, Find("TimeLimitSlider", rules).GetComponent<Slider>().value);
+
+        var me = PhotonNetwork.LocalPlayer;
+        GamemodeSettings.instance.photonView.RPC("SyncSettingsToPlayer", me, "Gamemodes/PointParty", mode);
+        MapSettings.instance.photonView.RPC("SyncSettingsToPlayer", me, "Map/TheHouse_Data", map);
+        ItemSpawner.instance.photonView.RPC("SyncSettingsToPlayer", me, items);
+        EngineLoop.Step();
+        Assert.Equal("Point Party", Selected("Gamemode", rules));
+        Assert.Equal(9, Find("TimeLimitSlider", rules).GetComponent<Slider>().value);
+        Assert.Equal("Point Party", GamemodeSettings.instance.ReferenceData.gamemodeSettings.GamemodeName);
+        Assert.False(MapSettings.instance.ActiveSettings.rooms[1].isOn);
+        Assert.True(MapSettings.instance.ActiveSettings.rooms[0].isOn);
+        Assert.Equal(0, ItemSpawner.GetItemWeight(ItemSpawner.instance.GetData(0)));
+    }
+
+    [Fact]
+    public void RainFallsInTheMatchAndItsAmbienceFollowsThePlayerOutside()
+    {
+        var settings = OpenLobbyMenu<MapSettings_Menu>("MapSettings");
+        UIInput.Click(Find("Next", Find("Weather", settings).transform));
+        StartMatch();
+        var weather = Find<Weather>();
+        Assert.True(Find("Rain", weather).activeInHierarchy);
+        Assert.Equal("Inside", AkSoundEngine.Switches[("Inside_Outside", weather.gameObject)]);
+        Assert.Contains(AkSoundEngine.Posted, p => p.Name == "Heavy_Rain_Ambience_Start");
+        Assert.Single(Character.ActiveCharacters).transform.position = Find("Yard", Map.instance).transform.position;
+        EngineLoop.Step(2);
+        Assert.Equal("Outside", AkSoundEngine.Switches[("Inside_Outside", weather.gameObject)]);
+    }
 }
