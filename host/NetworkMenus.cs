@@ -46,12 +46,14 @@ namespace Host
 
         /// <summary>The map, game-mode and item settings the lobbies edit and start: networked, kept across loads into the match.
         /// Each has its own PhotonView, as their RPCs share names (SyncSettingsToPlayer).</summary>
-        static void Settings(Map_Data map, GamemodeSettings_Data mode)
+        public static void Settings(Map_Data map, GamemodeSettings_Data mode)
         {
             var go = new GameObject("GameSettings");
             go.AddComponent<DontDestroyOnLoad>();
             Scenes.Set(Networked<MapSettings>(go), "defaultMap", map);
-            Scenes.Set(Networked<GamemodeSettings>(go, "GamemodeSettings"), "defaultGamemode", mode);
+            var gamemode = Networked<GamemodeSettings>(go, "GamemodeSettings");
+            Scenes.Set(gamemode, "defaultGamemode", mode);
+            Scenes.Set(gamemode, "settingsOnAwake", mode);
             RulesMenus.Spawner(Networked<WELVEREN.ItemSpawner>(go, "ItemSpawner"));
         }
 

@@ -48,6 +48,18 @@ namespace Host
             }
         }
 
+        /// <summary>The preview rig the profile's images take from the pool: a camera, its light, and a baby and a daddy
+        /// that wear any of the customization's skins.</summary>
+        public static PlayerDisplay Display() => EngineLoop.Asset(() =>
+        {
+            var display = new GameObject("PlayerDisplay").AddComponent<PlayerDisplay>();
+            Scenes.Set(display, "cam", Scenes.Child<Camera>(display.gameObject, "Camera"));
+            Scenes.Set(display, "displayLight", Scenes.Child<Light>(display.gameObject, "Light"));
+            Scenes.Set(display, "babySwapper", SettingsMenus.Swapper(display.gameObject, true, Data.BabySkins(), Data.Hats(), Data.Glasses()));
+            Scenes.Set(display, "daddySwapper", SettingsMenus.Swapper(display.gameObject, false, Data.DaddySkins(), Data.Hats(), Data.Glasses()));
+            return display;
+        });
+
         /// <summary>A lobby row for a player; its button opens the profile menu on that player.</summary>
         public static LobbyPlayer PlayerRow(Transform parent)
         {
@@ -86,7 +98,7 @@ namespace Host
             bubble.bubble.transform.SetParent(button.transform, false);
             bubble.unreadMessages = Scenes.Child<TextMeshProUGUI>(bubble.bubble, "Count");
         }
-    
+
         /// <summary>The in-game chat each owned character instantiates through Photon: input field, chat window and speech bubble.</summary>
         public static void RegisterAssets(Skin_List babySkins, Skin_List daddySkins)
         {

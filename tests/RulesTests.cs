@@ -75,7 +75,7 @@ public class RulesTests
         Assert.Equal(Perk_ArrowSelection.BuffOption.Off, GameMode.instance.PerksAllowed);
         Assert.Equal(CameraMode_ArrowSelection.GamemodeCameraOptions.First_Person_Only, GameMode.AllowedCameraMode);
         Assert.False(GameMode.instance.Settings.Options.AllowBabyRespawns);
-        Assert.Equal(150, GameMode.instance.Settings.BonusGameOptions.BabyHealth);
+        Assert.Equal(150, Assert.Single(Character.ActiveCharacters).stats.maxHealth);
     }
 
     [Fact]
@@ -109,7 +109,7 @@ public class RulesTests
         Assert.Equal(Weather.WeatherType.Heatwave, Map.Weather.type);
         var baby = Assert.Single(Character.ActiveCharacters);
         Assert.False(baby.buffManager.ContainsBuff(typeof(HeatWave_Buff)));
-        baby.transform.position = Find("Yard", Map.instance).transform.position;
+        baby.SetPosition(Find("Yard", Map.instance).transform.position);
         EngineLoop.Step(3);
         Assert.True(baby.buffManager.ContainsBuff(typeof(HeatWave_Buff)));
     }
@@ -217,7 +217,7 @@ public class RulesTests
         Assert.True(Find("Rain", weather).activeInHierarchy);
         Assert.Equal("Inside", AkSoundEngine.Switches[("Inside_Outside", weather.gameObject)]);
         Assert.Contains(AkSoundEngine.Posted, p => p.Name == "Heavy_Rain_Ambience_Start");
-        Assert.Single(Character.ActiveCharacters).transform.position = Find("Yard", Map.instance).transform.position;
+        Assert.Single(Character.ActiveCharacters).SetPosition(Find("Yard", Map.instance).transform.position);
         EngineLoop.Step(2);
         Assert.Equal("Outside", AkSoundEngine.Switches[("Inside_Outside", weather.gameObject)]);
     }
