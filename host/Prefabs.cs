@@ -73,6 +73,7 @@ namespace Host
             Scenes.Set(pause, "panelManager", panels);
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
             Scenes.Set(hud, "pauseMenu", pause);
+            Play.Hud(hud);
             return hud;
         }
 
@@ -163,22 +164,21 @@ namespace Host
             {
                 Slots(go, part);
             }
-            c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
-            Slots(c.babyWorldUIPrfab.gameObject, c.babyWorldUIPrfab);
             var eye = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
             eye.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
             eye.AddComponent<AkAudioListener>();
             Scenes.Set(c.cameras, "hBAO", eye.AddComponent<HBAO_Integrated>());
+            Play.Character(c);
             return c;
         });
 
         /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points.</summary>
-        static GameObject Skin()
+        public static GameObject Skin()
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
-            foreach (var bone in new[] { HumanBodyBones.RightHand, HumanBodyBones.LeftHand, HumanBodyBones.Head })
+            foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
             {
                 new GameObject(bone.ToString()).transform.SetParent(mesh.transform, false);
             }
@@ -188,7 +188,7 @@ namespace Host
 
         /// <summary>Fills a prefab part's empty slots with blank children named like the slots, as the prefab wires them:
         /// Transforms, GameObjects and engine components, and the game's own components named in parts, filled the same way.</summary>
-        static void Slots(GameObject owner, object part, params string[] parts)
+        public static void Slots(GameObject owner, object part, params string[] parts)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = part.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -16,6 +16,7 @@ namespace Host
             Data.RegisterMatch();
             Data.RegisterItems();
             Prefabs.Register();
+            Play.Register();
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", Host.House.Build);

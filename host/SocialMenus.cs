@@ -109,6 +109,7 @@ namespace Host
                 var chat = go.AddComponent<ChatSystem>();
                 chat.phoView = go.AddComponent<PhotonView>();
                 chat.chatInputField = Scenes.Child<TMP_InputField>(go, "ChatInputField");
+                chat.chatInputField.gameObject.SetActive(false);
                 chat.chatWindow = Scenes.Child<ChatWindow>(go, "ChatWindow");
                 chat.chatWindow.chatRectTransform = Scenes.Child<RectTransform>(chat.chatWindow.gameObject, "Backing");
                 var scroll = Scenes.Child<ScrollRect>(chat.chatWindow.chatRectTransform.gameObject, "Scroll");
