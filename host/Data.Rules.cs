@@ -71,18 +71,8 @@ namespace Host
             }
             var heat = ScriptableObject.CreateInstance<HeatWave_Data>();
             heat.type = Weather.WeatherType.Heatwave;
-            var buff = EngineLoop.Asset(() =>
-            {
-                var go = new GameObject("HeatWave_Buff");
-                go.SetActive(false);
-                var b = go.AddComponent<HeatWave_Buff>();
-                b.myRect = go.AddComponent<RectTransform>();
-                b.icon = go.AddComponent<UnityEngine.UI.Image>();
-                b.text = Scenes.Child<TMPro.TextMeshProUGUI>(go, "Text");
-                return b;
-            });
             heat.Heatwave_Prefab = EngineLoop.Asset(() => new GameObject("HeatWave").AddComponent<HeatWave_Object>());
-            Scenes.Set(heat.Heatwave_Prefab, "buff", buff);
+            Scenes.Set(heat.Heatwave_Prefab, "buff", Resources.Load<HeatWave_Buff>("Buffs/HeatWave_Buff"));
             weathers.Add(heat);
             return weathers;
         }

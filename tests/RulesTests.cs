@@ -112,6 +112,8 @@ public class RulesTests
         baby.SetPosition(Find("Yard", Map.instance).transform.position);
         EngineLoop.Step(3);
         Assert.True(baby.buffManager.ContainsBuff(typeof(HeatWave_Buff)));
+        EngineLoop.Step(100);
+        Assert.True(baby.stats.health < baby.stats.maxHealth);
     }
 
     [Fact]
