@@ -50,9 +50,11 @@ namespace Host
             Scenes.Child<DisableNotMobile>(canvas, "NotMobileHint");
         }
 
-        /// <summary>DevelopmentRoom with the characters it spawns, and the dev lobby panel that keeps the dev room code.</summary>
+        /// <summary>The managers and map settings the house and its characters need, DevelopmentRoom with the characters it spawns (its spawn point kept with it), and the dev lobby panel that keeps the dev room code.</summary>
         public static void Room()
         {
+            new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Boot.Managers;
+            NetworkMenus.Settings(Resources.Load<Map_Data>("Map/TheHouse_Data"), Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             var room = new GameObject("DevelopmentRoom");
             room.AddComponent<PhotonView>();
             var dev = room.AddComponent<DevelopmentRoom>();
@@ -65,6 +67,7 @@ namespace Host
                 Scenes.Set(dev, field, value);
             }
             var spawn = new GameObject("SpawnPosition");
+            spawn.transform.SetParent(room.transform, false);
             Scenes.Set(dev, "spawnPosition", spawn.transform);
 
             new GameObject("EventSystem").AddComponent<EventSystem>();

@@ -131,6 +131,11 @@ namespace Host
             Scenes.Child<CapsuleCollider>(go, "Colliders");
             var c = go.AddComponent<T>();
             c.characterType = type;
+            c.myAI = (AICharacter)go.AddComponent(type == CharacterType.Baby ? typeof(AIBaby) : typeof(AIDaddy));
+            c.myAI.enabled = false;
+            c.myAI.myCharacter = c;
+            c.myAI.agent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            c.myAI.agent.enabled = false;
             c.commandsView = Scenes.Child<PhotonView>(go, "Commands");
             c.crowdControl = go.AddComponent<CrowdControl>();
             c.buffManager = go.AddComponent<BuffManager>();

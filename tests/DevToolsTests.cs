@@ -87,6 +87,45 @@ public class DevToolsTests
         Assert.Null(canvas.Find("NotMobileHint"));
     }
 
+    // Job 39: AI bots.
+
+    [Fact]
+    public void BotWalksToAFreeItemAndCancelsByRpcWhenThePlayerTakesIt()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        EngineLoop.Step(3);
+        var player = Object.FindObjectsOfType<Character>().Single();
+        // A toy lying in the house (the world's items are another job's).
+        var item = Object.Instantiate(EngineLoop.Asset(() =>
+        {
+            var go = new GameObject("Toy");
+            go.AddComponent<PhotonView>();
+            go.AddComponent<Rigidbody>();
+            new GameObject("Colliders").transform.SetParent(go.transform, false);
+            return go.AddComponent<Item>();
+        }), new Vector3(5, 0, 5), Quaternion.identity);
+        item.phoView.ViewID = 950;
+        var toy = item.gameObject;
+        Input.TapKey(KeyCode.Tab);
+        EngineLoop.Step();
+        Input.TapKey(KeyCode.Alpha9);
+        EngineLoop.Step(4);
+        var bot = Object.FindObjectsOfType<AIBaby>().Single(ai => ai.active);
+        Assert.True(bot.myCharacter.IsBot());
+        Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
+        float before = Vector3.Distance(bot.transform.position, toy.transform.position);
+        EngineLoop.Step(30);
+        Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);
+        // The player grabs the toy first: the bot's event is cancelled by RPC, the bot is idle again and goes for the next free item.
+        item.InteractButtonDown(player, true);
+        Assert.Equal(player, item.GetCharacter());
+        Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
+        EngineLoop.Step(2);
+        Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
+    }
+
     // Job 40: developer and debug tools.
 
     [Fact]
@@ -150,6 +189,25 @@ public class DevToolsTests
         Assert.Single(Object.FindObjectsOfType<DevelopmentRoom>());
         EngineLoop.Step();
         Assert.True(PhotonNetwork.IsMessageQueueRunning);
+    }
+
+    [Fact]
+    public void DevelopmentRoomSpawnsABabyBotOnNineAndTwoDaddyBotsOnZero()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Input.TapKey(KeyCode.Alpha9);
+        EngineLoop.Step(4);
+        Assert.DoesNotContain(Object.FindObjectsOfType<AICharacter>(), ai => ai.active);
+        Input.TapKey(KeyCode.Tab);
+        EngineLoop.Step();
+        Input.TapKey(KeyCode.Alpha9);
+        EngineLoop.Step(4);
+        Input.TapKey(KeyCode.Alpha0);
+        EngineLoop.Step(4);
+        Assert.Single(Object.FindObjectsOfType<AIBaby>(), ai => ai.active && ai.myCharacter.IsBot());
+        Assert.Equal(2, Object.FindObjectsOfType<AIDaddy>().Count(ai => ai.active && ai.myCharacter.IsBot()));
     }
 
     [Fact]

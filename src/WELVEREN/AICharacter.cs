@@ -115,14 +115,31 @@ namespace WELVEREN
             }
         }
 
+        /// <summary>
+        /// Crosses off-mesh links and keeps the walk animation in step with the agent.
+        /// </summary>
         private void LateUpdate()
         {
-
+            if (!this.active)
+            {
+                return;
+            }
+            if (this.agent.isOnOffMeshLink)
+            {
+                this.TravelOffMesh();
+            }
+            this.Animate();
         }
 
+        /// <summary>
+        /// An active bot with no event running lets its state pick the next one.
+        /// </summary>
         protected virtual void Update()
         {
-
+            if (this.active && this.curBotEvent == null)
+            {
+                this.PlayRandomEvent();
+            }
         }
 
         private void Animate()
@@ -180,9 +197,21 @@ namespace WELVEREN
             }
         }
 
+        /// <summary>
+        /// Idle bots go for a random free item and HasItem bots use theirs; the other states wait.
+        /// </summary>
         private void PlayRandomEvent()
         {
-
+            if (this.currentState == BotState.Idle)
+            {
+                Item[] items = System.Array.FindAll(FindObjectsOfType<Item>(), i => !(i is Character) && i.GetCharacter() == null);
+                this.idleEvents.pickUpItem.SetItem(items.Length > 0 ? items[Random.Range(0, items.Length)] : null);
+                this.idleEvents.DetermineEvent();
+            }
+            else if (this.currentState == BotState.HasItem)
+            {
+                this.itemEvents.DetermineEvent();
+            }
         }
 
         public void SetAutomatic()

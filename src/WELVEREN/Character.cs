@@ -619,6 +619,9 @@ namespace WELVEREN
             if(i == -1) //-1 (no player) means that it's a bot.
             {
                 isBot = true;
+                // As OnEnable does for bots: the AI drives the character from now on.
+                enabled = false;
+                myAI.Activate();
                 return;
             }
 
