@@ -76,7 +76,7 @@ namespace Host
             return buff;
         }
 
-        /// <summary>The parts of a character its play reads: the outline camera, the vitals over a detected baby, the (idle) bot driver,
+        /// <summary>The parts of a character its play reads: the outline camera, the vitals over a detected baby,
         /// the buffs its code applies, the special moves, and the skins with their scripts (the original and a tree skin).</summary>
         public static void Character(Character c)
         {
@@ -88,8 +88,6 @@ namespace Host
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
             c.babyWorldUIPrfab.uiStats = new[] { Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Health), Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Sickness), Stat(c.babyWorldUIPrfab.transform, BabyLiquidUIStat.StatType.Energy) };
-            c.myAI = Scenes.Child<AICharacter>(c.gameObject, "AI");
-            Prefabs.Slots(c.myAI.gameObject, c.myAI);
             c.fireBuff = Resources.Load<FireBuff>("Buffs/FireBuff");
             c.ragdoll.trippedBuff = Resources.Load<Buff>("Buffs/TrippedDebuff");
             c.specialMovesList = ScriptableObject.CreateInstance<Perk_List>();
