@@ -49,15 +49,24 @@ public class PlayTests
     static bool Triggered(Character c, string trigger) => ((System.Collections.Generic.Dictionary<string, bool>)Host.Scenes.Get(c.modelSwapper.GetBabyMesh().anim, "bools")).TryGetValue(trigger, out bool set) && set;
 
     [Fact]
-    public void BabyWithItsPerkIsHuggedAndWavedAtByTheDaddyAndDrowningKillsItWithTheDamageCountedAndOnTheDaddysWatch()
+    public void BabyWithItsPerkIsRobbedWavedAtAndHuggedByTheDaddyAndDrownsOnTheDaddysWatchWithTheDamageCounted()
     {
         StartMatch(true, customize: save => save.SetBabyPerkOne(0));
         var baby = Active<Baby>();
         var daddy = Active<Daddy>();
         Assert.NotNull(baby.GetComponent<BabyPerks.EarlyWalker>());
 
+        var tablet = Object.FindObjectsOfType<Tablet>().Single();
+        baby.transform.position = tablet.transform.position - new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => baby.detection.CurrentDetectedObject == tablet, 10));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => tablet.Character == baby, 60));
         daddy.transform.position = baby.transform.position - new Vector3(0, 0, 1.5f);
         Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == baby, 10));
+        ReInput.PressButton(1, "Interact");
+        Assert.True(Engine.StepUntil(() => tablet.Character == daddy, 60));
+        Assert.Null(baby.inventory.curItem);
+        Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == baby, 60));
         ReInput.PressButton(1, "Interact");
         EngineLoop.Step(2);
         Assert.True(Triggered(daddy, "Wave"));
