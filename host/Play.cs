@@ -132,21 +132,18 @@ namespace Host
             return watch;
         }
 
-        /// <summary>The house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the DadMart with its budget,
+        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the DadMart with its budget,
         /// the delivery drone over the porch floor where it drops the box, and the event system its screen is clicked through.</summary>
         public static void House(Map map)
         {
-            var tablet = new GameObject("Tablet");
-            tablet.transform.SetParent(map.rooms[0].transform, false);
-            tablet.transform.localPosition = new Vector3(0, 0.5f, -2);
-            tablet.AddComponent<PhotonView>();
-            tablet.AddComponent<Rigidbody>();
-            var box = Scenes.Child<BoxCollider>(tablet, "Colliders");
-            box.size = Vector3.one * 0.3f;
-            box.tag = StaticStrings.OBJECTTAG;
-            var item = tablet.AddComponent<Tablet>();
-            item.SetWELVERENName("Tablet");
-            Scenes.Set(item, "tabletHUD", TabletHud(tablet.transform));
+            var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(0, 0.5f, -2));
+            Scenes.Set(tablet, "tabletHUD", TabletHud(tablet.transform));
+            var trumpet = Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
+            trumpet.gameObject.AddComponent<Animator>();
+            trumpet.holdPos = new GameObject("HoldPos").transform;
+            trumpet.holdPos.SetParent(trumpet.transform, false);
+            new GameObject("Spout").transform.SetParent(trumpet.holdPos, false);
+            Scenes.Set(trumpet, "itemUniqueUIPrefab", EngineLoop.Asset(Notes));
 
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             var mart = new GameObject("DadMart");
@@ -174,6 +171,46 @@ namespace Host
             var porch = Scenes.Child<BoxCollider>(mart, "Porch");
             porch.transform.position = new Vector3(0, 0, 20);
             porch.size = new Vector3(4, 0.1f, 4);
+        }
+
+        /// <summary>An item lying in a room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged for detection.</summary>
+        static T Item<T>(Room room, string name, Vector3 localPosition) where T : Item
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(room.transform, false);
+            go.transform.localPosition = localPosition;
+            go.AddComponent<PhotonView>();
+            go.AddComponent<Rigidbody>();
+            var box = Scenes.Child<BoxCollider>(go, "Colliders");
+            box.size = Vector3.one * 0.3f;
+            box.tag = StaticStrings.OBJECTTAG;
+            var item = go.AddComponent<T>();
+            item.SetWELVERENName(name);
+            return item;
+        }
+
+        /// <summary>A wind instrument's note picker, as the HUD holds item meters: a button per note of the scale, shown while the instrument is played.</summary>
+        static MusicNoteUI Notes()
+        {
+            var ui = new GameObject("MusicNoteUI").AddComponent<MusicNoteUI>();
+            ui.gameObject.AddComponent<RectTransform>();
+            ui.main = new GameObject("Main");
+            ui.main.transform.SetParent(ui.transform, false);
+            var buttons = (System.Collections.Generic.List<NoteButton>)Scenes.Get(ui, "noteButtons");
+            foreach (string note in new[] { "C", "D", "E", "F", "G", "A", "B", "C2" })
+            {
+                var go = new GameObject(note + " Button");
+                go.transform.SetParent(ui.main.transform, false);
+                go.AddComponent<RectTransform>();
+                var button = go.AddComponent<NoteButton>();
+                button.image = go.AddComponent<UnityEngine.UI.Image>();
+                Scenes.Set(button, "button", go.AddComponent<UnityEngine.UI.Button>());
+                Scenes.Set(button, "noteUI", ui);
+                Prefabs.Slots(go, button, "activeJiggle");
+                button.SetNote(note);
+                buttons.Add(button);
+            }
+            return ui;
         }
 
         /// <summary>The tablet's screen: a home menu whose Shop button opens the item order menu, the no-wifi screen and the tablet's cursor.</summary>

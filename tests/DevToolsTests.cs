@@ -115,6 +115,9 @@ public class DevToolsTests
         var bot = Object.FindObjectsOfType<AIBaby>().Single(ai => ai.active);
         Assert.True(bot.myCharacter.IsBot());
         Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
+        // The bot picks one of the free items: the toy or one of the house's.
+        item = (Item)Host.Scenes.Get(bot.GetCurrentEvent(), "toInteract");
+        toy = item.gameObject;
         float before = Vector3.Distance(bot.transform.position, toy.transform.position);
         EngineLoop.Step(30);
         Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);

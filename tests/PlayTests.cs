@@ -144,7 +144,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void TreeSkinShoutsOnActionOnlyWhenTheHostAllowsBabySkinsAndTheDanceSpecialMovePlays()
+    public void TreeSkinShoutsOnActionOnlyWhenTheHostAllowsBabySkinsAndTheDanceSpecialMoveAndTheTrumpetPlay()
     {
         StartMatch(false, customize: save => { save.SetBabySkin("Tree Baby"); save.SetBabySpec(0); });
         var baby = Active<Baby>();
@@ -160,6 +160,22 @@ public class PlayTests
         Assert.True(Triggered(baby, "DanceMove"));
         EngineLoop.Step(60);
         Assert.False(Triggered(baby, "DanceMove"));
+
+        var trumpet = Object.FindObjectsOfType<WindInstrument>().Single();
+        baby.transform.position = trumpet.transform.position - new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => baby.detection.CurrentDetectedObject == trumpet, 10));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => trumpet.Character == baby, 60));
+        ReInput.PressButton(0, "Throw", true);
+        Assert.True(Engine.StepUntil(() => trumpet.CurrentItemState == Item.ItemState.BeingUsed, 10));
+        EngineLoop.Step();
+        var note = baby.PlayerHUD.GetComponentsInChildren<NoteButton>().Single(b => b.Note == "E");
+        UIInput.Click(note.gameObject);
+        Assert.True(trumpet.Playing);
+        Assert.Equal("E", AkSoundEngine.Switches[("Trumpet", trumpet.gameObject)]);
+        Assert.Equal("Trumpet_Play", AkSoundEngine.Posted.Last().Name);
+        ReInput.ReleaseButton(0, "Throw");
+        Assert.True(Engine.StepUntil(() => trumpet.CurrentItemState == Item.ItemState.Held, 10));
 
         StartMatch(false, customize: save => save.SetBabySkin("Tree Baby"), options: settings => settings.SetSkinBuffs(Perk_ArrowSelection.BuffOption.Daddy_Only));
         baby = Active<Baby>();
