@@ -136,7 +136,7 @@ namespace Host
         /// the delivery drone over the porch floor where it drops the box, and the event system its screen is clicked through.</summary>
         public static void House(Map map)
         {
-            var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(0, 0.5f, -2));
+            var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(0, 0.5f, -1));
             Scenes.Set(tablet, "tabletHUD", TabletHud(tablet.transform));
             var trumpet = Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
             trumpet.gameObject.AddComponent<Animator>();
@@ -173,7 +173,7 @@ namespace Host
             porch.size = new Vector3(4, 0.1f, 4);
         }
 
-        /// <summary>An item lying in a room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged for detection.</summary>
+        /// <summary>An item lying in a room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>
         static T Item<T>(Room room, string name, Vector3 localPosition) where T : Item
         {
             var go = new GameObject(name);
@@ -184,6 +184,7 @@ namespace Host
             var box = Scenes.Child<BoxCollider>(go, "Colliders");
             box.size = Vector3.one * 0.3f;
             box.tag = StaticStrings.OBJECTTAG;
+            box.gameObject.layer = Layers.Item;
             var item = go.AddComponent<T>();
             item.SetWELVERENName(name);
             return item;
