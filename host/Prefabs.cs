@@ -158,7 +158,7 @@ namespace Host
             ik.gameObject.AddComponent<Animator>();
             c.modelSwapper = ik.gameObject.AddComponent<ModelSwapper>();
             c.modelSwapper.isBaby = type == CharacterType.Baby;
-            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin());
+            c.modelSwapper.skinList = type == CharacterType.Baby ? Data.Skins("OG Baby", Skin<OGBaby>()) : Data.Skins("OG Daddy", Skin<OgDaddy>());
             c.modelSwapper.hatList = Data.Skins("No Hat", null);
             c.modelSwapper.glassesList = Data.Skins("No Glasses", null);
             c.modelSwapper.skinColorData = ScriptableObject.CreateInstance<Skin_Color>();
@@ -176,20 +176,25 @@ namespace Host
                 var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
+            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
-            ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
+            c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
+            var camera = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
+            camera.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            camera.AddComponent<AkAudioListener>();
             return c;
         });
 
-        /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points.</summary>
-        static GameObject Skin()
+        /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points, and its skin script.</summary>
+        static GameObject Skin<S>() where S : SkinScript
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
+            mesh.gameObject.AddComponent<S>();
             foreach (var bone in new[] { HumanBodyBones.RightHand, HumanBodyBones.LeftHand, HumanBodyBones.Head })
             {
                 new GameObject(bone.ToString()).transform.SetParent(mesh.transform, false);

@@ -111,7 +111,7 @@ namespace WELVEREN
 
             if (myCharacter)
             {
-                myCharacter.animController = currentModel.GetComponentInChildren<AnimatorController>();
+                myCharacter.animController = currentModel.GetComponentInChildren<AnimatorController>(true);
                 myCharacter.skinControl.SetSkins(currentModel.skinMeshes);
                 myCharacter.skinControl.SetHeads(currentModel.headMeshes);
                 iKController.myCharacter = myCharacter;

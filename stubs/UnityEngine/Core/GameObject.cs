@@ -165,7 +165,7 @@ namespace UnityEngine
 
         private bool Collect<T>(List<T> list, bool includeInactive, bool first)
         {
-            if (!includeInactive && !active) return false;
+            if (!includeInactive && !activeInHierarchy) return false;
             foreach (Component c in components)
             {
                 if (c is T t)
