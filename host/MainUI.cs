@@ -66,7 +66,7 @@ namespace Host
             Scenes.Set(exit, "fade", Scenes.Child<Animator>(exit.gameObject, "Fade"));
             Button(play.transform, "Exit", exit.PromptQuitGame);
             Button(play.transform, "Classic", main.OpenClassicVersion);
-            Scenes.Set(main, "splitscreen", Menu<WELVERENMenu>(panels.transform, "Splitscreen"));
+            Scenes.Set(main, "splitscreen", Splitscreen(panels, play));
             Scenes.Set(create, "main_panels", panels);
 
             // The title screen; its connecting screen closes it once connected, which opens the main panels.
@@ -105,6 +105,22 @@ namespace Host
             words.CreationString = Data.BannedWords;
             words.Initialize();
             new GameObject("ForbiddenTermsChecker").AddComponent<ForbiddenTermsChecker>().bannedWords = words;
+        }
+
+        /// <summary>The splitscreen lobby (the "Splitscreen" panel) with its join bar, and the play menu's button that goes offline into it.</summary>
+        static WELVERENMenu Splitscreen(MainPanelManager panels, WELVERENMenu play)
+        {
+            var lobby = NetworkMenus.Lobby<Local_Lobby>(panels.transform, "Splitscreen");
+            ((WELVERENButton)Scenes.Get(lobby, "exitGame_button")).onPartyMemberClicked.AddPersistentListener(lobby.ExitMenu);
+            var join = Scenes.Child<PartyMemberJoiningDisplay>(lobby.gameObject, "JoinDisplay");
+            Scenes.Set(join, "fill", Scenes.Child<Image>(join.gameObject, "Fill"));
+            Scenes.Set(lobby, "joinDisplay", join);
+            var button = Button(play.transform, "Splitscreen").gameObject.AddComponent<Splitscreen_Button>();
+            var onClick = button.GetComponent<Button>().onClick;
+            onClick.AddPersistentListener(button.ConnectToSplitscreen);
+            onClick.AddPersistentListener(() => panels.SetSwapIndex(0));
+            onClick.AddPersistentListener(() => panels.SwapOutPanel(lobby.Menu));
+            return lobby.Menu;
         }
 
         /// <summary>Patch notes fetched at start, and the news panel that shows them.</summary>

@@ -35,7 +35,9 @@ namespace Host
             online.loading = new GameObject("Loading");
             online.loading.transform.SetParent(online.transform, false);
 
-            Scenes.Set(main, "customGame", Lobby(panels.transform));
+            var lobby = Lobby<Online_Lobby>(panels.transform, "CustomGame");
+            ((WELVERENButton)Scenes.Get(lobby, "exitGame_button")).onPartyMemberClicked.AddPersistentListener(lobby.ExitMenu);
+            Scenes.Set(main, "customGame", lobby.Menu);
             Scenes.Set(create, "customGame_Menu", Scenes.Get(main, "customGame"));
             Scenes.Set(main, "customLobbies", Lobbies(panels.transform));
 
@@ -112,14 +114,14 @@ namespace Host
             return ping;
         }
 
-        /// <summary>The online custom-game lobby (the "CustomGame" panel): the team columns with a row template, the headers, the countdown and the host's buttons.</summary>
-        static WELVERENMenu Lobby(Transform parent)
+        /// <summary>A lobby panel (the online custom-game lobby, the splitscreen lobby): the team columns with a row template, the headers, the countdown and the host's buttons (the caller wires the exit button).</summary>
+        public static T Lobby<T>(Transform parent, string name) where T : WELVERENLobby
         {
-            var menu = MainUI.Menu<WELVERENMenu>(parent, "CustomGame");
+            var menu = MainUI.Menu<WELVERENMenu>(parent, name);
             var go = menu.gameObject;
             var view = go.AddComponent<PhotonView>();
-            var lobby = go.AddComponent<Online_Lobby>();
-            view.ObservedComponents.Add(lobby);
+            var lobby = go.AddComponent<T>();
+            if (lobby is IPunObservable) view.ObservedComponents.Add(lobby);
             Scenes.Set(lobby, "menu", menu);
             Scenes.Set(lobby, "babyColor", Color.blue);
             Scenes.Set(lobby, "daddyColor", Color.red);
@@ -141,7 +143,6 @@ namespace Host
 
             Scenes.Set(lobby, "startGame_button", MainUI.Button(go.transform, "StartGame", lobby.BeginCountdown));
             var exit = MainUI.Button(go.transform, "Exit");
-            exit.onPartyMemberClicked.AddPersistentListener(lobby.ExitMenu);
             Scenes.Set(lobby, "exitGame_button", exit);
             var switchTeams = MainUI.Button(go.transform, "SwitchTeams");
             switchTeams.onPartyMemberClicked.AddPersistentListener(lobby.SwitchTeam);
@@ -150,7 +151,7 @@ namespace Host
             var lockRoom = MainUI.Button(go.transform, "LockRoom", lobby.ToggleRoomLock);
             Scenes.Set(lockRoom, "toRecolor", new[] { lockRoom.gameObject.AddComponent<Image>() });
             Scenes.Set(lobby, "lockRoom_button", lockRoom);
-            return menu;
+            return lobby;
         }
 
         /// <summary>A lobby row: name, background, platform icon, perk icons and the host's switch-team button.</summary>

@@ -183,6 +183,9 @@ namespace Host
             var camera = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
             camera.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
             camera.AddComponent<AkAudioListener>();
+            var outline = Scenes.Child<Camera>(camera, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
+            Scenes.Set(outline, "character", c);
+            Scenes.Set(c.cameras, "outlineCam", outline);
             return c;
         });
 

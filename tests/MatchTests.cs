@@ -1,43 +1,30 @@
 using System.Linq;
 using Photon.Pun;
 using Rewired;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using WELVEREN;
 using Xunit;
+using Object = UnityEngine.Object;
 
-/// <summary>A local match, lobby to game over (jobs 6, 26, 25, 33).</summary>
+/// <summary>A local match, lobby to game over (jobs 6, 26, 25, 33, 34, 37).</summary>
 public class MatchTests
 {
-    /// <summary>Boots, connects from the title screen and waits for the play menu.</summary>
-    static void ToPlayMenu(System.Action beforeBoot = null)
+    static GameObject Find(string name, Component under = null) =>
+        (under == null ? Object.FindObjectsOfType<Transform>(true) : under.GetComponentsInChildren<Transform>(true)).First(t => t.name == name).gameObject;
+
+    static string Panel() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>(true).First().CurrentPanel?.name;
+
+    /// <summary>Boots with a pad plugged in, connects from the title screen; on the play menu the pad player holds both triggers to join.</summary>
+    static Joystick ToPlayMenuWithTwoPlayers()
     {
         Engine.Fresh();
-        beforeBoot?.Invoke();
+        var pad = ReInput.ConnectJoystick();
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
-        Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
-    }
-
-    /// <summary>The splitscreen button: offline, into the local room.</summary>
-    static void ToLocalRoom()
-    {
-        new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
-        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
-    }
-
-    /// <summary>The lobby's countdown ends: the map loads and the mode begins.</summary>
-    static void StartMatch()
-    {
-        MapSettings.StartGameWithMapSettings();
-        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
-    }
-
-    [Fact]
-    public void HeldTriggersAddAPadPlayerAndSplitscreenOpensALocalRoom()
-    {
-        Joystick pad = null;
-        ToPlayMenu(() => pad = ReInput.ConnectJoystick());
+        Assert.True(Engine.StepUntil(() => Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
         pad.Press("Left Trigger", true);
         pad.Press("Right Trigger", true);
         EngineLoop.Step(30);
@@ -45,40 +32,83 @@ public class MatchTests
         Assert.True(Engine.StepUntil(() => PartyManager.PartySize == 2, 60));
         pad.Release("Left Trigger");
         pad.Release("Right Trigger");
+        return pad;
+    }
 
-        ToLocalRoom();
+    /// <summary>The play menu's splitscreen button: offline, into the local room and its lobby.</summary>
+    static Local_Lobby ToLocalLobby()
+    {
+        UIInput.Click(Find("Splitscreen", Find("Play").transform));
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom && Panel() == "Splitscreen" && Object.FindObjectsOfType<Local_Lobby>().Length == 1));
+        EngineLoop.Step();
+        return Object.FindObjectsOfType<Local_Lobby>().First();
+    }
+
+    static string[] Column(Local_Lobby lobby, string column) =>
+        Find(column, lobby).GetComponentsInChildren<LobbyPlayer>().Select(r => Find("Name", r).GetComponent<TextMeshProUGUI>().text).ToArray();
+
+    /// <summary>Two players in the local lobby; the first (the mouse) switches to the daddies, and the start button's countdown begins the match.</summary>
+    static void StartMatch(string mode = null)
+    {
+        ToPlayMenuWithTwoPlayers();
+        var lobby = ToLocalLobby();
+        if (mode != null) GamemodeSettings.instance.InitializeFromData(Resources.Load<GamemodeSettings_Data>(mode));
+        UIInput.Click(Find("SwitchTeams", lobby));
+        UIInput.Click(Find("StartGame", lobby));
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
+        EngineLoop.Step();
+    }
+
+    static Character Player(int id) => Character.ActiveCharacters.First(c => c.playerId == id);
+
+    [Fact]
+    public void HeldTriggersAddAPadPlayerAndTheSplitscreenLobbyCountsDownIntoTheMatch()
+    {
+        ToPlayMenuWithTwoPlayers();
+        var lobby = ToLocalLobby();
         Assert.True(PhotonNetwork.OfflineMode);
         Assert.Equal(NetworkManager.RoomType.Local, (NetworkManager.RoomType)(int)PhotonNetwork.CurrentRoom.CustomProperties[NetworkManager.RoomProperties.TYPE]);
         Assert.Equal(4, PhotonNetwork.CurrentRoom.MaxPlayers);
         Assert.Equal("Player's Game", PhotonNetwork.CurrentRoom.CustomProperties[NetworkManager.RoomProperties.NAME]);
+        Assert.Equal("2/4", Find("players_in_lobby", lobby).GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(new[] { "Player", "Player 1" }, Column(lobby, "Babies"));
+
+        UIInput.Click(Find("SwitchTeams", lobby));
+        EngineLoop.Step();
+        Assert.Equal(new[] { "Player 1" }, Column(lobby, "Babies"));
+        Assert.Equal(new[] { "Player" }, Column(lobby, "Daddies"));
+
+        UIInput.Click(Find("StartGame", lobby));
+        EngineLoop.Step();
+        Assert.Equal("3", Find("Text", Find("Countdown", lobby).transform).GetComponent<TextMeshProUGUI>().text);
+        Assert.False(Local_Lobby.ValidJoinLeaveTime);
+        Assert.True(Engine.StepUntil(() => GameManager.instance.State == GameManager.GameState.LoadingGame, 240));
+        Assert.Equal("0", Find("Text", Find("Countdown", lobby).transform).GetComponent<TextMeshProUGUI>().text);
     }
 
     [Fact]
-    public void StartingTheMatchLoadsTheHouseAndSpawnsTheBabyAtACrib()
+    public void StartingTheMatchLoadsTheHouseAndSpawnsTheBabyAtACribAndTheDaddyAtADaddySpawn()
     {
-        ToPlayMenu();
-        ToLocalRoom();
         StartMatch();
         Assert.Equal(GameManager.GameState.InGame, GameManager.instance.State);
         Assert.Equal("TheHouse_Scene", SceneManager.GetActiveScene().name);
         Assert.IsType<Classic_Gamemode>(GameMode.instance);
-        EngineLoop.Step();
-        var baby = Assert.Single(Character.ActiveCharacters);
-        Assert.IsType<Baby>(baby);
-        var crib = Assert.Single(Object.FindObjectsOfType<CribSpawn>());
-        Assert.Equal(crib.spawnPosition.position, baby.transform.position);
+        Assert.Equal(2, Character.ActiveCharacters.Count);
+        var daddy = Assert.IsType<Daddy>(Player(0));
+        var baby = Assert.IsType<Baby>(Player(1));
+        Assert.Equal(1, daddy.Team);
         Assert.Equal(0, baby.Team);
+        Assert.Contains(baby.transform.position, Object.FindObjectsOfType<CribSpawn>().Select(c => c.spawnPosition.position));
+        Assert.Contains(daddy.transform.position, Object.FindObjectsOfType<Room>().Select(r => r.transform.Find("DaddySpawn").position));
+        Assert.NotNull(daddy.PlayerHUD);
         Assert.NotNull(baby.PlayerHUD);
     }
 
     [Fact]
-    public void ClassicTimeOutGivesTheDaddiesTheRoundAndReturnsToTheSplitscreenMenu()
+    public void ClassicTimeOutGivesTheDaddiesTheRoundAndReturnsToTheSplitscreenLobby()
     {
-        ToPlayMenu();
-        ToLocalRoom();
         StartMatch();
-        EngineLoop.Step();
-        var hud = Character.ActiveCharacters[0].PlayerHUD;
+        var hud = Player(1).PlayerHUD;
         GameMode.instance.GamemodeTimer = 5 * 60f;
         Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
         Assert.Equal(GameManager.GameState.GameOver, GameManager.instance.State);
@@ -88,6 +118,9 @@ public class MatchTests
         Assert.True(Engine.StepUntil(() => GameManager.instance.State == GameManager.GameState.Menus, 600));
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Equal(GameManager.LoadMenuContext.ReturnToSplitscreen, GameManager.instance.LoadMenu_Context);
-        Assert.Equal(0, PartyManager.instance.PartyMembers[0].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Baby_Wins));
+        Assert.True(Engine.StepUntil(() => Panel() == "Splitscreen"));
+        var members = PartyManager.instance.PartyMembers;
+        Assert.Equal(1, members[0].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Daddy_Wins));
+        Assert.Equal(0, members[1].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Baby_Wins));
     }
 }
