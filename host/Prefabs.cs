@@ -19,6 +19,9 @@ namespace Host
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
             Resources.Register("Chat/ChatSystem", EngineLoop.Asset(Chat));
+            Resources.Register("Spectator", EngineLoop.Asset(Spectator));
+            Resources.Register("HUD/PointPopup/PointPopup", EngineLoop.Asset(() => Part<PointPopup>("PointPopup")));
+            Resources.Register("HUD/SpectatorHUD", EngineLoop.Asset(SpectatorHud));
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -49,7 +52,16 @@ namespace Host
             Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "pingDisplay", "buffHUD", "breakFreeMiniGame", "onScreenControls");
             Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
             Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
-            Scenes.Set(hud.onScreenControls, "myCharacterUI", hud);
+            var detectionControls = Scenes.Child<OnScreenControls>(hud.gameObject, "DetectionControls");
+            Slots(detectionControls.gameObject, detectionControls);
+            Scenes.Set(detectionControls, "showDetectionControls", true);
+            foreach (var controls in new[] { hud.onScreenControls, detectionControls })
+            {
+                Scenes.Set(controls, "myCharacterUI", hud);
+                var prompt = Scenes.Child<OnScreenControl>(controls.gameObject, "OnScreenControl");
+                Slots(prompt.gameObject, prompt, "sprite");
+                controls.onScreenControls.Add(prompt);
+            }
 
             hud.TabMenu_Panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(hud.transform, "TabMenu_Panels");
             var tab = MainUI.Menu<TabMenu>(hud.TabMenu_Panels.transform, "TabMenu");
@@ -61,7 +73,14 @@ namespace Host
             Scenes.Set(tab, "cursor", Cursor(tab.transform));
             Slots(tab.gameObject, tab);
 
-            var pause = Scenes.Child<Pause_Menu>(hud.gameObject, "Pause_Menu");
+            Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
+            return hud;
+        }
+
+        /// <summary>The pause menu: its panels with their buttons, and its cursor.</summary>
+        static Pause_Menu Pause(Transform parent)
+        {
+            var pause = Scenes.Child<Pause_Menu>(parent.gameObject, "Pause_Menu");
             var panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(pause.transform, "PausePanels");
             for (int i = 0; i < 3; i++)
             {
@@ -71,7 +90,35 @@ namespace Host
             }
             Scenes.Set(pause, "panelManager", panels);
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
-            Scenes.Set(hud, "pauseMenu", pause);
+            return pause;
+        }
+
+        /// <summary>A HUD prefab of one part whose slots are blank children.</summary>
+        static T Part<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            var part = go.AddComponent<T>();
+            Slots(part.gameObject, part);
+            return part;
+        }
+
+        /// <summary>The free camera a player flies after death: its body, controls, cameras and phone holder.</summary>
+        static Spectator Spectator()
+        {
+            var spectator = new GameObject("Spectator").AddComponent<Spectator>();
+            Slots(spectator.gameObject, spectator, "controls", "hBAO");
+            ((Camera)Scenes.Get(spectator, "cam")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            return spectator;
+        }
+
+        /// <summary>The spectator's HUD: its canvas, the spectated player's name, the controls and the pause menu.</summary>
+        static SpectatorHUD SpectatorHud()
+        {
+            var hud = new GameObject("SpectatorHUD").AddComponent<SpectatorHUD>();
+            Slots(hud.gameObject, hud);
+            Scenes.Set(hud, "controls", new GameControlSprite[0]);
+            Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
             return hud;
         }
 
@@ -88,6 +135,7 @@ namespace Host
             Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
             chat.chatBox = bubble.AddComponent<ChatBox>();
             Slots(go, chat, "chatWindow");
+            chat.chatInputField.gameObject.SetActive(false);
             return go;
         }
 
@@ -178,11 +226,14 @@ namespace Host
             {
                 Slots(go, part);
             }
+            c.myAI = Scenes.Child<AICharacter>(go, "AI");
+            Slots(c.myAI.gameObject, c.myAI);
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
             var camera = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
             camera.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
             camera.AddComponent<AkAudioListener>();
+            Scenes.Set(c.cameras, "hBAO", camera.AddComponent<HBAO_Integrated>());
             var outline = Scenes.Child<Camera>(camera, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
             Scenes.Set(outline, "character", c);
             Scenes.Set(c.cameras, "outlineCam", outline);

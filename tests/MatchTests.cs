@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 /// <summary>A local match, lobby to game over (jobs 6, 26, 25, 33, 34, 37).</summary>
 public class MatchTests
 {
-    static GameObject Find(string name, Component under = null) =>
+    internal static GameObject Find(string name, Component under = null) =>
         (under == null ? Object.FindObjectsOfType<Transform>(true) : under.GetComponentsInChildren<Transform>(true)).First(t => t.name == name).gameObject;
 
     static string Panel() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>(true).First().CurrentPanel?.name;
@@ -48,18 +48,20 @@ public class MatchTests
         Find(column, lobby).GetComponentsInChildren<LobbyPlayer>().Select(r => Find("Name", r).GetComponent<TextMeshProUGUI>().text).ToArray();
 
     /// <summary>Two players in the local lobby; the first (the mouse) switches to the daddies, and the start button's countdown begins the match.</summary>
-    static void StartMatch(string mode = null)
+    internal static Joystick StartMatch(string mode = null, System.Action<GamemodeSettings> rules = null)
     {
-        ToPlayMenuWithTwoPlayers();
+        var pad = ToPlayMenuWithTwoPlayers();
         var lobby = ToLocalLobby();
         if (mode != null) GamemodeSettings.instance.InitializeFromData(Resources.Load<GamemodeSettings_Data>(mode));
+        rules?.Invoke(GamemodeSettings.instance);
         UIInput.Click(Find("SwitchTeams", lobby));
         UIInput.Click(Find("StartGame", lobby));
         Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
         EngineLoop.Step();
+        return pad;
     }
 
-    static Character Player(int id) => Character.ActiveCharacters.First(c => c.playerId == id);
+    internal static Character Player(int id) => Character.ActiveCharacters.First(c => c.playerId == id);
 
     [Fact]
     public void HeldTriggersAddAPadPlayerAndTheSplitscreenLobbyCountsDownIntoTheMatch()
@@ -122,5 +124,73 @@ public class MatchTests
         var members = PartyManager.instance.PartyMembers;
         Assert.Equal(1, members[0].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Daddy_Wins));
         Assert.Equal(0, members[1].GameSaveData.profileSave.GetStatValue(ProfileSave.StatId.Baby_Wins));
+    }
+
+    static int Stat(int member, ProfileSave.StatId stat) => PartyManager.instance.PartyMembers[member].GameSaveData.profileSave.GetStatValue(stat);
+
+    [Fact]
+    public void WhenEveryBabyIsDeadTheBabiesWinAndTheDeadBabySpectates()
+    {
+        var pad = StartMatch();
+        var baby = Player(1);
+        baby.ChangeHealth(-1000);
+        Assert.True(baby.dead);
+        Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
+        Assert.Equal(1, Stat(1, ProfileSave.StatId.Baby_Wins));
+        Assert.Equal(0, Stat(0, ProfileSave.StatId.Daddy_Wins));
+        Assert.Empty(Spectator.Spectators);
+
+        pad.Press("Right Trigger");
+        EngineLoop.Step(2);
+        var spectator = Assert.Single(Spectator.Spectators);
+        Assert.Same(PartyManager.instance.PartyMembers[1], spectator.PartyMember);
+        Assert.NotNull(spectator.HUD);
+        Assert.True(Engine.StepUntil(() => baby.PlayerHUD.smallMessageText.textBox.text == "You Win!", 300));
+    }
+
+    [Fact]
+    public void WithRespawnsOnADeadBabyRespawnsAtACribAfterTheRespawnTime()
+    {
+        StartMatch(null, rules => { rules.SetBabySpawn(true); rules.SetPointsToWin(2); rules.SetRespawnTime(2); });
+        var baby = Player(1);
+        baby.ChangeHealth(-1000);
+        Assert.True(baby.dead);
+        EngineLoop.Step(90);
+        Assert.DoesNotContain(Character.ActiveCharacters, c => c.playerId == 1 && !c.dead);
+        EngineLoop.Step(60);
+        var reborn = Assert.Single(Character.ActiveCharacters, c => c.playerId == 1 && !c.dead);
+        Assert.IsType<Baby>(reborn);
+        Assert.Contains(reborn.transform.position, Object.FindObjectsOfType<CribSpawn>().Select(c => c.spawnPosition.position));
+        Assert.Equal(GameMode.State.InGame, GameMode.instance._State);
+        Assert.Empty(Spectator.Spectators);
+    }
+
+    [Fact]
+    public void PointPartyGoesToTheFirstTeamToThePointsOrTheFirstPlayerInFreeForAllOrTheHighestAtTimeOut()
+    {
+        StartMatch("Gamemodes/PointParty");
+        Assert.IsType<Mayhem_Gamemode>(GameMode.instance);
+        GameMode.ScorePointPartyPoints(Player(1), 600, "Test");
+        EngineLoop.Step(5);
+        Assert.Equal(GameMode.State.InGame, GameMode.instance._State);
+        GameMode.ScorePointPartyPoints(Player(1), 600, "Test");
+        Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
+        Assert.Equal(1, Stat(1, ProfileSave.StatId.Baby_Wins));
+
+        StartMatch("Gamemodes/PointParty", rules => rules.SetFreeForAll(true));
+        GameMode.ScorePointPartyPoints(Player(1), 1000, "Test");
+        Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
+        Assert.True(Engine.StepUntil(() => Player(1).PlayerHUD.smallMessageText.textBox.text == "You Win!", 300));
+        Assert.Equal("You Lose.", Player(0).PlayerHUD.smallMessageText.textBox.text);
+
+        StartMatch("Gamemodes/PointParty", rules => rules.SetXPointsWins(false));
+        GameMode.ScorePointPartyPoints(Player(0), 100, "Test");
+        GameMode.ScorePointPartyPoints(Player(1), 2000, "Test");
+        EngineLoop.Step(5);
+        Assert.Equal(GameMode.State.InGame, GameMode.instance._State);
+        GameMode.ScorePointPartyPoints(Player(0), 2000, "Test");
+        GameMode.instance.GamemodeTimer = 5 * 60f;
+        Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
+        Assert.Equal(1, Stat(0, ProfileSave.StatId.Daddy_Wins));
     }
 }

@@ -82,6 +82,8 @@ namespace UnityEngine
         internal static object New(Type t)
         {
             if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(t, true);
+            ConstructorInfo c = t.IsAbstract ? null : Array.Find(t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), k => Array.TrueForAll(k.GetParameters(), p => p.ParameterType.IsValueType));
+            if (c != null) return c.Invoke(Array.ConvertAll(c.GetParameters(), p => Activator.CreateInstance(p.ParameterType)));
             return RuntimeHelpers.GetUninitializedObject(t);
         }
 
