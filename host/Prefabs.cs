@@ -18,10 +18,10 @@ namespace Host
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
-            Resources.Register("Chat/ChatSystem", EngineLoop.Asset(Chat));
+            SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
             Resources.Register("Spectator", EngineLoop.Asset(Spectator));
-            Resources.Register("HUD/PointPopup/PointPopup", EngineLoop.Asset(() => Part<PointPopup>("PointPopup")));
             Resources.Register("HUD/SpectatorHUD", EngineLoop.Asset(SpectatorHud));
+            Resources.Register("HUD/PointPopup/PointPopup", EngineLoop.Asset(() => Part<PointPopup>("PointPopup")));
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -36,6 +36,7 @@ namespace Host
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
             prefabs.daddy = Character<Daddy>("Daddy", CharacterType.Daddy);
             prefabs.cribPrefab = Crib();
+            prefabs.playerDisplay = SocialMenus.Display();
         }
 
         /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
@@ -52,16 +53,7 @@ namespace Host
             Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "pingDisplay", "buffHUD", "breakFreeMiniGame", "onScreenControls");
             Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
             Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
-            var detectionControls = Scenes.Child<OnScreenControls>(hud.gameObject, "DetectionControls");
-            Slots(detectionControls.gameObject, detectionControls);
-            Scenes.Set(detectionControls, "showDetectionControls", true);
-            foreach (var controls in new[] { hud.onScreenControls, detectionControls })
-            {
-                Scenes.Set(controls, "myCharacterUI", hud);
-                var prompt = Scenes.Child<OnScreenControl>(controls.gameObject, "OnScreenControl");
-                Slots(prompt.gameObject, prompt, "sprite");
-                controls.onScreenControls.Add(prompt);
-            }
+            Scenes.Set(hud.onScreenControls, "myCharacterUI", hud);
 
             hud.TabMenu_Panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(hud.transform, "TabMenu_Panels");
             var tab = MainUI.Menu<TabMenu>(hud.TabMenu_Panels.transform, "TabMenu");
@@ -74,6 +66,7 @@ namespace Host
             Slots(tab.gameObject, tab);
 
             Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
+            Play.Hud(hud);
             return hud;
         }
 
@@ -120,23 +113,6 @@ namespace Host
             Scenes.Set(hud, "controls", new GameControlSprite[0]);
             Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
             return hud;
-        }
-
-        /// <summary>A character's chat: the input field and window for its HUD, and the speech bubble that moves onto the character.</summary>
-        static GameObject Chat()
-        {
-            var go = new GameObject("ChatSystem");
-            go.AddComponent<RectTransform>();
-            var chat = go.AddComponent<ChatSystem>();
-            chat.phoView = go.AddComponent<PhotonView>();
-            var bubble = new GameObject("ChatBox");
-            bubble.transform.SetParent(go.transform, false);
-            bubble.AddComponent<MeshRenderer>();
-            Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
-            chat.chatBox = bubble.AddComponent<ChatBox>();
-            Slots(go, chat, "chatWindow");
-            chat.chatInputField.gameObject.SetActive(false);
-            return go;
         }
 
         /// <summary>A gamepad inventory of four slots with their images.</summary>
@@ -204,7 +180,7 @@ namespace Host
             ik.gameObject.AddComponent<Animator>();
             c.modelSwapper = ik.gameObject.AddComponent<ModelSwapper>();
             c.modelSwapper.isBaby = type == CharacterType.Baby;
-            c.modelSwapper.skinList = type == CharacterType.Baby ? Data.Skins("OG Baby", Skin<OGBaby>()) : Data.Skins("OG Daddy", Skin<OgDaddy>());
+            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin());
             c.modelSwapper.hatList = Data.Skins("No Hat", null);
             c.modelSwapper.glassesList = Data.Skins("No Glasses", null);
             c.modelSwapper.skinColorData = ScriptableObject.CreateInstance<Skin_Color>();
@@ -222,32 +198,25 @@ namespace Host
                 var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
+            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
-            c.myAI = Scenes.Child<AICharacter>(go, "AI");
-            Slots(c.myAI.gameObject, c.myAI);
-            c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
-            c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
-            var camera = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
-            camera.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
-            camera.AddComponent<AkAudioListener>();
-            Scenes.Set(c.cameras, "hBAO", camera.AddComponent<HBAO_Integrated>());
-            var outline = Scenes.Child<Camera>(camera, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
-            Scenes.Set(outline, "character", c);
-            Scenes.Set(c.cameras, "outlineCam", outline);
+            var eye = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
+            eye.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            eye.AddComponent<AkAudioListener>();
+            Scenes.Set(c.cameras, "hBAO", eye.AddComponent<HBAO_Integrated>());
+            Play.Character(c);
             return c;
         });
 
-        /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points, and its skin script.</summary>
-        static GameObject Skin<S>() where S : SkinScript
+        /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points.</summary>
+        public static GameObject Skin()
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
-            mesh.gameObject.AddComponent<S>();
-            foreach (var bone in new[] { HumanBodyBones.RightHand, HumanBodyBones.LeftHand, HumanBodyBones.Head })
+            foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
             {
                 new GameObject(bone.ToString()).transform.SetParent(mesh.transform, false);
             }
@@ -257,7 +226,7 @@ namespace Host
 
         /// <summary>Fills a prefab part's empty slots with blank children named like the slots, as the prefab wires them:
         /// Transforms, GameObjects and engine components, and the game's own components named in parts, filled the same way.</summary>
-        static void Slots(GameObject owner, object part, params string[] parts)
+        public static void Slots(GameObject owner, object part, params string[] parts)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = part.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -36,7 +36,7 @@ public class MatchTests
     }
 
     /// <summary>The play menu's splitscreen button: offline, into the local room and its lobby.</summary>
-    static Local_Lobby ToLocalLobby()
+    internal static Local_Lobby ToLocalRoom()
     {
         UIInput.Click(Find("Splitscreen", Find("Play").transform));
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom && Panel() == "Splitscreen" && Object.FindObjectsOfType<Local_Lobby>().Length == 1));
@@ -44,20 +44,26 @@ public class MatchTests
         return Object.FindObjectsOfType<Local_Lobby>().First();
     }
 
+    /// <summary>The lobby's start button: its countdown ends, the map loads and the mode begins.</summary>
+    internal static void StartMatch()
+    {
+        UIInput.Click(Find("StartGame", Object.FindObjectsOfType<Local_Lobby>().First()));
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
+        EngineLoop.Step();
+    }
+
     static string[] Column(Local_Lobby lobby, string column) =>
         Find(column, lobby).GetComponentsInChildren<LobbyPlayer>().Select(r => Find("Name", r).GetComponent<TextMeshProUGUI>().text).ToArray();
 
-    /// <summary>Two players in the local lobby; the first (the mouse) switches to the daddies, and the start button's countdown begins the match.</summary>
-    internal static Joystick StartMatch(string mode = null, System.Action<GamemodeSettings> rules = null)
+    /// <summary>Two players in the local lobby, the mode and rules set; the first (the mouse) switches to the daddies and starts the match.</summary>
+    internal static Joystick StartLocalMatch(string mode = null, System.Action<GamemodeSettings> rules = null)
     {
         var pad = ToPlayMenuWithTwoPlayers();
-        var lobby = ToLocalLobby();
+        var lobby = ToLocalRoom();
         if (mode != null) GamemodeSettings.instance.InitializeFromData(Resources.Load<GamemodeSettings_Data>(mode));
         rules?.Invoke(GamemodeSettings.instance);
         UIInput.Click(Find("SwitchTeams", lobby));
-        UIInput.Click(Find("StartGame", lobby));
-        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
-        EngineLoop.Step();
+        StartMatch();
         return pad;
     }
 
@@ -67,7 +73,7 @@ public class MatchTests
     public void HeldTriggersAddAPadPlayerAndTheSplitscreenLobbyCountsDownIntoTheMatch()
     {
         ToPlayMenuWithTwoPlayers();
-        var lobby = ToLocalLobby();
+        var lobby = ToLocalRoom();
         Assert.True(PhotonNetwork.OfflineMode);
         Assert.Equal(NetworkManager.RoomType.Local, (NetworkManager.RoomType)(int)PhotonNetwork.CurrentRoom.CustomProperties[NetworkManager.RoomProperties.TYPE]);
         Assert.Equal(4, PhotonNetwork.CurrentRoom.MaxPlayers);
@@ -91,7 +97,7 @@ public class MatchTests
     [Fact]
     public void StartingTheMatchLoadsTheHouseAndSpawnsTheBabyAtACribAndTheDaddyAtADaddySpawn()
     {
-        StartMatch();
+        StartLocalMatch();
         Assert.Equal(GameManager.GameState.InGame, GameManager.instance.State);
         Assert.Equal("TheHouse_Scene", SceneManager.GetActiveScene().name);
         Assert.IsType<Classic_Gamemode>(GameMode.instance);
@@ -109,7 +115,7 @@ public class MatchTests
     [Fact]
     public void ClassicTimeOutGivesTheDaddiesTheRoundAndReturnsToTheSplitscreenLobby()
     {
-        StartMatch();
+        StartLocalMatch();
         var hud = Player(1).PlayerHUD;
         GameMode.instance.GamemodeTimer = 5 * 60f;
         Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
@@ -131,7 +137,7 @@ public class MatchTests
     [Fact]
     public void WhenEveryBabyIsDeadTheBabiesWinAndTheDeadBabySpectates()
     {
-        var pad = StartMatch();
+        var pad = StartLocalMatch();
         var baby = Player(1);
         baby.ChangeHealth(-1000);
         Assert.True(baby.dead);
@@ -151,7 +157,7 @@ public class MatchTests
     [Fact]
     public void WithRespawnsOnADeadBabyRespawnsAtACribAfterTheRespawnTime()
     {
-        StartMatch(null, rules => { rules.SetBabySpawn(true); rules.SetPointsToWin(2); rules.SetRespawnTime(2); });
+        StartLocalMatch(null, rules => { rules.SetBabySpawn(true); rules.SetPointsToWin(2); rules.SetRespawnTime(2); });
         var baby = Player(1);
         baby.ChangeHealth(-1000);
         Assert.True(baby.dead);
@@ -168,7 +174,7 @@ public class MatchTests
     [Fact]
     public void PointPartyGoesToTheFirstTeamToThePointsOrTheFirstPlayerInFreeForAllOrTheHighestAtTimeOut()
     {
-        StartMatch("Gamemodes/PointParty");
+        StartLocalMatch("Gamemodes/PointParty");
         Assert.IsType<Mayhem_Gamemode>(GameMode.instance);
         GameMode.ScorePointPartyPoints(Player(1), 600, "Test");
         EngineLoop.Step(5);
@@ -177,13 +183,13 @@ public class MatchTests
         Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
         Assert.Equal(1, Stat(1, ProfileSave.StatId.Baby_Wins));
 
-        StartMatch("Gamemodes/PointParty", rules => rules.SetFreeForAll(true));
+        StartLocalMatch("Gamemodes/PointParty", rules => rules.SetFreeForAll(true));
         GameMode.ScorePointPartyPoints(Player(1), 1000, "Test");
         Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
         Assert.True(Engine.StepUntil(() => Player(1).PlayerHUD.smallMessageText.textBox.text == "You Win!", 300));
         Assert.Equal("You Lose.", Player(0).PlayerHUD.smallMessageText.textBox.text);
 
-        StartMatch("Gamemodes/PointParty", rules => rules.SetXPointsWins(false));
+        StartLocalMatch("Gamemodes/PointParty", rules => rules.SetXPointsWins(false));
         GameMode.ScorePointPartyPoints(Player(0), 100, "Test");
         GameMode.ScorePointPartyPoints(Player(1), 2000, "Test");
         EngineLoop.Step(5);
