@@ -6,11 +6,12 @@ namespace Host
 {
     public static class House
     {
-        /// <summary>The scene: in the menus its camera is the menu camera; in a match its Map places the players.</summary>
+        /// <summary>The scene: in the menus its camera is the menu camera; in a match its Map places the players and its event system serves the HUDs.</summary>
         public static void Build()
         {
             var cam = new GameObject("MenuCamera");
             Scenes.Set(cam.AddComponent<MenuCamera>(), "cam", cam.AddComponent<Camera>());
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 
             var mapGo = new GameObject("Map");
             var map = mapGo.AddComponent<Map>();

@@ -161,7 +161,7 @@ namespace Host
         }
 
         /// <summary>A prompt with its title, message, accept (A) and decline (B) buttons.</summary>
-        static T PromptMenu<T>(Transform parent, string name) where T : WELVERENPromptMenu
+        public static T PromptMenu<T>(Transform parent, string name) where T : WELVERENPromptMenu
         {
             var prompt = Menu<T>(parent, name);
             prompt.title = Scenes.Child<TextMeshProUGUI>(prompt.gameObject, "Title");

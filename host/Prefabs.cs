@@ -39,7 +39,7 @@ namespace Host
             prefabs.playerDisplay = SocialMenus.Display();
         }
 
-        /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
+        /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard, the pause menu, the time left and the points to win.</summary>
         static CharacterUI Hud()
         {
             var hud = new GameObject("PlayerHUD").AddComponent<CharacterUI>();
@@ -66,11 +66,15 @@ namespace Host
             Slots(tab.gameObject, tab);
 
             Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
+            var time = Scenes.Child<GameTimeRemainingTMP>(hud.gameObject, "TimeRemaining");
+            Slots(time.gameObject, time);
+            var points = Scenes.Child<PointsToWinDisplay>(hud.gameObject, "PointsToWin");
+            Slots(points.gameObject, points);
             Play.Hud(hud);
             return hud;
         }
 
-        /// <summary>The pause menu: its panels with their buttons, and its cursor.</summary>
+        /// <summary>The pause menu: its panels with their buttons, its cursor, and the first panel's quit button with its prompt.</summary>
         static Pause_Menu Pause(Transform parent)
         {
             var pause = Scenes.Child<Pause_Menu>(parent.gameObject, "Pause_Menu");
@@ -83,6 +87,10 @@ namespace Host
             }
             Scenes.Set(pause, "panelManager", panels);
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
+            var quit = MainUI.Button(panels.panels[0].transform, "Quit").gameObject.AddComponent<Quit_button>();
+            quit.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(quit.PromptQuit);
+            Scenes.Set(quit, "prompt", MainUI.PromptMenu<WELVERENPromptMenu>(pause.transform, "QuitPrompt"));
+            Scenes.Set(quit, "mainPanel", panels);
             return pause;
         }
 
@@ -112,6 +120,10 @@ namespace Host
             Slots(hud.gameObject, hud);
             Scenes.Set(hud, "controls", new GameControlSprite[0]);
             Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
+            var time = Scenes.Child<GameTimeRemainingTMP>(hud.gameObject, "TimeRemaining");
+            Slots(time.gameObject, time);
+            var points = Scenes.Child<PointsToWinDisplay>(hud.gameObject, "PointsToWin");
+            Slots(points.gameObject, points);
             return hud;
         }
 
@@ -129,7 +141,7 @@ namespace Host
             return inventory;
         }
 
-        /// <summary>A menu cursor, inactive until a member uses it.</summary>
+        /// <summary>A menu cursor, inactive until a member uses it, with its label, tooltip and border.</summary>
         static WELVERENCursor Cursor(Transform parent)
         {
             var cursor = new GameObject("Cursor");
@@ -138,6 +150,7 @@ namespace Host
             var c = cursor.AddComponent<WELVERENCursor>();
             c.circleCursor = new GameObject("Circle");
             c.circleCursor.transform.SetParent(cursor.transform, false);
+            Slots(cursor, c, "tooltip");
             return c;
         }
 

@@ -199,4 +199,47 @@ public class MatchTests
         Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
         Assert.Equal(1, Stat(0, ProfileSave.StatId.Daddy_Wins));
     }
+
+    static string Label(string name, Component under) => Find(name, under).GetComponent<TextMeshProUGUI>().text;
+
+    [Fact]
+    public void TheHudShowsTimeAndPointsTabSortsByPointsPauseOpensForThePresserAndQuitReturnsToTheLobby()
+    {
+        StartLocalMatch("Gamemodes/PointParty", rules => rules.SetFreeForAll(true));
+        var hud = Player(0).PlayerHUD;
+        EngineLoop.Step(60);
+        Assert.Matches("^04:5[0-9]$", Label("gameTimeRemaining", hud));
+        GameMode.instance.GamemodeTimer = 149.5f;
+        EngineLoop.Step();
+        Assert.Equal("02:30", Label("gameTimeRemaining", hud));
+        Assert.Equal("1000", Label("points", hud));
+        GameMode.ScorePointPartyPoints(Player(1), 300, "Test");
+        GameMode.ScorePointPartyPoints(Player(0), 500, "Test");
+
+        Input.TapKey(KeyCode.Tab);
+        EngineLoop.Step(2);
+        Assert.True(hud.TabMenu_Panels.IsOpen);
+        Assert.False(Player(1).PlayerHUD.TabMenu_Panels.IsOpen);
+        var rows = Find("ffa_layout", hud).GetComponentsInChildren<LobbyPlayer>();
+        Assert.Equal(new[] { "Player", "Player 1" }, rows.Select(r => Label("player_name", r)));
+        Assert.Equal(new[] { "500", "300" }, rows.Select(r => Label("playerScore", r)));
+        Input.TapKey(KeyCode.Tab);
+        EngineLoop.Step(2);
+        Assert.False(hud.TabMenu_Panels.IsOpen);
+
+        Input.TapKey(KeyCode.Escape);
+        EngineLoop.Step(2);
+        Assert.True(hud.IsPaused);
+        Assert.False(Player(1).PlayerHUD.IsPaused);
+        UIInput.Click(Find("Quit", hud));
+        EngineLoop.Step();
+        var prompt = Find("QuitPrompt", hud).GetComponent<WELVERENPromptMenu>();
+        Assert.True(prompt.IsOpen);
+        Assert.Equal("Are you sure you want to quit?", Label("Message", prompt));
+        UIInput.Click(Find("Accept", prompt));
+        Assert.Equal(GameManager.LoadMenuContext.QuitGame, GameManager.instance.LoadMenu_Context);
+        Assert.True(Engine.StepUntil(() => GameManager.instance.State == GameManager.GameState.Menus, 600));
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(Engine.StepUntil(() => Panel() == "Splitscreen"));
+    }
 }
