@@ -19,6 +19,9 @@ namespace Host
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
             SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
+            Resources.Register("Spectator", EngineLoop.Asset(Spectator));
+            Resources.Register("HUD/SpectatorHUD", EngineLoop.Asset(SpectatorHud));
+            Resources.Register("HUD/PointPopup/PointPopup", EngineLoop.Asset(() => Part<PointPopup>("PointPopup")));
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -36,7 +39,7 @@ namespace Host
             prefabs.playerDisplay = SocialMenus.Display();
         }
 
-        /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
+        /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard, the pause menu, the time left and the points to win.</summary>
         static CharacterUI Hud()
         {
             var hud = new GameObject("PlayerHUD").AddComponent<CharacterUI>();
@@ -62,7 +65,19 @@ namespace Host
             Scenes.Set(tab, "cursor", Cursor(tab.transform));
             Slots(tab.gameObject, tab);
 
-            var pause = Scenes.Child<Pause_Menu>(hud.gameObject, "Pause_Menu");
+            Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
+            var time = Scenes.Child<GameTimeRemainingTMP>(hud.gameObject, "TimeRemaining");
+            Slots(time.gameObject, time);
+            var points = Scenes.Child<PointsToWinDisplay>(hud.gameObject, "PointsToWin");
+            Slots(points.gameObject, points);
+            Play.Hud(hud);
+            return hud;
+        }
+
+        /// <summary>The pause menu: its panels with their buttons, its cursor, and the first panel's quit button with its prompt.</summary>
+        static Pause_Menu Pause(Transform parent)
+        {
+            var pause = Scenes.Child<Pause_Menu>(parent.gameObject, "Pause_Menu");
             var panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(pause.transform, "PausePanels");
             for (int i = 0; i < 3; i++)
             {
@@ -72,8 +87,43 @@ namespace Host
             }
             Scenes.Set(pause, "panelManager", panels);
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
-            Scenes.Set(hud, "pauseMenu", pause);
-            Play.Hud(hud);
+            var quit = MainUI.Button(panels.panels[0].transform, "Quit").gameObject.AddComponent<Quit_button>();
+            quit.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(quit.PromptQuit);
+            Scenes.Set(quit, "prompt", MainUI.PromptMenu<WELVERENPromptMenu>(pause.transform, "QuitPrompt"));
+            Scenes.Set(quit, "mainPanel", panels);
+            return pause;
+        }
+
+        /// <summary>A HUD prefab of one part whose slots are blank children.</summary>
+        static T Part<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            var part = go.AddComponent<T>();
+            Slots(part.gameObject, part);
+            return part;
+        }
+
+        /// <summary>The free camera a player flies after death: its body, controls, cameras and phone holder.</summary>
+        static Spectator Spectator()
+        {
+            var spectator = new GameObject("Spectator").AddComponent<Spectator>();
+            Slots(spectator.gameObject, spectator, "controls", "hBAO");
+            ((Camera)Scenes.Get(spectator, "cam")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            return spectator;
+        }
+
+        /// <summary>The spectator's HUD: its canvas, the spectated player's name, the controls and the pause menu.</summary>
+        static SpectatorHUD SpectatorHud()
+        {
+            var hud = new GameObject("SpectatorHUD").AddComponent<SpectatorHUD>();
+            Slots(hud.gameObject, hud);
+            Scenes.Set(hud, "controls", new GameControlSprite[0]);
+            Scenes.Set(hud, "pauseMenu", Pause(hud.transform));
+            var time = Scenes.Child<GameTimeRemainingTMP>(hud.gameObject, "TimeRemaining");
+            Slots(time.gameObject, time);
+            var points = Scenes.Child<PointsToWinDisplay>(hud.gameObject, "PointsToWin");
+            Slots(points.gameObject, points);
             return hud;
         }
 
@@ -91,7 +141,7 @@ namespace Host
             return inventory;
         }
 
-        /// <summary>A menu cursor, inactive until a member uses it.</summary>
+        /// <summary>A menu cursor, inactive until a member uses it, with its label, tooltip and border.</summary>
         static WELVERENCursor Cursor(Transform parent)
         {
             var cursor = new GameObject("Cursor");
@@ -100,6 +150,7 @@ namespace Host
             var c = cursor.AddComponent<WELVERENCursor>();
             c.circleCursor = new GameObject("Circle");
             c.circleCursor.transform.SetParent(cursor.transform, false);
+            Slots(cursor, c, "tooltip");
             return c;
         }
 
