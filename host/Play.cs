@@ -133,7 +133,7 @@ namespace Host
         }
 
         /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the DadMart with its budget,
-        /// the delivery drone over the porch floor where it drops the box, and the event system its screen is clicked through.</summary>
+        /// and the delivery drone over the porch floor where it drops the box.</summary>
         public static void House(Map map)
         {
             var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(0, 0.5f, -1));
@@ -145,7 +145,6 @@ namespace Host
             new GameObject("Spout").transform.SetParent(trumpet.holdPos, false);
             Scenes.Set(trumpet, "itemUniqueUIPrefab", EngineLoop.Asset(Notes));
 
-            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             var mart = new GameObject("DadMart");
             var view = mart.AddComponent<PhotonView>();
             var shop = mart.AddComponent<DadMart>();
