@@ -132,7 +132,7 @@ namespace Host
             return watch;
         }
 
-        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the DadMart with its budget,
+        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the kitchen's router plugged in for its wifi, the DadMart with its budget,
         /// and the delivery drone over the porch floor where it drops the box.</summary>
         public static void House(Map map)
         {
@@ -144,6 +144,17 @@ namespace Host
             trumpet.holdPos.SetParent(trumpet.transform, false);
             new GameObject("Spout").transform.SetParent(trumpet.holdPos, false);
             Scenes.Set(trumpet, "itemUniqueUIPrefab", EngineLoop.Asset(Notes));
+
+            var outlet = Item<PowerOutlet_Interactable>(map.rooms[1], "Outlet", new Vector3(2, 0.5f, -2));
+            Prefabs.Slots(outlet.gameObject, outlet, "plugHandTarget");
+            var router = Item<Router>(map.rooms[1], "Router", new Vector3(2, 0.5f, -1.5f));
+            Prefabs.Slots(router.gameObject, router);
+            router.GetComponentInChildren<MeshRenderer>().material = new Material((Shader)null);
+            var plug = Item<PowerPlug>(map.rooms[1], "RouterPlug", new Vector3(2, 0.5f, -1.8f));
+            plug.transform.SetParent(router.transform, true);
+            plug.myElectronic = router;
+            Scenes.Set(plug, "outletOnStart", outlet);
+            Scenes.Set(router, "powerPlug", plug);
 
             var mart = new GameObject("DadMart");
             var view = mart.AddComponent<PhotonView>();
@@ -172,8 +183,8 @@ namespace Host
             porch.size = new Vector3(4, 0.1f, 4);
         }
 
-        /// <summary>An item lying in a room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>
-        static T Item<T>(Room room, string name, Vector3 localPosition) where T : Item
+        /// <summary>An item (or interactable) in a room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>
+        static T Item<T>(Room room, string name, Vector3 localPosition) where T : WELVERENObject
         {
             var go = new GameObject(name);
             go.transform.SetParent(room.transform, false);

@@ -203,6 +203,8 @@ public class PlayTests
 
         UIInput.Click(hud.transform.Find("Home/ShopButton").gameObject);
         EngineLoop.Step();
+        Assert.True(Router.WifiIsOn);
+        Assert.False(((GameObject)Host.Scenes.Get(hud, "wifiDeadScreen")).activeSelf);
         var order = hud.GetComponentInChildren<ItemOrder_Menu>();
         var button = order.GetComponentsInChildren<ItemOrder_Button>().First(b => b.LinkedData != null);
         UIInput.Click(button.transform.Find("Button").gameObject);
