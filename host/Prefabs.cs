@@ -158,7 +158,7 @@ namespace Host
             ik.gameObject.AddComponent<Animator>();
             c.modelSwapper = ik.gameObject.AddComponent<ModelSwapper>();
             c.modelSwapper.isBaby = type == CharacterType.Baby;
-            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin());
+            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin(type));
             c.modelSwapper.hatList = Data.Skins("No Hat", null);
             c.modelSwapper.glassesList = Data.Skins("No Glasses", null);
             c.modelSwapper.skinColorData = ScriptableObject.CreateInstance<Skin_Color>();
@@ -176,18 +176,26 @@ namespace Host
                 var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
+            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper") })
             {
                 Slots(go, part);
             }
-            ((Camera)Scenes.Get(c.cameras, "camera")).gameObject.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
+            Slots(c.babyWorldUIPrfab.gameObject, c.babyWorldUIPrfab);
+            var cam = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
+            cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            cam.AddComponent<AkAudioListener>();
             return c;
         });
 
         /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points.</summary>
-        static GameObject Skin()
+        static GameObject Skin(CharacterType type)
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
+            if (type == CharacterType.Baby)
+            {
+                mesh.gameObject.AddComponent<OGBaby>();
+            }
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
             foreach (var bone in new[] { HumanBodyBones.RightHand, HumanBodyBones.LeftHand, HumanBodyBones.Head })
