@@ -52,6 +52,9 @@ namespace Host
             Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
             Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
             Scenes.Set(hud.onScreenControls, "myCharacterUI", hud);
+            var prompt = Scenes.Child<OnScreenControl>(hud.onScreenControls.gameObject, "OnScreenControl");
+            Slots(prompt.gameObject, prompt, "sprite");
+            hud.onScreenControls.onScreenControls.Add(prompt);
 
             hud.TabMenu_Panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(hud.transform, "TabMenu_Panels");
             var tab = MainUI.Menu<TabMenu>(hud.TabMenu_Panels.transform, "TabMenu");
@@ -90,6 +93,7 @@ namespace Host
             Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
             chat.chatBox = bubble.AddComponent<ChatBox>();
             Slots(go, chat, "chatWindow");
+            chat.chatInputField.gameObject.SetActive(false);
             return go;
         }
 
@@ -180,6 +184,8 @@ namespace Host
             {
                 Slots(go, part);
             }
+            Scenes.Set(c.detection, "detectionLayer", (LayerMask)(1 << Layers.Default | 1 << Layers.Furniture | 1 << Layers.Item | 1 << Layers.Character));
+            c.detection.triggerDetectionLayer = 1 << Layers.Trigger;
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             Slots(c.babyWorldUIPrfab.gameObject, c.babyWorldUIPrfab);
             var cam = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
