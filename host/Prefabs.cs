@@ -51,10 +51,16 @@ namespace Host
             Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "pingDisplay", "buffHUD", "breakFreeMiniGame", "onScreenControls");
             Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
             Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
-            Scenes.Set(hud.onScreenControls, "myCharacterUI", hud);
-            var prompt = Scenes.Child<OnScreenControl>(hud.onScreenControls.gameObject, "OnScreenControl");
-            Slots(prompt.gameObject, prompt, "sprite");
-            hud.onScreenControls.onScreenControls.Add(prompt);
+            var detectionControls = Scenes.Child<OnScreenControls>(hud.gameObject, "DetectionControls");
+            Slots(detectionControls.gameObject, detectionControls);
+            Scenes.Set(detectionControls, "showDetectionControls", true);
+            foreach (var controls in new[] { hud.onScreenControls, detectionControls })
+            {
+                Scenes.Set(controls, "myCharacterUI", hud);
+                var prompt = Scenes.Child<OnScreenControl>(controls.gameObject, "OnScreenControl");
+                Slots(prompt.gameObject, prompt, "sprite");
+                controls.onScreenControls.Add(prompt);
+            }
 
             hud.TabMenu_Panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(hud.transform, "TabMenu_Panels");
             var tab = MainUI.Menu<TabMenu>(hud.TabMenu_Panels.transform, "TabMenu");

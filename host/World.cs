@@ -10,9 +10,13 @@ namespace Host
         /// <summary>Places the objects in the nursery (the map's first room).</summary>
         public static void Build(Room nursery)
         {
-            var cookie = Item<Edible>(nursery, "Cookie", new Vector3(0, 0.5f, 2));
-            cookie.healthEffectPower = 10;
-            cookie.energyEffectPower = 20;
+            var candy = Item<Edible>(nursery, "Candy", new Vector3(0, 0.5f, 2));
+            candy.sicknessEffectPower = 5;
+            candy.energyEffectPower = 20;
+            Item<Baseball>(nursery, "Baseball", new Vector3(1, 0.5f, 2));
+            var drawer = Item<FixedDrawer>(nursery, "Drawer", new Vector3(-1, 0.5f, 2), Layers.Furniture);
+            drawer.targetPos = new Vector3(0, 0, -0.3f);
+            Scenes.Child<HandTarget>(drawer.gameObject, "Handle");
         }
 
         /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>
