@@ -190,6 +190,8 @@ namespace Host
             {
                 Slots(go, part);
             }
+            Scenes.Set(c.mLook, "TOTALOVERRIDEPOINT", null);
+            Scenes.Set(c.mLook, "thirdPersonYOVERRIDEPoint", null);
             Scenes.Set(c.detection, "detectionLayer", (LayerMask)(1 << Layers.Default | 1 << Layers.Furniture | 1 << Layers.Item | 1 << Layers.Character));
             c.detection.triggerDetectionLayer = 1 << Layers.Trigger;
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
@@ -210,7 +212,7 @@ namespace Host
             }
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
-            foreach (var bone in new[] { HumanBodyBones.RightHand, HumanBodyBones.LeftHand, HumanBodyBones.Head })
+            foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
             {
                 new GameObject(bone.ToString()).transform.SetParent(mesh.transform, false);
             }

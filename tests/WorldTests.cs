@@ -93,34 +93,72 @@ public class WorldTests
         Assert.Equal("Close", drawer.DetectedMessages[0]);
     }
 
+    /// <summary>Job 36: the baby starts crawling; the move axis walks it (root motion parameters), Run runs, Crouch stands it up,
+    /// Jump launches it, CameraToggle switches to third person (the host's camera rule allows both) and the look axis turns the view.</summary>
+    [Fact]
+    public void TheControlsMoveTheBabyChangeItsStanceAndTurnTheCamera()
+    {
+        var baby = Match();
+        Assert.True(Engine.StepUntil(() => baby.stance.GetCurrentStance() == Stance.StanceState.Crawling, 120));
+        Assert.Equal(Cameras.Mode.FirstPerson, baby.cameras.GetMode());
+
+        ReInput.SetAxis(0, "Move Vertical", 1f, true);
+        EngineLoop.Step(10);
+        Assert.Equal(Movement.MovementState.Walking, baby.movement.CurrentMovementState);
+        Assert.True(baby.animController.GetFloat(Movement.MOVE_Y) > 0f);
+        ReInput.PressButton(0, "Run", true);
+        EngineLoop.Step(3);
+        Assert.Equal(Movement.MovementState.Running, baby.movement.CurrentMovementState);
+        ReInput.ReleaseButton(0, "Run");
+        ReInput.SetAxis(0, "Move Vertical", 0f);
+
+        ReInput.PressButton(0, "Crouch");
+        Assert.True(Engine.StepUntil(() => baby.stance.GetCurrentStance() == Stance.StanceState.Standing, 60));
+        Assert.True(baby.stance.standing.enabled);
+        Assert.False(baby.stance.proning.gameObject.activeSelf);
+
+        // No floor pushes back here, so the jump shows as the impulse on top of the falling speed.
+        float vy = baby.GetRigidbody().velocity.y, energy = baby.stats.Energy;
+        ReInput.PressButton(0, "Jump");
+        EngineLoop.Step(2);
+        Assert.True(baby.GetRigidbody().velocity.y > vy + 10f);
+        Assert.True(baby.stats.Energy < energy);
+        Assert.False(baby.movement.IsGrounded());
+
+        ReInput.PressButton(0, "CameraToggle");
+        EngineLoop.Step(2);
+        Assert.Equal(Cameras.Mode.ThirdPerson, baby.cameras.GetMode());
+        Assert.False(baby.GetLinkedSaveData().GameplaySave.firstPersonMode);
+        float yaw = baby.mLook.ThirdPersonYRotater.eulerAngles.y;
+        ReInput.SetAxis(0, "Look Horizontal", 1f, true);
+        EngineLoop.Step(6);
+        Assert.True(baby.mLook.ThirdPersonYRotater.eulerAngles.y > yaw + 5f);
+    }
+
     [Fact]
     public void Explore()
     {
         var log = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (m, s, t) => { if (t == LogType.Exception || t == LogType.Error) log.Add(m + "\n" + s); };
         var baby = Match();
-        Place(baby, new Vector3(0, 0.5f, 0));
-        var cookie = Object.FindObjectsOfType<Edible>()[0];
-        System.Console.WriteLine("OUT det " + baby.detection.CurrentDetectedObject + " cam " + baby.cameras.GetCurrentPosition() + " fwd " + baby.cameras.GetForwardVector() + " cookie " + cookie.transform.position + " " + cookie.GetItemState() + " " + cookie.phoView.ViewID);
-        System.Console.WriteLine("OUT ray " + Physics.Raycast(baby.cameras.GetCurrentPosition(), baby.cameras.GetForwardVector(), out RaycastHit h, 5f, 1 << 20) + " " + h.collider + " state " + baby.detection.GetDetectionState() + " dead " + baby.dead + " ev " + baby.curEvent + " paused " + baby.IsPaused() + " candetect " + baby.CanDetect + " mv " + baby.inventory.HasMoveable() + " using " + baby.inventory.UsingItem() + " detectable " + cookie.IsDetectableByCharacter(baby) + " babyuse " + cookie.BabyUseable + " zoom " + baby.mLook.GetVehicleZoomDistance() + " invst " + baby.inventory.GetInventoryState() + " typing " + baby.chatBox.IsTyping() + " shard " + (baby.inventory.leftHandShard || baby.inventory.rightHandShard) + " inter " + baby.GetInteractables().Count);
-        ReInput.PressButton(0, "Interact");
-        for (int i = 0; i < 20; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT " + i + " inv " + baby.inventory.GetInventoryState() + " cur " + baby.inventory.curItem + " st " + cookie.GetItemState() + " ik " + baby.iKController.GetRightHandState()); }
-        Place(baby, new Vector3(1, 0.5f, 0));
-        var ball = Object.FindObjectsOfType<Baseball>()[0];
-        ReInput.PressButton(0, "Interact");
-        EngineLoop.Step(20);
-        System.Console.WriteLine("OUT ball " + ball.GetItemState() + " cur " + baby.inventory.curItem);
-        ReInput.PressButton(0, "Throw");
-        EngineLoop.Step(2);
-        System.Console.WriteLine("OUT ball " + ball.GetItemState() + " trig " );
-        baby.animController.gameObject.SendMessage("HandleAnimatorEvent", new AnimationEvent { stringParameter = "throwItem" });
-        EngineLoop.Step(1);
-        System.Console.WriteLine("OUT ball " + ball.GetItemState() + " v " + ball.Rigidbody.velocity + " cur " + baby.inventory.curItem);
-        Place(baby, new Vector3(-1, 0.5f, 0));
-        var drawer = Object.FindObjectsOfType<FixedDrawer>()[0];
-        System.Console.WriteLine("OUT det " + baby.detection.CurrentDetectedObject);
-        ReInput.PressButton(0, "Interact");
-        for (int i = 0; i < 90; i++) { EngineLoop.Step(); if (i % 5 == 0) System.Console.WriteLine("OUT " + i + " drawer " + drawer.GetInteractState() + " pos " + drawer.transform.localPosition + " lik " + baby.iKController.GetLeftHandState()); }
+        Place(baby, new Vector3(0, 0.5f, -3));
+        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT stance0 " + i + " " + baby.stance.GetCurrentStance() + " gr " + baby.movement.IsGrounded()); }
+        ReInput.PressButton(0, "Crouch");
+        for (int i = 0; i < 40; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT stance1 " + i + " " + baby.stance.GetCurrentStance() + " gr " + baby.movement.IsGrounded()); }
+        ReInput.SetAxis(0, "Move Vertical", 1f, true);
+        for (int i = 0; i < 10; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT " + i + " v " + baby.GetRigidbody().velocity + " p " + baby.transform.position + " st " + baby.movement.CurrentMovementState + " mv " + baby.controls.moveVertical); }
+        ReInput.PressButton(0, "Run", true);
+        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT run " + i + " v " + baby.GetRigidbody().velocity + " st " + baby.movement.CurrentMovementState); }
+        ReInput.ReleaseButton(0, "Run");
+        ReInput.SetAxis(0, "Move Vertical", 0f);
+        ReInput.PressButton(0, "Jump");
+        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT jump " + i + " v " + baby.GetRigidbody().velocity + " st " + baby.movement.CurrentMovementState + " gr " + baby.movement.IsGrounded()); }
+        ReInput.PressButton(0, "Crouch");
+        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT crouch " + i + " " + baby.stance.GetCurrentStance()); }
+        ReInput.PressButton(0, "CameraToggle");
+        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT cam " + i + " " + baby.cameras.GetMode()); }
+        ReInput.SetAxis(0, "Look Horizontal", 1f, true);
+        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT look " + i + " lh " + baby.controls.lookHorizontal + " type " + baby.controls.GetControlType() + " sens " + baby.GetLinkedSaveData().keyboardControls.mouseSensitivity + " yrot " + baby.mLook.GetYRot() + " rotater " + baby.mLook.ThirdPersonYRotater.rotation.eulerAngles + " " + baby.cameras.GetForwardVector() + " rot " + baby.transform.rotation.eulerAngles); }
         foreach (var l in log.Distinct().Take(20)) System.Console.WriteLine("LOG " + l);
     }
 }
