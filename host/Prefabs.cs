@@ -183,12 +183,20 @@ namespace Host
             }
             foreach (string trigger in new[] { "standingTrigger", "proningTrigger" })
             {
-                var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
+                var capsule = Scenes.Child<CapsuleCollider>(go, trigger);
+                capsule.isTrigger = true;
+                var part = capsule.gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
             foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper") })
             {
                 Slots(go, part);
+            }
+            foreach (Collider body in new[] { c.stance.standing, c.stance.proning })
+            {
+                body.tag = WELVEREN.Character.CHARACTER_TAG;
+                body.gameObject.layer = Layers.Character;
+                body.gameObject.AddComponent<CharacterCollider>();
             }
             Scenes.Set(c.mLook, "TOTALOVERRIDEPOINT", null);
             Scenes.Set(c.mLook, "thirdPersonYOVERRIDEPoint", null);

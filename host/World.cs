@@ -17,6 +17,19 @@ namespace Host
             var drawer = Item<FixedDrawer>(nursery, "Drawer", new Vector3(-1, 0.5f, 2), Layers.Furniture);
             drawer.targetPos = new Vector3(0, 0, -0.3f);
             Scenes.Child<HandTarget>(drawer.gameObject, "Handle");
+            Zone<WaterZone>(nursery, "Pool", new Vector3(0, 1, -6));
+        }
+
+        /// <summary>A trigger box of 2 m in the room, as the hazard zones are.</summary>
+        static T Zone<T>(Room room, string name, Vector3 localPosition) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(room.transform, false);
+            go.transform.localPosition = localPosition;
+            var box = go.AddComponent<BoxCollider>();
+            box.size = Vector3.one * 2;
+            box.isTrigger = true;
+            return go.AddComponent<T>();
         }
 
         /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>

@@ -9,7 +9,7 @@ using Xunit;
 public class WorldTests
 {
     /// <summary>A local match from the play menu's splitscreen button; returns the baby once it is spawned.</summary>
-    static Character Match()
+    internal static Character Match()
     {
         Engine.Fresh();
         Engine.Boot();
@@ -24,7 +24,7 @@ public class WorldTests
     }
 
     /// <summary>The character walks to a spot and faces +z (placed there, as if it had walked).</summary>
-    static void Place(Character c, Vector3 position)
+    internal static void Place(Character c, Vector3 position)
     {
         c.transform.position = position;
         c.GetRigidbody().position = position;
@@ -135,30 +135,19 @@ public class WorldTests
         Assert.True(baby.mLook.ThirdPersonYRotater.eulerAngles.y > yaw + 5f);
     }
 
+    /// <summary>Job 30: a baby under the pool's water runs out of oxygen, then loses health until it drowns.</summary>
     [Fact]
-    public void Explore()
+    public void ABabyInThePoolLosesItsOxygenAndDrowns()
     {
-        var log = new System.Collections.Generic.List<string>();
-        Application.logMessageReceived += (m, s, t) => { if (t == LogType.Exception || t == LogType.Error) log.Add(m + "\n" + s); };
         var baby = Match();
-        Place(baby, new Vector3(0, 0.5f, -3));
-        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT stance0 " + i + " " + baby.stance.GetCurrentStance() + " gr " + baby.movement.IsGrounded()); }
-        ReInput.PressButton(0, "Crouch");
-        for (int i = 0; i < 40; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT stance1 " + i + " " + baby.stance.GetCurrentStance() + " gr " + baby.movement.IsGrounded()); }
-        ReInput.SetAxis(0, "Move Vertical", 1f, true);
-        for (int i = 0; i < 10; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT " + i + " v " + baby.GetRigidbody().velocity + " p " + baby.transform.position + " st " + baby.movement.CurrentMovementState + " mv " + baby.controls.moveVertical); }
-        ReInput.PressButton(0, "Run", true);
-        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT run " + i + " v " + baby.GetRigidbody().velocity + " st " + baby.movement.CurrentMovementState); }
-        ReInput.ReleaseButton(0, "Run");
-        ReInput.SetAxis(0, "Move Vertical", 0f);
-        ReInput.PressButton(0, "Jump");
-        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT jump " + i + " v " + baby.GetRigidbody().velocity + " st " + baby.movement.CurrentMovementState + " gr " + baby.movement.IsGrounded()); }
-        ReInput.PressButton(0, "Crouch");
-        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT crouch " + i + " " + baby.stance.GetCurrentStance()); }
-        ReInput.PressButton(0, "CameraToggle");
-        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT cam " + i + " " + baby.cameras.GetMode()); }
-        ReInput.SetAxis(0, "Look Horizontal", 1f, true);
-        for (int i = 0; i < 5; i++) { EngineLoop.Step(); System.Console.WriteLine("OUT look " + i + " lh " + baby.controls.lookHorizontal + " type " + baby.controls.GetControlType() + " sens " + baby.GetLinkedSaveData().keyboardControls.mouseSensitivity + " yrot " + baby.mLook.GetYRot() + " rotater " + baby.mLook.ThirdPersonYRotater.rotation.eulerAngles + " " + baby.cameras.GetForwardVector() + " rot " + baby.transform.rotation.eulerAngles); }
-        foreach (var l in log.Distinct().Take(20)) System.Console.WriteLine("LOG " + l);
+        var pool = Object.FindObjectsOfType<WaterZone>()[0];
+        Place(baby, pool.transform.position + Vector3.down * 0.5f);
+        Assert.Contains(baby, pool.InTheZone);
+        Assert.True(baby.stats.IsDrowning());
+        EngineLoop.Step(60);
+        Assert.True(baby.stats.oxygen < 95f);
+        Assert.Equal(100f, baby.stats.health);
+        Assert.True(Engine.StepUntil(() => baby.stats.oxygen <= 0f && baby.stats.health < 100f, 900));
+        Assert.True(Engine.StepUntil(() => baby.dead, 1800));
     }
 }
