@@ -198,6 +198,10 @@ namespace Host
                 body.gameObject.layer = Layers.Character;
                 body.gameObject.AddComponent<CharacterCollider>();
             }
+            Scenes.Set(c.ragdoll, "animatedRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 1f, 1f, 300f, 250f));
+            Scenes.Set(c.ragdoll, "getUpRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0.5f, 1f, 300f, 250f));
+            Scenes.Set(c.ragdoll, "softRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.5f, 50f, 100f));
+            Scenes.Set(c.ragdoll, "physicsRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.1f, 5f, 25f));
             Scenes.Set(c.mLook, "TOTALOVERRIDEPOINT", null);
             Scenes.Set(c.mLook, "thirdPersonYOVERRIDEPoint", null);
             Scenes.Set(c.detection, "detectionLayer", (LayerMask)(1 << Layers.Default | 1 << Layers.Furniture | 1 << Layers.Item | 1 << Layers.Character));
@@ -230,7 +234,7 @@ namespace Host
 
         /// <summary>Fills a prefab part's empty slots with blank children named like the slots, as the prefab wires them:
         /// Transforms, GameObjects and engine components, and the game's own components named in parts, filled the same way.</summary>
-        static void Slots(GameObject owner, object part, params string[] parts)
+        internal static void Slots(GameObject owner, object part, params string[] parts)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = part.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)

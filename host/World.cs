@@ -18,7 +18,43 @@ namespace Host
             drawer.targetPos = new Vector3(0, 0, -0.3f);
             Scenes.Child<HandTarget>(drawer.gameObject, "Handle");
             Zone<WaterZone>(nursery, "Pool", new Vector3(0, 1, -6));
+
+            var mower = Item<PushMower>(nursery, "PushMower", new Vector3(3, 0.5f, 2), Layers.Furniture);
+            mower.tag = Vehicle.TAG_VEHICLE;
+            mower.ControlImmediately = false;
+            Scenes.Set(mower, "mowerUI", Ui<MowerUI>());
+            Prefabs.Slots(mower.gameObject, mower, "mowZone");
+            mower.OVERRIDEALL = mower.OVERRIDEthirdPersonYPoint = mower.centerOfMassOverride = null;
+            mower.characterCollider.enabled = false;
+            Scenes.Set(mower.GetComponentInChildren<MowZone>(), "myMower", mower);
+            foreach (var wheel in mower.GetComponentsInChildren<WheelCollider>())
+            {
+                wheel.transform.localScale = Vector3.one * 0.2f;
+                wheel.transform.localPosition = new Vector3(wheel.name.EndsWith("L") ? -0.3f : 0.3f, -0.2f, wheel.name.StartsWith("f") ? 0.3f : -0.3f);
+            }
+            var tank = Item<GasTank>(nursery, "GasTank", new Vector3(3.5f, 0.5f, 2));
+            tank.transform.SetParent(mower.transform, true);
+            tank.rightHandTarget = Scenes.Child<HandTarget>(tank.gameObject, "Cap");
+            Scenes.Set(tank, "tankUI", Ui<GasTankUI>());
+            Prefabs.Slots(tank.gameObject, tank);
+            var can = Item<GasCan>(nursery, "GasCan", new Vector3(4, 0.5f, 2));
+            Prefabs.Slots(can.gameObject, can);
+            can.lifeTime = 10;
         }
+
+        /// <summary>A world-space UI prefab the object instantiates when used.</summary>
+        static T Ui<T>() where T : Component => EngineLoop.Asset(() =>
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.AddComponent<RectTransform>();
+            var ui = go.AddComponent<T>();
+            Prefabs.Slots(go, ui);
+            foreach (var image in go.GetComponentsInChildren<UnityEngine.UI.Image>())
+            {
+                image.material = new Material((Shader)null);
+            }
+            return ui;
+        });
 
         /// <summary>A trigger box of 2 m in the room, as the hazard zones are.</summary>
         static T Zone<T>(Room room, string name, Vector3 localPosition) where T : Component

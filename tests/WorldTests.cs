@@ -150,4 +150,47 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => baby.stats.oxygen <= 0f && baby.stats.health < 100f, 900));
         Assert.True(Engine.StepUntil(() => baby.dead, 1800));
     }
+
+    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled), steers it, rides until the tank is empty,
+    /// jumps off, and refills it from the gas can by holding Interact at the tank.</summary>
+    [Fact]
+    public void TheBabyRidesTheMowerUntilItsGasRunsOutAndRefillsIt()
+    {
+        var baby = Match();
+        var mower = Object.FindObjectsOfType<PushMower>()[0];
+        Place(baby, mower.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Entering, 10));
+        Assert.Same(mower, baby.myVehicle);
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 30));
+        Assert.Same(baby, mower.Character);
+        Assert.True(baby.transform.parent.IsChildOf(mower.transform));
+
+        var yaw = mower.transform.eulerAngles.y;
+        ReInput.SetAxis(0, "Move Horizontal", 1f, true);
+        EngineLoop.Step(10);
+        ReInput.SetAxis(0, "Move Horizontal", 0f);
+        Assert.NotEqual(yaw, mower.transform.eulerAngles.y);
+        Assert.True(mower.Rigidbody.velocity.magnitude > 1f);
+        Assert.True(mower.GetComponentInChildren<MowZone>().gameObject.activeSelf);
+
+        Assert.True(Engine.StepUntil(() => mower.Gasoline < 0f, 700));
+        EngineLoop.Step();
+        Assert.False(mower.GetComponentInChildren<MowZone>(true).gameObject.activeSelf);
+        ReInput.PressButton(0, "Jump");
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.None, 10));
+        Assert.Null(baby.myVehicle);
+
+        var can = Object.FindObjectsOfType<GasCan>()[0];
+        Place(baby, can.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == can, 60));
+        var tank = Object.FindObjectsOfType<GasTank>()[0];
+        Place(baby, tank.transform.position + Vector3.forward * -2);
+        Assert.Same(tank, baby.detection.CurrentDetectedObject);
+        ReInput.PressButton(0, "Interact", true);
+        Assert.True(Engine.StepUntil(() => mower.Gasoline > 0.5f, 300));
+        ReInput.ReleaseButton(0, "Interact");
+        Assert.True(can.lifeTime < 10f);
+    }
 }
