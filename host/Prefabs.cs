@@ -18,23 +18,22 @@ namespace Host
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
             Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
-            Resources.Register("Chat/ChatSystem", EngineLoop.Asset(Chat));
+            SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
             }
         }
 
-        /// <summary>The match's managers on the managers prefab: map and mode settings, player properties, the game prefabs.</summary>
+        /// <summary>The match's managers on the managers prefab: player properties, the game prefabs.</summary>
         public static void AddManagers(GameObject managers)
         {
-            Scenes.Set(managers.AddComponent<MapSettings>(), "defaultMap", Resources.Load<Map_Data>("Map/TheHouse_Data"));
-            Scenes.Set(managers.AddComponent<GamemodeSettings>(), "defaultGamemode", Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             managers.AddComponent<NetworkPlayers>();
             var prefabs = managers.AddComponent<GamePrefabs>();
             prefabs.baby = Character<Baby>("Baby", CharacterType.Baby);
             prefabs.daddy = Character<Daddy>("Daddy", CharacterType.Daddy);
             prefabs.cribPrefab = Crib();
+            prefabs.playerDisplay = SocialMenus.Display();
         }
 
         /// <summary>The player's HUD: its canvases, messages, inventories, the TAB scoreboard and the pause menu.</summary>
@@ -83,24 +82,8 @@ namespace Host
             Scenes.Set(pause, "panelManager", panels);
             Scenes.Set(pause, "cursor", Cursor(pause.transform));
             Scenes.Set(hud, "pauseMenu", pause);
+            Play.Hud(hud);
             return hud;
-        }
-
-        /// <summary>A character's chat: the input field and window for its HUD, and the speech bubble that moves onto the character.</summary>
-        static GameObject Chat()
-        {
-            var go = new GameObject("ChatSystem");
-            go.AddComponent<RectTransform>();
-            var chat = go.AddComponent<ChatSystem>();
-            chat.phoView = go.AddComponent<PhotonView>();
-            var bubble = new GameObject("ChatBox");
-            bubble.transform.SetParent(go.transform, false);
-            bubble.AddComponent<MeshRenderer>();
-            Scenes.Child<TMPro.TextMeshPro>(bubble, "Text");
-            chat.chatBox = bubble.AddComponent<ChatBox>();
-            Slots(go, chat, "chatWindow");
-            chat.chatInputField.gameObject.SetActive(false);
-            return go;
         }
 
         /// <summary>A gamepad inventory of four slots with their images.</summary>
@@ -168,7 +151,7 @@ namespace Host
             ik.gameObject.AddComponent<Animator>();
             c.modelSwapper = ik.gameObject.AddComponent<ModelSwapper>();
             c.modelSwapper.isBaby = type == CharacterType.Baby;
-            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin(type));
+            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin());
             c.modelSwapper.hatList = Data.Skins("No Hat", null);
             c.modelSwapper.glassesList = Data.Skins("No Glasses", null);
             c.modelSwapper.skinColorData = ScriptableObject.CreateInstance<Skin_Color>();
@@ -188,7 +171,7 @@ namespace Host
                 var part = capsule.gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper") })
+            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
@@ -204,24 +187,19 @@ namespace Host
             Scenes.Set(c.ragdoll, "physicsRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.1f, 5f, 25f));
             Scenes.Set(c.mLook, "TOTALOVERRIDEPOINT", null);
             Scenes.Set(c.mLook, "thirdPersonYOVERRIDEPoint", null);
-            Scenes.Set(c.detection, "detectionLayer", (LayerMask)(1 << Layers.Default | 1 << Layers.Furniture | 1 << Layers.Item | 1 << Layers.Character));
             c.detection.triggerDetectionLayer = 1 << Layers.Trigger;
-            c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
-            Slots(c.babyWorldUIPrfab.gameObject, c.babyWorldUIPrfab);
-            var cam = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
-            cam.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
-            cam.AddComponent<AkAudioListener>();
+            var eye = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
+            eye.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            eye.AddComponent<AkAudioListener>();
+            Scenes.Set(c.cameras, "hBAO", eye.AddComponent<HBAO_Integrated>());
+            Play.Character(c);
             return c;
         });
 
         /// <summary>A skin's model: the animator, its controller and bones, the camera and hat points.</summary>
-        static GameObject Skin(CharacterType type)
+        public static GameObject Skin()
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
-            if (type == CharacterType.Baby)
-            {
-                mesh.gameObject.AddComponent<OGBaby>();
-            }
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
             foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
@@ -234,7 +212,7 @@ namespace Host
 
         /// <summary>Fills a prefab part's empty slots with blank children named like the slots, as the prefab wires them:
         /// Transforms, GameObjects and engine components, and the game's own components named in parts, filled the same way.</summary>
-        internal static void Slots(GameObject owner, object part, params string[] parts)
+        public static void Slots(GameObject owner, object part, params string[] parts)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = part.GetType(); t != null && t != typeof(object) && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -15,10 +15,12 @@ namespace Host
             Boot.RegisterAssets();
             Data.RegisterMatch();
             Prefabs.Register();
+            Play.Register();
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", Host.House.Build);
             SceneManager.RegisterScene("Menu", Menu);
+            DevTools.Register();
         }
 
         /// <summary>The menu scene a match returns to: the menus over the house.</summary>
