@@ -50,6 +50,7 @@ namespace Host
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();
+            go.AddComponent<WELVERENAchievementManager>().achievements = Data.Achievements();
             Scenes.Set(go.GetComponent<WELVERENGraphics>(), "developmentGraphics", ScriptableObject.CreateInstance<SpecificGraphics>());
             Scenes.Set(go.AddComponent<PPFXProfiles>(), "profiles", new[] { Profile(), Profile(), Profile(), Profile() });
             Prefabs.AddManagers(go);

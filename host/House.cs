@@ -20,7 +20,7 @@ namespace Host
             {
                 map.rooms[i] = Room(mapGo.transform, Data.HouseRooms[i], new Vector3(i * 10, 0, 0));
             }
-            World.Build(map.rooms[0]);
+            World.Build(map.rooms);
         }
 
         /// <summary>A room with a crib position and a daddy spawn.</summary>

@@ -175,7 +175,7 @@ namespace Host
             {
                 Slots(go, part);
             }
-            foreach (Collider body in new[] { c.stance.standing, c.stance.proning })
+            foreach (Collider body in new[] { c.stance.standing, c.stance.proning, go.transform.Find("Colliders").GetComponent<Collider>() })
             {
                 body.tag = WELVEREN.Character.CHARACTER_TAG;
                 body.gameObject.layer = Layers.Character;

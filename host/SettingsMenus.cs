@@ -10,10 +10,9 @@ namespace Host
 {
     public static class SettingsMenus
     {
-        /// <summary>Builds the menus under the parent (the MainUI canvas), closed, each with the button that opens it, and the achievement manager.</summary>
+        /// <summary>Builds the menus under the parent (the MainUI canvas), closed, each with the button that opens it.</summary>
         public static void Build(GameObject parent)
         {
-            new GameObject("AchievementManager").AddComponent<WELVERENAchievementManager>().achievements = Data.Achievements();
             Transform root = parent.transform;
             Customization(root);
             Audio(root);

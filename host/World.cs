@@ -7,9 +7,11 @@ namespace Host
 {
     public static class World
     {
-        /// <summary>Places the objects in the nursery (the map's first room).</summary>
-        public static void Build(Room nursery)
+        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool and mower, the kitchen's freezer.</summary>
+        public static void Build(Room[] rooms)
         {
+            Room nursery = rooms[0];
+            Zone<TemperatureZone>(rooms[1], "Freezer", new Vector3(0, 1, -6)).type = TemperatureZone.Type.Cold;
             var candy = Item<Edible>(nursery, "Candy", new Vector3(0, 0.5f, 2));
             candy.sicknessEffectPower = 5;
             candy.energyEffectPower = 20;

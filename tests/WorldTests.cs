@@ -9,9 +9,10 @@ using Xunit;
 public class WorldTests
 {
     /// <summary>A local match from the play menu's splitscreen button; returns the baby once it is spawned.</summary>
-    internal static Character Match()
+    internal static Character Match(System.Action beforeBoot = null)
     {
         Engine.Fresh();
+        beforeBoot?.Invoke();
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
@@ -149,6 +150,27 @@ public class WorldTests
         Assert.Equal(100f, baby.stats.health);
         Assert.True(Engine.StepUntil(() => baby.stats.oxygen <= 0f && baby.stats.health < 100f, 900));
         Assert.True(Engine.StepUntil(() => baby.dead, 1800));
+    }
+
+    /// <summary>Job 30: the kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
+    [Fact]
+    public void TheFreezerFreezesABabyToDeathAndUnlocksItsAchievement()
+    {
+        try
+        {
+            var baby = Match(() => System.Environment.SetEnvironmentVariable("STEAM_ENABLED", "1"));
+            var freezer = Object.FindObjectsOfType<TemperatureZone>().Single(z => z.name == "Freezer");
+            Place(baby, freezer.transform.position + Vector3.down * 0.5f);
+            Assert.True(baby.stats.IsFreezing());
+            Assert.True(Engine.StepUntil(() => baby.stats.health < 100f, 180));
+            Assert.DoesNotContain("Iced Iced Baby", Steamworks.SteamUserStats.Achievements);
+            Assert.True(Engine.StepUntil(() => baby.dead, 1800));
+            Assert.Contains("Iced Iced Baby", Steamworks.SteamUserStats.Achievements);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
+        }
     }
 
     /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled), steers it, rides until the tank is empty,
