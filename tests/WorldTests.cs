@@ -79,6 +79,39 @@ public class WorldTests
         Assert.Same(baby, ball.GetLastCharacter());
     }
 
+    /// <summary>Job 29: a second pick-up takes the next slot, the D-pad switches back, and a held Drop carries the item until it is let go.</summary>
+    [Fact]
+    public void ItemsSwitchByTheDpadAndDropWhenLetGo()
+    {
+        var baby = Match();
+        var candy = Object.FindObjectsOfType<Edible>().Single(e => e.name == "Candy");
+        var ball = Object.FindObjectsOfType<Baseball>()[0];
+        Place(baby, new Vector3(0, 0.5f, 0));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == candy, 60));
+        Place(baby, new Vector3(1, 0.5f, 0));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == ball, 60));
+        Assert.Equal(1, baby.inventory.currentSlot);
+        Assert.True(candy.InInventory);
+
+        ReInput.PressButton(0, "DpadUP");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == candy && baby.inventory.GetSwitchState() == Inventory.SwitchState.None, 30));
+        Assert.True(ball.InInventory);
+
+        Place(baby, new Vector3(0, 0.5f, -3));
+        ReInput.PressButton(0, "Drop", true);
+        EngineLoop.Step(3);
+        Assert.Equal(Item.ItemState.BeingDropped, candy.GetItemState());
+        ReInput.ReleaseButton(0, "Drop");
+        EngineLoop.Step(2);
+        Assert.Equal(Item.ItemState.InAir, candy.GetItemState());
+        Assert.Equal(Item.DropType.Dropped, candy.GetDropType());
+        Assert.False(baby.inventory.HasItem(candy));
+        Assert.Null(candy.Character);
+        Assert.True(baby.inventory.HasItem(ball));
+    }
+
     /// <summary>Job 29: Interact on a drawer reaches for its handle and slides it open.</summary>
     [Fact]
     public void InteractOpensTheDrawer()
