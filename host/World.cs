@@ -20,6 +20,12 @@ namespace Host
             drawer.targetPos = new Vector3(0, 0, -0.3f);
             Scenes.Child<HandTarget>(drawer.gameObject, "Handle");
             Zone<WaterZone>(nursery, "Pool", new Vector3(0, 1, -6));
+            var outlet = Item<PowerOutlet_Interactable>(nursery, "PowerOutlet", new Vector3(-2, 0.5f, 2), Layers.Furniture);
+            Prefabs.Slots(outlet.gameObject, outlet, "forkStuckHandTarget", "plugHandTarget", "vacuumPlugHandTarget");
+            outlet.leftHandTarget = outlet.forkStuckHandTarget;
+            Scenes.Set(outlet, "electrocudeBuff", Resources.Load<ElectrocudeBuff>("Buffs/ElectrocudeBuff"));
+            var fork = Item<Fork>(nursery, "Fork", new Vector3(-3, 0.5f, 2));
+            Prefabs.Slots(fork.gameObject, fork);
 
             var mower = Item<PushMower>(nursery, "PushMower", new Vector3(3, 0.5f, 2), Layers.Furniture);
             mower.tag = Vehicle.TAG_VEHICLE;

@@ -206,6 +206,29 @@ public class WorldTests
         }
     }
 
+    /// <summary>Job 30: a baby holding a fork uses the power outlet: it is zapped (electrocuted buff, ragdoll) and dies; the outlet stays spent.</summary>
+    [Fact]
+    public void AForkInThePowerOutletZapsTheBaby()
+    {
+        var baby = Match();
+        var outlet = Object.FindObjectsOfType<PowerOutlet_Interactable>()[0];
+        var fork = Object.FindObjectsOfType<Fork>()[0];
+        Place(baby, fork.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == fork, 60));
+        Place(baby, outlet.transform.position + Vector3.forward * -2);
+        Assert.Same(outlet, baby.detection.CurrentDetectedObject);
+        Assert.Equal("Insert Fork", outlet.DetectedMessages[0]);
+
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Ragdolling, 30));
+        Assert.True(baby.buffManager.ContainsBuff(typeof(ElectrocudeBuff)));
+        Assert.Null(baby.inventory.curItem);
+        Assert.Equal(Item.ItemState.Undetectable, fork.GetItemState());
+        Assert.True(Engine.StepUntil(() => baby.dead, 300));
+        Assert.False(outlet.IsDetectableByCharacter(baby));
+    }
+
     /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled), steers it, rides until the tank is empty,
     /// jumps off, and refills it from the gas can by holding Interact at the tank.</summary>
     [Fact]
