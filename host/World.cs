@@ -34,7 +34,9 @@ namespace Host
             Prefabs.Slots(mower.gameObject, mower, "mowZone");
             mower.OVERRIDEALL = mower.OVERRIDEthirdPersonYPoint = mower.centerOfMassOverride = null;
             mower.characterCollider.enabled = false;
-            Scenes.Set(mower.GetComponentInChildren<MowZone>(), "myMower", mower);
+            var mowZone = mower.GetComponentInChildren<MowZone>();
+            Scenes.Set(mowZone, "myMower", mower);
+            mowZone.gameObject.SetActive(false);
             foreach (var wheel in mower.GetComponentsInChildren<WheelCollider>())
             {
                 wheel.transform.localScale = Vector3.one * 0.2f;
@@ -76,7 +78,7 @@ namespace Host
             return go.AddComponent<T>();
         }
 
-        /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>
+        /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered (Item, 20, by default) for detection.</summary>
         static T Item<T>(Room room, string name, Vector3 localPosition, int layer = 20) where T : WELVERENObject
         {
             var go = new GameObject(name);
