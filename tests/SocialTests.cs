@@ -251,8 +251,10 @@ public class SocialTests
             Assert.Equal("In a Lobby (1 of 8)", Discord.ActivityManager.LastActivity?.State);
             Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "In the menus", 70));
             Assert.Equal("", Discord.ActivityManager.LastActivity.Value.Secrets.Join);
-            MatchTests.ToLocalRoom();
-            MatchTests.StartMatch();
+            new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
+            Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+            MapSettings.StartGameWithMapSettings();
+            Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
             Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "Playing as Baby", 70));
 
             var member = PartyManager.instance.PartyMembers[0];
