@@ -21,6 +21,7 @@ namespace Host
             {
                 map.rooms[i] = Room(mapGo.transform, Data.HouseRooms[i], new Vector3(i * 10, 0, 0));
             }
+            World.Build(map.rooms);
             RulesMenus.House(map);
             Play.House(map);
         }

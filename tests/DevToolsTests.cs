@@ -115,7 +115,7 @@ public class DevToolsTests
         var bot = Object.FindObjectsOfType<AIBaby>().Single(ai => ai.active);
         Assert.True(bot.myCharacter.IsBot());
         Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
-        // The bot picks one of the free items: the toy or one of the house's.
+        // The house holds the world's items too: follow the one the bot goes for.
         item = (Item)Host.Scenes.Get(bot.GetCurrentEvent(), "toInteract");
         toy = item.gameObject;
         float before = Vector3.Distance(bot.transform.position, toy.transform.position);
