@@ -136,7 +136,7 @@ namespace Host
         /// and the delivery drone over the porch floor where it drops the box.</summary>
         public static void House(Map map)
         {
-            var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(0, 0.5f, -1));
+            var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(2, 0.5f, -2));
             Scenes.Set(tablet, "tabletHUD", TabletHud(tablet.transform));
             var trumpet = Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
             trumpet.gameObject.AddComponent<Animator>();

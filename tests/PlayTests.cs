@@ -144,7 +144,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void TreeSkinShoutsOnActionOnlyWhenTheHostAllowsBabySkinsAndTheDanceSpecialMoveAndTheTrumpetPlay()
+    public void TreeSkinShoutsOnActionOnlyWhenTheHostAllowsBabySkinsTheDanceAndTheTrumpetPlayAndAGasTankGetsAShrug()
     {
         StartMatch(false, customize: save => { save.SetBabySkin("Tree Baby"); save.SetBabySpec(0); });
         var baby = Active<Baby>();
@@ -176,6 +176,13 @@ public class PlayTests
         Assert.Equal("Trumpet_Play", AkSoundEngine.Posted.Last().Name);
         ReInput.ReleaseButton(0, "Throw");
         Assert.True(Engine.StepUntil(() => trumpet.CurrentItemState == Item.ItemState.Held, 10));
+
+        var tank = Object.FindObjectsOfType<GasTank>().Single();
+        baby.transform.position = tank.transform.position - new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => baby.detection.CurrentDetectedObject == tank, 10));
+        ReInput.PressButton(0, "Interact");
+        EngineLoop.Step(2);
+        Assert.True(Triggered(baby, "Shrug"));
 
         StartMatch(false, customize: save => save.SetBabySkin("Tree Baby"), options: settings => settings.SetSkinBuffs(Perk_ArrowSelection.BuffOption.Daddy_Only));
         baby = Active<Baby>();
@@ -228,5 +235,28 @@ public class PlayTests
         Assert.True(Vector3.Distance(box.transform.position, delivered.transform.position) < 1);
         EngineLoop.Step(2);
         Assert.Equal(DadMart.Cart.Idle, DadMart.CartStatus);
+    }
+
+    [Fact]
+    public void TheDaddyCarriesTheBabyAndFeedsItTheCandyHeHolds()
+    {
+        StartMatch(true);
+        var baby = Active<Baby>();
+        var daddy = Active<Daddy>();
+        var candy = Object.FindObjectsOfType<Edible>().Single(e => e.name == "Candy");
+        daddy.transform.position = candy.transform.position - new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == candy, 10));
+        ReInput.PressButton(1, "Interact");
+        Assert.True(Engine.StepUntil(() => candy.Character == daddy, 60));
+
+        baby.transform.position = daddy.transform.position + new Vector3(0, 0, 1.5f);
+        Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == baby, 60));
+        ReInput.PressButton(1, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.Character == daddy, 60));
+        Assert.Equal(daddy.bodyParts.leftHandHoldPos, baby.transform.parent);
+        Assert.True(Triggered(daddy, "FeedBaby"));
+        daddy.animController.gameObject.SendMessage("HandleAnimatorEvent", new AnimationEvent { stringParameter = "FeedBaby" });
+        Assert.True(Engine.StepUntil(() => candy.GetItemState() == Item.ItemState.DISABLED, 60));
+        Assert.Equal(5, baby.stats.sickness);
     }
 }
