@@ -133,7 +133,7 @@ namespace Host
         }
 
         /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the kitchen's router plugged in for its wifi, the DadMart with its budget,
-        /// and the delivery drone over the porch floor where it drops the box.</summary>
+        /// and the delivery drone (its animation drops the box) over the porch floor.</summary>
         public static void House(Map map)
         {
             var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(2, 0.5f, -2));
@@ -167,13 +167,14 @@ namespace Host
             var delivery = drone.AddComponent<DroneDelivery>();
             delivery.phoView = drone.AddComponent<PhotonView>();
             delivery.Drone = drone.AddComponent<Drone>();
+            Scenes.Set(delivery, "anim", drone.AddComponent<Animator>());
             Prefabs.Slots(drone, delivery.Drone);
-            Prefabs.Slots(drone, delivery);
             Scenes.Set(delivery, "box_prefab", EngineLoop.Asset(() =>
             {
                 var b = new GameObject("DeliveryBox");
                 b.AddComponent<BoxCollider>();
                 var deliveryBox = b.AddComponent<DeliveryBox>();
+                Scenes.Set(deliveryBox, "rb", b.AddComponent<Rigidbody>());
                 Prefabs.Slots(b, deliveryBox);
                 return deliveryBox;
             }));
@@ -245,7 +246,9 @@ namespace Host
             var order = shop.gameObject.AddComponent<ItemOrder_Menu>();
             Prefabs.Slots(shop.gameObject, order);
             var button = Scenes.Child<ItemOrder_Button>(Scenes.Child<RectTransform>(shop.gameObject, "Items").gameObject, "ItemButton");
-            Scenes.Set(button, "button", MainUI.Button(button.transform, "Button", (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), button, typeof(Play).GetMethod(nameof(Order), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))));
+            // Bound to the template button, so each copy the menu makes orders with itself.
+            var click = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), button, ((Action<ItemOrder_Button>)Order).Method);
+            Scenes.Set(button, "button", MainUI.Button(button.transform, "Button", click));
             Prefabs.Slots(button.gameObject, button);
             Scenes.Set(order, "prefab", button);
             return hud;
