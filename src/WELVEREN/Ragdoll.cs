@@ -865,7 +865,6 @@ public class Ragdoll
 		public float targetMuscleDamper= 300f;
 		public float targetMuscleSpring= 250f;
 		public float blendSpeed= 10f;
-		[UnityEngine.SerializeField]
 		private float[] startValues= new float[5];
 	
 		public RagdollWeightPreset(float newTargetMappingWeight, float newTargetPinWeight, float newTargetMuscleWeight, float newTargetMuscleDamper, float newTargetMuscleSpring)
