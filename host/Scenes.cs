@@ -17,6 +17,7 @@ namespace Host
             Data.RegisterItems();
             Prefabs.Register();
             Play.Register();
+            Nightmare.Register();
             SceneManager.RegisterScene("Logo", Boot.Logo);
             SceneManager.RegisterScene("MainUI", Host.MainUI.Build);
             SceneManager.RegisterScene("TheHouse_Scene", Host.House.Build);

@@ -200,6 +200,47 @@ public class MatchTests
         Assert.Equal(1, Stat(0, ProfileSave.StatId.Daddy_Wins));
     }
 
+    [Fact]
+    public void NightmareGoesToTheDaddiesWhenTheyFillAndStartEveryGenerator()
+    {
+        StartLocalMatch("Gamemodes/DaddysNightmare");
+        EngineLoop.Step(3);
+        var daddy = Player(0);
+        Assert.Equal("NightmareSky", RenderSettings.skybox.name);
+        Assert.IsType<DaddyWand>(daddy.inventory.GetItem(0));
+        Assert.IsType<Flashlight>(daddy.inventory.GetItem(1));
+        var generators = Object.FindObjectsOfType<NightmareGenerator>();
+        Assert.Equal(3, generators.Length);
+        for (int i = 0; i < 2; i++)
+        {
+            generators[i].FillTank(0.75f);
+            generators[i].TurnOn(daddy);
+        }
+        generators[2].TurnOn(daddy);
+        EngineLoop.Step();
+        Assert.Equal("2/3", Label("generatorText", daddy.PlayerHUD));
+        Assert.Equal(GameMode.State.InGame, GameMode.instance._State);
+        generators[2].FillTank(0.75f);
+        generators[2].TurnOn(daddy);
+        Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
+        Assert.Equal(1, Stat(0, ProfileSave.StatId.Daddy_Wins));
+        Assert.Equal(0, Stat(1, ProfileSave.StatId.Baby_Wins));
+    }
+
+    [Fact]
+    public void NightmareGoesToTheBabiesWhenEveryDaddyIsDead()
+    {
+        StartLocalMatch("Gamemodes/DaddysNightmare");
+        EngineLoop.Step(3);
+        Player(1).ChangeHealth(-1000);
+        Assert.False(Player(1).dead);
+        Player(0).ChangeHealth(-1000);
+        Assert.True(Player(0).dead);
+        Assert.True(Engine.StepUntil(() => GameMode.instance._State == GameMode.State.Gameover, 10));
+        Assert.Equal(1, Stat(1, ProfileSave.StatId.Baby_Wins));
+        Assert.Equal(0, Stat(0, ProfileSave.StatId.Daddy_Wins));
+    }
+
     static string Label(string name, Component under) => Find(name, under).GetComponent<TextMeshProUGUI>().text;
 
     [Fact]
