@@ -53,7 +53,16 @@ namespace Host
             Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "pingDisplay", "buffHUD", "breakFreeMiniGame", "onScreenControls");
             Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
             Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
-            Scenes.Set(hud.onScreenControls, "myCharacterUI", hud);
+            var detectionControls = Scenes.Child<OnScreenControls>(hud.gameObject, "DetectionControls");
+            Slots(detectionControls.gameObject, detectionControls);
+            Scenes.Set(detectionControls, "showDetectionControls", true);
+            foreach (var controls in new[] { hud.onScreenControls, detectionControls })
+            {
+                Scenes.Set(controls, "myCharacterUI", hud);
+                var prompt = Scenes.Child<OnScreenControl>(controls.gameObject, "OnScreenControl");
+                Slots(prompt.gameObject, prompt, "sprite");
+                controls.onScreenControls.Add(prompt);
+            }
 
             hud.TabMenu_Panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(hud.transform, "TabMenu_Panels");
             var tab = MainUI.Menu<TabMenu>(hud.TabMenu_Panels.transform, "TabMenu");
@@ -213,13 +222,28 @@ namespace Host
             }
             foreach (string trigger in new[] { "standingTrigger", "proningTrigger" })
             {
-                var part = Scenes.Child<CapsuleCollider>(go, trigger).gameObject.AddComponent<CharacterCollider>();
+                var capsule = Scenes.Child<CapsuleCollider>(go, trigger);
+                capsule.isTrigger = true;
+                var part = capsule.gameObject.AddComponent<CharacterCollider>();
                 Scenes.Set(c.stance, trigger, part);
             }
-            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
+            foreach (object part in new object[] { c.mLook, Scenes.Get(c.mLook, "noBobTransforms"), Scenes.Get(c.mLook, "raycastHelper"), c.cameras, c.stance, c.movement, c.effector, c.bodyParts, c.detection, c.skinControl, c.inventory, c.stats })
             {
                 Slots(go, part);
             }
+            foreach (Collider body in new[] { c.stance.standing, c.stance.proning, go.transform.Find("Colliders").GetComponent<Collider>() })
+            {
+                body.tag = WELVEREN.Character.CHARACTER_TAG;
+                body.gameObject.layer = Layers.Character;
+                body.gameObject.AddComponent<CharacterCollider>();
+            }
+            Scenes.Set(c.ragdoll, "animatedRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 1f, 1f, 300f, 250f));
+            Scenes.Set(c.ragdoll, "getUpRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0.5f, 1f, 300f, 250f));
+            Scenes.Set(c.ragdoll, "softRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.5f, 50f, 100f));
+            Scenes.Set(c.ragdoll, "physicsRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.1f, 5f, 25f));
+            Scenes.Set(c.mLook, "TOTALOVERRIDEPOINT", null);
+            Scenes.Set(c.mLook, "thirdPersonYOVERRIDEPoint", null);
+            c.detection.triggerDetectionLayer = 1 << Layers.Trigger;
             var eye = ((Camera)Scenes.Get(c.cameras, "camera")).gameObject;
             eye.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
             eye.AddComponent<AkAudioListener>();
