@@ -12,7 +12,7 @@ namespace Host
         /// <summary>The special moves a spec id picks, in the order of the list on the characters.</summary>
         public static readonly Type[] SpecialMoves = { typeof(DanceMove), typeof(Pushups) };
 
-        /// <summary>Registers the buffs and special moves src loads from Resources by name.</summary>
+        /// <summary>Registers the buffs, the swimming vehicle and the special moves src loads from Resources by name.</summary>
         public static void Register()
         {
             var buffs = typeof(Buff).Assembly.GetTypes().Where(t => typeof(Buff).IsAssignableFrom(t) && !t.IsAbstract).ToDictionary(t => t, t => EngineLoop.Asset(() => Buff(t)));
@@ -27,6 +27,7 @@ namespace Host
                 }
                 Resources.Register("Buffs/" + buff.GetType().Name, buff);
             }
+            Resources.Register("Swimming/Swimming", EngineLoop.Asset(Swimming));
             Resources.Register("Perks/Daddy/DaddySensesTrigger", EngineLoop.Asset(() =>
             {
                 var go = new GameObject("DaddySensesTrigger");
@@ -43,6 +44,20 @@ namespace Host
                     return m;
                 }));
             }
+        }
+
+        /// <summary>The swimming the underwater buff puts a character in: a vehicle with its seat, body and detection colliders, tagged as vehicles are.</summary>
+        static GameObject Swimming()
+        {
+            var go = new GameObject("Swimming");
+            go.tag = Vehicle.TAG_VEHICLE;
+            go.AddComponent<PhotonView>();
+            go.AddComponent<Rigidbody>();
+            Scenes.Child<BoxCollider>(go, "Colliders");
+            var swimming = go.AddComponent<Swimming>();
+            Prefabs.Slots(go, swimming, "seat");
+            swimming.OVERRIDEALL = swimming.OVERRIDEthirdPersonYPoint = swimming.centerOfMassOverride = null;
+            return go;
         }
 
         /// <summary>The player's HUD parts play reads: the daddy's heart restart game, closed until he passes out, and the first on-screen control prompt.</summary>

@@ -120,7 +120,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void BuffByNameSlowsForItsLifetimeOnTheHudAndFireBurns()
+    public void BuffByNameSlowsForItsLifetimeOnTheHudFireBurnsAndUnderwaterSwims()
     {
         StartMatch(false);
         var baby = Active<Baby>();
@@ -141,6 +141,12 @@ public class PlayTests
         EngineLoop.Step(250);
         Assert.True(baby.stats.IsOnFire());
         Assert.True(baby.stats.health < 90);
+
+        baby.phoView.RPC("Buff", RpcTarget.All, "UnderwaterBuff", 1f);
+        Assert.True(Engine.StepUntil(() => baby.myVehicle is Swimming, 10));
+        Assert.True(baby.stats.IsDrowning());
+        Assert.True(Engine.StepUntil(() => baby.myVehicle == null, 90));
+        Assert.False(baby.stats.IsDrowning());
     }
 
     [Fact]
