@@ -12,8 +12,8 @@ namespace Host
         /// <summary>The developer-mode players: a baby and a daddy in the first skins.</summary>
         public static List<PartyManager.DeveloperPlayer> DevPlayers() => new List<PartyManager.DeveloperPlayer>
         {
-            new PartyManager.DeveloperPlayer { team = 0, babySkin = "OGBaby", daddySkin = "OGDaddy" },
-            new PartyManager.DeveloperPlayer { team = 1, babySkin = "OGBaby", daddySkin = "OGDaddy" },
+            new PartyManager.DeveloperPlayer { team = 0, babySkin = "OG Baby", daddySkin = "OG Daddy" },
+            new PartyManager.DeveloperPlayer { team = 1, babySkin = "OG Baby", daddySkin = "OG Daddy" },
         };
     }
 }

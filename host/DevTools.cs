@@ -15,24 +15,33 @@ namespace Host
     {
         /// <summary>The test scene a developer plays from: offline "Local" room, dev players, debug tools.</summary>
         public const string TestScene = "DeveloperMode_Test";
-        /// <summary>The scene that joins the fixed development room and loads the house.</summary>
+        /// <summary>The scene that joins the fixed development room and loads the developer-mode map.</summary>
         public const string RoomScene = "DevelopmentRoom";
+        /// <summary>The developer-mode map without the test scene's debug keys (its 9/0 would clash with the room's bot keys).</summary>
+        public const string MapScene = "DeveloperMode_Map";
 
         public static void Register()
         {
             Resources.Register("Mobile\\MobileControls", EngineLoop.Asset(MobileControlsPrefab));
             SceneManager.RegisterScene(TestScene, Test);
             SceneManager.RegisterScene(RoomScene, Room);
+            SceneManager.RegisterScene(MapScene, Map);
         }
 
-        /// <summary>DeveloperMode before the managers it lets spawn, the house map to play on, a camera with the screenshot tool, the debug panels and the platform-gated hints.</summary>
-        public static void Test()
+        /// <summary>The developer-mode map the development room loads: DeveloperMode before the managers it lets spawn (its dev players, its game mode), the house map to play on.</summary>
+        public static void Map()
         {
             new GameObject("DeveloperMode").AddComponent<DeveloperMode>();
             new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Boot.Managers;
             House.Build();
             NetworkMenus.Settings(Resources.Load<Map_Data>("Map/TheHouse_Data"), Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             new GameObject("Scriptables").AddComponent<Scriptables>().specialCameraEffectData = ScriptableObject.CreateInstance<SpecialCameraEffectData>();
+        }
+
+        /// <summary>The developer-mode map with a camera holding the screenshot tool, the debug panels, the character killer and the platform-gated hints.</summary>
+        public static void Test()
+        {
+            Map();
             var cam = new GameObject("ScreenshotCamera");
             cam.AddComponent<Camera>();
             cam.AddComponent<Screenshot>().screenShotName = "DevShot";
@@ -50,15 +59,13 @@ namespace Host
             Scenes.Child<DisableNotMobile>(canvas, "NotMobileHint");
         }
 
-        /// <summary>The managers and map settings the house and its characters need, DevelopmentRoom with the characters it spawns (its spawn point kept with it), and the dev lobby panel that keeps the dev room code.</summary>
+        /// <summary>DevelopmentRoom with the characters it spawns (its spawn point kept with it) and the developer-mode map it loads, and the dev lobby panel that keeps the dev room code.</summary>
         public static void Room()
         {
-            new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Boot.Managers;
-            NetworkMenus.Settings(Resources.Load<Map_Data>("Map/TheHouse_Data"), Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
             var room = new GameObject("DevelopmentRoom");
             room.AddComponent<PhotonView>();
             var dev = room.AddComponent<DevelopmentRoom>();
-            Scenes.Set(dev, "sceneToLoad", "TheHouse_Scene");
+            Scenes.Set(dev, "sceneToLoad", MapScene);
             var prefabs = Boot.Managers.GetComponent<GamePrefabs>();
             Scenes.Set(dev, "baby_prefab", prefabs.baby);
             Scenes.Set(dev, "daddy_prefab", prefabs.daddy);

@@ -94,19 +94,25 @@ public class DevToolsTests
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         EngineLoop.Step(3);
-        var player = Object.FindObjectsOfType<Character>().Single();
+        var player = PartyManager.instance.PartyMembers[0].ActiveCharacter;
         // A toy lying in the house (the world's items are another job's).
-        var item = Object.Instantiate(EngineLoop.Asset(() =>
+        var prefab = EngineLoop.Asset(() =>
         {
             var go = new GameObject("Toy");
             go.AddComponent<PhotonView>();
             go.AddComponent<Rigidbody>();
             new GameObject("Colliders").transform.SetParent(go.transform, false);
             return go.AddComponent<Item>();
-        }), new Vector3(5, 0, 5), Quaternion.identity);
-        item.phoView.ViewID = 950;
+        });
+        Item Toy(Vector3 at, int viewId)
+        {
+            var toy = Object.Instantiate(prefab, at, Quaternion.identity);
+            toy.phoView.ViewID = viewId;
+            return toy;
+        }
+        var item = Toy(new Vector3(5, 0, 5), 950);
         var toy = item.gameObject;
         Input.TapKey(KeyCode.Tab);
         EngineLoop.Step();
@@ -118,12 +124,20 @@ public class DevToolsTests
         float before = Vector3.Distance(bot.transform.position, toy.transform.position);
         EngineLoop.Step(30);
         Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);
-        // The player grabs the toy first: the bot's event is cancelled by RPC, the bot is idle again and goes for the next free item.
-        item.InteractButtonDown(player, true);
+        // The player's hand takes the toy first: the bot's event is cancelled by RPC and, with nothing free, the bot stays idle.
+        item.phoView.RPC("PickUp", RpcTarget.All, player.phoView.ViewID);
         Assert.Equal(player, item.GetCharacter());
         Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
         EngineLoop.Step(2);
+        Assert.Null(bot.GetCurrentEvent());
+        // A second toy: the bot walks to it, its hand takes it and the pick-up completes by RPC.
+        var second = Toy(new Vector3(-3, 0, 4), 951);
+        EngineLoop.Step();
         Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
+        Assert.True(Engine.StepUntil(() => second.GetCharacter() == bot.myCharacter, 600));
+        Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
+        Assert.Equal(second, bot.myCharacter.inventory.curItem);
+        Assert.Equal(Inventory.InventoryState.None, bot.myCharacter.inventory.GetInventoryState());
     }
 
     // Job 40: developer and debug tools.
@@ -179,11 +193,31 @@ public class DevToolsTests
     }
 
     [Fact]
+    public void CharacterKillerRespawnsPlayerOneAsDaddyOnZeroAndAsBabyOnNine()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        Assert.True(Engine.StepUntil(() => PartyManager.instance.PartyMembers[0].ActiveCharacter is Baby));
+        var baby = PartyManager.instance.PartyMembers[0].ActiveCharacter;
+        Input.TapKey(KeyCode.Alpha0);
+        EngineLoop.Step(2);
+        Assert.True(baby == null);
+        var daddy = Assert.IsType<Daddy>(PartyManager.instance.PartyMembers[0].ActiveCharacter);
+        Assert.Equal(1, daddy.Team);
+        Assert.Single(Object.FindObjectsOfType<Character>(), c => c.playerId == 0);
+        Input.TapKey(KeyCode.Alpha9);
+        EngineLoop.Step(2);
+        Assert.True(daddy == null);
+        Assert.IsType<Baby>(PartyManager.instance.PartyMembers[0].ActiveCharacter);
+        Assert.Single(Object.FindObjectsOfType<Character>(), c => c.playerId == 0);
+    }
+
+    [Fact]
     public void DevelopmentRoomJoinsItsRoomAndLoadsItsScene()
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         Assert.Equal("MAY_DEVELOPMENT_2020", PhotonNetwork.CurrentRoom.Name);
         Assert.False(PhotonNetwork.OfflineMode);
         Assert.Single(Object.FindObjectsOfType<DevelopmentRoom>());
@@ -196,7 +230,7 @@ public class DevToolsTests
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         Input.TapKey(KeyCode.Alpha9);
         EngineLoop.Step(4);
         Assert.DoesNotContain(Object.FindObjectsOfType<AICharacter>(), ai => ai.active);

@@ -619,8 +619,11 @@ namespace WELVEREN
             if(i == -1) //-1 (no player) means that it's a bot.
             {
                 isBot = true;
-                // As OnEnable does for bots: the AI drives the character from now on.
+                // As OnEnable does for bots: the AI drives the character from now on, with the
+                // inventory and hands that Start would set up.
                 enabled = false;
+                inventory.Set(this);
+                iKController.InitHands();
                 myAI.Activate();
                 return;
             }

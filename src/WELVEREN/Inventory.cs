@@ -228,6 +228,7 @@ namespace WELVEREN
             // this character's network ViewID.
             pickingUp.PickUp(myCharacter.phoView.ViewID);
             pickingUp = null;
+            SetState(InventoryState.None);
         }
 
         public SwitchState GetSwitchState()
