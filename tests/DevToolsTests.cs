@@ -121,6 +121,9 @@ public class DevToolsTests
         var bot = Object.FindObjectsOfType<AIBaby>().Single(ai => ai.active);
         Assert.True(bot.myCharacter.IsBot());
         Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
+        // The house holds the world's items too: follow the one the bot goes for.
+        item = (Item)Host.Scenes.Get(bot.GetCurrentEvent(), "toInteract");
+        toy = item.gameObject;
         float before = Vector3.Distance(bot.transform.position, toy.transform.position);
         EngineLoop.Step(30);
         Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);

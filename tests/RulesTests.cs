@@ -140,7 +140,7 @@ public class RulesTests
         area.spawnAmount = 20;
         area.SpawnItem();
         EngineLoop.Step();
-        var spawned = Object.FindObjectsOfType<Item>().Where(i => !(i is Character)).Select(i => i.name).ToArray();
+        var spawned = Object.FindObjectsOfType<Item>().Where(i => !(i is Character) && i.name.EndsWith("(Clone)")).Select(i => i.name).ToArray();
         Assert.NotEmpty(spawned);
         Assert.All(spawned, n => Assert.Equal("Hammer(Clone)", n));
         Assert.Equal(-1, ItemSpawner.SpawnItem(ItemSpawner.instance.GetData(0), Vector3.zero, Quaternion.identity, PhotonNetwork.MasterClient));

@@ -1,0 +1,98 @@
+// The house's world objects as the map scene held them: items, interactables, hazards and a vehicle, placed in the rooms (no art).
+using Photon.Pun;
+using UnityEngine;
+using WELVEREN;
+
+namespace Host
+{
+    public static class World
+    {
+        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool and mower, the kitchen's freezer.</summary>
+        public static void Build(Room[] rooms)
+        {
+            Room nursery = rooms[0];
+            Zone<TemperatureZone>(rooms[1], "Freezer", new Vector3(0, 1, -6)).type = TemperatureZone.Type.Cold;
+            var candy = Item<Edible>(nursery, "Candy", new Vector3(0, 0.5f, 2));
+            candy.sicknessEffectPower = 5;
+            candy.energyEffectPower = 20;
+            Item<Baseball>(nursery, "Baseball", new Vector3(1, 0.5f, 2));
+            var drawer = Item<FixedDrawer>(nursery, "Drawer", new Vector3(-1, 0.5f, 2), Layers.Furniture);
+            drawer.targetPos = new Vector3(0, 0, -0.3f);
+            Scenes.Child<HandTarget>(drawer.gameObject, "Handle");
+            Zone<WaterZone>(nursery, "Pool", new Vector3(0, 1, -6));
+            var outlet = Item<PowerOutlet_Interactable>(nursery, "PowerOutlet", new Vector3(-2, 0.5f, 2), Layers.Furniture);
+            Prefabs.Slots(outlet.gameObject, outlet, "forkStuckHandTarget", "plugHandTarget", "vacuumPlugHandTarget");
+            outlet.leftHandTarget = outlet.forkStuckHandTarget;
+            Scenes.Set(outlet, "electrocudeBuff", Resources.Load<ElectrocudeBuff>("Buffs/ElectrocudeBuff"));
+            var fork = Item<Fork>(nursery, "Fork", new Vector3(-3, 0.5f, 2));
+            Prefabs.Slots(fork.gameObject, fork);
+
+            var mower = Item<PushMower>(nursery, "PushMower", new Vector3(3, 0.5f, 2), Layers.Furniture);
+            mower.tag = Vehicle.TAG_VEHICLE;
+            mower.ControlImmediately = false;
+            Scenes.Set(mower, "mowerUI", Ui<MowerUI>());
+            Prefabs.Slots(mower.gameObject, mower, "mowZone");
+            mower.OVERRIDEALL = mower.OVERRIDEthirdPersonYPoint = mower.centerOfMassOverride = null;
+            mower.characterCollider.enabled = false;
+            var mowZone = mower.GetComponentInChildren<MowZone>();
+            Scenes.Set(mowZone, "myMower", mower);
+            mowZone.gameObject.SetActive(false);
+            foreach (var wheel in mower.GetComponentsInChildren<WheelCollider>())
+            {
+                wheel.transform.localScale = Vector3.one * 0.2f;
+                wheel.transform.localPosition = new Vector3(wheel.name.EndsWith("L") ? -0.3f : 0.3f, -0.2f, wheel.name.StartsWith("f") ? 0.3f : -0.3f);
+            }
+            var tank = Item<GasTank>(nursery, "GasTank", new Vector3(3.5f, 0.5f, 2));
+            tank.transform.SetParent(mower.transform, true);
+            tank.rightHandTarget = Scenes.Child<HandTarget>(tank.gameObject, "Cap");
+            Scenes.Set(tank, "tankUI", Ui<GasTankUI>());
+            Prefabs.Slots(tank.gameObject, tank);
+            var can = Item<GasCan>(nursery, "GasCan", new Vector3(4, 0.5f, 2));
+            Prefabs.Slots(can.gameObject, can);
+            can.lifeTime = 10;
+        }
+
+        /// <summary>A world-space UI prefab the object instantiates when used.</summary>
+        static T Ui<T>() where T : Component => EngineLoop.Asset(() =>
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.AddComponent<RectTransform>();
+            var ui = go.AddComponent<T>();
+            Prefabs.Slots(go, ui);
+            foreach (var image in go.GetComponentsInChildren<UnityEngine.UI.Image>())
+            {
+                image.material = new Material((Shader)null);
+            }
+            return ui;
+        });
+
+        /// <summary>A trigger box of 2 m in the room, as the hazard zones are.</summary>
+        static T Zone<T>(Room room, string name, Vector3 localPosition) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(room.transform, false);
+            go.transform.localPosition = localPosition;
+            var box = go.AddComponent<BoxCollider>();
+            box.size = Vector3.one * 2;
+            box.isTrigger = true;
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered (Item, 20, by default) for detection.</summary>
+        static T Item<T>(Room room, string name, Vector3 localPosition, int layer = 20) where T : WELVERENObject
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(room.transform, false);
+            go.transform.localPosition = localPosition;
+            go.AddComponent<PhotonView>();
+            go.AddComponent<Rigidbody>();
+            var box = Scenes.Child<BoxCollider>(go, "Colliders");
+            box.size = Vector3.one * 0.3f;
+            box.tag = StaticStrings.OBJECTTAG;
+            box.gameObject.layer = layer;
+            var o = go.AddComponent<T>();
+            o.SetWELVERENName(name);
+            return o;
+        }
+    }
+}

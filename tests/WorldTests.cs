@@ -1,0 +1,274 @@
+using System.Linq;
+using Photon.Pun;
+using Rewired;
+using UnityEngine;
+using WELVEREN;
+using Xunit;
+
+/// <summary>The house's items, hazards, vehicles and the character's controls in a local match (jobs 29, 30, 31, 36).</summary>
+public class WorldTests
+{
+    /// <summary>A local match from the play menu's splitscreen button; returns the baby once it is spawned.</summary>
+    internal static Character Match(System.Action beforeBoot = null)
+    {
+        Engine.Fresh();
+        beforeBoot?.Invoke();
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
+        new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
+        Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        MapSettings.StartGameWithMapSettings();
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
+        Assert.True(Engine.StepUntil(() => Character.ActiveCharacters.Count > 0));
+        return Character.ActiveCharacters[0];
+    }
+
+    /// <summary>The character walks to a spot and faces +z (placed there, as if it had walked).</summary>
+    internal static void Place(Character c, Vector3 position)
+    {
+        c.transform.position = position;
+        c.GetRigidbody().position = position;
+        EngineLoop.Step(5);
+    }
+
+    /// <summary>Job 29: the baby looks at the candy, the prompt shows, Interact picks it up, held ObjectAction eats it.</summary>
+    [Fact]
+    public void TheBabyPicksUpTheCandyItLooksAtAndEatsIt()
+    {
+        var baby = Match();
+        Place(baby, new Vector3(0, 0.5f, 0));
+        var candy = Object.FindObjectsOfType<Edible>().Single(e => e.name == "Candy");
+        Assert.Same(candy, baby.detection.CurrentDetectedObject);
+        var prompts = baby.PlayerHUD.GetComponentsInChildren<OnScreenControls>().Single(c => c.name == "DetectionControls");
+        Assert.Equal("Pick Up", prompts.onScreenControls[0].info.text);
+        Assert.Equal("Candy", prompts.itemNameText.text);
+
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => candy.GetItemState() == Item.ItemState.Held, 60));
+        Assert.Same(candy, baby.inventory.curItem);
+        Assert.Same(baby, candy.Character);
+        Assert.Equal("Eat", baby.PlayerHUD.onScreenControls.onScreenControls[0].info.text);
+
+        ReInput.PressButton(0, "ObjectAction", true);
+        Assert.True(Engine.StepUntil(() => candy.GetItemState() == Item.ItemState.DISABLED, 60));
+        ReInput.ReleaseButton(0, "ObjectAction");
+        Assert.True(baby.inventory.IsEmpty());
+        Assert.Equal(5, baby.stats.sickness);
+    }
+
+    /// <summary>Job 29: Throw starts the throw; the animation's "throwItem" event lets the ball fly toward the aim.</summary>
+    [Fact]
+    public void AThrownBallLeavesTheHandOnTheThrowEvent()
+    {
+        var baby = Match();
+        Place(baby, new Vector3(1, 0.5f, 0));
+        var ball = Object.FindObjectsOfType<Baseball>()[0];
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => ball.GetItemState() == Item.ItemState.Held, 60));
+        ReInput.PressButton(0, "Throw");
+        EngineLoop.Step(2);
+        Assert.Equal(Item.ItemState.BeingThrown, ball.GetItemState());
+        Assert.Same(ball, baby.inventory.curItem);
+
+        baby.animController.gameObject.SendMessage("HandleAnimatorEvent", new AnimationEvent { stringParameter = "throwItem" });
+        Assert.Equal(Item.ItemState.InAir, ball.GetItemState());
+        Assert.Equal(Item.DropType.Thrown, ball.GetDropType());
+        Assert.True(ball.Rigidbody.velocity.z > 5f);
+        Assert.Null(baby.inventory.curItem);
+        Assert.Same(baby, ball.GetLastCharacter());
+    }
+
+    /// <summary>Job 29: a second pick-up takes the next slot, the D-pad switches back, and a held Drop carries the item until it is let go.</summary>
+    [Fact]
+    public void ItemsSwitchByTheDpadAndDropWhenLetGo()
+    {
+        var baby = Match();
+        var candy = Object.FindObjectsOfType<Edible>().Single(e => e.name == "Candy");
+        var ball = Object.FindObjectsOfType<Baseball>()[0];
+        Place(baby, new Vector3(0, 0.5f, 0));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == candy, 60));
+        Place(baby, new Vector3(1, 0.5f, 0));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == ball, 60));
+        Assert.Equal(1, baby.inventory.currentSlot);
+        Assert.True(candy.InInventory);
+
+        ReInput.PressButton(0, "DpadUP");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == candy && baby.inventory.GetSwitchState() == Inventory.SwitchState.None, 30));
+        Assert.True(ball.InInventory);
+
+        Place(baby, new Vector3(0, 0.5f, -3));
+        ReInput.PressButton(0, "Drop", true);
+        EngineLoop.Step(3);
+        Assert.Equal(Item.ItemState.BeingDropped, candy.GetItemState());
+        ReInput.ReleaseButton(0, "Drop");
+        EngineLoop.Step(2);
+        Assert.Equal(Item.ItemState.InAir, candy.GetItemState());
+        Assert.Equal(Item.DropType.Dropped, candy.GetDropType());
+        Assert.False(baby.inventory.HasItem(candy));
+        Assert.Null(candy.Character);
+        Assert.True(baby.inventory.HasItem(ball));
+    }
+
+    /// <summary>Job 29: Interact on a drawer reaches for its handle and slides it open.</summary>
+    [Fact]
+    public void InteractOpensTheDrawer()
+    {
+        var baby = Match();
+        Place(baby, new Vector3(-1, 0.5f, 0));
+        var drawer = Object.FindObjectsOfType<FixedDrawer>()[0];
+        Assert.Same(drawer, baby.detection.CurrentDetectedObject);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => drawer.GetInteractState() == Interactable.InteractState.Interacting, 10));
+        Assert.True(Engine.StepUntil(() => drawer.GetInteractState() == Interactable.InteractState.None, 300));
+        Assert.Equal(1.7f, drawer.transform.localPosition.z, 2);
+        Assert.Equal("Close", drawer.DetectedMessages[0]);
+    }
+
+    /// <summary>Job 36: the baby starts crawling; the move axis walks it (root motion parameters), Run runs, Crouch stands it up,
+    /// Jump launches it, CameraToggle switches to third person (the host's camera rule allows both) and the look axis turns the view.</summary>
+    [Fact]
+    public void TheControlsMoveTheBabyChangeItsStanceAndTurnTheCamera()
+    {
+        var baby = Match();
+        Assert.True(Engine.StepUntil(() => baby.stance.GetCurrentStance() == Stance.StanceState.Crawling, 120));
+        Assert.Equal(Cameras.Mode.FirstPerson, baby.cameras.GetMode());
+
+        ReInput.SetAxis(0, "Move Vertical", 1f, true);
+        EngineLoop.Step(10);
+        Assert.Equal(Movement.MovementState.Walking, baby.movement.CurrentMovementState);
+        Assert.True(baby.animController.GetFloat(Movement.MOVE_Y) > 0f);
+        ReInput.PressButton(0, "Run", true);
+        EngineLoop.Step(3);
+        Assert.Equal(Movement.MovementState.Running, baby.movement.CurrentMovementState);
+        ReInput.ReleaseButton(0, "Run");
+        ReInput.SetAxis(0, "Move Vertical", 0f);
+
+        ReInput.PressButton(0, "Crouch");
+        Assert.True(Engine.StepUntil(() => baby.stance.GetCurrentStance() == Stance.StanceState.Standing, 60));
+        Assert.True(baby.stance.standing.enabled);
+        Assert.False(baby.stance.proning.gameObject.activeSelf);
+
+        // No floor pushes back here, so the jump shows as the impulse on top of the falling speed.
+        float vy = baby.GetRigidbody().velocity.y, energy = baby.stats.Energy;
+        ReInput.PressButton(0, "Jump");
+        EngineLoop.Step(2);
+        Assert.True(baby.GetRigidbody().velocity.y > vy + 10f);
+        Assert.True(baby.stats.Energy < energy);
+        Assert.False(baby.movement.IsGrounded());
+
+        ReInput.PressButton(0, "CameraToggle");
+        EngineLoop.Step(2);
+        Assert.Equal(Cameras.Mode.ThirdPerson, baby.cameras.GetMode());
+        Assert.False(baby.GetLinkedSaveData().GameplaySave.firstPersonMode);
+        float yaw = baby.mLook.ThirdPersonYRotater.eulerAngles.y;
+        ReInput.SetAxis(0, "Look Horizontal", 1f, true);
+        EngineLoop.Step(6);
+        Assert.True(baby.mLook.ThirdPersonYRotater.eulerAngles.y > yaw + 5f);
+    }
+
+    /// <summary>Job 30: a baby under the pool's water runs out of oxygen, then loses health until it drowns.</summary>
+    [Fact]
+    public void ABabyInThePoolLosesItsOxygenAndDrowns()
+    {
+        var baby = Match();
+        var pool = Object.FindObjectsOfType<WaterZone>()[0];
+        Place(baby, pool.transform.position + Vector3.down * 0.5f);
+        Assert.Contains(baby, pool.InTheZone);
+        Assert.True(baby.stats.IsDrowning());
+        EngineLoop.Step(60);
+        Assert.True(baby.stats.oxygen < 95f);
+        Assert.Equal(100f, baby.stats.health);
+        Assert.True(Engine.StepUntil(() => baby.stats.oxygen <= 0f && baby.stats.health < 100f, 900));
+        Assert.True(Engine.StepUntil(() => baby.dead, 1800));
+    }
+
+    /// <summary>Job 30: the kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
+    [Fact]
+    public void TheFreezerFreezesABabyToDeathAndUnlocksItsAchievement()
+    {
+        try
+        {
+            var baby = Match(() => System.Environment.SetEnvironmentVariable("STEAM_ENABLED", "1"));
+            var freezer = Object.FindObjectsOfType<TemperatureZone>().Single(z => z.name == "Freezer");
+            Place(baby, freezer.transform.position + Vector3.down * 0.5f);
+            Assert.True(baby.stats.IsFreezing());
+            Assert.True(Engine.StepUntil(() => baby.stats.health < 100f, 180));
+            Assert.DoesNotContain("Iced Iced Baby", Steamworks.SteamUserStats.Achievements);
+            Assert.True(Engine.StepUntil(() => baby.dead, 1800));
+            Assert.Contains("Iced Iced Baby", Steamworks.SteamUserStats.Achievements);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
+        }
+    }
+
+    /// <summary>Job 30: a baby holding a fork uses the power outlet: it is zapped (electrocuted buff, ragdoll) and dies; the outlet stays spent.</summary>
+    [Fact]
+    public void AForkInThePowerOutletZapsTheBaby()
+    {
+        var baby = Match();
+        var outlet = Object.FindObjectsOfType<PowerOutlet_Interactable>()[0];
+        var fork = Object.FindObjectsOfType<Fork>()[0];
+        Place(baby, fork.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == fork, 60));
+        Place(baby, outlet.transform.position + Vector3.forward * -2);
+        Assert.Same(outlet, baby.detection.CurrentDetectedObject);
+        Assert.Equal("Insert Fork", outlet.DetectedMessages[0]);
+
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Ragdolling, 30));
+        Assert.True(baby.buffManager.ContainsBuff(typeof(ElectrocudeBuff)));
+        Assert.Null(baby.inventory.curItem);
+        Assert.Equal(Item.ItemState.Undetectable, fork.GetItemState());
+        Assert.True(Engine.StepUntil(() => baby.dead, 300));
+        Assert.False(outlet.IsDetectableByCharacter(baby));
+    }
+
+    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled), steers it, rides until the tank is empty,
+    /// jumps off, and refills it from the gas can by holding Interact at the tank.</summary>
+    [Fact]
+    public void TheBabyRidesTheMowerUntilItsGasRunsOutAndRefillsIt()
+    {
+        var baby = Match();
+        var mower = Object.FindObjectsOfType<PushMower>()[0];
+        Place(baby, mower.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Entering, 10));
+        Assert.Same(mower, baby.myVehicle);
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 30));
+        Assert.Same(baby, mower.Character);
+        Assert.True(baby.transform.parent.IsChildOf(mower.transform));
+
+        var yaw = mower.transform.eulerAngles.y;
+        ReInput.SetAxis(0, "Move Horizontal", 1f, true);
+        EngineLoop.Step(10);
+        ReInput.SetAxis(0, "Move Horizontal", 0f);
+        Assert.NotEqual(yaw, mower.transform.eulerAngles.y);
+        Assert.True(mower.Rigidbody.velocity.magnitude > 1f);
+        Assert.True(mower.GetComponentInChildren<MowZone>().gameObject.activeSelf);
+
+        Assert.True(Engine.StepUntil(() => mower.Gasoline < 0f, 700));
+        EngineLoop.Step();
+        Assert.False(mower.GetComponentInChildren<MowZone>(true).gameObject.activeSelf);
+        ReInput.PressButton(0, "Jump");
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.None, 10));
+        Assert.Null(baby.myVehicle);
+
+        var can = Object.FindObjectsOfType<GasCan>()[0];
+        Place(baby, can.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == can, 60));
+        var tank = Object.FindObjectsOfType<GasTank>()[0];
+        Place(baby, tank.transform.position + Vector3.forward * -2);
+        Assert.Same(tank, baby.detection.CurrentDetectedObject);
+        ReInput.PressButton(0, "Interact", true);
+        Assert.True(Engine.StepUntil(() => mower.Gasoline > 0.5f, 300));
+        ReInput.ReleaseButton(0, "Interact");
+        Assert.True(can.lifeTime < 10f);
+    }
+}
