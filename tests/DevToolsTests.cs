@@ -97,22 +97,16 @@ public class DevToolsTests
         Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         EngineLoop.Step(3);
         var player = PartyManager.instance.PartyMembers[0].ActiveCharacter;
-        // A toy lying in the house (the world's items are another job's).
-        var prefab = EngineLoop.Asset(() =>
+        // A toy lying in the house.
+        var item = Object.Instantiate(EngineLoop.Asset(() =>
         {
             var go = new GameObject("Toy");
             go.AddComponent<PhotonView>();
             go.AddComponent<Rigidbody>();
             new GameObject("Colliders").transform.SetParent(go.transform, false);
             return go.AddComponent<Item>();
-        });
-        Item Toy(Vector3 at, int viewId)
-        {
-            var toy = Object.Instantiate(prefab, at, Quaternion.identity);
-            toy.phoView.ViewID = viewId;
-            return toy;
-        }
-        var item = Toy(new Vector3(5, 0, 5), 950);
+        }), new Vector3(5, 0, 5), Quaternion.identity);
+        item.phoView.ViewID = 950;
         var toy = item.gameObject;
         Input.TapKey(KeyCode.Tab);
         EngineLoop.Step();
@@ -127,19 +121,17 @@ public class DevToolsTests
         float before = Vector3.Distance(bot.transform.position, toy.transform.position);
         EngineLoop.Step(30);
         Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);
-        // The player's hand takes the toy first: the bot's event is cancelled by RPC and, with nothing free, the bot stays idle.
+        // The player's hand takes the item first: the bot's event is cancelled by RPC.
         item.phoView.RPC("PickUp", RpcTarget.All, player.phoView.ViewID);
         Assert.Equal(player, item.GetCharacter());
         Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
-        EngineLoop.Step(2);
-        Assert.Null(bot.GetCurrentEvent());
-        // A second toy: the bot walks to it, its hand takes it and the pick-up completes by RPC.
-        var second = Toy(new Vector3(-3, 0, 4), 951);
-        EngineLoop.Step();
-        Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
-        Assert.True(Engine.StepUntil(() => second.GetCharacter() == bot.myCharacter, 600));
+        // The bot goes for the next free item: its hand takes it and the pick-up completes by RPC.
+        Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() is PickUpItemEvent));
+        var next = (Item)Host.Scenes.Get(bot.GetCurrentEvent(), "toInteract");
+        Assert.NotEqual(item, next);
+        Assert.True(Engine.StepUntil(() => next.GetCharacter() == bot.myCharacter, 600));
         Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
-        Assert.Equal(second, bot.myCharacter.inventory.curItem);
+        Assert.Equal(next, bot.myCharacter.inventory.curItem);
         Assert.Equal(Inventory.InventoryState.None, bot.myCharacter.inventory.GetInventoryState());
     }
 
