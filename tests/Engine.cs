@@ -9,12 +9,13 @@ using Xunit;
 
 public static class Engine
 {
-    /// <summary>Resets the engine, points the data path at a new temporary folder and registers the host's scenes.</summary>
+    /// <summary>Resets the engine and its random numbers, points the data path at a new temporary folder and registers the host's scenes.</summary>
     public static string Fresh()
     {
         string data = Path.Combine(Path.GetTempPath(), "welveren-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(1);
         Host.Scenes.Register();
         return data;
     }
