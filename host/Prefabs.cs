@@ -16,7 +16,7 @@ namespace Host
             Resources.Register("Resources/Gamemode/Classic", Networked<Classic_Gamemode>("Classic"));
             Resources.Register("Resources/Gamemode/PointParty", Networked<Mayhem_Gamemode>("PointParty"));
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
-            Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
+            Resources.Register("FIRE_POOL", World.FirePool(Networked<FirePool>("FIRE_POOL")));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
             SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
             Resources.Register("Spectator", EngineLoop.Asset(Spectator));
@@ -237,6 +237,7 @@ namespace Host
                 body.gameObject.layer = Layers.Character;
                 body.gameObject.AddComponent<CharacterCollider>();
             }
+            c.effector.drinkMesh.material = new Material((Shader)null);
             Scenes.Set(c.ragdoll, "animatedRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 1f, 1f, 300f, 250f));
             Scenes.Set(c.ragdoll, "getUpRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0.5f, 1f, 300f, 250f));
             Scenes.Set(c.ragdoll, "softRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.5f, 50f, 100f));
@@ -257,6 +258,7 @@ namespace Host
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
+            mesh.anim.SetFloat("ConsumeSpeed", 1);
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
             foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
             {

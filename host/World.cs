@@ -7,11 +7,12 @@ namespace Host
 {
     public static class World
     {
-        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool and mower, the kitchen's freezer.</summary>
+        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp and mower, the kitchen's freezer and oven.</summary>
         public static void Build(Room[] rooms)
         {
             Room nursery = rooms[0];
-            Zone<TemperatureZone>(rooms[1], "Freezer", new Vector3(0, 1, -6)).type = TemperatureZone.Type.Cold;
+            Zone<TemperatureZone>(rooms[1].transform, "Freezer", new Vector3(0, 1, -6)).type = TemperatureZone.Type.Cold;
+            Zone<OvenZone>(rooms[1].transform, "Oven", new Vector3(4, 1, -6));
             var candy = Item<Edible>(nursery, "Candy", new Vector3(0, 0.5f, 2));
             candy.sicknessEffectPower = 5;
             candy.energyEffectPower = 20;
@@ -19,7 +20,18 @@ namespace Host
             var drawer = Item<FixedDrawer>(nursery, "Drawer", new Vector3(-1, 0.5f, 2), Layers.Furniture);
             drawer.targetPos = new Vector3(0, 0, -0.3f);
             Scenes.Child<HandTarget>(drawer.gameObject, "Handle");
-            Zone<WaterZone>(nursery, "Pool", new Vector3(0, 1, -6));
+            Zone<WaterZone>(nursery.transform, "Pool", new Vector3(0, 1, -6));
+            Zone<BuoyancyTrigger>(nursery.transform, "Bathtub", new Vector3(-5, 1, -6));
+            var cup = Item<Cup>(nursery, "Cup", new Vector3(2, 0.5f, 2));
+            cup.liquidSettings.SetFilled(1f, Cup.LiquidSettings.LiquidType.Water);
+            cup.drinkHealthEffectPower = 10;
+            cup.drinkEnergyEffectPower = 20;
+            Prefabs.Slots(cup.gameObject, cup);
+            new GameObject("Spout").transform.SetParent(cup.holdPos, false);
+            var lamp = Item<Lamp>(nursery, "Lamp", new Vector3(-5, 0.5f, 2));
+            Prefabs.Slots(lamp.gameObject, lamp);
+            Scenes.Set(lamp, "poweredOn", true);
+            Scenes.Set(lamp, "toSpawn", Explosion());
             var outlet = Item<PowerOutlet_Interactable>(nursery, "PowerOutlet", new Vector3(-2, 0.5f, 2), Layers.Furniture);
             Prefabs.Slots(outlet.gameObject, outlet, "forkStuckHandTarget", "plugHandTarget", "vacuumPlugHandTarget");
             outlet.leftHandTarget = outlet.forkStuckHandTarget;
@@ -52,6 +64,35 @@ namespace Host
             can.lifeTime = 10;
         }
 
+        /// <summary>The fire pool's fire: its body tagged "Fire" that water puts out, and its heat that burns what stands in it.</summary>
+        public static GameObject FirePool(GameObject pool)
+        {
+            pool.GetComponent<FirePool>().myFire = EngineLoop.Asset(() =>
+            {
+                var go = new GameObject("Fire");
+                go.tag = Fire.FIRE_TAG;
+                go.AddComponent<SphereCollider>().radius = 0.3f;
+                var fire = go.AddComponent<Fire>();
+                Scenes.Set(fire, "rb", go.AddComponent<Rigidbody>());
+                Zone<TemperatureZone>(go.transform, "Heat", Vector3.zero);
+                return fire;
+            });
+            return pool;
+        }
+
+        /// <summary>A small blast: its effect, and its zone of 2 m that hurts and knocks down the characters it reaches while it is on.</summary>
+        static Explosion Explosion() => EngineLoop.Asset(() =>
+        {
+            var explosion = new GameObject("Explosion").AddComponent<Explosion>();
+            Prefabs.Slots(explosion.gameObject, explosion, "zone");
+            var sphere = explosion.zone.gameObject.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 2;
+            Scenes.Set(explosion.zone, "damage", -20f);
+            explosion.explosionTime = 1;
+            return explosion;
+        });
+
         /// <summary>A world-space UI prefab the object instantiates when used.</summary>
         static T Ui<T>() where T : Component => EngineLoop.Asset(() =>
         {
@@ -66,11 +107,11 @@ namespace Host
             return ui;
         });
 
-        /// <summary>A trigger box of 2 m in the room, as the hazard zones are.</summary>
-        static T Zone<T>(Room room, string name, Vector3 localPosition) where T : Component
+        /// <summary>A trigger box of 2 m, as the hazard zones are.</summary>
+        static T Zone<T>(Transform parent, string name, Vector3 localPosition) where T : Component
         {
             var go = new GameObject(name);
-            go.transform.SetParent(room.transform, false);
+            go.transform.SetParent(parent, false);
             go.transform.localPosition = localPosition;
             var box = go.AddComponent<BoxCollider>();
             box.size = Vector3.one * 2;

@@ -9,7 +9,7 @@ using Xunit;
 public class WorldTests
 {
     /// <summary>A local match from the play menu's splitscreen button; returns the baby once it is spawned.</summary>
-    internal static Character Match(System.Action beforeBoot = null)
+    internal static Character Match(System.Action beforeBoot = null, string mode = null)
     {
         Engine.Fresh();
         beforeBoot?.Invoke();
@@ -18,6 +18,7 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
         new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        if (mode != null) GamemodeSettings.instance.InitializeFromData(Resources.Load<GamemodeSettings_Data>(mode));
         MapSettings.StartGameWithMapSettings();
         Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
         Assert.True(Engine.StepUntil(() => Character.ActiveCharacters.Count > 0));
@@ -55,6 +56,29 @@ public class WorldTests
         ReInput.ReleaseButton(0, "ObjectAction");
         Assert.True(baby.inventory.IsEmpty());
         Assert.Equal(5, baby.stats.sickness);
+    }
+
+    /// <summary>Job 29: in Point Party the baby drinks the cup of water dry by holding ObjectAction; the cup turns edible and the HUD pops up the drink's points.</summary>
+    [Fact]
+    public void TheBabyDrinksTheCupDryForPoints()
+    {
+        var baby = Match(mode: "Gamemodes/PointParty");
+        Place(baby, new Vector3(2, 0.5f, 0));
+        var cup = Object.FindObjectsOfType<Cup>()[0];
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == cup, 60));
+        Assert.Equal("Drink", baby.PlayerHUD.onScreenControls.onScreenControls[0].info.text);
+
+        ReInput.PressButton(0, "ObjectAction", true);
+        Assert.True(Engine.StepUntil(() => cup.GetItemState() == Item.ItemState.BeingUsed, 30));
+        Assert.True(Engine.StepUntil(() => baby.effector.updateDrinkEffect == cup, 30));
+        Assert.True(Engine.StepUntil(() => cup.GetLiquidLevel() <= 0f, 180));
+        ReInput.ReleaseButton(0, "ObjectAction");
+        Assert.True(Engine.StepUntil(() => cup.GetItemState() == Item.ItemState.Held, 30));
+        Assert.Null(baby.effector.updateDrinkEffect);
+        Assert.Equal("Eat", baby.PlayerHUD.onScreenControls.onScreenControls[0].info.text);
+        var popup = baby.PlayerHUD.GetComponentInChildren<PointPopup>();
+        Assert.Equal(new[] { "+12", "Drank Cup" }, popup.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
     }
 
     /// <summary>Job 29: Throw starts the throw; the animation's "throwItem" event lets the ball fly toward the aim.</summary>
