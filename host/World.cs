@@ -64,10 +64,12 @@ namespace Host
             can.lifeTime = 10;
         }
 
-        /// <summary>The fire pool's fire: its body tagged "Fire" that water puts out, and its heat that burns what stands in it.</summary>
+        /// <summary>The fire pool's view and fire: the fire's body tagged "Fire" that water puts out, and its heat that burns what stands in it.</summary>
         public static GameObject FirePool(GameObject pool)
         {
-            pool.GetComponent<FirePool>().myFire = EngineLoop.Asset(() =>
+            var firePool = pool.GetComponent<FirePool>();
+            firePool.phoView = pool.GetComponent<PhotonView>();
+            firePool.myFire = EngineLoop.Asset(() =>
             {
                 var go = new GameObject("Fire");
                 go.tag = Fire.FIRE_TAG;

@@ -209,6 +209,33 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => baby.dead, 1800));
     }
 
+    /// <summary>Job 30: a baby left in the oven catches fire; burning, it leaves a fire from the pool at its feet whose heat burns it further,
+    /// and getting into the bathtub puts it out.</summary>
+    [Fact]
+    public void ABabyCatchesFireInTheOvenAndTheBathPutsItOut()
+    {
+        var baby = Match();
+        var oven = Object.FindObjectsOfType<OvenZone>()[0];
+        Place(baby, oven.transform.position + Vector3.down * 0.5f);
+        Assert.True(baby.stats.IsBurning());
+        Assert.True(Engine.StepUntil(() => baby.stats.IsOnFire(), 660));
+        Assert.True(baby.buffManager.ContainsBuff(typeof(FireBuff)));
+        Place(baby, oven.transform.position + Vector3.right * 3);
+        Assert.True(Engine.StepUntil(() => FirePool.instance.liveFires.Count > 0, 150));
+        var fire = FirePool.instance.liveFires[0];
+        Assert.Equal(baby.transform.position, fire.transform.position);
+        EngineLoop.Step(5);
+        Assert.Contains(baby, fire.GetComponentInChildren<TemperatureZone>().InTheZone);
+        Assert.True(baby.stats.IsBurning());
+        Assert.True(baby.stats.health < 100f);
+
+        var tub = Object.FindObjectsOfType<BuoyancyTrigger>()[0];
+        Place(baby, tub.transform.position);
+        Assert.True(baby.stats.IsDrowning());
+        Assert.False(baby.stats.IsOnFire());
+        Assert.False(baby.buffManager.ContainsBuff(typeof(FireBuff)));
+    }
+
     /// <summary>Job 30: the kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
     [Fact]
     public void TheFreezerFreezesABabyToDeathAndUnlocksItsAchievement()
