@@ -22,6 +22,7 @@ namespace Host
             Resources.Register("Spectator", EngineLoop.Asset(Spectator));
             Resources.Register("HUD/SpectatorHUD", EngineLoop.Asset(SpectatorHud));
             Resources.Register("HUD/PointPopup/PointPopup", EngineLoop.Asset(() => Part<PointPopup>("PointPopup")));
+            Resources.Register("HUD/DamagePopup/DamagePopup", EngineLoop.Asset(() => World.DamagePopup(Part<DamagePopup>("DamagePopup"))));
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -79,6 +80,7 @@ namespace Host
             Slots(time.gameObject, time);
             var points = Scenes.Child<PointsToWinDisplay>(hud.gameObject, "PointsToWin");
             Slots(points.gameObject, points);
+            Play.Stat(hud.babyStuff, BabyLiquidUIStat.StatType.Health).IsWorldUI = false;
             Play.Hud(hud);
             return hud;
         }

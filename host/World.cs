@@ -82,14 +82,22 @@ namespace Host
             return pool;
         }
 
-        /// <summary>A small blast: its effect, and its zone of 2 m that hurts and knocks down the characters it reaches while it is on.</summary>
+        /// <summary>The damage popup's own rect, and its clip, whose length it plays for.</summary>
+        public static DamagePopup DamagePopup(DamagePopup popup)
+        {
+            Scenes.Set(popup, "rect", popup.GetComponent<RectTransform>());
+            Scenes.Set(popup, "play", new AnimationClip { length = 1 });
+            return popup;
+        }
+
+        /// <summary>A small blast: its effect, and its zone of 3 m that hurts and knocks down the characters it reaches while it is on.</summary>
         static Explosion Explosion() => EngineLoop.Asset(() =>
         {
             var explosion = new GameObject("Explosion").AddComponent<Explosion>();
             Prefabs.Slots(explosion.gameObject, explosion, "zone");
             var sphere = explosion.zone.gameObject.AddComponent<SphereCollider>();
             sphere.isTrigger = true;
-            sphere.radius = 2;
+            sphere.radius = 3;
             Scenes.Set(explosion.zone, "damage", -20f);
             explosion.explosionTime = 1;
             return explosion;

@@ -236,6 +236,34 @@ public class WorldTests
         Assert.False(baby.buffManager.ContainsBuff(typeof(FireBuff)));
     }
 
+    /// <summary>Job 30: the lit lamp dropped into the bathtub explodes; the blast hurts the baby beside the tub, the HUD pops up the damage,
+    /// and it knocks the baby down until it gets up again (job 36).</summary>
+    [Fact]
+    public void ALitLampDroppedInTheBathExplodesAndKnocksTheBabyDown()
+    {
+        var baby = Match();
+        var lamp = Object.FindObjectsOfType<Lamp>()[0];
+        Place(baby, lamp.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == lamp, 60));
+        var tub = Object.FindObjectsOfType<BuoyancyTrigger>()[0];
+        Place(baby, tub.transform.position + Vector3.forward * -2.5f);
+        ReInput.PressButton(0, "Drop");
+        Assert.True(Engine.StepUntil(() => lamp.GetItemState() == Item.ItemState.InAir, 30));
+        lamp.transform.position = tub.transform.position;
+        Assert.True(Engine.StepUntil(() => lamp.IsExploded(), 10));
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Ragdolling, 10));
+        Assert.InRange(baby.stats.health, 1f, 80f);
+        EngineLoop.Step(2);
+        var popup = baby.PlayerHUD.GetComponentsInChildren<DamagePopup>().Last();
+        Assert.Equal((int)baby.stats.health - 100 + "%", popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        EngineLoop.Step(30);
+        baby.bodyParts.ragdollRoot.velocity = Vector3.zero; // no floor stops the body here: it comes to rest
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.GetUp, 300));
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE, 300));
+        Assert.False(baby.dead);
+    }
+
     /// <summary>Job 30: the kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
     [Fact]
     public void TheFreezerFreezesABabyToDeathAndUnlocksItsAchievement()
