@@ -94,10 +94,10 @@ public class DevToolsTests
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         EngineLoop.Step(3);
-        var player = Object.FindObjectsOfType<Character>().Single();
-        // A toy lying in the house (the world's items are another job's).
+        var player = PartyManager.instance.PartyMembers[0].ActiveCharacter;
+        // A toy lying in the house.
         var item = Object.Instantiate(EngineLoop.Asset(() =>
         {
             var go = new GameObject("Toy");
@@ -121,12 +121,18 @@ public class DevToolsTests
         float before = Vector3.Distance(bot.transform.position, toy.transform.position);
         EngineLoop.Step(30);
         Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);
-        // The player grabs the toy first: the bot's event is cancelled by RPC, the bot is idle again and goes for the next free item.
-        item.InteractButtonDown(player, true);
+        // The player's hand takes the item first: the bot's event is cancelled by RPC.
+        item.phoView.RPC("PickUp", RpcTarget.All, player.phoView.ViewID);
         Assert.Equal(player, item.GetCharacter());
         Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
-        EngineLoop.Step(2);
-        Assert.IsType<PickUpItemEvent>(bot.GetCurrentEvent());
+        // The bot goes for the next free item: its hand takes it and the pick-up completes by RPC.
+        Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() is PickUpItemEvent));
+        var next = (Item)Host.Scenes.Get(bot.GetCurrentEvent(), "toInteract");
+        Assert.NotEqual(item, next);
+        Assert.True(Engine.StepUntil(() => next.GetCharacter() == bot.myCharacter, 600));
+        Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
+        Assert.Equal(next, bot.myCharacter.inventory.curItem);
+        Assert.Equal(Inventory.InventoryState.None, bot.myCharacter.inventory.GetInventoryState());
     }
 
     // Job 40: developer and debug tools.
@@ -182,11 +188,31 @@ public class DevToolsTests
     }
 
     [Fact]
+    public void CharacterKillerRespawnsPlayerOneAsDaddyOnZeroAndAsBabyOnNine()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        Assert.True(Engine.StepUntil(() => PartyManager.instance.PartyMembers[0].ActiveCharacter is Baby));
+        var baby = PartyManager.instance.PartyMembers[0].ActiveCharacter;
+        Input.TapKey(KeyCode.Alpha0);
+        EngineLoop.Step(2);
+        Assert.True(baby == null);
+        var daddy = Assert.IsType<Daddy>(PartyManager.instance.PartyMembers[0].ActiveCharacter);
+        Assert.Equal(1, daddy.Team);
+        Assert.Single(Object.FindObjectsOfType<Character>(), c => c.playerId == 0);
+        Input.TapKey(KeyCode.Alpha9);
+        EngineLoop.Step(2);
+        Assert.True(daddy == null);
+        Assert.IsType<Baby>(PartyManager.instance.PartyMembers[0].ActiveCharacter);
+        Assert.Single(Object.FindObjectsOfType<Character>(), c => c.playerId == 0);
+    }
+
+    [Fact]
     public void DevelopmentRoomJoinsItsRoomAndLoadsItsScene()
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         Assert.Equal("MAY_DEVELOPMENT_2020", PhotonNetwork.CurrentRoom.Name);
         Assert.False(PhotonNetwork.OfflineMode);
         Assert.Single(Object.FindObjectsOfType<DevelopmentRoom>());
@@ -199,7 +225,7 @@ public class DevToolsTests
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == "TheHouse_Scene" && PhotonNetwork.InRoom));
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
         Input.TapKey(KeyCode.Alpha9);
         EngineLoop.Step(4);
         Assert.DoesNotContain(Object.FindObjectsOfType<AICharacter>(), ai => ai.active);
