@@ -200,6 +200,12 @@ namespace Host
             c.myAI.agent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
             c.myAI.agent.enabled = false;
             c.commandsView = Scenes.Child<PhotonView>(go, "Commands");
+            var controlsSync = c.commandsView.gameObject.AddComponent<ControlsSync>();
+            controlsSync.myCharacter = c;
+            c.commandsView.ObservedComponents.Add(controlsSync);
+            var sync = go.AddComponent<SyncCharacter>();
+            sync.rb = go.GetComponent<Rigidbody>();
+            go.GetComponent<PhotonView>().ObservedComponents.Add(sync);
             c.crowdControl = go.AddComponent<CrowdControl>();
             c.buffManager = go.AddComponent<BuffManager>();
             var ik = Scenes.Child<IKController>(go, "IK");

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Smooths a networked character toward the last state received from its owner; the local owner is
 /// never moved by this script.
 /// </summary>
-public class SyncCharacter : MonoBehaviour
+public class SyncCharacter : MonoBehaviour, IPunObservable
 {
     public Rigidbody rb;
     public float predicitonAmount = 1.0f;
@@ -28,7 +28,7 @@ public class SyncCharacter : MonoBehaviour
         }
     }
 
-    protected virtual void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+    public virtual void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {
         if (stream.IsWriting)
         {

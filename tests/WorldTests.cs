@@ -350,4 +350,45 @@ public class WorldTests
         ReInput.ReleaseButton(0, "Interact");
         Assert.True(can.lifeTime < 10f);
     }
+
+    /// <summary>Jobs 31 and 36: in an online custom game the baby rides the mower forward; the views stream the mower's rider and pose,
+    /// the baby's controls and its position without error, as the owner writes them for the others.</summary>
+    [Fact]
+    public void OnlineTheViewsStreamTheRiderTheControlsAndThePosition()
+    {
+        NetworkTests.Online();
+        NetworkTests.CreateCustomGame("Mower Room");
+        MapSettings.StartGameWithMapSettings();
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame && Character.ActiveCharacters.Count > 0, 900));
+        var baby = Character.ActiveCharacters[0];
+        var mower = Object.FindObjectsOfType<PushMower>()[0];
+        Place(baby, mower.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 60));
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+        ReInput.SetAxis(0, "Move Vertical", 1f, true);
+        ReInput.PressButton(0, "Run", true);
+        EngineLoop.Step(30);
+        Assert.Empty(errors);
+
+        var riding = Written(mower.phoView);
+        Assert.Equal(baby.phoView.ViewID, riding.ReceiveNext());
+        Assert.Equal(mower.transform.position, riding.ReceiveNext());
+        var controls = Written(baby.commandsView);
+        Assert.Equal(new object[] { true, 0f, 1f }, new[] { controls.ReceiveNext(), controls.ReceiveNext(), controls.ReceiveNext() });
+        var body = Written(baby.phoView);
+        Assert.Contains(baby.transform.position, Enumerable.Range(0, 3).Select(_ => body.ReceiveNext()));
+    }
+
+    /// <summary>What a view's observed components write for the other clients, as PUN serializes it.</summary>
+    static PhotonStream Written(PhotonView view)
+    {
+        var stream = (PhotonStream)System.Activator.CreateInstance(typeof(PhotonStream), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { true }, null);
+        foreach (IPunObservable observed in view.ObservedComponents)
+        {
+            observed.OnPhotonSerializeView(stream, default);
+        }
+        return stream;
+    }
 }
