@@ -16,12 +16,13 @@ namespace Host
             Resources.Register("Resources/Gamemode/Classic", Networked<Classic_Gamemode>("Classic"));
             Resources.Register("Resources/Gamemode/PointParty", Networked<Mayhem_Gamemode>("PointParty"));
             Resources.Register("Resources/Gamemode/DaddysNightmare", Networked<DaddysNightmare>("DaddysNightmare"));
-            Resources.Register("FIRE_POOL", Networked<FirePool>("FIRE_POOL"));
+            Resources.Register("FIRE_POOL", World.FirePool(Networked<FirePool>("FIRE_POOL")));
             Resources.Register("HUD/PlayerHUD/PlayerHUD", EngineLoop.Asset(Hud));
             SocialMenus.RegisterAssets(Data.BabySkins(), Data.DaddySkins());
             Resources.Register("Spectator", EngineLoop.Asset(Spectator));
             Resources.Register("HUD/SpectatorHUD", EngineLoop.Asset(SpectatorHud));
             Resources.Register("HUD/PointPopup/PointPopup", EngineLoop.Asset(() => Part<PointPopup>("PointPopup")));
+            Resources.Register("HUD/DamagePopup/DamagePopup", EngineLoop.Asset(() => World.DamagePopup(Part<DamagePopup>("DamagePopup"))));
             for (int i = 0; i < 4; i++)
             {
                 Resources.Register("PPFX/Player" + i, ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>());
@@ -79,6 +80,7 @@ namespace Host
             Slots(time.gameObject, time);
             var points = Scenes.Child<PointsToWinDisplay>(hud.gameObject, "PointsToWin");
             Slots(points.gameObject, points);
+            Play.Stat(hud.babyStuff, BabyLiquidUIStat.StatType.Health).IsWorldUI = false;
             Play.Hud(hud);
             return hud;
         }
@@ -198,6 +200,12 @@ namespace Host
             c.myAI.agent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
             c.myAI.agent.enabled = false;
             c.commandsView = Scenes.Child<PhotonView>(go, "Commands");
+            var controlsSync = c.commandsView.gameObject.AddComponent<ControlsSync>();
+            controlsSync.myCharacter = c;
+            c.commandsView.ObservedComponents.Add(controlsSync);
+            var sync = go.AddComponent<SyncCharacter>();
+            sync.rb = go.GetComponent<Rigidbody>();
+            go.GetComponent<PhotonView>().ObservedComponents.Add(sync);
             c.crowdControl = go.AddComponent<CrowdControl>();
             c.buffManager = go.AddComponent<BuffManager>();
             var ik = Scenes.Child<IKController>(go, "IK");
@@ -237,6 +245,7 @@ namespace Host
                 body.gameObject.layer = Layers.Character;
                 body.gameObject.AddComponent<CharacterCollider>();
             }
+            c.effector.drinkMesh.material = new Material((Shader)null);
             Scenes.Set(c.ragdoll, "animatedRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 1f, 1f, 300f, 250f));
             Scenes.Set(c.ragdoll, "getUpRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0.5f, 1f, 300f, 250f));
             Scenes.Set(c.ragdoll, "softRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 0f, 0.5f, 50f, 100f));
@@ -257,6 +266,7 @@ namespace Host
         {
             var mesh = new GameObject("Skin").AddComponent<BabyMesh>();
             mesh.anim = mesh.gameObject.AddComponent<Animator>();
+            mesh.anim.SetFloat("ConsumeSpeed", 1);
             mesh.animController = mesh.gameObject.AddComponent<AnimatorController>();
             foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
             {
