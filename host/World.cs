@@ -46,6 +46,9 @@ namespace Host
             Prefabs.Slots(mower.gameObject, mower, "mowZone");
             mower.OVERRIDEALL = mower.OVERRIDEthirdPersonYPoint = mower.centerOfMassOverride = null;
             mower.characterCollider.enabled = false;
+            var riderBuff = mower.gameObject.AddComponent<VehicleApplyBuff>();
+            Scenes.Set(riderBuff, "vehicle", mower);
+            Scenes.Set(riderBuff, "buff", Resources.Load<Buff>("Buffs/SlowBuff"));
             var mowZone = mower.GetComponentInChildren<MowZone>();
             Scenes.Set(mowZone, "myMower", mower);
             mowZone.gameObject.SetActive(false);

@@ -308,8 +308,8 @@ public class WorldTests
         Assert.False(outlet.IsDetectableByCharacter(baby));
     }
 
-    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled), steers it, rides until the tank is empty,
-    /// jumps off, and refills it from the gas can by holding Interact at the tank.</summary>
+    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled) and takes its rider's buff, steers it, rides
+    /// until the tank is empty, jumps off (losing the buff), and refills it from the gas can by holding Interact at the tank.</summary>
     [Fact]
     public void TheBabyRidesTheMowerUntilItsGasRunsOutAndRefillsIt()
     {
@@ -322,6 +322,8 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 30));
         Assert.Same(baby, mower.Character);
         Assert.True(baby.transform.parent.IsChildOf(mower.transform));
+        EngineLoop.Step();
+        Assert.True(baby.buffManager.ContainsBuff(typeof(SlowBuff)));
 
         var yaw = mower.transform.eulerAngles.y;
         ReInput.SetAxis(0, "Move Horizontal", 1f, true);
@@ -337,6 +339,8 @@ public class WorldTests
         ReInput.PressButton(0, "Jump");
         Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.None, 10));
         Assert.Null(baby.myVehicle);
+        EngineLoop.Step();
+        Assert.False(baby.buffManager.ContainsBuff(typeof(SlowBuff)));
 
         var can = Object.FindObjectsOfType<GasCan>()[0];
         Place(baby, can.transform.position + Vector3.forward * -2);
