@@ -9,7 +9,7 @@ using Xunit;
 public class WorldTests
 {
     /// <summary>A local match from the play menu's splitscreen button; returns the baby once it is spawned.</summary>
-    internal static Character Match(System.Action beforeBoot = null)
+    internal static Character Match(System.Action beforeBoot = null, string mode = null)
     {
         Engine.Fresh();
         beforeBoot?.Invoke();
@@ -18,6 +18,7 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
         new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
+        if (mode != null) GamemodeSettings.instance.InitializeFromData(Resources.Load<GamemodeSettings_Data>(mode));
         MapSettings.StartGameWithMapSettings();
         Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
         Assert.True(Engine.StepUntil(() => Character.ActiveCharacters.Count > 0));
@@ -55,6 +56,29 @@ public class WorldTests
         ReInput.ReleaseButton(0, "ObjectAction");
         Assert.True(baby.inventory.IsEmpty());
         Assert.Equal(5, baby.stats.sickness);
+    }
+
+    /// <summary>Job 29: in Point Party the baby drinks the cup of water dry by holding ObjectAction; the cup turns edible and the HUD pops up the drink's points.</summary>
+    [Fact]
+    public void TheBabyDrinksTheCupDryForPoints()
+    {
+        var baby = Match(mode: "Gamemodes/PointParty");
+        Place(baby, new Vector3(2, 0.5f, 0));
+        var cup = Object.FindObjectsOfType<Cup>()[0];
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == cup, 60));
+        Assert.Equal("Drink", baby.PlayerHUD.onScreenControls.onScreenControls[0].info.text);
+
+        ReInput.PressButton(0, "ObjectAction", true);
+        Assert.True(Engine.StepUntil(() => cup.GetItemState() == Item.ItemState.BeingUsed, 30));
+        Assert.True(Engine.StepUntil(() => baby.effector.updateDrinkEffect == cup, 30));
+        Assert.True(Engine.StepUntil(() => cup.GetLiquidLevel() <= 0f, 180));
+        ReInput.ReleaseButton(0, "ObjectAction");
+        Assert.True(Engine.StepUntil(() => cup.GetItemState() == Item.ItemState.Held, 30));
+        Assert.Null(baby.effector.updateDrinkEffect);
+        Assert.Equal("Eat", baby.PlayerHUD.onScreenControls.onScreenControls[0].info.text);
+        var popup = baby.PlayerHUD.GetComponentInChildren<PointPopup>();
+        Assert.Equal(new[] { "+12", "Drank Cup" }, popup.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
     }
 
     /// <summary>Job 29: Throw starts the throw; the animation's "throwItem" event lets the ball fly toward the aim.</summary>
@@ -185,6 +209,61 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => baby.dead, 1800));
     }
 
+    /// <summary>Job 30: a baby left in the oven catches fire; burning, it leaves a fire from the pool at its feet whose heat burns it further,
+    /// and getting into the bathtub puts it out.</summary>
+    [Fact]
+    public void ABabyCatchesFireInTheOvenAndTheBathPutsItOut()
+    {
+        var baby = Match();
+        var oven = Object.FindObjectsOfType<OvenZone>()[0];
+        Place(baby, oven.transform.position + Vector3.down * 0.5f);
+        Assert.True(baby.stats.IsBurning());
+        Assert.True(Engine.StepUntil(() => baby.stats.IsOnFire(), 660));
+        Assert.True(baby.buffManager.ContainsBuff(typeof(FireBuff)));
+        Place(baby, oven.transform.position + Vector3.right * 3);
+        Assert.True(Engine.StepUntil(() => FirePool.instance.liveFires.Count > 0, 150));
+        var fire = FirePool.instance.liveFires[0];
+        Assert.Equal(baby.transform.position, fire.transform.position);
+        EngineLoop.Step(5);
+        Assert.Contains(baby, fire.GetComponentInChildren<TemperatureZone>().InTheZone);
+        Assert.True(baby.stats.IsBurning());
+        Assert.True(baby.stats.health < 100f);
+
+        var tub = Object.FindObjectsOfType<BuoyancyTrigger>()[0];
+        Place(baby, tub.transform.position);
+        Assert.True(baby.stats.IsDrowning());
+        Assert.False(baby.stats.IsOnFire());
+        Assert.False(baby.buffManager.ContainsBuff(typeof(FireBuff)));
+    }
+
+    /// <summary>Job 30: the lit lamp dropped into the bathtub explodes; the blast hurts the baby beside the tub, the HUD pops up the damage,
+    /// and it knocks the baby down until it gets up again (job 36).</summary>
+    [Fact]
+    public void ALitLampDroppedInTheBathExplodesAndKnocksTheBabyDown()
+    {
+        var baby = Match();
+        var lamp = Object.FindObjectsOfType<Lamp>()[0];
+        Place(baby, lamp.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => baby.inventory.curItem == lamp, 60));
+        var tub = Object.FindObjectsOfType<BuoyancyTrigger>()[0];
+        Place(baby, tub.transform.position + Vector3.forward * -2.5f);
+        ReInput.PressButton(0, "Drop");
+        Assert.True(Engine.StepUntil(() => lamp.GetItemState() == Item.ItemState.InAir, 30));
+        lamp.transform.position = tub.transform.position;
+        Assert.True(Engine.StepUntil(() => lamp.IsExploded(), 10));
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.Ragdolling, 10));
+        Assert.InRange(baby.stats.health, 1f, 80f);
+        EngineLoop.Step(2);
+        var popup = baby.PlayerHUD.GetComponentsInChildren<DamagePopup>().Last();
+        Assert.Equal((int)baby.stats.health - 100 + "%", popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        EngineLoop.Step(30);
+        baby.bodyParts.ragdollRoot.velocity = Vector3.zero; // no floor stops the body here: it comes to rest
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.GetUp, 300));
+        Assert.True(Engine.StepUntil(() => baby.ragdoll.GetRagdollState() == Ragdoll.RagdollState.NONE, 300));
+        Assert.False(baby.dead);
+    }
+
     /// <summary>Job 30: the kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
     [Fact]
     public void TheFreezerFreezesABabyToDeathAndUnlocksItsAchievement()
@@ -229,8 +308,8 @@ public class WorldTests
         Assert.False(outlet.IsDetectableByCharacter(baby));
     }
 
-    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled), steers it, rides until the tank is empty,
-    /// jumps off, and refills it from the gas can by holding Interact at the tank.</summary>
+    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled) and takes its rider's buff, steers it, rides
+    /// until the tank is empty, jumps off (losing the buff), and refills it from the gas can by holding Interact at the tank.</summary>
     [Fact]
     public void TheBabyRidesTheMowerUntilItsGasRunsOutAndRefillsIt()
     {
@@ -243,6 +322,8 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 30));
         Assert.Same(baby, mower.Character);
         Assert.True(baby.transform.parent.IsChildOf(mower.transform));
+        EngineLoop.Step();
+        Assert.True(baby.buffManager.ContainsBuff(typeof(SlowBuff)));
 
         var yaw = mower.transform.eulerAngles.y;
         ReInput.SetAxis(0, "Move Horizontal", 1f, true);
@@ -258,6 +339,8 @@ public class WorldTests
         ReInput.PressButton(0, "Jump");
         Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.None, 10));
         Assert.Null(baby.myVehicle);
+        EngineLoop.Step();
+        Assert.False(baby.buffManager.ContainsBuff(typeof(SlowBuff)));
 
         var can = Object.FindObjectsOfType<GasCan>()[0];
         Place(baby, can.transform.position + Vector3.forward * -2);
@@ -270,5 +353,46 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => mower.Gasoline > 0.5f, 300));
         ReInput.ReleaseButton(0, "Interact");
         Assert.True(can.lifeTime < 10f);
+    }
+
+    /// <summary>Jobs 31 and 36: in an online custom game the baby rides the mower forward; the views stream the mower's rider and pose,
+    /// the baby's controls and its position without error, as the owner writes them for the others.</summary>
+    [Fact]
+    public void OnlineTheViewsStreamTheRiderTheControlsAndThePosition()
+    {
+        NetworkTests.Online();
+        NetworkTests.CreateCustomGame("Mower Room");
+        MapSettings.StartGameWithMapSettings();
+        Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame && Character.ActiveCharacters.Count > 0, 900));
+        var baby = Character.ActiveCharacters[0];
+        var mower = Object.FindObjectsOfType<PushMower>()[0];
+        Place(baby, mower.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 60));
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+        ReInput.SetAxis(0, "Move Vertical", 1f, true);
+        ReInput.PressButton(0, "Run", true);
+        EngineLoop.Step(30);
+        Assert.Empty(errors);
+
+        var riding = Written(mower.phoView);
+        Assert.Equal(baby.phoView.ViewID, riding.ReceiveNext());
+        Assert.Equal(mower.transform.position, riding.ReceiveNext());
+        var controls = Written(baby.commandsView);
+        Assert.Equal(new object[] { true, 0f, 1f }, new[] { controls.ReceiveNext(), controls.ReceiveNext(), controls.ReceiveNext() });
+        var body = Written(baby.phoView);
+        Assert.Contains(baby.transform.position, Enumerable.Range(0, 3).Select(_ => body.ReceiveNext()));
+    }
+
+    /// <summary>What a view's observed components write for the other clients, as PUN serializes it.</summary>
+    static PhotonStream Written(PhotonView view)
+    {
+        var stream = (PhotonStream)System.Activator.CreateInstance(typeof(PhotonStream), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { true }, null);
+        foreach (IPunObservable observed in view.ObservedComponents)
+        {
+            observed.OnPhotonSerializeView(stream, default);
+        }
+        return stream;
     }
 }
