@@ -122,7 +122,7 @@ public class DevToolsTests
         EngineLoop.Step(30);
         Assert.True(Vector3.Distance(bot.transform.position, toy.transform.position) < before - 1);
         // The player's hand takes the item first: the bot's event is cancelled by RPC.
-        item.phoView.RPC("PickUp", RpcTarget.All, player.phoView.ViewID);
+        item.PickUp(player.phoView.ViewID);
         Assert.Equal(player, item.GetCharacter());
         Assert.True(Engine.StepUntil(() => bot.GetCurrentEvent() == null, 120));
         // The bot goes for the next free item: its hand takes it and the pick-up completes by RPC.
