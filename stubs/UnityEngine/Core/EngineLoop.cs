@@ -83,9 +83,11 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
+            // Destroying can move objects under new roots (OnDestroy reparenting), so repeat until none is left.
+            GameObject[] roots;
+            for (int pass = 0; pass < 8 && (roots = objects.FindAll(g => g.transform.parentT == null && !g.destroyed).ToArray()).Length > 0; pass++)
             {
-                if (g.transform.parentT == null) DestroyNow(g);
+                foreach (GameObject g in roots) DestroyNow(g);
             }
             objects.Clear();
             live.Clear();
