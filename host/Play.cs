@@ -151,21 +151,21 @@ namespace Host
         /// and the delivery drone (its animation drops the box) over the porch floor.</summary>
         public static void House(Map map)
         {
-            var tablet = Item<Tablet>(map.rooms[0], "Tablet", new Vector3(2, 0.5f, -2));
+            var tablet = World.Item<Tablet>(map.rooms[0], "Tablet", new Vector3(2, 0.5f, -2));
             Scenes.Set(tablet, "tabletHUD", TabletHud(tablet.transform));
-            var trumpet = Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
+            var trumpet = World.Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
             trumpet.gameObject.AddComponent<Animator>();
             trumpet.holdPos = new GameObject("HoldPos").transform;
             trumpet.holdPos.SetParent(trumpet.transform, false);
             new GameObject("Spout").transform.SetParent(trumpet.holdPos, false);
             Scenes.Set(trumpet, "itemUniqueUIPrefab", EngineLoop.Asset(Notes));
 
-            var outlet = Item<PowerOutlet_Interactable>(map.rooms[1], "Outlet", new Vector3(2, 0.5f, -2));
+            var outlet = World.Item<PowerOutlet_Interactable>(map.rooms[1], "Outlet", new Vector3(2, 0.5f, -2));
             Prefabs.Slots(outlet.gameObject, outlet, "plugHandTarget");
-            var router = Item<Router>(map.rooms[1], "Router", new Vector3(2, 0.5f, -1.5f));
+            var router = World.Item<Router>(map.rooms[1], "Router", new Vector3(2, 0.5f, -1.5f));
             Prefabs.Slots(router.gameObject, router);
             router.GetComponentInChildren<MeshRenderer>().material = new Material((Shader)null);
-            var plug = Item<PowerPlug>(map.rooms[1], "RouterPlug", new Vector3(2, 0.5f, -1.8f));
+            var plug = World.Item<PowerPlug>(map.rooms[1], "RouterPlug", new Vector3(2, 0.5f, -1.8f));
             plug.transform.SetParent(router.transform, true);
             plug.myElectronic = router;
             Scenes.Set(plug, "outletOnStart", outlet);
@@ -197,23 +197,6 @@ namespace Host
             var porch = Scenes.Child<BoxCollider>(mart, "Porch");
             porch.transform.position = new Vector3(0, 0, 20);
             porch.size = new Vector3(4, 0.1f, 4);
-        }
-
-        /// <summary>An item (or interactable) in a room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered for detection.</summary>
-        static T Item<T>(Room room, string name, Vector3 localPosition) where T : WELVERENObject
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(room.transform, false);
-            go.transform.localPosition = localPosition;
-            go.AddComponent<PhotonView>();
-            go.AddComponent<Rigidbody>();
-            var box = Scenes.Child<BoxCollider>(go, "Colliders");
-            box.size = Vector3.one * 0.3f;
-            box.tag = StaticStrings.OBJECTTAG;
-            box.gameObject.layer = Layers.Item;
-            var item = go.AddComponent<T>();
-            item.SetWELVERENName(name);
-            return item;
         }
 
         /// <summary>A wind instrument's note picker, as the HUD holds item meters: a button per note of the scale, shown while the instrument is played.</summary>

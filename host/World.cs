@@ -133,7 +133,7 @@ namespace Host
         }
 
         /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered (Item, 20, by default) for detection.</summary>
-        static T Item<T>(Room room, string name, Vector3 localPosition, int layer = 20) where T : WELVERENObject
+        public static T Item<T>(Room room, string name, Vector3 localPosition, int layer = 20) where T : WELVERENObject
         {
             var go = new GameObject(name);
             go.transform.SetParent(room.transform, false);
