@@ -1,8 +1,8 @@
-using System.IO;
 using System.Linq;
 using Photon.Pun;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using WELVEREN;
 using Xunit;
@@ -29,17 +29,18 @@ public class BootTests
     }
 
     [Fact]
-    public void LogoSoundsFollowTheCachedSavesClassicMusic()
+    public void ClassicMusicSavedInTheAudioMenuPlaysAtTheNextStart()
     {
-        string data = Engine.Fresh();
+        Engine.Fresh();
         Engine.Boot();
         Assert.Contains(AkSoundEngine.Posted, p => p.Name == StaticStrings.mainMenuMusic_Start);
         Assert.DoesNotContain(AkSoundEngine.Posted, p => p.Name == "Play_ClassicTheme");
+        UIInput.Click(MatchTests.Find("AudioButton"));
+        EngineLoop.Step();
+        var menu = Object.FindObjectsOfType<Audio_Menu>().Single();
+        UIInput.Click(((WELVERENToggle)Host.Scenes.Get(menu, "classicMusic_toggle")).gameObject);
+        UIInput.Click(menu.transform.Find("Save").gameObject);
 
-        var cached = new GameSaveData();
-        cached.AudioSave.ClassicMusic = true;
-        Directory.CreateDirectory(Path.Combine(data, "Saves"));
-        File.WriteAllText(Path.Combine(data, "Saves", "CachedSave.txt"), JsonUtility.ToJson(cached, true));
         EngineLoop.Reset();
         Host.Scenes.Register();
         Engine.Boot();

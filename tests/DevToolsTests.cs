@@ -240,6 +240,24 @@ public class DevToolsTests
     }
 
     [Fact]
+    public void DaddyBotGoesForTheBabyBotHoldingAForkToStealIt()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
+        Input.TapKey(KeyCode.Tab);
+        EngineLoop.Step();
+        Input.TapKey(KeyCode.Alpha9);
+        EngineLoop.Step(4);
+        var baby = Object.FindObjectsOfType<AIBaby>().Single(ai => ai.active).myCharacter;
+        var fork = Object.FindObjectsOfType<Fork>().Single();
+        fork.PickUp(baby.phoView.ViewID);
+        Input.TapKey(KeyCode.Alpha0);
+        // A daddy bot goes for the baby holding the fork and starts to steal it.
+        Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<AIDaddy>().Any(ai => ai.GetCurrentEvent() is InteractWithEnemy && ai.myCharacter.inventory.GetCurrentPickup() == fork), 600));
+    }
+
+    [Fact]
     public void TypedDevRoomCodeIsKeptAcrossARestart()
     {
         Engine.Fresh();

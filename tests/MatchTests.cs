@@ -17,21 +17,34 @@ public class MatchTests
 
     static string Panel() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>(true).First().CurrentPanel?.name;
 
-    /// <summary>Boots with a pad plugged in, connects from the title screen; on the play menu the pad player holds both triggers to join.</summary>
-    static Joystick ToPlayMenuWithTwoPlayers()
+    /// <summary>Boots with the given number of pads plugged in and connects from the title screen to the play menu.</summary>
+    static Joystick[] ToPlayMenu(int pads)
     {
         Engine.Fresh();
-        var pad = ReInput.ConnectJoystick();
+        var plugged = Enumerable.Range(0, pads).Select(_ => ReInput.ConnectJoystick()).ToArray();
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
-        pad.Press("Left Trigger", true);
-        pad.Press("Right Trigger", true);
+        return plugged;
+    }
+
+    /// <summary>The pad holds the buttons (both triggers to join, Back to leave): after a second, not half of one, the party has the given size.</summary>
+    static void Hold(Joystick pad, int partySize, params string[] buttons)
+    {
+        foreach (var b in buttons) pad.Press(b, true);
         EngineLoop.Step(30);
-        Assert.Equal(1, PartyManager.PartySize);
-        Assert.True(Engine.StepUntil(() => PartyManager.PartySize == 2, 60));
-        pad.Release("Left Trigger");
-        pad.Release("Right Trigger");
+        Assert.NotEqual(partySize, PartyManager.PartySize);
+        Assert.True(Engine.StepUntil(() => PartyManager.PartySize == partySize, 60));
+        foreach (var b in buttons) pad.Release(b);
+    }
+
+    static readonly string[] Triggers = { "Left Trigger", "Right Trigger" };
+
+    /// <summary>Boots with a pad plugged in, connects from the title screen; on the play menu the pad player holds both triggers to join.</summary>
+    internal static Joystick ToPlayMenuWithTwoPlayers()
+    {
+        var pad = ToPlayMenu(1)[0];
+        Hold(pad, 2, Triggers);
         return pad;
     }
 
@@ -92,6 +105,26 @@ public class MatchTests
         Assert.False(Local_Lobby.ValidJoinLeaveTime);
         Assert.True(Engine.StepUntil(() => GameManager.instance.State == GameManager.GameState.LoadingGame, 240));
         Assert.Equal("0", Find("Text", Find("Countdown", lobby).transform).GetComponent<TextMeshProUGUI>().text);
+    }
+
+    [Fact]
+    public void TheThirdLocalPlayerHoldingBackLeavesTheParty()
+    {
+        var pads = ToPlayMenu(2);
+        Hold(pads[0], 2, Triggers);
+        Hold(pads[1], 3, Triggers);
+        Hold(pads[1], 2, "Back");
+        Assert.Contains(pads[1], PartyManager.instance.PartyMembers[0].RewiredPlayer.controllers.Joysticks);
+    }
+
+    [Fact]
+    public void APadPluggedInLateJoinsAndJoinsAgainAfterLeaving()
+    {
+        ToPlayMenu(0);
+        var pad = ReInput.ConnectJoystick();
+        Hold(pad, 2, Triggers);
+        Hold(pad, 1, "Back");
+        Hold(pad, 2, Triggers);
     }
 
     [Fact]

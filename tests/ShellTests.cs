@@ -35,6 +35,15 @@ public class ShellTests
     }
 
     [Fact]
+    public void AJoinedPadPlayerPublishesItsStandaloneId()
+    {
+        MatchTests.ToPlayMenuWithTwoPlayers();
+        var members = PartyManager.instance.PartyMembers;
+        Assert.Equal(members[0].OnlineID, NetworkPlayers.GetGamertag(Photon.Pun.PhotonNetwork.LocalPlayer, 0));
+        Assert.Equal(members[0].OnlineID + "1", NetworkPlayers.GetGamertag(Photon.Pun.PhotonNetwork.LocalPlayer, 1));
+    }
+
+    [Fact]
     public void SteamMembersTakeTheSteamIdAndPersonaName()
     {
         Engine.Fresh();

@@ -15,8 +15,8 @@ namespace WELVEREN
         }
 
         /// <summary>
-        /// Returns null in every case. When the character is in a room, it also resets recentEnemy
-        /// to null.
+        /// Outside a room there is no target. In a room, picks a random living daddy in the same
+        /// room, or null, and keeps it in recentEnemy.
         /// </summary>
         public override Character NewTargetEnemy()
         {
@@ -24,7 +24,8 @@ namespace WELVEREN
             {
                 return null;
             }
-            Character newEnemy = null;
+            Character[] enemies = System.Array.FindAll(FindObjectsOfType<Character>(), c => !c.dead && c.characterType != this.myCharacter.characterType && c.GetCurrentRoom() == this.myCharacter.GetCurrentRoom());
+            Character newEnemy = enemies.Length > 0 ? enemies[Random.Range(0, enemies.Length)] : null;
             this.recentEnemy = newEnemy;
             return newEnemy;
         }

@@ -15,11 +15,12 @@ namespace WELVEREN
         }
 
         /// <summary>
-        /// Daddy bots never pick a target enemy.
+        /// Picks a random living baby, or null when there is none.
         /// </summary>
         public override Character NewTargetEnemy()
         {
-            return null;
+            Character[] enemies = System.Array.FindAll(FindObjectsOfType<Character>(), c => !c.dead && c.characterType != this.myCharacter.characterType);
+            return enemies.Length > 0 ? enemies[Random.Range(0, enemies.Length)] : null;
         }
     }
 }

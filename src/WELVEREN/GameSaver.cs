@@ -232,9 +232,7 @@ namespace WELVEREN
             //Cache the save for next time. Quality of life thing.
             if (partyMemberId == 0)
             {
-                writer = new StreamWriter(GetCachedSavePath());
-                writer.WriteLine(json);
-                writer.Close();
+                CacheSave(json);
             }
 
             gameSaveData.OnUpdated(PartyManager.instance.PartyMembers[partyMemberId]);
@@ -243,6 +241,16 @@ namespace WELVEREN
             {
                 yield return SteamHandler.steamInstance.SaveToCloud(fullPath, PartyManager.instance.PartyMembers[partyMemberId].GetSaveFileName());
             }
+        }
+
+        /// <summary>
+        /// Writes party member 0's save to the cached save that the next start reads first.
+        /// </summary>
+        public void CacheSave(string json)
+        {
+            StreamWriter writer = new StreamWriter(GetCachedSavePath());
+            writer.WriteLine(json);
+            writer.Close();
         }
 
         string GetFullSavePath(string saveFileName)

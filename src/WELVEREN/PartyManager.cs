@@ -511,7 +511,7 @@ namespace WELVEREN
 			}
 
             // One shared leave timer serves every extra member. Only the first member holding the
-            // quit button is checked each frame, and a release resets the timer.
+            // quit button is checked each frame, and the timer resets once none holds it.
             for (int i = 1; i < PartyMembers.Count; i++)
             {
 				Rewired.Player rewiredPlayer = PartyMembers[i].GetPlayer();
@@ -522,16 +522,11 @@ namespace WELVEREN
 					{
 						RemoveLocalPlayer(GetGameId(rewiredPlayer.id));
 						leaveTimer = 0f;
-						return;
 					}
-					else
-						break;
+					return;
 				}
-				else
-                {
-					leaveTimer = 0f;
-                }
 			}
+			leaveTimer = 0f;
 		}
 
 		private void AddNextPlayer(Controller toTake)

@@ -384,7 +384,7 @@ namespace WELVEREN
         protected void SetDefaults()
         {
             // Set the default Online ID.
-            onlineId = SystemOnlineID();
+            SetOnlineID(SystemOnlineID());
 
             // Set the default Save ID.
             saveId = onlineId;
@@ -608,6 +608,8 @@ namespace WELVEREN
             string directory_path = datapath + Path.DirectorySeparatorChar + PartyMember.directoryName;
             string fullPath = directory_path + Path.DirectorySeparatorChar + saveId + ".txt";
             SaveGame(fullPath);
+            if (GameId == 0)
+                GameSaver.instance.CacheSave(JsonUtility.ToJson(GameSaveData, true));
         }
 
         protected virtual void SaveGame(string fullPath)
