@@ -47,6 +47,7 @@ namespace Host
             go.AddComponent<GameManager>();
             go.AddComponent<NetworkManager>().playerNames = Data.RandomNames();
             go.AddComponent<GameSaver>();
+            go.AddComponent<SteamHandler>();
             go.AddComponent<SoundManager>();
             go.AddComponent<Globals>();
             go.AddComponent<WELVERENGraphics>();

@@ -1,4 +1,4 @@
-// The "MainUI" scene: the title screen, the connecting screen, the main menu and its panels, the prompts, the news panel and the word filter.
+// The "MainUI" scene: the title screen, the connecting screen, the main menu and its panels, the connection status, the prompts, the news panel, the menu background and the word filter.
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -35,7 +35,6 @@ namespace Host
             mainMenu.transform.SetParent(root, false);
             var main = mainMenu.AddComponent<MainMenu>();
             Scenes.Set(main, "canvas", canvas);
-            Scenes.Set(main, "background_animator", mainMenu.AddComponent<Animator>());
 
             var loading = Menu<WELVERENMenu>(root, "GeneralLoading");
             var general = loading.gameObject.AddComponent<GeneralLoading_Menu>();
@@ -67,6 +66,7 @@ namespace Host
             Button(play.transform, "Exit", exit.PromptQuitGame);
             Button(play.transform, "Classic", main.OpenClassicVersion);
             Scenes.Set(main, "splitscreen", Splitscreen(panels, play));
+            Connection(panels, play);
             Scenes.Set(create, "main_panels", panels);
 
             // The title screen; its connecting screen closes it once connected, which opens the main panels.
@@ -98,7 +98,7 @@ namespace Host
             fader.fadeTime = 0.5f;
 
             NetworkMenus.Build(main, panels, play, create, join);
-            News(root);
+            Scenes.Set(main, "background_animator", Background(News(panels)));
             SocialMenus.Build(root);
             SettingsMenus.Build(canvasGo);
             var words = ScriptableObject.CreateInstance<BannedWordsList>();
@@ -123,19 +123,67 @@ namespace Host
             return lobby.Menu;
         }
 
-        /// <summary>Patch notes fetched at start, and the news panel that shows them.</summary>
-        static void News(Transform root)
+        /// <summary>The connection status over the main panels (its button reconnects while offline) and the play menu's connecting line.</summary>
+        static void Connection(MainPanelManager panels, WELVERENMenu play)
+        {
+            var status = Scenes.Child<ConnectionStatus>(panels.gameObject, "ConnectionStatus");
+            Scenes.Set(status, "button", Button(status.transform, "Reconnect", status.Reconnect));
+            Scenes.Set(status, "status_text", Scenes.Child<TextMeshProUGUI>(status.gameObject, "Status"));
+            var manager = Scenes.Child<ConnectionManager>(play.gameObject, "ConnectionManager");
+            manager.connectionState = Scenes.Child<Text>(manager.gameObject, "State");
+            manager.reconnect = Scenes.Child<Button>(manager.gameObject, "Reconnect");
+            manager.reconnect.onClick.AddPersistentListener(manager.Reconnect);
+        }
+
+        /// <summary>Patch notes fetched at start, and the news panel (the main panels' second page) that shows them,
+        /// with the link to the full notes and the server message: its button with the unread mark, and its sliding panel.</summary>
+        static WELVERENMenu News(MainPanelManager panels)
         {
             var notes = new GameObject("PatchNotes").AddComponent<WELVERENPatchNotesWebRequest>();
-            var news = new GameObject("News_Menu");
-            news.transform.SetParent(root, false);
-            news.SetActive(false);
-            var menu = news.AddComponent<News_Menu>();
+            var news = Menu<WELVERENMenu>(panels.transform, "News_Menu");
+            panels.panels.Add(news);
+            var go = news.gameObject;
+            var menu = go.AddComponent<News_Menu>();
             Scenes.Set(menu, "requestor", notes);
-            Scenes.Set(menu, "player", news.AddComponent<LightShaft.Scripts.YoutubePlayer>());
-            Scenes.Set(menu, "patchNotes", Scenes.Child<TextMeshProUGUI>(news, "PatchNotes"));
-            Scenes.Set(menu, "title", Scenes.Child<TextMeshProUGUI>(news, "Title"));
-            Scenes.Set(menu, "url", Scenes.Child<OpenURL>(news, "PatchNotesButton"));
+            Scenes.Set(menu, "player", go.AddComponent<LightShaft.Scripts.YoutubePlayer>());
+            var text = Scenes.Child<TextMeshProUGUI>(go, "PatchNotes");
+            Scenes.Set(menu, "patchNotes", text);
+            Scenes.Set(menu, "title", Scenes.Child<TextMeshProUGUI>(go, "Title"));
+            var url = Button(go.transform, "PatchNotesButton").gameObject.AddComponent<OpenURL>();
+            url.GetComponent<Button>().onClick.AddPersistentListener(url.OpenURLNow);
+            Scenes.Set(menu, "url", url);
+
+            var message = Scenes.Child<ServerMessage>(go, "ServerMessage");
+            message.gameObject.AddComponent<Animator>();
+            Button(message.transform, "Close", () => message.SetOpenBool(false));
+            var read = Button(go.transform, "MessageButton").gameObject.AddComponent<MessageButton>();
+            read.serverMassage = text;
+            read.greenBoi = new GameObject("Unread");
+            read.greenBoi.transform.SetParent(read.transform, false);
+            read.GetComponent<Button>().onClick.AddPersistentListener(read.Clicked);
+            read.GetComponent<Button>().onClick.AddPersistentListener(() => message.SetOpenBool(true));
+            return news;
+        }
+
+        /// <summary>The menu ambience: the background's camera shots (its animator, camera, enabler and the player's baby and daddy),
+        /// its room changes, and the music fader that quiets the music while the news is open. Returns the background's animator.</summary>
+        static Animator Background(WELVERENMenu news)
+        {
+            var go = new GameObject("Background");
+            var background = go.AddComponent<BackgroundAnimatorController>();
+            background.anim = go.AddComponent<Animator>();
+            background.backgroundSkins = new[]
+            {
+                SettingsMenus.Swapper(go, true, Data.BabySkins(), Data.Hats(), Data.Glasses()),
+                SettingsMenus.Swapper(go, false, Data.DaddySkins(), Data.Hats(), Data.Glasses()),
+            };
+            Prefabs.Slots(go, background);
+            var rooms = go.AddComponent<MenuBackgroundHandler>();
+            rooms.anim = background.anim;
+            rooms.backgroundCamera = background.backgroundCam;
+            Prefabs.Slots(go, rooms);
+            Scenes.Set(go.AddComponent<MenuMusicFader>(), "newsMenu", news);
+            return background.anim;
         }
 
         /// <summary>A closed menu: its object stays inactive until it opens.</summary>
@@ -148,13 +196,16 @@ namespace Host
         }
 
         /// <summary>A menu button: a uGUI Button with a WELVERENButton and its "Text" label.</summary>
-        public static WELVERENButton Button(Transform parent, string name, UnityAction onClick = null)
+        public static WELVERENButton Button(Transform parent, string name, UnityAction onClick = null) => Button<WELVERENButton>(parent, name, onClick);
+
+        /// <summary>A menu button of a WELVERENButton kind (e.g. one that needs the connection).</summary>
+        public static T Button<T>(Transform parent, string name, UnityAction onClick = null) where T : WELVERENButton
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             var button = go.AddComponent<Button>();
             if (onClick != null) button.onClick.AddPersistentListener(onClick);
-            var w = go.AddComponent<WELVERENButton>();
+            var w = go.AddComponent<T>();
             Scenes.Set(w, "button", button);
             Scenes.Set(w, "texts", new[] { Scenes.Child<TextMeshProUGUI>(go, "Text") });
             return w;

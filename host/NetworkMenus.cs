@@ -23,11 +23,11 @@ namespace Host
             Settings(map, classic);
 
             var matchmaking = Matchmaking(main, panels, play);
-            var quickPlay = MainUI.Button(play.transform, "QuickPlay");
+            var quickPlay = MainUI.Button<ConnectionRequiredButton>(play.transform, "QuickPlay");
             quickPlay.Button.onClick.AddPersistentListener(() => panels.SetSwapIndex(0));
             quickPlay.Button.onClick.AddPersistentListener(() => panels.SwapOutPanel((WELVERENMenu)Scenes.Get(matchmaking, "menu")));
             quickPlay.Button.onClick.AddPersistentListener(() => matchmaking.BeginMatchmaking(Queue));
-            var customGames = MainUI.Button(play.transform, "CustomGames").gameObject.AddComponent<CustomLobbies_Button>();
+            var customGames = MainUI.Button<ConnectionRequiredButton>(play.transform, "CustomGames").gameObject.AddComponent<CustomLobbies_Button>();
             customGames.GetComponent<Button>().onClick.AddPersistentListener(customGames.ConnectToCustomLobbies);
             Region(play.transform);
             var online = Scenes.Child<ShowPlayersOnline>(play.gameObject, "PlayersOnline");
@@ -108,6 +108,7 @@ namespace Host
             selector.transform.SetParent(go.transform, false);
             Scenes.Set(region, "selector", selector);
             var button = MainUI.Button(selector.transform, "US East");
+            button.SetText("US East");
             var template = button.gameObject.AddComponent<RegionButton>();
             Scenes.Set(template, "displayNameText", Label(button));
             Scenes.Set(template, "displayName", "US East");

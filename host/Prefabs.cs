@@ -45,13 +45,17 @@ namespace Host
         {
             var hud = new GameObject("PlayerHUD").AddComponent<CharacterUI>();
             hud.gameObject.AddComponent<Canvas>();
+            var scaler = hud.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>();
+            Scenes.Set(hud.gameObject.AddComponent<WELVERENCanvasScaler>(), "scaler", scaler);
+            Scenes.Set(hud, "hudCanvasScaler", scaler);
+            hud.pingDisplay = NetworkMenus.Ping(hud.transform);
             hud.babyStuff = new GameObject("BabyStuff").transform;
             hud.babyStuff.SetParent(hud.transform, false);
             hud.daddyStuff = new GameObject("DaddyStuff").transform;
             hud.daddyStuff.SetParent(hud.transform, false);
             hud.babyInventory = Inventory(hud.babyStuff, "BabyInventory");
             hud.dadInventoryUI = Inventory(hud.daddyStuff, "DadInventory");
-            Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "pingDisplay", "buffHUD", "breakFreeMiniGame", "onScreenControls");
+            Slots(hud.gameObject, hud, "crowdControlUI", "bigMessageText", "smallMessageText", "buffHUD", "breakFreeMiniGame", "onScreenControls");
             Slots(hud.crowdControlUI.gameObject, hud.crowdControlUI, "control");
             Slots(hud.breakFreeMiniGame.gameObject, hud.breakFreeMiniGame, "controlSprite");
             var detectionControls = Scenes.Child<OnScreenControls>(hud.gameObject, "DetectionControls");
@@ -85,14 +89,14 @@ namespace Host
             return hud;
         }
 
-        /// <summary>The pause menu: its panels with their buttons, its cursor, and the first panel's quit button with its prompt.</summary>
+        /// <summary>The pause menu: its panels with their buttons (the third the gamepad controls), its cursor, and the first panel's quit button with its prompt.</summary>
         static Pause_Menu Pause(Transform parent)
         {
             var pause = Scenes.Child<Pause_Menu>(parent.gameObject, "Pause_Menu");
             var panels = MainUI.Menu<Michsky.UI.Zone.MainPanelManager>(pause.transform, "PausePanels");
             for (int i = 0; i < 3; i++)
             {
-                var panel = MainUI.Menu<WELVERENMenu>(panels.transform, "Panel" + i);
+                var panel = i < 2 ? MainUI.Menu<WELVERENMenu>(panels.transform, "Panel" + i) : SettingsMenus.Gamepad(panels.transform);
                 panels.panels.Add(panel);
                 panels.panel_buttons.Add(MainUI.Button(panels.transform, "PanelButton" + i).gameObject);
             }

@@ -193,7 +193,8 @@ namespace Host
             });
         }
 
-        static void Gamepad(Transform root)
+        /// <summary>The gamepad controls of one member (also the pause menu's third panel).</summary>
+        public static GamepadControls_Menu Gamepad(Transform root)
         {
             var menu = MainUI.Menu<GamepadControls_Menu>(root, "GamepadControls");
             Controls(root, menu, menu.Save, menu.RestoreDefaults, menu.SetAimSensitivity, menu.SetInvertY);
@@ -210,6 +211,7 @@ namespace Host
             none.transform.SetParent(menu.transform, false);
             Set(menu, "noControllerPopup", none);
             Set(menu, "noController_tmp", Child<TextMeshProUGUI>(none, "Text"));
+            return menu;
         }
 
         static Rewired.AxisRange AxisRange(bool positive) => positive ? Rewired.AxisRange.Positive : Rewired.AxisRange.Negative;

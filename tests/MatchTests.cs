@@ -283,4 +283,20 @@ public class MatchTests
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Engine.StepUntil(() => Panel() == "Splitscreen"));
     }
+
+    [Fact]
+    public void APadPlayersPauseOpensOnlyItsGamepadControls()
+    {
+        var pad = StartLocalMatch();
+        pad.Press("Start");
+        EngineLoop.Step(2);
+        var hud = Player(1).PlayerHUD;
+        Assert.True(hud.IsPaused);
+        Assert.False(Player(0).PlayerHUD.IsPaused);
+        var controls = hud.GetComponentInChildren<GamepadControls_Menu>();
+        Assert.True(controls.IsOpen);
+        Assert.Same(PartyManager.instance.PartyMembers[1], controls.Editor);
+        Assert.False(Find("PanelButton0", hud).activeSelf);
+        Assert.True(Find("PanelButton2", hud).activeSelf);
+    }
 }

@@ -2,40 +2,81 @@ using System;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using WELVEREN;
 using Xunit;
 
-/// <summary>The main menus' jobs (5: patch notes, 15: name censoring).</summary>
+/// <summary>The main menus' jobs (5: patch notes, news and server message, 15: name censoring).</summary>
 public class MenuTests
 {
-    [Fact]
-    public void PatchNotesFromTheServerShowInTheNewsMenu()
+    /// <summary>The patch-notes replacement server serving these notes, with the game pointed at it, until disposed.</summary>
+    sealed class Notes : IDisposable
     {
-        Engine.Fresh();
-        string file = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(file, "{\"status\":1,\"YoutubeURL\":\"\",\"PatchNotesURL\":\"https://x.example/n\",\"Title\":\"Patch 9\",\"PatchNotes\":\"- fixed\"}");
-        using var server = new PatchNotesServer(file);
-        using var stop = new CancellationTokenSource();
-        var serving = server.Serve(stop.Token);
-        Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "https://patchnotes-host.example=" + server.Url);
-        try
-        {
-            Engine.Boot();
-            var request = UnityEngine.Object.FindObjectsOfType<WELVERENPatchNotesWebRequest>()[0];
-            Assert.True(Engine.StepUntil(() => request.receivedNotes != null && request.receivedNotes.Title == "Patch 9"));
-            Assert.Equal(WELVERENPatchNotes.GameStatus.Warning, request.receivedNotes.status);
+        readonly string file = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N") + ".json");
+        readonly PatchNotesServer server;
+        readonly CancellationTokenSource stop = new CancellationTokenSource();
 
-            var news = UnityEngine.Object.FindObjectsOfType<News_Menu>(true)[0].gameObject;
-            news.SetActive(true);
-            Assert.Equal("Patch 9", news.transform.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.Equal("- fixed", news.transform.Find("PatchNotes").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.Equal("https://x.example/n", news.GetComponentInChildren<OpenURL>().urlToOpen);
+        public Notes(string json)
+        {
+            File.WriteAllText(file, json);
+            server = new PatchNotesServer(file);
+            _ = server.Serve(stop.Token);
+            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "https://patchnotes-host.example=" + server.Url);
         }
-        finally
+
+        public void Dispose()
         {
             Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", null);
             stop.Cancel();
+            server.Dispose();
             File.Delete(file);
         }
+    }
+
+    const string Patch9 = "{\"status\":1,\"YoutubeURL\":\"\",\"PatchNotesURL\":\"https://x.example/n\",\"Title\":\"Patch 9\",\"PatchNotes\":\"- fixed\"}";
+
+    /// <summary>Once the notes are in, on the main menu the page key (E) turns to the news.</summary>
+    static GameObject OpenTheNews()
+    {
+        Engine.Boot();
+        var request = UnityEngine.Object.FindObjectsOfType<WELVERENPatchNotesWebRequest>()[0];
+        Assert.True(Engine.StepUntil(() => request.receivedNotes != null && request.receivedNotes.Title == "Patch 9"));
+        Assert.Equal(WELVERENPatchNotes.GameStatus.Warning, request.receivedNotes.status);
+        ShellTests.ConnectToTheMainMenu();
+        Input.TapKey(KeyCode.E);
+        EngineLoop.Step(2);
+        var news = UnityEngine.Object.FindObjectsOfType<News_Menu>(true)[0].gameObject;
+        Assert.True(news.GetComponent<WELVERENMenu>().IsOpen);
+        return news;
+    }
+
+    [Fact]
+    public void PatchNotesFromTheServerShowInTheNewsMenuAndItsButtonOpensTheFullNotes()
+    {
+        Engine.Fresh();
+        using var notes = new Notes(Patch9);
+        var news = OpenTheNews();
+        Assert.Equal("Patch 9", news.transform.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("- fixed", news.transform.Find("PatchNotes").GetComponent<TMPro.TextMeshProUGUI>().text);
+        string opened = null;
+        Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("OpenURL: ")) opened = text; };
+        UIInput.Click(news.transform.Find("PatchNotesButton").gameObject);
+        Assert.Equal("OpenURL: https://x.example/n", opened);
+    }
+
+    [Fact]
+    public void ReadingTheServerMessageClearsItsUnreadMarkInTheProfile()
+    {
+        Engine.Fresh();
+        using var notes = new Notes(Patch9);
+        var news = OpenTheNews();
+        var unread = news.transform.Find("MessageButton/Unread").gameObject;
+        Assert.True(unread.activeSelf);
+        UIInput.Click(news.transform.Find("MessageButton").gameObject);
+        EngineLoop.Step(30);
+        Assert.False(unread.activeSelf);
+        Assert.Equal("- fixed", PartyManager.instance.PartyMembers[0].GameSaveData.profileSave.LastServerMessage);
+        Assert.True(news.GetComponentInChildren<Animator>().GetFloat("Playtime") > 0);
     }
 
     [Fact]

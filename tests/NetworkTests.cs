@@ -61,6 +61,7 @@ public class NetworkTests
 
         UIInput.Click(Find("Label", region));
         EngineLoop.Step();
+        Assert.Equal(new[] { "US East", "Europe", "Asia" }, region.GetComponentsInChildren<RegionButton>().Select(b => Text("Text", b)));
         UIInput.Click(region.GetComponentsInChildren<RegionButton>().First(b => b.RegionCode == "eu").gameObject);
         Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.ChangingRegion));
         Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Connected));
@@ -69,22 +70,23 @@ public class NetworkTests
         Assert.Equal("Region: Europe", Find("Label", region).GetComponentInChildren<TextMeshProUGUI>().text);
         var member = PartyManager.instance.PartyMembers[0];
         Assert.Contains("\"eu\"", File.ReadAllText(Path.Combine(data, "Saves", member.SaveId + ".txt")));
+    }
 
-        var ping = Host.NetworkMenus.Ping(new GameObject("HUD").transform);
-        try
-        {
-            Environment.SetEnvironmentVariable("PHOTON_PING_MS", "400");
-            ping.DeterminePingStatus(member.GameSaveData);
-            Assert.True(ping.gameObject.activeSelf);
-            Assert.Equal("400 ms", ping.pingText.text);
-            Environment.SetEnvironmentVariable("PHOTON_PING_MS", "100");
-            ping.DeterminePingStatus(member.GameSaveData);
-            Assert.False(ping.gameObject.activeSelf);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PHOTON_PING_MS", null);
-        }
+    [Fact]
+    public void ALostConnectionShowsOfflineAndAnOnlineButtonReconnectsInsteadOfStarting()
+    {
+        Online();
+        var status = Find<ConnectionStatus>();
+        Assert.Equal("<color=green>ONLINE</color>", Text("Status", status));
+        Assert.Equal("", Find<ConnectionManager>().connectionState.text);
+        PhotonNetwork.Disconnect();
+        Assert.True(Engine.StepUntil(() => Text("Status", status) == "<color=red>OFFLINE</color>"));
+        Assert.True(Find("Reconnect", status).GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.False(Find("QuickPlay").GetComponent<UnityEngine.UI.Button>().interactable);
+
+        UIInput.Click(Find("QuickPlay"));
+        Assert.True(Engine.StepUntil(() => Text("Status", status) == "<color=green>ONLINE</color>"));
+        Assert.Equal("Play", Panel());
     }
 
     /// <summary>Clicks quick play and records the matchmaking status text's changes until the condition holds.</summary>

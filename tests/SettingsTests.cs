@@ -315,19 +315,7 @@ public class SettingsTests
     [Fact]
     public void GameplaySettingsReachTheHudAndPingWarningAndAreSaved()
     {
-        Engine.Fresh();
-        Engine.Boot();
-        Input.TapKey(KeyCode.Return);
-        Assert.True(Engine.StepUntil(() => PhotonNetwork.IsConnectedAndReady));
-        // A HUD canvas and ping panel as the match's player HUD holds them.
-        var hud = new GameObject("HUD");
-        hud.SetActive(false);
-        var canvasScaler = hud.AddComponent<UnityEngine.UI.CanvasScaler>();
-        canvasScaler.referenceResolution = new Vector2(1920, 1080);
-        Set(hud.AddComponent<WELVERENCanvasScaler>(), "scaler", canvasScaler);
-        hud.SetActive(true);
-        var ping = new GameObject("Ping").AddComponent<PingDisplay>();
-        ping.pingText = ping.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+        NetworkTests.Online();
         int updates = 0;
         GameplaySave.OnGamePlaySaveUpdated counted = id => updates++;
         GameplaySave.OnLocalGamePlaySaveUpdatedOrLoaded += counted;
@@ -337,21 +325,23 @@ public class SettingsTests
             Open("GameplayButton");
             var menu = Object.FindObjectsOfType<GameplaySettings_Menu>().Single();
             Control<WELVERENSlider>(menu, "uiScaling_slider").Slider.value = 100;
-            Control<WELVERENSlider>(menu, "pingWarning_slider").Slider.value = 600;
+            Control<WELVERENSlider>(menu, "pingWarning_slider").Slider.value = 400;
             UIInput.Click(Control<WELVERENToggle>(menu, "chat").gameObject);
             UIInput.Click(Control<WELVERENToggle>(menu, "crossPlatform").gameObject);
             UIInput.Click(Control<WELVERENToggle>(menu, "statNumbers").gameObject);
             UIInput.Click(menu.transform.Find("Save").gameObject);
             Assert.Equal(1, updates);
+            UIInput.Click(menu.transform.Find("Back").gameObject);
+
+            // In a match, the player's HUD is scaled by the setting and warns of the ping above the limit.
+            NetworkTests.CreateCustomGame("Room");
+            UIInput.Click(Object.FindObjectsOfType<Online_Lobby>().Single().transform.Find("StartGame").gameObject);
+            Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
             EngineLoop.Step();
-            Assert.Equal(new Vector2(960, 540), canvasScaler.referenceResolution);
-            ping.DeterminePingStatus(Member.GameSaveData);
-            Assert.False(ping.gameObject.activeSelf);
-            Control<WELVERENSlider>(menu, "pingWarning_slider").Slider.value = 400;
-            ping.DeterminePingStatus(Member.GameSaveData);
-            Assert.True(ping.gameObject.activeSelf);
-            Assert.Equal("500 ms", ping.pingText.text);
-            UIInput.Click(menu.transform.Find("Save").gameObject);
+            var hud = Character.ActiveCharacters.Single().PlayerHUD;
+            Assert.Equal(new Vector2(400, 300), hud.GetComponent<UnityEngine.UI.CanvasScaler>().referenceResolution);
+            Assert.True(hud.pingDisplay.gameObject.activeSelf);
+            Assert.Equal("500 ms", hud.pingDisplay.pingText.text);
         }
         finally
         {

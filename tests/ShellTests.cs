@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>Jobs 3 and 4: sign-in and identity, the main-menu shell.</summary>
 public class ShellTests
 {
-    static void ConnectToTheMainMenu()
+    internal static void ConnectToTheMainMenu()
     {
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
@@ -27,6 +27,7 @@ public class ShellTests
         Assert.Equal("STANDALONE" + guid, member.OnlineID);
         Assert.Equal(member.OnlineID, member.GetSaveFileName());
         Assert.True(Guid.TryParse(guid, out _));
+        Assert.Equal(member.OnlineID, PlatformHandler.instance.GetUniquePlayerId());
 
         EngineLoop.Reset();
         Host.Scenes.Register();
@@ -99,5 +100,23 @@ public class ShellTests
         Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) error = text; };
         UIInput.Click(GameObject.FindObjectsOfType<WELVERENButton>().First(b => b.name == "Classic").gameObject);
         Assert.Equal("Could not find classic version.", error);
+    }
+
+    [Fact]
+    public void TheMenuBackgroundShowsThePlayersLooksAndItsShotsAndTheNewsQuietsTheMusic()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        var background = BackgroundAnimatorController.instance;
+        var save = PartyManager.instance.PartyMembers[0].GameSaveData;
+        Assert.Equal(save.CustomizationSave.babySkinName, background.backgroundSkins[0].CurrentSkin.skinDisplayName);
+        Assert.Equal(save.CustomizationSave.dadSkinName, background.backgroundSkins[1].CurrentSkin.skinDisplayName);
+        Assert.Equal(13, background.animations.Count);
+        Assert.DoesNotContain((int)background.anim.GetFloat("CameraShot"), background.animations);
+
+        Assert.Equal(save.AudioSave.musicVolume, AkSoundEngine.RTPCs[("music_volume", null)]);
+        Input.TapKey(KeyCode.E);
+        EngineLoop.Step(60);
+        Assert.InRange(AkSoundEngine.RTPCs[("music_volume", null)], 1, save.AudioSave.musicVolume * 0.5f);
     }
 }

@@ -29,7 +29,9 @@ namespace WELVEREN
                 targetVolume = 0f;
             } else
             {
-                targetVolume = PartyManager.instance.PartyMembers[0].GameSaveData.AudioSave.musicVolume;
+                // Scaled by master, as AudioSave sends the music level.
+                AudioSave audio = PartyManager.instance.PartyMembers[0].GameSaveData.AudioSave;
+                targetVolume = audio.musicVolume * (audio.masterVolume / 100);
             }
 
             if (curVolume == -1f)
