@@ -110,7 +110,7 @@ namespace Host
         /// <summary>The splitscreen lobby (the "Splitscreen" panel) with its join bar, and the play menu's button that goes offline into it.</summary>
         static WELVERENMenu Splitscreen(MainPanelManager panels, WELVERENMenu play)
         {
-            var lobby = NetworkMenus.Lobby<Local_Lobby>(panels.transform, "Splitscreen");
+            var lobby = NetworkMenus.Lobby<Local_Lobby>(panels, "Splitscreen");
             ((WELVERENButton)Scenes.Get(lobby, "exitGame_button")).onPartyMemberClicked.AddPersistentListener(lobby.ExitMenu);
             var join = Scenes.Child<PartyMemberJoiningDisplay>(lobby.gameObject, "JoinDisplay");
             Scenes.Set(join, "fill", Scenes.Child<Image>(join.gameObject, "Fill"));

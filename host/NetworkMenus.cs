@@ -1,4 +1,4 @@
-// The MainUI scene's online parts: the play menu's controls (quick play, custom games, region, players online), the matchmaking menu, the custom lobby list, the online custom-game lobby, the create/join prompts' controls, and the map and mode settings the lobbies start.
+// The MainUI scene's online parts: the play menu's controls (quick play, custom games, region, players online), the matchmaking menu, the custom lobby list, the online custom-game lobby with its room code, the create/join prompts' controls, and the map and mode settings the lobbies start.
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,8 +24,7 @@ namespace Host
 
             var matchmaking = Matchmaking(main, panels, play);
             var quickPlay = MainUI.Button(play.transform, "QuickPlay");
-            quickPlay.Button.onClick.AddPersistentListener(() => panels.SetSwapIndex(0));
-            quickPlay.Button.onClick.AddPersistentListener(() => panels.SwapOutPanel((WELVERENMenu)Scenes.Get(matchmaking, "menu")));
+            SwapTo(quickPlay, panels, (WELVERENMenu)Scenes.Get(matchmaking, "menu"));
             quickPlay.Button.onClick.AddPersistentListener(() => matchmaking.BeginMatchmaking(Queue));
             var customGames = MainUI.Button(play.transform, "CustomGames").gameObject.AddComponent<CustomLobbies_Button>();
             customGames.GetComponent<Button>().onClick.AddPersistentListener(customGames.ConnectToCustomLobbies);
@@ -35,16 +34,38 @@ namespace Host
             online.loading = new GameObject("Loading");
             online.loading.transform.SetParent(online.transform, false);
 
-            var lobby = Lobby<Online_Lobby>(panels.transform, "CustomGame");
+            var lobby = Lobby<Online_Lobby>(panels, "CustomGame");
             ((WELVERENButton)Scenes.Get(lobby, "exitGame_button")).onPartyMemberClicked.AddPersistentListener(lobby.ExitMenu);
-            RulesMenus.Build(lobby.Menu);
+            RoomCode(lobby.transform);
             Scenes.Set(main, "customGame", lobby.Menu);
             Scenes.Set(create, "customGame_Menu", Scenes.Get(main, "customGame"));
-            Scenes.Set(main, "customLobbies", Lobbies(panels.transform));
+            Scenes.Set(main, "customLobbies", Lobbies(panels, play));
 
             create.requireRoomCode = Toggle(create.transform, "RequireRoomCode");
             ((WELVERENButton)Scenes.Get(create, "accept")).Button.onClick.AddPersistentListener(create.CreateCustomGame);
+            ((WELVERENButton)Scenes.Get(create, "decline")).Button.onClick.AddPersistentListener(create.CloseMenu);
             ((WELVERENButton)Scenes.Get(join, "accept")).Button.onClick.AddPersistentListener(join.JoinGameWithCode);
+            ((WELVERENButton)Scenes.Get(join, "decline")).Button.onClick.AddPersistentListener(join.CloseMenu);
+        }
+
+        /// <summary>Wires a button to swap a menu into the main panels' first slot, where the play menu and the lobbies show.</summary>
+        public static void SwapTo(WELVERENButton button, MainPanelManager panels, WELVERENMenu menu)
+        {
+            button.Button.onClick.AddPersistentListener(() => panels.SetSwapIndex(0));
+            button.Button.onClick.AddPersistentListener(() => panels.SwapOutPanel(menu));
+        }
+
+        /// <summary>The online lobby's room code: a button that shows or hides the code label (hidden icon while hidden).</summary>
+        static void RoomCode(Transform lobby)
+        {
+            var button = MainUI.Button(lobby, "RoomCode");
+            var code = button.gameObject.AddComponent<RoomCode_Button>();
+            button.Button.onClick.AddPersistentListener(code.ToggleRoomCode);
+            Scenes.Set(code, "hiddenIcon", Scenes.Child<Image>(button.gameObject, "Hidden"));
+            var label = Scenes.Child<TextMeshProUGUI>(button.gameObject, "Code");
+            var text = label.gameObject.AddComponent<RoomCode_TMP>();
+            Scenes.Set(text, "roomCode_text", label);
+            Scenes.Set(code, "roomCode_text", text);
         }
 
         /// <summary>The map, game-mode and item settings the lobbies edit and start: networked, kept across loads into the match.
@@ -131,10 +152,11 @@ namespace Host
             return ping;
         }
 
-        /// <summary>A lobby panel (the online custom-game lobby, the splitscreen lobby): the team columns with a row template, the headers, the countdown and the host's buttons (the caller wires the exit button).</summary>
-        public static T Lobby<T>(Transform parent, string name) where T : WELVERENLobby
+        /// <summary>A lobby panel (the online custom-game lobby, the splitscreen lobby): the team columns with a row template, the headers, the countdown,
+        /// the host's buttons (the caller wires the exit button) and the rule menus.</summary>
+        public static T Lobby<T>(MainPanelManager panels, string name) where T : WELVERENLobby
         {
-            var menu = MainUI.Menu<WELVERENMenu>(parent, name);
+            var menu = MainUI.Menu<WELVERENMenu>(panels.transform, name);
             var go = menu.gameObject;
             var view = go.AddComponent<PhotonView>();
             var lobby = go.AddComponent<T>();
@@ -168,10 +190,11 @@ namespace Host
             var lockRoom = MainUI.Button(go.transform, "LockRoom", lobby.ToggleRoomLock);
             Scenes.Set(lockRoom, "toRecolor", new[] { lockRoom.gameObject.AddComponent<Image>() });
             Scenes.Set(lobby, "lockRoom_button", lockRoom);
+            RulesMenus.Build(panels, menu);
             return lobby;
         }
 
-        /// <summary>A lobby row: name, background, platform icon, perk icons and the host's switch-team button.</summary>
+        /// <summary>A lobby row: name, background, platform icon, perk icons, the host's switch-team button and the button that opens the player's profile.</summary>
         static LobbyPlayer Row(GameObject parent)
         {
             var row = Scenes.Child<LobbyPlayer>(parent, "LobbyPlayer");
@@ -179,20 +202,29 @@ namespace Host
             Scenes.Set(row, "player_name", Scenes.Child<TextMeshProUGUI>(go, "Name"));
             Scenes.Set(row, "background", go.AddComponent<Image>());
             Scenes.Set(row, "platform_icon", Scenes.Child<Image>(go, "Platform"));
-            var perks = Scenes.Child<PerkDisplay>(go, "Perks");
-            Scenes.Set(perks, "perkOne", Scenes.Child<Image>(perks.gameObject, "PerkOne"));
-            Scenes.Set(perks, "perkTwo", Scenes.Child<Image>(perks.gameObject, "PerkTwo"));
-            Scenes.Set(row, "perkDisplay", perks);
+            Scenes.Set(row, "perkDisplay", Perks(go, "Perks"));
             var switchTeam = MainUI.Button(go.transform, "SwitchTeam");
             OnClick(switchTeam, row, SwitchTeam);
             Scenes.Set(row, "switchTeamButton", switchTeam);
+            OnClick(MainUI.Button(go.transform, "ViewProfile"), row, ViewProfile);
             return row;
         }
 
-        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code and create.</summary>
-        static WELVERENMenu Lobbies(Transform parent)
+        /// <summary>A player's two perk icons, with the perk lists their ids index.</summary>
+        public static PerkDisplay Perks(GameObject parent, string name)
         {
-            var menu = MainUI.Menu<WELVERENMenu>(parent, "CustomLobbies");
+            var perks = Scenes.Child<PerkDisplay>(parent, name);
+            Scenes.Set(perks, "perkOne", Scenes.Child<Image>(perks.gameObject, "PerkOne"));
+            Scenes.Set(perks, "perkTwo", Scenes.Child<Image>(perks.gameObject, "PerkTwo"));
+            Scenes.Set(perks, "baby_perks", Data.BabyPerks());
+            Scenes.Set(perks, "daddy_perks", Data.DaddyPerks());
+            return perks;
+        }
+
+        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code, create and back to the play menu.</summary>
+        static WELVERENMenu Lobbies(MainPanelManager panels, WELVERENMenu play)
+        {
+            var menu = MainUI.Menu<WELVERENMenu>(panels.transform, "CustomLobbies");
             var go = menu.gameObject;
             var lobbies = go.AddComponent<CustomLobbies_Menu>();
             Scenes.Set(lobbies, "Menu", menu);
@@ -216,6 +248,7 @@ namespace Host
             MainUI.Button(go.transform, "Refresh", lobbies.RefreshGameList);
             MainUI.Button(go.transform, "JoinViaCode", lobbies.JoinViaCode);
             MainUI.Button(go.transform, "Create", lobbies.CreateCustomGame);
+            SwapTo(MainUI.Button(go.transform, "Back"), panels, play);
             return menu;
         }
 
@@ -243,6 +276,13 @@ namespace Host
         static void ConnectToRegion(RegionButton button) => button.GetComponentInParent<ChangeRegion>().ConnectToRegion(button);
 
         static void SwitchTeam(LobbyPlayer row) => row.GetComponentInParent<WELVERENLobby>().SwitchTeam(row);
+
+        static void ViewProfile(LobbyPlayer row)
+        {
+            var profile = Object.FindObjectsOfType<ViewProfile_Menu>(true)[0];
+            profile.ViewPlayer(row);
+            profile.GetComponent<WELVERENMenu>().OpenMenu();
+        }
 
         static void JoinCustomGame(CustomGameListing listing) => listing.GetComponentInParent<CustomLobbies_Menu>().JoinCustomGame(listing);
     }

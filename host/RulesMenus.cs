@@ -1,10 +1,11 @@
-// The online lobby's rule menus (game rules, map settings, item rules), each control wired to its menu as the inspector wires it; the item spawner's data; the house's side of the rules.
+// The lobbies' rule menus (game rules, map settings, item rules), each control wired to its menu as the inspector wires it; the item spawner's data; the house's side of the rules.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Michsky.UI.Zone;
 using WELVEREN;
 using static Host.Scenes;
 using static Host.SettingsMenus;
@@ -19,12 +20,13 @@ namespace Host
         /// <summary>The game modes the rules menu offers, by Resources path.</summary>
         public static readonly string[] Modes = { "Gamemodes/Classic", "Gamemodes/PointParty", "Gamemodes/DaddysNightmare" };
 
-        /// <summary>Builds the rule menus under the lobby, closed, each opened by its button on the lobby ("GameRulesButton", ...) and closed by its Back.</summary>
-        public static void Build(WELVERENMenu lobby)
+        /// <summary>Builds a lobby's rule menus as main panels, closed: its button on the lobby ("GameRulesButton", ...) swaps the menu in for the lobby,
+        /// and its Back swaps the lobby in again, whose reopening redraws it.</summary>
+        public static void Build(MainPanelManager panels, WELVERENMenu lobby)
         {
-            GameRules(Sub(lobby, "GameRules"));
-            MapSettings(Sub(lobby, "MapSettings"));
-            ItemRules(Sub(lobby, "ItemRules"));
+            GameRules(Sub(panels, lobby, "GameRules"));
+            MapSettings(Sub(panels, lobby, "MapSettings"));
+            ItemRules(Sub(panels, lobby, "ItemRules"));
         }
 
         /// <summary>The item spawner: the master item list and the rates' colours.</summary>
@@ -34,11 +36,11 @@ namespace Host
             spawner.Colors = Data.RateColors;
         }
 
-        static WELVERENMenu Sub(WELVERENMenu lobby, string name)
+        static WELVERENMenu Sub(MainPanelManager panels, WELVERENMenu lobby, string name)
         {
-            var menu = MainUI.Menu<WELVERENMenu>(lobby.transform, name);
-            MainUI.Button(lobby.transform, name + "Button", menu.OpenMenu);
-            MainUI.Button(menu.transform, "Back", menu.CloseMenu);
+            var menu = MainUI.Menu<WELVERENMenu>(panels.transform, name);
+            NetworkMenus.SwapTo(MainUI.Button(lobby.transform, name + "Button"), panels, menu);
+            NetworkMenus.SwapTo(MainUI.Button(menu.transform, "Back"), panels, lobby);
             return menu;
         }
 

@@ -54,11 +54,14 @@ namespace Host
             var item = Child<Button>(go, "ItemButton").gameObject.AddComponent<Customization_Button>();
             item.WELVERENButton = item.gameObject.AddComponent<WELVERENButton>();
             item.WELVERENButton.onPartyMemberClicked.AddPersistentListener(item.Equip);
+            item.WELVERENButton.onSelected.AddPersistentListener(item.Hover);
+            item.WELVERENButton.onDeselected.AddPersistentListener(item.CancelPreview);
             Marks(item, item.gameObject);
             Set(menu, "customization_button", item);
             var perk = Child<Button>(go, "PerkButton").gameObject.AddComponent<Perk_Button>();
             perk.WELVERENButton = perk.gameObject.AddComponent<WELVERENButton>();
             perk.WELVERENButton.onPartyMemberClicked.AddPersistentListener(perk.Equip);
+            perk.WELVERENButton.onSelected.AddPersistentListener(perk.Hover);
             Marks(perk, perk.gameObject);
             Set(menu, "perk_button", perk);
 
@@ -113,6 +116,18 @@ namespace Host
         static void Equip(this Customization_Button button, PartyMember clicker) => button.GetComponentInParent<Customization_Menu>().EquipSkinData(button);
 
         static void Equip(this Perk_Button button, PartyMember clicker) => button.GetComponentInParent<Customization_Menu>().EquipPerk(button);
+
+        /// <summary>Hovering an item shows its description (or unlock hint) and previews it; leaving it cancels the preview.</summary>
+        static void Hover(this Customization_Button button, PartyMember hoverer)
+        {
+            var menu = button.GetComponentInParent<Customization_Menu>();
+            menu.HoverButton(button);
+            menu.PreviewSkinData(button);
+        }
+
+        static void CancelPreview(this Customization_Button button, PartyMember hoverer) => button.GetComponentInParent<Customization_Menu>().CancelPreview(button);
+
+        static void Hover(this Perk_Button button, PartyMember hoverer) => button.GetComponentInParent<Customization_Menu>().HoverButton(button);
 
         internal static ModelSwapper Swapper(GameObject display, bool baby, Skin_List skins, Skin_List hats, Skin_List glasses)
         {

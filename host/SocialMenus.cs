@@ -41,10 +41,7 @@ namespace Host
                 var display = Scenes.Child<PlayerDisplay_Image>(go, type + "Display");
                 Scenes.Set(display, "image", display.gameObject.AddComponent<RawImage>());
                 Scenes.Set(profile, type + "_display", display);
-                var perks = Scenes.Child<PerkDisplay>(go, type + "Perks");
-                Scenes.Set(perks, "perkOne", Scenes.Child<Image>(perks.gameObject, "PerkOne"));
-                Scenes.Set(perks, "perkTwo", Scenes.Child<Image>(perks.gameObject, "PerkTwo"));
-                Scenes.Set(profile, type + "_perks", perks);
+                Scenes.Set(profile, type + "_perks", NetworkMenus.Perks(go, type + "Perks"));
             }
         }
 
@@ -59,21 +56,6 @@ namespace Host
             Scenes.Set(display, "daddySwapper", SettingsMenus.Swapper(display.gameObject, false, Data.DaddySkins(), Data.Hats(), Data.Glasses()));
             return display;
         });
-
-        /// <summary>A lobby row for a player; its button opens the profile menu on that player.</summary>
-        public static LobbyPlayer PlayerRow(Transform parent)
-        {
-            var row = Scenes.Child<LobbyPlayer>(parent.gameObject, "LobbyPlayer");
-            Scenes.Set(row, "player_name", Scenes.Child<TextMeshProUGUI>(row.gameObject, "Name"));
-            Scenes.Set(row, "platform_icon", Scenes.Child<Image>(row.gameObject, "PlatformIcon"));
-            var profile = Object.FindObjectsOfType<ViewProfile_Menu>(true)[0];
-            MainUI.Button(row.transform, "ViewProfile", () =>
-            {
-                profile.ViewPlayer(row);
-                profile.GetComponent<WELVERENMenu>().OpenMenu();
-            });
-            return row;
-        }
 
         /// <summary>The menu chat: its input field, send button and message template, and the chat button with the unread bubble.</summary>
         static void Chat(Transform root)

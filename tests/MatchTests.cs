@@ -67,6 +67,24 @@ public class MatchTests
         return pad;
     }
 
+    [Fact]
+    public void TheSplitscreenLobbysGameRulesSetTheMode()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Input.TapKey(KeyCode.Return);
+        Assert.True(Engine.StepUntil(() => Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
+        var lobby = ToLocalRoom();
+        UIInput.Click(Find("GameRulesButton", lobby));
+        EngineLoop.Step(2);
+        var rules = Object.FindObjectsOfType<GameRules_Menu>().Single();
+        UIInput.Click(Find("Next", Find("Gamemode", rules).transform));
+        UIInput.Click(Find("Back", rules));
+        Assert.True(Engine.StepUntil(() => lobby.Menu.IsOpen));
+        StartMatch();
+        Assert.IsType<Mayhem_Gamemode>(GameMode.instance);
+    }
+
     internal static Character Player(int id) => Character.ActiveCharacters.First(c => c.playerId == id);
 
     [Fact]

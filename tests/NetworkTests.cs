@@ -174,6 +174,71 @@ public class NetworkTests
         }
     }
 
+    /// <summary>From the play menu into the custom lobby list.</summary>
+    static void ToCustomLobbies()
+    {
+        UIInput.Click(Find("CustomGames"));
+        Assert.True(Engine.StepUntil(() => Panel() == "CustomLobbies" && Find<CustomLobbies_Menu>().isActiveAndEnabled));
+    }
+
+    [Fact]
+    public void CreateAndJoinPromptsCloseOnDeclineAndOnThePadsB()
+    {
+        Online();
+        ToCustomLobbies();
+        UIInput.Click(Find("Create", Find<CustomLobbies_Menu>()));
+        EngineLoop.Step();
+        UIInput.Click(Find("Decline", Find<CreateCustomGamePrompt>()));
+        Assert.True(Engine.StepUntil(() => Prompt.State == Prompt.Prompting.No));
+        UIInput.Click(Find("JoinViaCode", Find<CustomLobbies_Menu>()));
+        EngineLoop.Step(2);
+        Rewired.ReInput.PressButton(0, "B");
+        Assert.True(Engine.StepUntil(() => Prompt.State == Prompt.Prompting.No));
+        Assert.False(PhotonNetwork.InRoom);
+    }
+
+    [Fact]
+    public void CustomLobbiesBackReturnsToThePlayMenu()
+    {
+        Online();
+        ToCustomLobbies();
+        UIInput.Click(Find("Back", Find<CustomLobbies_Menu>()));
+        Assert.True(Engine.StepUntil(() => Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
+        ToCustomLobbies();
+    }
+
+    [Fact]
+    public void TheLobbysRoomCodeButtonShowsTheCode()
+    {
+        Online();
+        CreateCustomGame("Code Room");
+        var button = Find("RoomCode", Find<Online_Lobby>());
+        Assert.False(Find("Code", button.transform).activeSelf);
+        UIInput.Click(button);
+        Assert.Equal(PhotonNetwork.CurrentRoom.CustomProperties["C1"], Text("Code", button.transform));
+    }
+
+    [Fact]
+    public void AChosenPerkShowsOnTheLobbyRowAndItsProfile()
+    {
+        Online();
+        UIInput.Click(Find("CustomizeButton"));
+        EngineLoop.Step();
+        var menu = Object.FindObjectsOfType<Customization_Menu>().Single();
+        UIInput.Click(((WELVERENButton)Host.Scenes.Get(menu, "babyPerk_button")).gameObject);
+        UIInput.Click(menu.GetComponentsInChildren<Perk_Button>().First(b => b.PerkData.PerkName == "Early Walker").gameObject);
+        UIInput.Click(Find("Back", Find("Customization").transform));
+        EngineLoop.Step(90);
+        CreateCustomGame("Perk Room");
+        var row = Find<Online_Lobby>().GetComponentsInChildren<LobbyPlayer>().Single();
+        Assert.Equal(new[] { true, false }, Icons(row));
+        UIInput.Click(Find("ViewProfile", row));
+        EngineLoop.Step();
+        Assert.Equal(new[] { true, false }, Icons(Find("babyPerks").transform));
+    }
+
+    static bool[] Icons(Component perks) => new[] { Find("PerkOne", perks).activeSelf, Find("PerkTwo", perks).activeSelf };
+
     [Fact]
     public void LobbyHostLocksAllowsSwitchingSwitchesATeamAndExits()
     {

@@ -26,14 +26,16 @@ public class RulesTests
         NetworkTests.CreateCustomGame("Rules Room");
         UIInput.Click(Find(name + "Button", Find<Online_Lobby>()));
         EngineLoop.Step(2);
-        var menu = Find<T>();
+        var menu = Object.FindObjectsOfType<T>().Single();
         Assert.True(menu.GetComponent<WELVERENMenu>().IsOpen);
         return menu;
     }
 
-    /// <summary>The lobby's start button: the countdown, the map loads and the mode begins.</summary>
-    static void StartMatch()
+    /// <summary>The sub-menu's Back to the lobby, and the lobby's start button: the countdown, the map loads and the mode begins.</summary>
+    static void StartMatch(Component menu)
     {
+        UIInput.Click(Find("Back", menu));
+        Assert.True(Engine.StepUntil(() => Find<Online_Lobby>().Menu.IsOpen));
         UIInput.Click(Find("StartGame", Find<Online_Lobby>()));
         Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 1200));
         EngineLoop.Step();
@@ -69,13 +71,23 @@ public class RulesTests
         Assert.Equal(Perk_ArrowSelection.BuffOption.Off, sent.Options.perks);
         Assert.Equal(1000, sent.Options.pointsToWin);
 
-        StartMatch();
+        StartMatch(rules);
         Assert.IsType<Mayhem_Gamemode>(GameMode.instance);
         Assert.Equal(7, GameMode.instance.TotalMinutes());
         Assert.Equal(Perk_ArrowSelection.BuffOption.Off, GameMode.instance.PerksAllowed);
         Assert.Equal(CameraMode_ArrowSelection.GamemodeCameraOptions.First_Person_Only, GameMode.AllowedCameraMode);
         Assert.False(GameMode.instance.Settings.Options.AllowBabyRespawns);
         Assert.Equal(150, Assert.Single(Character.ActiveCharacters).stats.maxHealth);
+    }
+
+    [Fact]
+    public void BackFromTheRulesShowsTheChosenModeInTheLobby()
+    {
+        var rules = OpenLobbyMenu<GameRules_Menu>("GameRules");
+        UIInput.Click(Find("Next", Find("Gamemode", rules).transform));
+        UIInput.Click(Find("Back", rules));
+        Assert.True(Engine.StepUntil(() => Find<Online_Lobby>().Menu.IsOpen));
+        Assert.Equal("Point Party", Find("gamemode_name", Find<Online_Lobby>()).GetComponent<TextMeshProUGUI>().text);
     }
 
     [Fact]
@@ -102,7 +114,7 @@ public class RulesTests
         Assert.Equal(TimeOfDay_Data.TimeOfDay.Nighttime, Sent().MapOptions.timeOfDay);
         Assert.Equal(Weather.WeatherType.Heatwave, Sent().MapOptions.weather);
 
-        StartMatch();
+        StartMatch(settings);
         Assert.Equal(Room.RoomState.Disabled, Map.instance.rooms[1]._RoomState);
         Assert.Equal(Room.RoomState.Enabled, Map.instance.rooms[0]._RoomState);
         Assert.Equal("NighttimeSky", RenderSettings.skybox.name);
@@ -135,7 +147,7 @@ public class RulesTests
         Assert.Equal(new[] { 0, 4, 0 }, ItemSpawner.instance.MasterItemList.itemResourceData.Select(ItemSpawner.GetItemWeight));
         Assert.Contains("\"spawnRate\": 3", (string)Host.Scenes.Get(ItemSpawner.instance, "serializedJSON"));
 
-        StartMatch();
+        StartMatch(items);
         var area = Find<SpawnArea>();
         area.spawnAmount = 20;
         area.SpawnItem();
@@ -214,7 +226,7 @@ public class RulesTests
     {
         var settings = OpenLobbyMenu<MapSettings_Menu>("MapSettings");
         UIInput.Click(Find("Next", Find("Weather", settings).transform));
-        StartMatch();
+        StartMatch(settings);
         var weather = Find<Weather>();
         Assert.True(Find("Rain", weather).activeInHierarchy);
         Assert.Equal("Inside", AkSoundEngine.Switches[("Inside_Outside", weather.gameObject)]);

@@ -81,6 +81,23 @@ public class SettingsTests
         Assert.Equal(0.8f, props[NetworkPlayers.PlayerProperties.DaddySkinColor[0]]);
     }
 
+    [Fact]
+    public void HoveringAnItemShowsItsUnlockHintOrPreviewsItUntilLeft()
+    {
+        Engine.Fresh();
+        Engine.Boot();
+        Open("CustomizeButton");
+        var menu = Object.FindObjectsOfType<Customization_Menu>().Single();
+        UIInput.Click(Control<WELVERENButton>(menu, "dadHat_button").gameObject);
+        UIInput.Hover(Item(menu, "Crown"));
+        Assert.StartsWith("TO UNLOCK:", Control<TMPro.TextMeshProUGUI>(menu, "skin_description").text);
+        string hat = Member.GameSaveData.CustomizationSave.dadHatName;
+        UIInput.Hover(Item(menu, "Cone Hat"));
+        Assert.Equal("Cone Hat", Member.GameSaveData.CustomizationSave.dadHatName);
+        UIInput.Exit(Item(menu, "Cone Hat"));
+        Assert.Equal(hat, Member.GameSaveData.CustomizationSave.dadHatName);
+    }
+
     // ---------- 19: progression and achievements ----------
 
     [Fact]

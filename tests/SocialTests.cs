@@ -39,6 +39,9 @@ public class SocialTests
         return p;
     }
 
+    /// <summary>The online lobby's row of the local player.</summary>
+    static LobbyPlayer LobbyRow() => UnityEngine.Object.FindObjectsOfType<Online_Lobby>().Single().GetComponentsInChildren<LobbyPlayer>().Single();
+
     static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
 
     static void Click(string name) => UIInput.Click(UnityEngine.Object.FindObjectsOfType<WELVERENButton>(true).First(b => b.name == name).gameObject);
@@ -110,7 +113,7 @@ public class SocialTests
         var kid = Remote("Kid", "KID1");
         kid.CustomProperties[NetworkPlayers.PlayerProperties.BabyWins[0]] = 3;
         kid.CustomProperties[NetworkPlayers.PlayerProperties.BabySkins[0]] = "Discord Baby";
-        var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
+        var row = LobbyRow();
         row.SetPhotonPlayer(kid, 0);
         UIInput.Click(row.transform.Find("ViewProfile").gameObject);
         EngineLoop.Step();
@@ -148,7 +151,7 @@ public class SocialTests
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
         EngineLoop.Step(2);
         Assert.Equal("CENSORED", WELVERENRoomProperties.CustomRoomName);
-        var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
+        var row = LobbyRow();
         var label = row.transform.Find("Name").GetComponent<TextMeshProUGUI>();
         row.SetPhotonPlayer(Remote("xXrudewordXx", "RUDE1"), 0);
         Assert.Equal("CENSORED", label.text);
