@@ -1,4 +1,4 @@
-// The developer tools' data: the dev players the managers prefab's party manager holds, the sound the test scene's sound tester plays.
+// The developer tools' data: the dev players the managers prefab's party manager holds.
 using System.Collections.Generic;
 using WELVEREN;
 
@@ -6,9 +6,6 @@ namespace Host
 {
     public static partial class Data
     {
-        /// <summary>The event typed into the sound tester of the developer test scene.</summary>
-        public const string SoundToTest = "Pentababy_Laugh";
-
         /// <summary>The developer-mode players: a baby and a daddy in the first skins.</summary>
         public static List<PartyManager.DeveloperPlayer> DevPlayers() => new List<PartyManager.DeveloperPlayer>
         {

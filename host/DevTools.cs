@@ -19,6 +19,10 @@ namespace Host
         public const string RoomScene = "DevelopmentRoom";
         /// <summary>The developer-mode map without the test scene's debug keys (its 9/0 would clash with the room's bot keys).</summary>
         public const string MapScene = "DeveloperMode_Map";
+        /// <summary>The developer-mode map with the fire tester, whose 0 would clash with the test scene's character killer.</summary>
+        public const string FireScene = "DeveloperMode_Fire";
+        /// <summary>The developer-mode map with DevManager, whose Ctrl+0 would clash with the character killer's and the fire tester's 0.</summary>
+        public const string DevManagerScene = "DeveloperMode_DevManager";
 
         public static void Register()
         {
@@ -26,6 +30,8 @@ namespace Host
             SceneManager.RegisterScene(TestScene, Test);
             SceneManager.RegisterScene(RoomScene, Room);
             SceneManager.RegisterScene(MapScene, Map);
+            SceneManager.RegisterScene(FireScene, FireMap);
+            SceneManager.RegisterScene(DevManagerScene, DevManagerMap);
         }
 
         /// <summary>The developer-mode map the development room loads: DeveloperMode before the managers it lets spawn (its dev players, its game mode), the house map to play on.</summary>
@@ -35,10 +41,28 @@ namespace Host
             new GameObject("ManagersSpawner").AddComponent<ManagersSpawner>().managers = Boot.Managers;
             House.Build();
             NetworkMenus.Settings(Resources.Load<Map_Data>("Map/TheHouse_Data"), Resources.Load<GamemodeSettings_Data>("Gamemodes/Classic"));
-            new GameObject("Scriptables").AddComponent<Scriptables>().specialCameraEffectData = ScriptableObject.CreateInstance<SpecialCameraEffectData>();
+            var scriptables = new GameObject("Scriptables").AddComponent<Scriptables>();
+            scriptables.specialCameraEffectData = ScriptableObject.CreateInstance<SpecialCameraEffectData>();
+            scriptables.item_Data = Data.Items();
         }
 
-        /// <summary>The developer-mode map with a camera holding the screenshot tool, the debug panels, the character killer and the platform-gated hints.</summary>
+        /// <summary>The developer-mode map with the fire tester: its fire and the heat zone each fire gets.</summary>
+        public static void FireMap()
+        {
+            Map();
+            var fire = new GameObject("FireSystem").AddComponent<FireSystem>();
+            fire.fire = Scenes.Child<ParticleSystem>(fire.gameObject, "Fire");
+            fire.fireZonePrefab = EngineLoop.Asset(() => World.Zone<TemperatureZone>(null, "FireZone", Vector3.zero));
+        }
+
+        /// <summary>The developer-mode map with DevManager: its attenuation tester is a sound tester, which shows its distance to player one's camera.</summary>
+        public static void DevManagerMap()
+        {
+            Map();
+            Scenes.Set(new GameObject("DevManager").AddComponent<DevManager>(), "attenuationTester", EngineLoop.Asset(() => new GameObject("AttenuationTester").AddComponent<SoundTestObject>().gameObject));
+        }
+
+        /// <summary>The developer-mode map with a camera holding the screenshot tool, the UI camera, the debug panels and network debuggers, the character killer, the touch-layout editor's spawner, the item browser and the platform-gated hints.</summary>
         public static void Test()
         {
             Map();
@@ -46,20 +70,45 @@ namespace Host
             cam.AddComponent<Camera>();
             cam.AddComponent<Screenshot>().screenShotName = "DevShot";
             new GameObject("GUIFPS").AddComponent<GUIFPS>();
-            var sound = new GameObject("SoundTestObject").AddComponent<SoundTestObject>();
-            Scenes.Set(sound, "toTest", Data.SoundToTest);
-            Scenes.Set(sound, "loopSound", true);
+            new GameObject("SoundTestObject").AddComponent<SoundTestObject>();
             new GameObject("CharacterKiller").AddComponent<CharacterKiller>();
+            new GameObject("SpawnMobileControlsTest").AddComponent<SpawnMobileControlsTest>();
+            var uiCam = new GameObject("UICamera");
+            uiCam.AddComponent<Camera>();
+            uiCam.AddComponent<UICamera>();
+            new GameObject("DebugRoomProperties").AddComponent<DebugRoomProperties>();
+            new GameObject("PhotonPlayerProperties").AddComponent<PhotonPlayerProperties>();
+            new GameObject("QuickTestHelp").AddComponent<QuickTestHelp>();
+            new GameObject("NetworkTestMover", typeof(Rigidbody)).AddComponent<NetworkTestMover>();
+            var viewer = new GameObject("ItemViewer").AddComponent<ItemViewer>();
+            viewer.itemSpawnPoint = Rect(viewer.gameObject, "SpawnPoint", Vector2.zero, Vector2.zero);
+            viewer.orbitTransform = Rect(viewer.gameObject, "Orbit", Vector2.zero, Vector2.zero);
+            viewer.zController = Rect(viewer.gameObject, "Zoom", Vector2.zero, Vector2.zero);
 
+            new GameObject("EventSystem").AddComponent<EventSystem>();
             var canvas = new GameObject("Canvas", typeof(RectTransform));
             canvas.AddComponent<Canvas>();
+            Scenes.Child<StayingAlive>(canvas, "Heartbeat");
+            // The item browser: its list (the first row is the one the others are copied from), and the chosen item's details.
+            var items = Scenes.Child<ItemDadabase>(canvas, "ItemDadabase");
+            items.itemList = Rect(items.gameObject, "ItemList", Vector2.zero, Vector2.one).gameObject;
+            items.itemListParent = items.itemList.transform;
+            var row = Scenes.Child<ItemDadabase_ItemElement>(items.itemList, "ItemElement");
+            row.itemName = Scenes.Child<TextMeshProUGUI>(row.gameObject, "Name");
+            row.gameObject.AddComponent<Button>().onClick.AddPersistentListener(row.OpenItemDetail);
+            items.itemElementPrefab = row;
+            items.itemDetail = Inactive(items.gameObject, "ItemDetail");
+            items.itemName = Scenes.Child<TextMeshProUGUI>(items.itemDetail, "ItemName");
+            items.healthValue = Scenes.Child<TextMeshProUGUI>(items.itemDetail, "Health");
+            items.sicknessValue = Scenes.Child<TextMeshProUGUI>(items.itemDetail, "Sickness");
+            items.energyValue = Scenes.Child<TextMeshProUGUI>(items.itemDetail, "Energy");
             Scenes.Child<MobileOnly>(canvas, "MobileOnlyHint");
             Scenes.Set(Scenes.Child<DisableOnPlatforms>(canvas, "HiddenOnPC"), "PC", true);
             Scenes.Set(Scenes.Child<DisableOnPlatforms>(canvas, "HiddenOnXbox"), "Xbox", true);
             Scenes.Child<DisableNotMobile>(canvas, "NotMobileHint");
         }
 
-        /// <summary>DevelopmentRoom with the characters it spawns (its spawn point kept with it) and the developer-mode map it loads, and the dev lobby panel that keeps the dev room code.</summary>
+        /// <summary>DevelopmentRoom with the characters it spawns (its spawn point kept with it) and the developer-mode map it loads, the older DevRoom spawner, and the dev lobby panel that keeps the dev room code and the bot counts.</summary>
         public static void Room()
         {
             var room = new GameObject("DevelopmentRoom");
@@ -76,6 +125,9 @@ namespace Host
             var spawn = new GameObject("SpawnPosition");
             spawn.transform.SetParent(room.transform, false);
             Scenes.Set(dev, "spawnPosition", spawn.transform);
+            var devRoom = new GameObject("DevRoom", typeof(PhotonView)).AddComponent<DevRoom>();
+            devRoom.playerPrefabs = new[] { prefabs.baby.gameObject, prefabs.daddy.gameObject };
+            devRoom.spawnPos = spawn.transform;
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
             var canvas = new GameObject("Canvas", typeof(RectTransform));
@@ -89,9 +141,26 @@ namespace Host
             helper.viewId = 900;
             code.onEndEdit.AddPersistentListener(pref.SaveDevRoomCode);
             code.onEndEdit.AddPersistentListener(helper.SetDevRoomCode);
+            // The bot counts, the baby's start item and the button that reads the counts.
+            helper.bobbies = Scenes.Child<InputField>(view.gameObject, "Babies");
+            helper.daddos = Scenes.Child<InputField>(view.gameObject, "Daddies");
+            helper.bobyItems = System.Array.ConvertAll(Data.ItemNames, n => Resources.Load<GameObject>("Item/" + n));
+            helper.babyStartItem = Scenes.Child<Dropdown>(view.gameObject, "StartItem");
+            helper.babyStartItem.options.AddRange(System.Array.ConvertAll(Data.ItemNames, n => new Dropdown.OptionData(n)));
+            Scenes.Child<Button>(view.gameObject, "SpawnBots").onClick.AddPersistentListener(helper.SpawnBois);
             var lobby = Scenes.Child<DevLobbyButton>(canvas, "DevLobbyButton");
             lobby.myButt = lobby.gameObject.AddComponent<Button>();
             lobby.myText = Scenes.Child<Text>(lobby.gameObject, "Text");
+        }
+
+        /// <summary>The developer console a character carries: its field runs the typed command for that character, above its last commands.</summary>
+        public static void Console(Character player)
+        {
+            var console = Scenes.Child<WELVEREN.Console>(player.gameObject, "Console");
+            console.myPlayer = player;
+            console.consoleField = Scenes.Child<InputField>(console.gameObject, "ConsoleField");
+            console.previousCommandsText = Scenes.Child<Text>(console.gameObject, "History");
+            console.consoleField.onEndEdit.AddPersistentListener(console.Command);
         }
 
         /// <summary>The touch controls: joystick and look zones, the action buttons (each holding its Rewired action), the inventory, and the edit-mode panel.</summary>
@@ -179,6 +248,15 @@ namespace Host
             var editable = new List<RectTransform> { joystick };
             editable.AddRange(right);
             Scenes.Set(controls, "editableElements", editable);
+            // A touch pressed on an editable element grabs it for editing; letting go drops it.
+            foreach (var element in editable)
+            {
+                var down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+                down.callback.AddPersistentListener(controls.SetEditTarget, element);
+                var up = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
+                up.callback.AddPersistentListener(controls.ClearTarget);
+                element.gameObject.AddComponent<EventTrigger>().triggers.AddRange(new[] { down, up });
+            }
             return root;
         }
 

@@ -189,7 +189,7 @@ namespace Host
             return row;
         }
 
-        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code and create.</summary>
+        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code and create, and the lobby debugger's label.</summary>
         static WELVERENMenu Lobbies(Transform parent)
         {
             var menu = MainUI.Menu<WELVERENMenu>(parent, "CustomLobbies");
@@ -216,6 +216,8 @@ namespace Host
             MainUI.Button(go.transform, "Refresh", lobbies.RefreshGameList);
             MainUI.Button(go.transform, "JoinViaCode", lobbies.JoinViaCode);
             MainUI.Button(go.transform, "Create", lobbies.CreateCustomGame);
+            var lobbyDebugger = Scenes.Child<LobbyDebugger>(go, "LobbyDebugger");
+            lobbyDebugger.text = lobbyDebugger.gameObject.AddComponent<Text>();
             return menu;
         }
 

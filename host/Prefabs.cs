@@ -184,7 +184,7 @@ namespace Host
             return crib;
         });
 
-        /// <summary>A baby or daddy, inactive until spawned: the character, its colliders, IK with the model swapper, and the parts its code reads.</summary>
+        /// <summary>A baby or daddy, inactive until spawned: the character, its colliders, IK with the model swapper, the parts its code reads and its developer console.</summary>
         static T Character<T>(string name, CharacterType type) where T : Character => EngineLoop.Asset(() =>
         {
             var go = new GameObject(name);
@@ -258,6 +258,7 @@ namespace Host
             eye.AddComponent<AkAudioListener>();
             Scenes.Set(c.cameras, "hBAO", eye.AddComponent<HBAO_Integrated>());
             Play.Character(c);
+            DevTools.Console(c);
             return c;
         });
 

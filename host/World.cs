@@ -121,7 +121,7 @@ namespace Host
         });
 
         /// <summary>A trigger box of 2 m, as the hazard zones are.</summary>
-        static T Zone<T>(Transform parent, string name, Vector3 localPosition) where T : Component
+        public static T Zone<T>(Transform parent, string name, Vector3 localPosition) where T : Component
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);

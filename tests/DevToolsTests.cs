@@ -44,15 +44,14 @@ public class DevToolsTests
         var start = jump.anchoredPosition;
         // The element follows the finger from where it was grabbed.
         Input.SetMousePosition(new Vector3(1500, 600, 0));
-        controls.SetEditTarget(jump);
+        UIInput.Press(jump.gameObject);
         Input.SetMousePosition(new Vector3(1560, 630, 0));
         EngineLoop.Step();
-        controls.ClearTarget();
+        UIInput.Release();
         Assert.Equal(start + new Vector2(60, 30), jump.anchoredPosition);
         // The selected element scales with the slider, against its prefab size.
         var throwButton = (RectTransform)Under(controls, "Throw").transform;
-        controls.SetEditTarget(throwButton);
-        controls.ClearTarget();
+        UIInput.Click(throwButton.gameObject);
         Under(controls, "Scale").GetComponentInChildren<UnityEngine.UI.Slider>().value = 1.5f;
         EngineLoop.Step();
         Assert.Equal(new Vector2(150, 150), throwButton.sizeDelta);
@@ -85,6 +84,17 @@ public class DevToolsTests
         Assert.False(canvas.Find("HiddenOnPC").gameObject.activeSelf);
         Assert.True(canvas.Find("HiddenOnXbox").gameObject.activeSelf);
         Assert.Null(canvas.Find("NotMobileHint"));
+    }
+
+    [Fact]
+    public void TheTestSceneOpensTheTouchEditorWhereATouchPicksAControl()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step();
+        Assert.Equal(MobileControls.EditState.EditMode, MobileControls.instance.State);
+        UIInput.Click(Under(MobileControls.instance, "Throw"));
+        Assert.Equal("Throw", Under(MobileControls.instance, "ToScaleName").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
     // Job 39: AI bots.
@@ -181,9 +191,14 @@ public class DevToolsTests
         {
             Directory.SetCurrentDirectory(dir);
         }
-        Assert.DoesNotContain(AkSoundEngine.Posted, p => p.Name == Host.Data.SoundToTest);
-        EngineLoop.Step(61);
-        Assert.Contains(AkSoundEngine.Posted, p => p.Name == Host.Data.SoundToTest);
+        // The sound tester's GUI: the event typed, played by its button, then looped by its toggle.
+        int Laughs() => AkSoundEngine.Posted.Count(p => p.Name == "Pentababy_Laugh");
+        GUIInput.Type("", "Pentababy_Laugh");
+        GUIInput.Click("Play Sound Event");
+        EngineLoop.Step();
+        Assert.Equal(1, Laughs());
+        GUIInput.Click("Toggle Loop");
+        Assert.True(Engine.StepUntil(() => Laughs() == 2, 61));
         Assert.Equal(60f, (float)Host.Scenes.Get(Engine.Root("GUIFPS").GetComponent<GUIFPS>(), "fps"), 0);
     }
 
@@ -205,6 +220,31 @@ public class DevToolsTests
         Assert.True(daddy == null);
         Assert.IsType<Baby>(PartyManager.instance.PartyMembers[0].ActiveCharacter);
         Assert.Single(Object.FindObjectsOfType<Character>(), c => c.playerId == 0);
+    }
+
+    [Fact]
+    public void DebugToolsInTheTestSceneAnswerTheirKeysAndUI()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.TestScene);
+        EngineLoop.Step(2);
+        // The player's console: "create" names the dev room it makes, "o" kills the player.
+        var player = PartyManager.instance.PartyMembers[0].ActiveCharacter;
+        var field = player.GetComponentInChildren<UnityEngine.UI.InputField>();
+        foreach (string command in new[] { "create", "o" })
+        {
+            UIInput.Click(field.gameObject);
+            field.text = command;
+            UIInput.Select(null);
+        }
+        Assert.Equal("created room0\no", Under(player, "History").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.True(player.dead);
+        Input.TapKey(KeyCode.Equals);
+        EngineLoop.Step();
+        Assert.False(Engine.Root("UICamera").GetComponent<Camera>().enabled);
+        // The item browser: a row opens its item's details.
+        UIInput.Click(Under(Engine.Root("Canvas").transform, "ItemElement_2"));
+        Assert.Equal("Toaster", Under(Engine.Root("Canvas").transform, "ItemName").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for Unity's event handler interfaces, ExecuteEvents and EventTrigger (UnityEngine.EventSystems): events go to the enabled components of an active object.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -53,8 +54,40 @@ namespace UnityEngine.EventSystems
         void OnSubmit(BaseEventData eventData);
     }
 
-    public class EventTrigger : MonoBehaviour
+    public enum EventTriggerType
     {
+        PointerDown = 2,
+        PointerUp = 3
+    }
+
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData>
+        {
+        }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var entry in triggers)
+            {
+                if (entry.eventID == id)
+                    entry.callback.Invoke(eventData);
+            }
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+
+        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
     }
 
     public static class ExecuteEvents

@@ -6,6 +6,7 @@ namespace UnityEngine.EventSystems
     public static class UIInput
     {
         static readonly List<GameObject> s_Hits = new List<GameObject>();
+        static PointerEventData s_Pressed;
 
         static UIInput()
         {
@@ -45,6 +46,12 @@ namespace UnityEngine.EventSystems
 
         public static void Click(GameObject target)
         {
+            Press(target);
+            Release();
+        }
+
+        public static void Press(GameObject target)
+        {
             var data = Enter(target);
             data.pointerPressRaycast = data.pointerCurrentRaycast;
             data.rawPointerPress = target;
@@ -54,8 +61,16 @@ namespace UnityEngine.EventSystems
                 system.SetSelectedGameObject(null);
             var press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
             data.pointerPress = press;
+            s_Pressed = data;
+        }
+
+        public static void Release()
+        {
+            var data = s_Pressed;
+            s_Pressed = null;
+            var press = data.pointerPress;
             ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
-            if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+            if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(data.rawPointerPress))
                 ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
         }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        private enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit }
+        private enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnGUI }
 
         private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, MethodInfo[]> messageCache = new Dictionary<Type, MethodInfo[]>();
@@ -76,6 +76,7 @@ namespace UnityEngine
             Broadcast(Msg.Update);
             RunCoroutines(Coroutine.Frame);
             Broadcast(Msg.LateUpdate);
+            Broadcast(Msg.OnGUI);
             RunCoroutines(Coroutine.EndOfFrame);
             FlushDestroy();
             Raise(EndOfFrame);

@@ -1,4 +1,6 @@
-// Stand-in for Unity's immediate-mode GUI and Gizmos (UnityEngine.IMGUIModule, CoreModule): styles kept; nothing is drawn, no control is ever clicked or edited.
+// Stand-in for Unity's immediate-mode GUI and Gizmos (UnityEngine.IMGUIModule, CoreModule): styles kept; nothing is drawn; a control answers what the host or a test did to the control with its text on that frame (GUIInput).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public sealed class GUIStyleState
@@ -49,13 +51,37 @@ namespace UnityEngine
         {
         }
 
-        public static string TextArea(Rect position, string text, GUIStyle style) => text;
+        public static string TextArea(Rect position, string text, GUIStyle style) => TextField(position, text, style);
 
-        public static string TextField(Rect position, string text, GUIStyle style) => text;
+        public static string TextField(Rect position, string text, GUIStyle style) => GUIInput.typed.TryGetValue(text, out string typed) ? text + typed : text;
 
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => value;
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => value != Button(position, text, style);
 
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
+        public static bool Button(Rect position, string text, GUIStyle style) => GUIInput.clicked.Contains(text);
+    }
+
+    public static class GUIInput
+    {
+        internal static readonly HashSet<string> clicked = new HashSet<string>();
+        internal static readonly Dictionary<string, string> typed = new Dictionary<string, string>();
+
+        static GUIInput()
+        {
+            EngineLoop.EndOfFrame += Clear;
+            EngineLoop.OnReset += Clear;
+        }
+
+        static void Clear()
+        {
+            clicked.Clear();
+            typed.Clear();
+        }
+
+        /// <summary>Clicks the button or toggle labelled text.</summary>
+        public static void Click(string text) => clicked.Add(text);
+
+        /// <summary>Types into the text field that shows text.</summary>
+        public static void Type(string text, string keys) => typed[text] = keys;
     }
 
     public static class GUILayout
