@@ -222,7 +222,7 @@ namespace Host
             return perks;
         }
 
-        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code, create and back to the play menu.</summary>
+        /// <summary>The custom lobby list (the "CustomLobbies" panel): the listing template, search, refresh, join by code, create, back to the play menu, and the lobby debugger's label.</summary>
         static WELVERENMenu Lobbies(MainPanelManager panels, WELVERENMenu play)
         {
             var menu = MainUI.Menu<WELVERENMenu>(panels.transform, "CustomLobbies");
@@ -250,6 +250,8 @@ namespace Host
             MainUI.Button(go.transform, "JoinViaCode", lobbies.JoinViaCode);
             MainUI.Button(go.transform, "Create", lobbies.CreateCustomGame);
             SwapTo(MainUI.Button(go.transform, "Back"), panels, play);
+            var lobbyDebugger = Scenes.Child<LobbyDebugger>(go, "LobbyDebugger");
+            lobbyDebugger.text = lobbyDebugger.gameObject.AddComponent<Text>();
             return menu;
         }
 
