@@ -116,7 +116,7 @@ namespace Host
         }
 
         /// <summary>The house's side of the rules: the map's times of day and weathers (rain shown when rainy), the weather's ambience,
-        /// an outdoor yard that tells characters where they are, and an item spawn area its drawer or door would open.</summary>
+        /// an outdoor yard that tells characters where they are, and an item spawn area the nursery's drawer spawns into when first opened.</summary>
         public static void House(Map map)
         {
             Set(map, "supportedTimeOfDay", Data.TimesOfDay());
@@ -148,6 +148,8 @@ namespace Host
 
             var area = Child<BoxCollider>(map.rooms[map.rooms.Length - 1].gameObject, "ItemSpawnArea").gameObject.AddComponent<SpawnArea>();
             area.spawnOnStart = false;
+            area.spawnAmount = 3;
+            Set(map.rooms[0].GetComponentInChildren<FixedDrawer>(), "spawnOnDrawerOpen", area);
         }
 
         /// <summary>A room's occlusion trigger (10 m around it), by which characters and objects know the room they are in.</summary>

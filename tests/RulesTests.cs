@@ -136,10 +136,9 @@ public class RulesTests
         Assert.Contains("\"spawnRate\": 3", (string)Host.Scenes.Get(ItemSpawner.instance, "serializedJSON"));
 
         StartMatch();
-        var area = Find<SpawnArea>();
-        area.spawnAmount = 20;
-        area.SpawnItem();
-        EngineLoop.Step();
+        WorldTests.Place(Assert.Single(Character.ActiveCharacters), new Vector3(-1, 0.5f, 0));
+        Rewired.ReInput.PressButton(0, "Interact");
+        EngineLoop.Step(2);
         var spawned = Object.FindObjectsOfType<Item>().Where(i => !(i is Character) && i.name.EndsWith("(Clone)")).Select(i => i.name).ToArray();
         Assert.NotEmpty(spawned);
         Assert.All(spawned, n => Assert.Equal("Hammer(Clone)", n));
