@@ -99,7 +99,7 @@ namespace Host
             var outline = Scenes.Child<Camera>(c.gameObject, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
             Scenes.Set(outline, "character", c);
             Scenes.Set(c.cameras, "outlineCam", outline);
-            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~0);
+            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~(1 << Layers.IgnoreRaycast));
             c.transform.Find("Colliders").tag = StaticStrings.CHARACTERTAG;
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();

@@ -46,6 +46,7 @@ namespace Host
             Prefabs.Slots(mower.gameObject, mower, "mowZone");
             mower.OVERRIDEALL = mower.OVERRIDEthirdPersonYPoint = mower.centerOfMassOverride = null;
             mower.characterCollider.enabled = false;
+            mower.characterCollider.gameObject.layer = Layers.IgnoreRaycast;
             var riderBuff = mower.gameObject.AddComponent<VehicleApplyBuff>();
             Scenes.Set(riderBuff, "vehicle", mower);
             Scenes.Set(riderBuff, "buff", Resources.Load<Buff>("Buffs/SlowBuff"));

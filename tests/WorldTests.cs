@@ -355,6 +355,23 @@ public class WorldTests
         Assert.True(can.lifeTime < 10f);
     }
 
+    /// <summary>Job 31: after the baby jumps off the push mower it can get on again.</summary>
+    [Fact]
+    public void TheBabyGetsBackOnTheMowerAfterJumpingOff()
+    {
+        var baby = Match();
+        var mower = Object.FindObjectsOfType<PushMower>()[0];
+        for (int ride = 0; ride < 2; ride++)
+        {
+            Place(baby, mower.transform.position + Vector3.forward * -2);
+            ReInput.PressButton(0, "Interact");
+            Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.Controlled, 60));
+            ReInput.PressButton(0, "Jump");
+            Assert.True(Engine.StepUntil(() => mower.GetVehicleState() == Vehicle.VehicleState.None, 10));
+            EngineLoop.Step(15);
+        }
+    }
+
     /// <summary>Jobs 31 and 36: in an online custom game the baby rides the mower forward; the views stream the mower's rider and pose,
     /// the baby's controls and its position without error, as the owner writes them for the others.</summary>
     [Fact]
