@@ -7,7 +7,7 @@ namespace Host
 {
     public static class World
     {
-        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp and mower, the kitchen's freezer and oven.</summary>
+        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp and mower, the kitchen's freezer, oven and a plate that breaks into a shard.</summary>
         public static void Build(Room[] rooms)
         {
             Room nursery = rooms[0];
@@ -38,6 +38,17 @@ namespace Host
             Scenes.Set(outlet, "electrocudeBuff", Resources.Load<ElectrocudeBuff>("Buffs/ElectrocudeBuff"));
             var fork = Item<Fork>(nursery, "Fork", new Vector3(-3, 0.5f, 2));
             Prefabs.Slots(fork.gameObject, fork);
+
+            var plate = Item<Dish>(rooms[1], "Plate", new Vector3(0, 0.5f, 2));
+            Scenes.Set(plate, "canBreak", true);
+            plate.breakForce = 5;
+            Scenes.Set(plate, "breakSound", "Plate_Break");
+            Prefabs.Slots(plate.gameObject, plate);
+            ((GameObject)Scenes.Get(plate, "brokenObject")).SetActive(false);
+            var shard = Item<Shard>(rooms[1], "PlateShard", Vector3.zero);
+            shard.transform.SetParent(plate.transform, false);
+            shard.gameObject.SetActive(false);
+            plate.shards = new[] { shard };
 
             var mower = Item<PushMower>(nursery, "PushMower", new Vector3(3, 0.5f, 2), Layers.Furniture);
             mower.tag = Vehicle.TAG_VEHICLE;

@@ -103,6 +103,26 @@ public class WorldTests
         Assert.Same(baby, ball.GetLastCharacter());
     }
 
+    /// <summary>Job 29: the kitchen's plate, thrown hard against the porch, breaks: its broken model shows and its shard lies free to pick up.</summary>
+    [Fact]
+    public void AThrownPlateBreaksIntoAShard()
+    {
+        var baby = Match();
+        var plate = Object.FindObjectsOfType<Dish>().Single(d => d.name == "Plate");
+        Place(baby, plate.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => plate.GetItemState() == Item.ItemState.Held, 60));
+        ReInput.PressButton(0, "Throw");
+        EngineLoop.Step(2);
+        baby.animController.gameObject.SendMessage("HandleAnimatorEvent", new AnimationEvent { stringParameter = "throwItem" });
+        Physics.SendCollision(plate.GetComponentInChildren<Collider>(), Engine.Root("DadMart").transform.Find("Porch").GetComponent<Collider>(), plate.Rigidbody.velocity, plate.transform.position, Vector3.up);
+        EngineLoop.Step();
+        Assert.Equal(Item.ItemState.DISABLED, plate.GetItemState());
+        var shard = plate.shards[0];
+        Assert.True(shard.gameObject.activeInHierarchy);
+        Assert.Equal(Item.ItemState.Detectable, shard.GetItemState());
+    }
+
     /// <summary>Job 29: a second pick-up takes the next slot, the D-pad switches back, and a held Drop carries the item until it is let go.</summary>
     [Fact]
     public void ItemsSwitchByTheDpadAndDropWhenLetGo()
