@@ -19,19 +19,18 @@ namespace Host
 
         /// <summary>Classic: babies against daddies, tracking baby deaths.</summary>
         public static readonly string Classic = "{\"GamemodePrefabPath\":\"Resources/Gamemode/Classic\",\"GamemodeName\":\"Classic\",\"BabyMessage\":\"Avoid daddy's love!\",\"DaddyMessage\":\"Keep your baby alive!\",\"LoadScreenPrefabName\":\"Playful\","
-            + Teams("[4]", "[]") + ",\"options\":{\"TimeLimit\":5,\"AllowBabyRespawns\":false,\"AllowDaddyRespawns\":true,\"pointsToWin\":1,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
+            + Teams("[4]", "[]", "{}") + ",\"options\":{\"TimeLimit\":5,\"AllowBabyRespawns\":false,\"AllowDaddyRespawns\":true,\"pointsToWin\":1,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
 
         /// <summary>Point Party: the first team to the points wins.</summary>
         public static readonly string PointParty = "{\"GamemodePrefabPath\":\"Resources/Gamemode/PointParty\",\"GamemodeName\":\"Point Party\",\"LoadScreenPrefabName\":\"Playful\","
-            + Teams("[12]", "[12]") + ",\"options\":{\"TimeLimit\":5,\"XPartyPointsWins\":true,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":true,\"pointsToWin\":1000,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
+            + Teams("[12]", "[12]", "{\"AllowFreeForAllEdit\":true,\"AllowXPointsWinsEdit\":true,\"pointsToWinIncrementAmount\":100,\"MinPoints\":100,\"MaxPoints\":10000,\"PointsToWin_title\":\"Party Points to Win\"}") + ",\"options\":{\"TimeLimit\":5,\"XPartyPointsWins\":true,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":true,\"pointsToWin\":1000,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
 
         /// <summary>Daddy's Nightmare: the babies run the generators, the daddies hunt.</summary>
         public static readonly string Nightmare = "{\"GamemodePrefabPath\":\"Resources/Gamemode/DaddysNightmare\",\"GamemodeName\":\"Daddy's Nightmare\",\"LoadScreenPrefabName\":\"Playful\","
-            + Teams("[]", "[]") + ",\"options\":{\"TimeLimit\":5,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":false,\"pointsToWin\":1,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
+            + Teams("[]", "[]", "{\"AllowPointsToWinEdit\":false}") + ",\"options\":{\"TimeLimit\":5,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":false,\"pointsToWin\":1,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
 
-        const string Menu = ",\"menuSettings\":{},\"mapOptions\":{}";
-
-        static string Teams(string babyStats, string daddyStats) => "\"teams\":[{\"type\":0,\"TeamName\":\"Babies\",\"toTrack\":" + babyStats + "},{\"type\":1,\"TeamName\":\"Daddies\",\"toTrack\":" + daddyStats + "}]" + Menu;
+        /// <summary>The teams with the stats they track, and what the rules menu may edit (menuSettings: its toggles, the points slider's range, step and title).</summary>
+        static string Teams(string babyStats, string daddyStats, string menu) => "\"teams\":[{\"type\":0,\"TeamName\":\"Babies\",\"toTrack\":" + babyStats + "},{\"type\":1,\"TeamName\":\"Daddies\",\"toTrack\":" + daddyStats + "}],\"menuSettings\":" + menu + ",\"mapOptions\":{}";
 
         /// <summary>A game mode's settings asset at its Resources path.</summary>
         public static GamemodeSettings_Data Gamemode(string path, string json)

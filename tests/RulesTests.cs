@@ -79,6 +79,21 @@ public class RulesTests
     }
 
     [Fact]
+    public void PointPartysRulesSetItsPartyPointsAndFreeForAll()
+    {
+        var rules = OpenLobbyMenu<GameRules_Menu>("GameRules");
+        UIInput.Click(Find("Next", Find("Gamemode", rules).transform));
+        EngineLoop.Step();
+        Assert.Equal(1000, Find("PointsToWin", rules).GetComponent<Slider>().value);
+        Assert.True(Find("XPointsWins", rules).activeSelf);
+        Slide("PointsToWin", rules, 2500);
+        UIInput.Click(Find("FreeForAll", rules));
+        EngineLoop.Step();
+        Assert.Equal(2500, Sent().Options.pointsToWin);
+        Assert.True(Sent().Options.IsFreeForAll);
+    }
+
+    [Fact]
     public void MapSettingsTurnARoomOffAndSetNightAndTheHeatWaveForTheMatch()
     {
         var settings = OpenLobbyMenu<MapSettings_Menu>("MapSettings");
