@@ -21,12 +21,18 @@ namespace Host
             list.itemResourceData = new List<Item_Resources_Data>();
             foreach (string name in ItemNames)
             {
-                var item = ScriptableObject.CreateInstance<Item_Resources_Data>();
-                item.name = item.itemName = name;
-                item.prefabPath = "Item/" + name;
-                list.itemResourceData.Add(item);
+                list.itemResourceData.Add(Item(name));
             }
             return list;
+        }
+
+        /// <summary>An item's data: its name and the Resources path of its prefab ("Item/&lt;name&gt;").</summary>
+        public static Item_Resources_Data Item(string name)
+        {
+            var item = ScriptableObject.CreateInstance<Item_Resources_Data>();
+            item.name = item.itemName = name;
+            item.prefabPath = "Item/" + name;
+            return item;
         }
 
         /// <summary>Registers a blank prefab per item: the Item with its PhotonView, rigidbody and colliders.</summary>

@@ -12,7 +12,7 @@ namespace Host
         /// <summary>The special moves a spec id picks, in the order of the list on the characters.</summary>
         public static readonly Type[] SpecialMoves = { typeof(DanceMove), typeof(Pushups) };
 
-        /// <summary>Registers the buffs, the swimming vehicle and the special moves src loads from Resources by name.</summary>
+        /// <summary>Registers the buffs, the swimming vehicle, OG Daddy's vacuum and the special moves src loads from Resources by name.</summary>
         public static void Register()
         {
             var buffs = typeof(Buff).Assembly.GetTypes().Where(t => typeof(Buff).IsAssignableFrom(t) && !t.IsAbstract).ToDictionary(t => t, t => EngineLoop.Asset(() => Buff(t)));
@@ -28,6 +28,7 @@ namespace Host
                 Resources.Register("Buffs/" + buff.GetType().Name, buff);
             }
             Resources.Register("Swimming/Swimming", EngineLoop.Asset(Swimming));
+            Resources.Register("Item/Vacuum", EngineLoop.Asset(Vacuum));
             Resources.Register("Perks/Daddy/DaddySensesTrigger", EngineLoop.Asset(() =>
             {
                 var go = new GameObject("DaddySensesTrigger");
@@ -58,6 +59,21 @@ namespace Host
             Prefabs.Slots(go, swimming, "seat");
             swimming.OVERRIDEALL = swimming.OVERRIDEthirdPersonYPoint = swimming.centerOfMassOverride = null;
             return go;
+        }
+
+        /// <summary>OG Daddy's vacuum: the item with its battery, suck effect and zone (off until it runs), and the four power lights it glows.</summary>
+        static GameObject Vacuum()
+        {
+            var vacuum = World.Item<Vacuum>(null, "Vacuum", Vector3.zero);
+            Prefabs.Slots(vacuum.gameObject, vacuum, "jiggler");
+            vacuum.suckZoneTransform.gameObject.SetActive(false);
+            for (int i = 0; i < vacuum.powerLights.powerLights.Length; i++)
+            {
+                var light = Scenes.Child<MeshRenderer>(vacuum.gameObject, "PowerLight" + i);
+                light.material = new Material((Shader)null);
+                vacuum.powerLights.powerLights[i] = new Vacuum.PowerLights.PowerLight { lightRenderer = light };
+            }
+            return vacuum.gameObject;
         }
 
         /// <summary>The player's HUD parts play reads: the daddy's heart restart game, closed until he passes out, and the first on-screen control prompt.</summary>
@@ -93,7 +109,7 @@ namespace Host
         }
 
         /// <summary>The parts of a character its play reads: the outline camera, the vitals over a detected baby,
-        /// the buffs its code applies, the special moves, and the skins with their scripts (the original and a tree skin).</summary>
+        /// the buffs its code applies, the special moves, and the skins the menus offer, with their scripts (OG Daddy's with its vacuum).</summary>
         public static void Character(Character c)
         {
             var outline = Scenes.Child<Camera>(c.gameObject, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
@@ -114,16 +130,17 @@ namespace Host
                 return perk;
             });
             bool baby = c.characterType == CharacterType.Baby;
-            var og = c.modelSwapper.skinList.skins[0];
-            og.SkinPrefab.AddComponent(baby ? typeof(OGBaby) : typeof(OgDaddy));
-            var tree = Data.Skins(baby ? "Tree Baby" : "Tree Daddy", Prefabs.Skin()).skins[0];
-            tree.SkinPrefab.AddComponent(baby ? typeof(TreeSkins) : typeof(TreeDaddy));
-            Prefabs.Slots(tree.SkinPrefab, tree.SkinPrefab.GetComponent<SkinScript>());
-            c.modelSwapper.skinList.skins = new[] { og, tree };
+            c.modelSwapper.skinList = baby ? Data.BabySkins() : Data.DaddySkins();
+            var og = c.modelSwapper.skinList.skins[0].SkinPrefab;
+            og.AddComponent(baby ? typeof(OGBaby) : typeof(OgDaddy));
+            var tree = c.modelSwapper.skinList.skins[1].SkinPrefab;
+            tree.AddComponent(baby ? typeof(TreeSkins) : typeof(TreeDaddy));
+            Prefabs.Slots(tree, tree.GetComponent<SkinScript>());
             if (c is Daddy daddy)
             {
                 daddy.passedOutDebuffPrefab = Resources.Load<PassedOutDebuff>("Buffs/PassedOutDebuff");
-                Scenes.Set(tree.SkinPrefab.GetComponent<TreeDaddy>(), "treeFormBuff", Resources.Load<Buff>("Buffs/TreeBuff"));
+                og.GetComponent<OgDaddy>().vacuumm = Data.Item("Vacuum");
+                Scenes.Set(tree.GetComponent<TreeDaddy>(), "treeFormBuff", Resources.Load<Buff>("Buffs/TreeBuff"));
                 daddy.daddyWatch = Watch(c.transform);
             }
         }

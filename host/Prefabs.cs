@@ -215,7 +215,6 @@ namespace Host
             ik.gameObject.AddComponent<Animator>();
             c.modelSwapper = ik.gameObject.AddComponent<ModelSwapper>();
             c.modelSwapper.isBaby = type == CharacterType.Baby;
-            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin());
             c.modelSwapper.hatList = Data.Skins("No Hat", null);
             c.modelSwapper.glassesList = Data.Skins("No Glasses", null);
             c.modelSwapper.skinColorData = ScriptableObject.CreateInstance<Skin_Color>();

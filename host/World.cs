@@ -144,11 +144,11 @@ namespace Host
             return go.AddComponent<T>();
         }
 
-        /// <summary>A networked object in the room: its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered (Item, 20, by default) for detection.</summary>
+        /// <summary>A networked object in the room (or a prefab, with no room): its PhotonView, Rigidbody and a box collider under "Colliders", tagged and layered (Item, 20, by default) for detection.</summary>
         public static T Item<T>(Room room, string name, Vector3 localPosition, int layer = 20) where T : WELVERENObject
         {
             var go = new GameObject(name);
-            go.transform.SetParent(room.transform, false);
+            go.transform.SetParent(room ? room.transform : null, false);
             go.transform.localPosition = localPosition;
             go.AddComponent<PhotonView>();
             go.AddComponent<Rigidbody>();

@@ -10,14 +10,15 @@ using Xunit;
 public class PlayTests
 {
     /// <summary>Boots to a local room (with a pad player as the daddy when asked), lets each member's customization and the
-    /// host's options be set as the menus set them, and starts the match.</summary>
-    static void StartMatch(bool withDaddy, bool aloneAsDaddy = false, System.Action<CustomizationSave> customize = null, System.Action<GamemodeSettings> options = null)
+    /// host's options be set as the menus set them (or picks in the main menu first), and starts the match.</summary>
+    static void StartMatch(bool withDaddy, bool aloneAsDaddy = false, System.Action<CustomizationSave> customize = null, System.Action<GamemodeSettings> options = null, System.Action menu = null)
     {
         Engine.Fresh();
         Joystick pad = withDaddy ? ReInput.ConnectJoystick() : null;
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
+        menu?.Invoke();
         if (withDaddy)
         {
             pad.Press("Left Trigger", true);
@@ -45,13 +46,25 @@ public class PlayTests
 
     static T Active<T>() where T : Character => Character.ActiveCharacters.OfType<T>().Single();
 
+    /// <summary>In the main menu's customization, opens a list by its button and clicks the skin or perk of that name.</summary>
+    static void Pick(string list, string name)
+    {
+        UIInput.Click(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "CustomizeButton").gameObject);
+        EngineLoop.Step();
+        var menu = Object.FindObjectsOfType<Customization_Menu>().Single();
+        UIInput.Click(((Component)Host.Scenes.Get(menu, list)).gameObject);
+        var skin = menu.GetComponentsInChildren<Customization_Button>().FirstOrDefault(b => b.SkinData.skinDisplayName == name);
+        UIInput.Click(skin ? skin.gameObject : menu.GetComponentsInChildren<Perk_Button>().First(b => b.PerkData.PerkName == name).gameObject);
+    }
+
     /// <summary>Whether a trigger or bool is set on the character's model animator (read from the animator's parameters).</summary>
     static bool Triggered(Character c, string trigger) => ((System.Collections.Generic.Dictionary<string, bool>)Host.Scenes.Get(c.modelSwapper.GetBabyMesh().anim, "bools")).TryGetValue(trigger, out bool set) && set;
 
     [Fact]
     public void BabyWithItsPerkIsRobbedWavedAtAndHuggedByTheDaddyAndDrownsOnTheDaddysWatchWithTheDamageCounted()
     {
-        StartMatch(true, customize: save => save.SetBabyPerkOne(0));
+        // Daddy skin powers off, so the daddy's hands are empty (OG Daddy's vacuum would be fed to the baby).
+        StartMatch(true, customize: save => save.SetBabyPerkOne(0), options: o => o.SetSkinBuffs(Perk_ArrowSelection.BuffOption.Baby_Only));
         var baby = Active<Baby>();
         var daddy = Active<Daddy>();
         Assert.NotNull(baby.GetComponent<BabyPerks.EarlyWalker>());
@@ -197,6 +210,30 @@ public class PlayTests
         EngineLoop.Step(2);
         Assert.False(Triggered(baby, "SeedlingShout"));
         Assert.Equal(100, baby.stats.Energy);
+    }
+
+    [Fact]
+    public void TheTreeBabyPickedInTheMenuIsTheSkinTheBabyWears()
+    {
+        StartMatch(false, menu: () => Pick("babySkin_button", "Tree Baby"));
+        Assert.IsType<TreeSkins>(Active<Baby>().MySkinScript);
+    }
+
+    [Fact]
+    public void TheDaddySensesPickedInTheMenuIsThePerkTheDaddyGets()
+    {
+        StartMatch(false, true, menu: () => Pick("dadPerk_button", "Daddy Senses"));
+        Assert.NotNull(Active<Daddy>().GetComponent<DaddyPerks.DaddySenses>());
+    }
+
+    [Fact]
+    public void OgDaddyHoldsHisVacuumAndItSucksWhileObjectActionIsHeld()
+    {
+        StartMatch(false, true);
+        var daddy = Active<Daddy>();
+        Assert.True(Engine.StepUntil(() => daddy.inventory.curItem is Vacuum, 30));
+        ReInput.PressButton(0, "ObjectAction", true);
+        Assert.True(Engine.StepUntil(() => ((Vacuum)daddy.inventory.curItem).IsRunning(), 60));
     }
 
     [Fact]

@@ -49,7 +49,7 @@ public class SettingsTests
         UIInput.Click(Control<WELVERENButton>(menu, "babyGlasses_button").gameObject);
         UIInput.Click(Item(menu, "8-Bit Glasses"));
         UIInput.Click(Control<WELVERENButton>(menu, "babySkin_button").gameObject);
-        UIInput.Click(Item(menu, "Discord Baby"));
+        UIInput.Click(Item(menu, "Tree Baby"));
         UIInput.Click(Control<WELVERENButton>(menu, "dadPerk_button").gameObject);
         UIInput.Click(menu.GetComponentsInChildren<Perk_Button>().First(b => b.PerkData.PerkName == "Deft Daddy").gameObject);
         UIInput.Click(menu.GetComponentsInChildren<Perk_Button>().First(b => b.PerkData.PerkName == "Trashy Daddy").gameObject);
@@ -62,7 +62,7 @@ public class SettingsTests
         var save = Member.GameSaveData.CustomizationSave;
         Assert.Equal("Cone Hat", save.dadHatName);
         Assert.Equal("8-Bit Glasses", save.babyGlassesName);
-        Assert.Equal("OG Baby", save.babySkinName);
+        Assert.Equal("Tree Baby", save.babySkinName);
         Assert.Equal(1, save.daddyPerkOne);
         Assert.Equal(-1, save.daddyPerkTwo);
         Assert.Equal(0.8f, save.daddySkinColor);
@@ -100,13 +100,13 @@ public class SettingsTests
             Open("CustomizeButton");
             var menu = Object.FindObjectsOfType<Customization_Menu>().Single();
             UIInput.Click(Control<WELVERENButton>(menu, "dadSkin_button").gameObject);
-            UIInput.Click(Item(menu, "Golden Daddy"));
+            UIInput.Click(Item(menu, "Tree Daddy"));
             Assert.Equal("OG Daddy", Member.GameSaveData.CustomizationSave.dadSkinName);
             profile.SetStat(Member, ProfileSave.StatId.Daddy_Wins, 5);
             menu.ActivateForPartyMember(Member);
             UIInput.Click(Control<WELVERENButton>(menu, "dadSkin_button").gameObject);
-            UIInput.Click(Item(menu, "Golden Daddy"));
-            Assert.Equal("Golden Daddy", Member.GameSaveData.CustomizationSave.dadSkinName);
+            UIInput.Click(Item(menu, "Tree Daddy"));
+            Assert.Equal("Tree Daddy", Member.GameSaveData.CustomizationSave.dadSkinName);
 
             WELVERENAchievementManager.IncrementStatForAchievement(Member, "Life's A Bleach", ProfileSave.AchievementStatId.Bleach_Drank, 3);
             Assert.DoesNotContain("Life's A Bleach", Steamworks.SteamUserStats.Achievements);

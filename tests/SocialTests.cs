@@ -109,14 +109,14 @@ public class SocialTests
         InARoom();
         var kid = Remote("Kid", "KID1");
         kid.CustomProperties[NetworkPlayers.PlayerProperties.BabyWins[0]] = 3;
-        kid.CustomProperties[NetworkPlayers.PlayerProperties.BabySkins[0]] = "Discord Baby";
+        kid.CustomProperties[NetworkPlayers.PlayerProperties.BabySkins[0]] = "Tree Baby";
         var row = Host.SocialMenus.PlayerRow(Engine.Root("Canvas", "MainUI").transform);
         row.SetPhotonPlayer(kid, 0);
         UIInput.Click(row.transform.Find("ViewProfile").gameObject);
         EngineLoop.Step();
         Assert.Equal("Kid", Find<TextMeshProUGUI>("PlayerName").text);
         Assert.Equal("BABY WINS: 3", Find<TextMeshProUGUI>("BabyWins").text);
-        Assert.Equal("Discord Baby", Preview("babyDisplay", "babySwapper"));
+        Assert.Equal("Tree Baby", Preview("babyDisplay", "babySwapper"));
         Assert.Equal("OG Daddy", Preview("daddyDisplay", "daddySwapper"));
         Assert.NotNull(Find<UnityEngine.UI.RawImage>("babyDisplay").texture);
 
