@@ -115,7 +115,7 @@ namespace Host
             var outline = Scenes.Child<Camera>(c.gameObject, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
             Scenes.Set(outline, "character", c);
             Scenes.Set(c.cameras, "outlineCam", outline);
-            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~(1 << Layers.IgnoreRaycast));
+            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~(1 << Layers.IgnoreRaycast | 1 << Layers.Overlay));
             c.transform.Find("Colliders").tag = StaticStrings.CHARACTERTAG;
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
@@ -145,7 +145,7 @@ namespace Host
             }
         }
 
-        /// <summary>The daddy's watch: its baby monitor with the eight displays of a baby's health, temperature and sickness.</summary>
+        /// <summary>The daddy's watch: its baby monitor with the eight displays of a baby's health, temperature and sickness, and its chore monitor's four boxes (hidden until a chore fills one).</summary>
         static DaddyWatch Watch(Transform parent)
         {
             var watch = Scenes.Child<DaddyWatch>(parent.gameObject, "DaddyWatch");
@@ -161,15 +161,34 @@ namespace Host
                 monitor.babyDisplays[i] = display;
             }
             Scenes.Set(watch, "babyMonitor", monitor);
+            var chores = Scenes.Child<ChoreMonitor>(watch.gameObject, "ChoreMonitor");
+            chores.myWatch = watch;
+            chores.choreBoxes = new ChoreMonitor.ChoreBox[4];
+            for (int i = 0; i < chores.choreBoxes.Length; i++)
+            {
+                chores.choreBoxes[i] = new ChoreMonitor.ChoreBox();
+                Prefabs.Slots(Scenes.Child<RectTransform>(chores.gameObject, "ChoreBox" + i).gameObject, chores.choreBoxes[i]);
+                chores.choreBoxes[i].gameObject.SetActive(false);
+            }
             return watch;
         }
 
-        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the kitchen's router plugged in for its wifi, the DadMart with its budget,
+        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list and whose camera view shows the nursery's security camera, the kitchen's router plugged in for its wifi, the DadMart with its budget,
         /// and the delivery drone (its animation drops the box) over the porch floor.</summary>
         public static void House(Map map)
         {
             var tablet = World.Item<Tablet>(map.rooms[0], "Tablet", new Vector3(2, 0.5f, -2));
             Scenes.Set(tablet, "tabletHUD", TabletHud(tablet.transform));
+            // Built after the rooms' occlusion, whose Update clears a room's viewers before the camera reports itself each frame.
+            var cam = new GameObject("NurseryCam");
+            cam.transform.SetParent(map.rooms[0].transform, false);
+            cam.transform.localPosition = new Vector3(0, 2.5f, 4);
+            cam.AddComponent<PhotonView>();
+            cam.AddComponent<Animator>();
+            Scenes.Child<Camera>(cam, "Camera");
+            var security = cam.AddComponent<SecurityCamera>();
+            Scenes.Set(security, "cameraName", "Nursery Cam");
+            Scenes.Set(security, "death_FX", EngineLoop.Asset(() => new GameObject("CameraSparks")));
             var trumpet = World.Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
             trumpet.gameObject.AddComponent<Animator>();
             trumpet.holdPos = new GameObject("HoldPos").transform;
@@ -240,7 +259,7 @@ namespace Host
             return ui;
         }
 
-        /// <summary>The tablet's screen: a home menu whose Shop button opens the item order menu, the no-wifi screen and the tablet's cursor.</summary>
+        /// <summary>The tablet's screen: a home menu whose Shop button opens the item order menu and whose Cameras button the security cameras' view, the no-wifi screen and the tablet's cursor.</summary>
         static TabletHUD TabletHud(Transform tablet)
         {
             var hud = Scenes.Child<TabletHUD>(tablet.gameObject, "TabletHUD");
@@ -255,8 +274,11 @@ namespace Host
             Prefabs.Slots(hud.gameObject, hud);
             var home = MainUI.Menu<WELVERENMenu>(hud.transform, "Home");
             var shop = MainUI.Menu<WELVERENMenu>(hud.transform, "Shop");
+            var cameras = MainUI.Menu<WELVERENMenu>(hud.transform, "Cameras");
             MainUI.Button(home.transform, "ShopButton", () => hud.OpenMenu(1));
-            Scenes.Set(hud, "menus", new[] { home, shop });
+            MainUI.Button(home.transform, "CamerasButton", () => hud.OpenMenu(2));
+            Scenes.Set(hud, "menus", new[] { home, shop, cameras });
+            Prefabs.Slots(cameras.gameObject, cameras.gameObject.AddComponent<SecurityCams>());
             Scenes.Set(hud, "homeMenu", home);
             var order = shop.gameObject.AddComponent<ItemOrder_Menu>();
             Prefabs.Slots(shop.gameObject, order);

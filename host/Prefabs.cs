@@ -242,7 +242,7 @@ namespace Host
             {
                 body.tag = WELVEREN.Character.CHARACTER_TAG;
                 body.gameObject.layer = Layers.Character;
-                body.gameObject.AddComponent<CharacterCollider>();
+                body.gameObject.AddComponent<CharacterCollider>().colliderType = CharacterColliderType.Main;
             }
             c.effector.drinkMesh.material = new Material((Shader)null);
             Scenes.Set(c.ragdoll, "animatedRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 1f, 1f, 300f, 250f));

@@ -1,4 +1,5 @@
 // The house's world objects as the map scene held them: items, interactables, hazards and a vehicle, placed in the rooms (no art).
+using System.Collections.Generic;
 using Photon.Pun;
 using UnityEngine;
 using WELVEREN;
@@ -7,7 +8,8 @@ namespace Host
 {
     public static class World
     {
-        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp and mower, the kitchen's freezer, oven and a plate that breaks into a shard.</summary>
+        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp, mower, a cupboard to hide in and climb onto and the chore of putting the ball in the toy box,
+        /// the kitchen's freezer, oven and a plate that breaks into a shard.</summary>
         public static void Build(Room[] rooms)
         {
             Room nursery = rooms[0];
@@ -38,6 +40,34 @@ namespace Host
             Scenes.Set(outlet, "electrocudeBuff", Resources.Load<ElectrocudeBuff>("Buffs/ElectrocudeBuff"));
             var fork = Item<Fork>(nursery, "Fork", new Vector3(-3, 0.5f, 2));
             Prefabs.Slots(fork.gameObject, fork);
+
+            var cupboard = Item<HidingPlaceClimb>(nursery, "Cupboard", new Vector3(4, 0.5f, -2.5f), Layers.Furniture);
+            cupboard.tag = Vehicle.TAG_VEHICLE;
+            Prefabs.Slots(cupboard.gameObject, cupboard);
+            cupboard.OVERRIDEALL = cupboard.OVERRIDEthirdPersonYPoint = cupboard.centerOfMassOverride = null;
+            var door = Item<Door>(nursery, "CupboardDoor", new Vector3(4.6f, 0.5f, -2.5f), Layers.Furniture);
+            door.transform.SetParent(cupboard.transform, true);
+            Scenes.Child<HandTarget>(door.gameObject, "Handle");
+            door.setActiveBasedOnOpen = door.activateOnClose = new GameObject[0];
+            Scenes.Set(cupboard, "myDoor", door);
+            // The ledge on top: a trigger facing up with its climb point and exit point.
+            var ledge = Zone<PhotonView>(cupboard.transform, "ClimbTrigger", Vector3.up * 0.5f).transform;
+            ledge.localRotation = Quaternion.Euler(-90, 0, 0);
+            ledge.GetComponent<BoxCollider>().size = new Vector3(1, 1, 0.4f);
+            new GameObject("ClimbPoint").transform.SetParent(ledge, false);
+            new GameObject("ExitPoint").transform.SetParent(ledge, false);
+            cupboard.myClimb = ledge.gameObject.AddComponent<ClimbTrigger>();
+
+            // The chore of putting the baseball away in the toy box, built inactive so it wakes with its lists.
+            var chore = new GameObject("PutTheToysAway");
+            chore.SetActive(false);
+            chore.transform.SetParent(nursery.transform, false);
+            chore.AddComponent<PhotonView>();
+            var storage = chore.AddComponent<StorageChore>();
+            storage.choreName = "Put the toys away";
+            storage.toStore = new List<Item> { nursery.GetComponentInChildren<Baseball>() };
+            storage.storageBoxes = new List<ItemZone> { Zone<ItemZone>(nursery.transform, "ToyBox", new Vector3(-4, 1, 4)) };
+            chore.SetActive(true);
 
             var plate = Item<Dish>(rooms[1], "Plate", new Vector3(0, 0.5f, 2));
             Scenes.Set(plate, "canBreak", true);

@@ -237,10 +237,31 @@ public class PlayTests
     }
 
     [Fact]
-    public void TheDaddysTabletOrdersAnItemWithinTheBudgetAndTheDroneDeliversIt()
+    public void TheBabyOpensTheCupboardHidesInsideAndClimbsOntoIt()
     {
-        StartMatch(false, true);
-        var daddy = Active<Daddy>();
+        StartMatch(false);
+        var baby = Active<Baby>();
+        var cupboard = Object.FindObjectsOfType<HidingPlaceClimb>().Single();
+        var door = cupboard.GetComponentInChildren<Door>();
+        WorldTests.Place(baby, door.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => door.GetDoorState() == Door.DoorState.Open, 120));
+        WorldTests.Place(baby, cupboard.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => cupboard.GetVehicleState() == Vehicle.VehicleState.Controlled, 60));
+        ReInput.PressButton(0, "Jump");
+        Assert.True(Engine.StepUntil(() => baby.myVehicle == null, 10));
+        WorldTests.Place(baby, cupboard.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Jump", true);
+        Assert.True(Engine.StepUntil(() => !baby.movement.IsGrounded(), 10));
+        WorldTests.Place(baby, cupboard.transform.position + Vector3.forward * -0.6f);
+        Assert.Equal(Movement.MovementState.Climbing, baby.movement.CurrentMovementState);
+        Assert.Equal(cupboard.myClimb.climbPoint, baby.transform.parent);
+    }
+
+    /// <summary>The daddy picks up the nursery's tablet and uses it; returns its screen, at home.</summary>
+    static TabletHUD UseTablet(Daddy daddy)
+    {
         var tablet = Object.FindObjectsOfType<Tablet>().Single();
         daddy.transform.position = tablet.transform.position - new Vector3(0, 0, 1.5f);
         Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == tablet, 10));
@@ -250,7 +271,40 @@ public class PlayTests
         Assert.True(Engine.StepUntil(() => tablet.CurrentItemState == Item.ItemState.BeingUsed, 60));
         var hud = (TabletHUD)Host.Scenes.Get(tablet, "tabletHUD");
         Assert.True(hud.gameObject.activeSelf && hud.AtHomeScreen());
+        return hud;
+    }
 
+    [Fact]
+    public void TheDaddyPutsTheBallInTheToyBoxForHisChoreAndWatchesTheNurseryCameraOnTheTablet()
+    {
+        StartMatch(false, true);
+        var daddy = Active<Daddy>();
+        var ball = Object.FindObjectsOfType<Baseball>().Single();
+        WorldTests.Place(daddy, ball.transform.position - new Vector3(0, 0, 1.5f));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => daddy.inventory.curItem == ball, 60));
+        var box = Engine.Root("Map").GetComponentsInChildren<ItemZone>().Single(z => z.name == "ToyBox").transform;
+        WorldTests.Place(daddy, box.position - new Vector3(0, 0, 2.5f));
+        ReInput.PressButton(0, "Drop");
+        Assert.True(Engine.StepUntil(() => ball.GetItemState() == Item.ItemState.InAir, 30));
+        ball.transform.position = box.position; // it falls in
+        var chore = Object.FindObjectsOfType<StorageChore>().Single();
+        Assert.True(Engine.StepUntil(() => ((System.Collections.Generic.List<Item>)Host.Scenes.Get(chore, "currentlyStored")).Contains(ball), 5));
+
+        var screen = UseTablet(daddy);
+        UIInput.Click(screen.transform.Find("Home/CamerasButton").gameObject);
+        EngineLoop.Step(3);
+        var cams = screen.GetComponentInChildren<SecurityCams>();
+        Assert.Equal("1/1", ((TMPro.TextMeshProUGUI)Host.Scenes.Get(cams, "camCount")).text);
+        Assert.Equal("Nursery Cam", ((TMPro.TextMeshProUGUI)Host.Scenes.Get(cams, "cameraName")).text);
+        Assert.Same(Object.FindObjectsOfType<SecurityCamera>().Single().RenderTexture, ((UnityEngine.UI.RawImage)Host.Scenes.Get(cams, "rawImage")).texture);
+    }
+
+    [Fact]
+    public void TheDaddysTabletOrdersAnItemWithinTheBudgetAndTheDroneDeliversIt()
+    {
+        StartMatch(false, true);
+        var hud = UseTablet(Active<Daddy>());
         UIInput.Click(hud.transform.Find("Home/ShopButton").gameObject);
         EngineLoop.Step();
         Assert.True(Router.WifiIsOn);
