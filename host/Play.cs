@@ -12,7 +12,7 @@ namespace Host
         /// <summary>The special moves a spec id picks, in the order of the list on the characters.</summary>
         public static readonly Type[] SpecialMoves = { typeof(DanceMove), typeof(Pushups) };
 
-        /// <summary>Registers the buffs, the swimming vehicle and the special moves src loads from Resources by name.</summary>
+        /// <summary>Registers the buffs, the swimming vehicle, OG Daddy's vacuum and the special moves src loads from Resources by name.</summary>
         public static void Register()
         {
             var buffs = typeof(Buff).Assembly.GetTypes().Where(t => typeof(Buff).IsAssignableFrom(t) && !t.IsAbstract).ToDictionary(t => t, t => EngineLoop.Asset(() => Buff(t)));
@@ -28,6 +28,7 @@ namespace Host
                 Resources.Register("Buffs/" + buff.GetType().Name, buff);
             }
             Resources.Register("Swimming/Swimming", EngineLoop.Asset(Swimming));
+            Resources.Register("Item/Vacuum", EngineLoop.Asset(Vacuum));
             Resources.Register("Perks/Daddy/DaddySensesTrigger", EngineLoop.Asset(() =>
             {
                 var go = new GameObject("DaddySensesTrigger");
@@ -58,6 +59,21 @@ namespace Host
             Prefabs.Slots(go, swimming, "seat");
             swimming.OVERRIDEALL = swimming.OVERRIDEthirdPersonYPoint = swimming.centerOfMassOverride = null;
             return go;
+        }
+
+        /// <summary>OG Daddy's vacuum: the item with its battery, suck effect and zone (off until it runs), and the four power lights it glows.</summary>
+        static GameObject Vacuum()
+        {
+            var vacuum = World.Item<Vacuum>(null, "Vacuum", Vector3.zero);
+            Prefabs.Slots(vacuum.gameObject, vacuum, "jiggler");
+            vacuum.suckZoneTransform.gameObject.SetActive(false);
+            for (int i = 0; i < vacuum.powerLights.powerLights.Length; i++)
+            {
+                var light = Scenes.Child<MeshRenderer>(vacuum.gameObject, "PowerLight" + i);
+                light.material = new Material((Shader)null);
+                vacuum.powerLights.powerLights[i] = new Vacuum.PowerLights.PowerLight { lightRenderer = light };
+            }
+            return vacuum.gameObject;
         }
 
         /// <summary>The player's HUD parts play reads: the daddy's heart restart game, closed until he passes out, and the first on-screen control prompt.</summary>
@@ -93,13 +109,13 @@ namespace Host
         }
 
         /// <summary>The parts of a character its play reads: the outline camera, the vitals over a detected baby,
-        /// the buffs its code applies, the special moves, and the skins with their scripts (the original and a tree skin).</summary>
+        /// the buffs its code applies, the special moves, and the skins the menus offer, with their scripts (OG Daddy's with its vacuum).</summary>
         public static void Character(Character c)
         {
             var outline = Scenes.Child<Camera>(c.gameObject, "OutlineCamera").gameObject.AddComponent<WELVERENOutlineCamera>();
             Scenes.Set(outline, "character", c);
             Scenes.Set(c.cameras, "outlineCam", outline);
-            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~0);
+            Scenes.Set(c.detection, "detectionLayer", (LayerMask)~(1 << Layers.IgnoreRaycast | 1 << Layers.Overlay));
             c.transform.Find("Colliders").tag = StaticStrings.CHARACTERTAG;
             c.babyWorldUIPrfab = new GameObject("BabyWorldUI").AddComponent<BabyWorldUI>();
             c.babyWorldUIPrfab.rect = c.babyWorldUIPrfab.gameObject.AddComponent<RectTransform>();
@@ -114,21 +130,22 @@ namespace Host
                 return perk;
             });
             bool baby = c.characterType == CharacterType.Baby;
-            var og = c.modelSwapper.skinList.skins[0];
-            og.SkinPrefab.AddComponent(baby ? typeof(OGBaby) : typeof(OgDaddy));
-            var tree = Data.Skins(baby ? "Tree Baby" : "Tree Daddy", Prefabs.Skin()).skins[0];
-            tree.SkinPrefab.AddComponent(baby ? typeof(TreeSkins) : typeof(TreeDaddy));
-            Prefabs.Slots(tree.SkinPrefab, tree.SkinPrefab.GetComponent<SkinScript>());
-            c.modelSwapper.skinList.skins = new[] { og, tree };
+            c.modelSwapper.skinList = baby ? Data.BabySkins() : Data.DaddySkins();
+            var og = c.modelSwapper.skinList.skins[0].SkinPrefab;
+            og.AddComponent(baby ? typeof(OGBaby) : typeof(OgDaddy));
+            var tree = c.modelSwapper.skinList.skins[1].SkinPrefab;
+            tree.AddComponent(baby ? typeof(TreeSkins) : typeof(TreeDaddy));
+            Prefabs.Slots(tree, tree.GetComponent<SkinScript>());
             if (c is Daddy daddy)
             {
                 daddy.passedOutDebuffPrefab = Resources.Load<PassedOutDebuff>("Buffs/PassedOutDebuff");
-                Scenes.Set(tree.SkinPrefab.GetComponent<TreeDaddy>(), "treeFormBuff", Resources.Load<Buff>("Buffs/TreeBuff"));
+                og.GetComponent<OgDaddy>().vacuumm = Data.Item("Vacuum");
+                Scenes.Set(tree.GetComponent<TreeDaddy>(), "treeFormBuff", Resources.Load<Buff>("Buffs/TreeBuff"));
                 daddy.daddyWatch = Watch(c.transform);
             }
         }
 
-        /// <summary>The daddy's watch: its baby monitor with the eight displays of a baby's health, temperature and sickness.</summary>
+        /// <summary>The daddy's watch: its baby monitor with the eight displays of a baby's health, temperature and sickness, and its chore monitor's four boxes (hidden until a chore fills one).</summary>
         static DaddyWatch Watch(Transform parent)
         {
             var watch = Scenes.Child<DaddyWatch>(parent.gameObject, "DaddyWatch");
@@ -144,15 +161,34 @@ namespace Host
                 monitor.babyDisplays[i] = display;
             }
             Scenes.Set(watch, "babyMonitor", monitor);
+            var chores = Scenes.Child<ChoreMonitor>(watch.gameObject, "ChoreMonitor");
+            chores.myWatch = watch;
+            chores.choreBoxes = new ChoreMonitor.ChoreBox[4];
+            for (int i = 0; i < chores.choreBoxes.Length; i++)
+            {
+                chores.choreBoxes[i] = new ChoreMonitor.ChoreBox();
+                Prefabs.Slots(Scenes.Child<RectTransform>(chores.gameObject, "ChoreBox" + i).gameObject, chores.choreBoxes[i]);
+                chores.choreBoxes[i].gameObject.SetActive(false);
+            }
             return watch;
         }
 
-        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list, the kitchen's router plugged in for its wifi, the DadMart with its budget,
+        /// <summary>The nursery's trumpet and the house's shop: a tablet on the nursery's floor whose shop menu orders from the master item list and whose camera view shows the nursery's security camera, the kitchen's router plugged in for its wifi, the DadMart with its budget,
         /// and the delivery drone (its animation drops the box) over the porch floor.</summary>
         public static void House(Map map)
         {
             var tablet = World.Item<Tablet>(map.rooms[0], "Tablet", new Vector3(2, 0.5f, -2));
             Scenes.Set(tablet, "tabletHUD", TabletHud(tablet.transform));
+            // Built after the rooms' occlusion, whose Update clears a room's viewers before the camera reports itself each frame.
+            var cam = new GameObject("NurseryCam");
+            cam.transform.SetParent(map.rooms[0].transform, false);
+            cam.transform.localPosition = new Vector3(0, 2.5f, 4);
+            cam.AddComponent<PhotonView>();
+            cam.AddComponent<Animator>();
+            Scenes.Child<Camera>(cam, "Camera");
+            var security = cam.AddComponent<SecurityCamera>();
+            Scenes.Set(security, "cameraName", "Nursery Cam");
+            Scenes.Set(security, "death_FX", EngineLoop.Asset(() => new GameObject("CameraSparks")));
             var trumpet = World.Item<WindInstrument>(map.rooms[0], "Trumpet", new Vector3(-2, 0.5f, -2));
             trumpet.gameObject.AddComponent<Animator>();
             trumpet.holdPos = new GameObject("HoldPos").transform;
@@ -223,7 +259,7 @@ namespace Host
             return ui;
         }
 
-        /// <summary>The tablet's screen: a home menu whose Shop button opens the item order menu, the no-wifi screen and the tablet's cursor.</summary>
+        /// <summary>The tablet's screen: a home menu whose Shop button opens the item order menu and whose Cameras button the security cameras' view, the no-wifi screen and the tablet's cursor.</summary>
         static TabletHUD TabletHud(Transform tablet)
         {
             var hud = Scenes.Child<TabletHUD>(tablet.gameObject, "TabletHUD");
@@ -238,8 +274,11 @@ namespace Host
             Prefabs.Slots(hud.gameObject, hud);
             var home = MainUI.Menu<WELVERENMenu>(hud.transform, "Home");
             var shop = MainUI.Menu<WELVERENMenu>(hud.transform, "Shop");
+            var cameras = MainUI.Menu<WELVERENMenu>(hud.transform, "Cameras");
             MainUI.Button(home.transform, "ShopButton", () => hud.OpenMenu(1));
-            Scenes.Set(hud, "menus", new[] { home, shop });
+            MainUI.Button(home.transform, "CamerasButton", () => hud.OpenMenu(2));
+            Scenes.Set(hud, "menus", new[] { home, shop, cameras });
+            Prefabs.Slots(cameras.gameObject, cameras.gameObject.AddComponent<SecurityCams>());
             Scenes.Set(hud, "homeMenu", home);
             var order = shop.gameObject.AddComponent<ItemOrder_Menu>();
             Prefabs.Slots(shop.gameObject, order);

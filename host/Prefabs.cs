@@ -219,7 +219,6 @@ namespace Host
             ik.gameObject.AddComponent<Animator>();
             c.modelSwapper = ik.gameObject.AddComponent<ModelSwapper>();
             c.modelSwapper.isBaby = type == CharacterType.Baby;
-            c.modelSwapper.skinList = Data.Skins(type == CharacterType.Baby ? "OG Baby" : "OG Daddy", Skin());
             c.modelSwapper.hatList = Data.Skins("No Hat", null);
             c.modelSwapper.glassesList = Data.Skins("No Glasses", null);
             c.modelSwapper.skinColorData = ScriptableObject.CreateInstance<Skin_Color>();
@@ -247,7 +246,7 @@ namespace Host
             {
                 body.tag = WELVEREN.Character.CHARACTER_TAG;
                 body.gameObject.layer = Layers.Character;
-                body.gameObject.AddComponent<CharacterCollider>();
+                body.gameObject.AddComponent<CharacterCollider>().colliderType = CharacterColliderType.Main;
             }
             c.effector.drinkMesh.material = new Material((Shader)null);
             Scenes.Set(c.ragdoll, "animatedRagdollWeightPreset", new Ragdoll.RagdollWeightPreset(1f, 1f, 1f, 300f, 250f));

@@ -10,14 +10,15 @@ using Xunit;
 public class PlayTests
 {
     /// <summary>Boots to a local room (with a pad player as the daddy when asked), lets each member's customization and the
-    /// host's options be set as the menus set them, and starts the match.</summary>
-    static void StartMatch(bool withDaddy, bool aloneAsDaddy = false, System.Action<CustomizationSave> customize = null, System.Action<GamemodeSettings> options = null)
+    /// host's options be set as the menus set them (or picks in the main menu first), and starts the match.</summary>
+    static void StartMatch(bool withDaddy, bool aloneAsDaddy = false, System.Action<CustomizationSave> customize = null, System.Action<GamemodeSettings> options = null, System.Action menu = null)
     {
         Engine.Fresh();
         Joystick pad = withDaddy ? ReInput.ConnectJoystick() : null;
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
+        menu?.Invoke();
         if (withDaddy)
         {
             pad.Press("Left Trigger", true);
@@ -45,13 +46,25 @@ public class PlayTests
 
     static T Active<T>() where T : Character => Character.ActiveCharacters.OfType<T>().Single();
 
+    /// <summary>In the main menu's customization, opens a list by its button and clicks the skin or perk of that name.</summary>
+    static void Pick(string list, string name)
+    {
+        UIInput.Click(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "CustomizeButton").gameObject);
+        EngineLoop.Step();
+        var menu = Object.FindObjectsOfType<Customization_Menu>().Single();
+        UIInput.Click(((Component)Host.Scenes.Get(menu, list)).gameObject);
+        var skin = menu.GetComponentsInChildren<Customization_Button>().FirstOrDefault(b => b.SkinData.skinDisplayName == name);
+        UIInput.Click(skin ? skin.gameObject : menu.GetComponentsInChildren<Perk_Button>().First(b => b.PerkData.PerkName == name).gameObject);
+    }
+
     /// <summary>Whether a trigger or bool is set on the character's model animator (read from the animator's parameters).</summary>
     static bool Triggered(Character c, string trigger) => ((System.Collections.Generic.Dictionary<string, bool>)Host.Scenes.Get(c.modelSwapper.GetBabyMesh().anim, "bools")).TryGetValue(trigger, out bool set) && set;
 
     [Fact]
     public void BabyWithItsPerkIsRobbedWavedAtAndHuggedByTheDaddyAndDrownsOnTheDaddysWatchWithTheDamageCounted()
     {
-        StartMatch(true, customize: save => save.SetBabyPerkOne(0));
+        // Daddy skin powers off, so the daddy's hands are empty (OG Daddy's vacuum would be fed to the baby).
+        StartMatch(true, customize: save => save.SetBabyPerkOne(0), options: o => o.SetSkinBuffs(Perk_ArrowSelection.BuffOption.Baby_Only));
         var baby = Active<Baby>();
         var daddy = Active<Daddy>();
         Assert.NotNull(baby.GetComponent<BabyPerks.EarlyWalker>());
@@ -200,10 +213,55 @@ public class PlayTests
     }
 
     [Fact]
-    public void TheDaddysTabletOrdersAnItemWithinTheBudgetAndTheDroneDeliversIt()
+    public void TheTreeBabyPickedInTheMenuIsTheSkinTheBabyWears()
+    {
+        StartMatch(false, menu: () => Pick("babySkin_button", "Tree Baby"));
+        Assert.IsType<TreeSkins>(Active<Baby>().MySkinScript);
+    }
+
+    [Fact]
+    public void TheDaddySensesPickedInTheMenuIsThePerkTheDaddyGets()
+    {
+        StartMatch(false, true, menu: () => Pick("dadPerk_button", "Daddy Senses"));
+        Assert.NotNull(Active<Daddy>().GetComponent<DaddyPerks.DaddySenses>());
+    }
+
+    [Fact]
+    public void OgDaddyHoldsHisVacuumAndItSucksWhileObjectActionIsHeld()
     {
         StartMatch(false, true);
         var daddy = Active<Daddy>();
+        Assert.True(Engine.StepUntil(() => daddy.inventory.curItem is Vacuum, 30));
+        ReInput.PressButton(0, "ObjectAction", true);
+        Assert.True(Engine.StepUntil(() => ((Vacuum)daddy.inventory.curItem).IsRunning(), 60));
+    }
+
+    [Fact]
+    public void TheBabyOpensTheCupboardHidesInsideAndClimbsOntoIt()
+    {
+        StartMatch(false);
+        var baby = Active<Baby>();
+        var cupboard = Object.FindObjectsOfType<HidingPlaceClimb>().Single();
+        var door = cupboard.GetComponentInChildren<Door>();
+        WorldTests.Place(baby, door.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => door.GetDoorState() == Door.DoorState.Open, 120));
+        WorldTests.Place(baby, cupboard.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => cupboard.GetVehicleState() == Vehicle.VehicleState.Controlled, 60));
+        ReInput.PressButton(0, "Jump");
+        Assert.True(Engine.StepUntil(() => baby.myVehicle == null, 10));
+        WorldTests.Place(baby, cupboard.transform.position + Vector3.forward * -2);
+        ReInput.PressButton(0, "Jump", true);
+        Assert.True(Engine.StepUntil(() => !baby.movement.IsGrounded(), 10));
+        WorldTests.Place(baby, cupboard.transform.position + Vector3.forward * -0.6f);
+        Assert.Equal(Movement.MovementState.Climbing, baby.movement.CurrentMovementState);
+        Assert.Equal(cupboard.myClimb.climbPoint, baby.transform.parent);
+    }
+
+    /// <summary>The daddy picks up the nursery's tablet and uses it; returns its screen, at home.</summary>
+    static TabletHUD UseTablet(Daddy daddy)
+    {
         var tablet = Object.FindObjectsOfType<Tablet>().Single();
         daddy.transform.position = tablet.transform.position - new Vector3(0, 0, 1.5f);
         Assert.True(Engine.StepUntil(() => daddy.detection.CurrentDetectedObject == tablet, 10));
@@ -213,7 +271,40 @@ public class PlayTests
         Assert.True(Engine.StepUntil(() => tablet.CurrentItemState == Item.ItemState.BeingUsed, 60));
         var hud = (TabletHUD)Host.Scenes.Get(tablet, "tabletHUD");
         Assert.True(hud.gameObject.activeSelf && hud.AtHomeScreen());
+        return hud;
+    }
 
+    [Fact]
+    public void TheDaddyPutsTheBallInTheToyBoxForHisChoreAndWatchesTheNurseryCameraOnTheTablet()
+    {
+        StartMatch(false, true);
+        var daddy = Active<Daddy>();
+        var ball = Object.FindObjectsOfType<Baseball>().Single();
+        WorldTests.Place(daddy, ball.transform.position - new Vector3(0, 0, 1.5f));
+        ReInput.PressButton(0, "Interact");
+        Assert.True(Engine.StepUntil(() => daddy.inventory.curItem == ball, 60));
+        var box = Engine.Root("Map").GetComponentsInChildren<ItemZone>().Single(z => z.name == "ToyBox").transform;
+        WorldTests.Place(daddy, box.position - new Vector3(0, 0, 2.5f));
+        ReInput.PressButton(0, "Drop");
+        Assert.True(Engine.StepUntil(() => ball.GetItemState() == Item.ItemState.InAir, 30));
+        ball.transform.position = box.position; // it falls in
+        var chore = Object.FindObjectsOfType<StorageChore>().Single();
+        Assert.True(Engine.StepUntil(() => ((System.Collections.Generic.List<Item>)Host.Scenes.Get(chore, "currentlyStored")).Contains(ball), 5));
+
+        var screen = UseTablet(daddy);
+        UIInput.Click(screen.transform.Find("Home/CamerasButton").gameObject);
+        EngineLoop.Step(3);
+        var cams = screen.GetComponentInChildren<SecurityCams>();
+        Assert.Equal("1/1", ((TMPro.TextMeshProUGUI)Host.Scenes.Get(cams, "camCount")).text);
+        Assert.Equal("Nursery Cam", ((TMPro.TextMeshProUGUI)Host.Scenes.Get(cams, "cameraName")).text);
+        Assert.Same(Object.FindObjectsOfType<SecurityCamera>().Single().RenderTexture, ((UnityEngine.UI.RawImage)Host.Scenes.Get(cams, "rawImage")).texture);
+    }
+
+    [Fact]
+    public void TheDaddysTabletOrdersAnItemWithinTheBudgetAndTheDroneDeliversIt()
+    {
+        StartMatch(false, true);
+        var hud = UseTablet(Active<Daddy>());
         UIInput.Click(hud.transform.Find("Home/ShopButton").gameObject);
         EngineLoop.Step();
         Assert.True(Router.WifiIsOn);

@@ -81,10 +81,18 @@ public class RulesTests
     }
 
     [Fact]
-    public void BackFromTheRulesShowsTheChosenModeInTheLobby()
+    public void PointPartysRulesSetItsPartyPointsAndFreeForAllAndBackShowsItInTheLobby()
     {
         var rules = OpenLobbyMenu<GameRules_Menu>("GameRules");
         UIInput.Click(Find("Next", Find("Gamemode", rules).transform));
+        EngineLoop.Step();
+        Assert.Equal(1000, Find("PointsToWin", rules).GetComponent<Slider>().value);
+        Assert.True(Find("XPointsWins", rules).activeSelf);
+        Slide("PointsToWin", rules, 2500);
+        UIInput.Click(Find("FreeForAll", rules));
+        EngineLoop.Step();
+        Assert.Equal(2500, Sent().Options.pointsToWin);
+        Assert.True(Sent().Options.IsFreeForAll);
         UIInput.Click(Find("Back", rules));
         Assert.True(Engine.StepUntil(() => Find<Online_Lobby>().Menu.IsOpen));
         Assert.Equal("Point Party", Find("gamemode_name", Find<Online_Lobby>()).GetComponent<TextMeshProUGUI>().text);
@@ -148,10 +156,9 @@ public class RulesTests
         Assert.Contains("\"spawnRate\": 3", (string)Host.Scenes.Get(ItemSpawner.instance, "serializedJSON"));
 
         StartMatch(items);
-        var area = Find<SpawnArea>();
-        area.spawnAmount = 20;
-        area.SpawnItem();
-        EngineLoop.Step();
+        WorldTests.Place(Assert.Single(Character.ActiveCharacters), new Vector3(-1, 0.5f, 0));
+        Rewired.ReInput.PressButton(0, "Interact");
+        EngineLoop.Step(2);
         var spawned = Object.FindObjectsOfType<Item>().Where(i => !(i is Character) && i.name.EndsWith("(Clone)")).Select(i => i.name).ToArray();
         Assert.NotEmpty(spawned);
         Assert.All(spawned, n => Assert.Equal("Hammer(Clone)", n));
