@@ -280,7 +280,7 @@ public class DevToolsTests
     }
 
     [Fact]
-    public void DaddyBotGoesForTheBabyBotHoldingAForkToStealIt()
+    public void DaddyBotStealsTheForkFromTheBabyBotThoughItHoldsItsVacuum()
     {
         Engine.Fresh();
         Engine.Load(Host.DevTools.RoomScene);
@@ -293,8 +293,9 @@ public class DevToolsTests
         var fork = Object.FindObjectsOfType<Fork>().Single();
         fork.PickUp(baby.phoView.ViewID);
         Input.TapKey(KeyCode.Alpha0);
-        // A daddy bot goes for the baby holding the fork and starts to steal it.
+        // A daddy bot goes for the baby holding the fork and steals it, though it holds OG Daddy's vacuum.
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<AIDaddy>().Any(ai => ai.GetCurrentEvent() is InteractWithEnemy && ai.myCharacter.inventory.GetCurrentPickup() == fork), 600));
+        Assert.True(Engine.StepUntil(() => fork.GetCharacter() is Daddy daddy && daddy.inventory.curItem == fork));
     }
 
     [Fact]

@@ -132,10 +132,15 @@ namespace WELVEREN
         }
 
         /// <summary>
-        /// An active bot with no event running lets its state pick the next one.
+        /// An active bot with no event running lets its state pick the next one. Its character is
+        /// disabled, so the inventory's item switch is stepped here.
         /// </summary>
         protected virtual void Update()
         {
+            if (this.active)
+            {
+                this.myCharacter.inventory.HandleSwitch();
+            }
             if (this.active && this.curBotEvent == null)
             {
                 this.PlayRandomEvent();

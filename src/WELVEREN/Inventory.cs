@@ -569,7 +569,7 @@ namespace WELVEREN
             return -1;
         }
 
-        private void HandleSwitch()
+        public void HandleSwitch()
         {
             // Resetting the timer and scale here keeps the next switch starting from a full-size
             // hand.
