@@ -296,6 +296,8 @@ public class DevToolsTests
         // A daddy bot goes for the baby holding the fork and steals it, though it holds OG Daddy's vacuum.
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<AIDaddy>().Any(ai => ai.GetCurrentEvent() is InteractWithEnemy && ai.myCharacter.inventory.GetCurrentPickup() == fork), 600));
         Assert.True(Engine.StepUntil(() => fork.GetCharacter() is Daddy daddy && daddy.inventory.curItem == fork));
+        // The daddy's interaction woke the baby bot's character, which stays disabled and unlisted (a destroyed bot would stay listed).
+        Assert.DoesNotContain(Character.ActiveCharacters, c => c.IsBot());
     }
 
     [Fact]

@@ -1127,7 +1127,10 @@ namespace WELVEREN
         {
             if (isBot)
             {
+                // Disabling runs OnDisable at once, so a bot is not listed: a destroyed bot would
+                // otherwise stay in activeCharacters.
                 enabled = false;
+                return;
             }
 
             activeCharacters.Add(this);
