@@ -14,6 +14,14 @@ public class DevToolsTests
 {
     static GameObject Under(Component root, string name) => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
 
+    /// <summary>A fresh start in the development room, until it has loaded the developer-mode map and joined its room.</summary>
+    static void ToDevelopmentRoom()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.RoomScene);
+        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
+    }
+
     // Job 38: mobile controls.
 
     [Fact]
@@ -102,9 +110,7 @@ public class DevToolsTests
     [Fact]
     public void BotWalksToAFreeItemAndCancelsByRpcWhenThePlayerTakesIt()
     {
-        Engine.Fresh();
-        Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
+        ToDevelopmentRoom();
         EngineLoop.Step(3);
         var player = PartyManager.instance.PartyMembers[0].ActiveCharacter;
         // A toy lying in the house.
@@ -250,9 +256,7 @@ public class DevToolsTests
     [Fact]
     public void DevelopmentRoomJoinsItsRoomAndLoadsItsScene()
     {
-        Engine.Fresh();
-        Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
+        ToDevelopmentRoom();
         Assert.Equal("MAY_DEVELOPMENT_2020", PhotonNetwork.CurrentRoom.Name);
         Assert.False(PhotonNetwork.OfflineMode);
         Assert.Single(Object.FindObjectsOfType<DevelopmentRoom>());
@@ -263,9 +267,7 @@ public class DevToolsTests
     [Fact]
     public void DevelopmentRoomSpawnsABabyBotOnNineAndTwoDaddyBotsOnZero()
     {
-        Engine.Fresh();
-        Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
+        ToDevelopmentRoom();
         Input.TapKey(KeyCode.Alpha9);
         EngineLoop.Step(4);
         Assert.DoesNotContain(Object.FindObjectsOfType<AICharacter>(), ai => ai.active);
@@ -282,9 +284,7 @@ public class DevToolsTests
     [Fact]
     public void DaddyBotStealsTheForkFromTheBabyBotThoughItHoldsItsVacuum()
     {
-        Engine.Fresh();
-        Engine.Load(Host.DevTools.RoomScene);
-        Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
+        ToDevelopmentRoom();
         Input.TapKey(KeyCode.Tab);
         EngineLoop.Step();
         Input.TapKey(KeyCode.Alpha9);

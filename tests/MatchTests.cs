@@ -83,10 +83,7 @@ public class MatchTests
     [Fact]
     public void TheSplitscreenLobbysGameRulesSetTheMode()
     {
-        Engine.Fresh();
-        Engine.Boot();
-        Input.TapKey(KeyCode.Return);
-        Assert.True(Engine.StepUntil(() => Panel() == "Play" && Find("Play").GetComponent<WELVERENMenu>().IsOpen));
+        ToPlayMenu(0);
         var lobby = ToLocalRoom();
         UIInput.Click(Find("GameRulesButton", lobby));
         EngineLoop.Step(2);

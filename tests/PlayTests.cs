@@ -27,7 +27,7 @@ public class PlayTests
             pad.Release("Left Trigger");
             pad.Release("Right Trigger");
         }
-        new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
+        UIInput.Click(MatchTests.Find("Splitscreen", MatchTests.Find("Play").transform));
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
         foreach (PartyMember member in PartyManager.instance.PartyMembers)
         {

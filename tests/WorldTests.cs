@@ -2,6 +2,7 @@ using System.Linq;
 using Photon.Pun;
 using Rewired;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using WELVEREN;
 using Xunit;
 
@@ -16,7 +17,7 @@ public class WorldTests
         Engine.Boot();
         Input.TapKey(KeyCode.Return);
         Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType<Michsky.UI.Zone.MainPanelManager>().FirstOrDefault()?.CurrentPanel?.name == "Play"));
-        new GameObject("Splitscreen").AddComponent<Splitscreen_Button>().ConnectToSplitscreen();
+        UIInput.Click(MatchTests.Find("Splitscreen", MatchTests.Find("Play").transform));
         Assert.True(Engine.StepUntil(() => PhotonNetwork.InRoom));
         if (mode != null) GamemodeSettings.instance.InitializeFromData(Resources.Load<GamemodeSettings_Data>(mode));
         MapSettings.StartGameWithMapSettings();
