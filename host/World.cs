@@ -65,6 +65,7 @@ namespace Host
             chore.AddComponent<PhotonView>();
             var storage = chore.AddComponent<StorageChore>();
             storage.choreName = "Put the toys away";
+            storage.settings = new Chore.ChoreSettings();
             storage.toStore = new List<Item> { nursery.GetComponentInChildren<Baseball>() };
             storage.storageBoxes = new List<ItemZone> { Zone<ItemZone>(nursery.transform, "ToyBox", new Vector3(-4, 1, 4)) };
             chore.SetActive(true);

@@ -277,19 +277,26 @@ public class PlayTests
     [Fact]
     public void TheDaddyPutsTheBallInTheToyBoxForHisChoreAndWatchesTheNurseryCameraOnTheTablet()
     {
-        StartMatch(false, true);
+        StartMatch(false, true, options: o => o.InitializeFromData(Resources.Load<GamemodeSettings_Data>("Gamemodes/PointParty")));
         var daddy = Active<Daddy>();
         var ball = Object.FindObjectsOfType<Baseball>().Single();
         WorldTests.Place(daddy, ball.transform.position - new Vector3(0, 0, 1.5f));
         ReInput.PressButton(0, "Interact");
         Assert.True(Engine.StepUntil(() => daddy.inventory.curItem == ball, 60));
+        var chore = Object.FindObjectsOfType<StorageChore>().Single();
+        var choreBox = daddy.daddyWatch.GetComponentInChildren<ChoreMonitor>().choreBoxes[0];
+        Assert.Equal(Chore.ChoreState.Active, chore.GetChoreState());
+        Assert.True(choreBox.gameObject.activeSelf);
+        Assert.Equal(Color.yellow, choreBox.background.color);
         var box = Engine.Root("Map").GetComponentsInChildren<ItemZone>().Single(z => z.name == "ToyBox").transform;
         WorldTests.Place(daddy, box.position - new Vector3(0, 0, 2.5f));
         ReInput.PressButton(0, "Drop");
         Assert.True(Engine.StepUntil(() => ball.GetItemState() == Item.ItemState.InAir, 30));
         ball.transform.position = box.position; // it falls in
-        var chore = Object.FindObjectsOfType<StorageChore>().Single();
         Assert.True(Engine.StepUntil(() => ((System.Collections.Generic.List<Item>)Host.Scenes.Get(chore, "currentlyStored")).Contains(ball), 5));
+        Assert.Equal(Chore.ChoreState.Complete, chore.GetChoreState());
+        Assert.Equal(25, NetworkPlayers.GetLocalPlayerStat(ProfileSave.StatId.MAYHEM_POINTS, daddy.playerId));
+        Assert.Equal(Color.green, choreBox.background.color);
 
         var screen = UseTablet(daddy);
         UIInput.Click(screen.transform.Find("Home/CamerasButton").gameObject);

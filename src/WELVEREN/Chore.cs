@@ -77,21 +77,61 @@ namespace WELVEREN
             return choreState;
         }
 
+        /// <summary>
+        /// A character joins once; joining makes the chore Active and shows it on a daddy's watch.
+        /// </summary>
         public virtual void BeginChore(Character beginner)
         {
+            if (choreParticipators == null)
+            {
+                choreParticipators = new List<Character>();
+            }
+            if (!choreParticipators.Contains(beginner))
+            {
+                choreParticipators.Add(beginner);
+                SetChoreState(ChoreState.Active);
+                ChoreMonitor monitor = GetChoreMonitor(beginner);
+                if (monitor)
+                {
+                    monitor.AddChore(this);
+                }
+            }
         }
 
         /// <summary>
-        /// Called over the network with the completer's PhotonView id.
+        /// Called over the network with the completer's PhotonView id; the completer is rewarded and
+        /// the participants' watches show the chore done.
         /// </summary>
         [PunRPC] protected virtual void CompleteChore(int completerId)
         {
+            SetChoreState(ChoreState.Complete);
+            RewardPoints(PhotonView.Find(completerId).GetComponent<Character>());
+            for (int i = 0; choreParticipators != null && i < choreParticipators.Count; i++)
+            {
+                ChoreMonitor monitor = GetChoreMonitor(choreParticipators[i]);
+                if (monitor)
+                {
+                    monitor.UpdateChore(this);
+                }
+            }
         }
 
 
+        /// <summary>
+        /// Party points for the completion, with the chore's name as the message.
+        /// </summary>
         public void RewardPoints(Character character)
         {
+            GameMode.ScorePointPartyPoints(character, settings.scoreForChoreCompletion, choreName);
+        }
 
+        /// <summary>
+        /// The chore monitor on a daddy's watch; null for a baby.
+        /// </summary>
+        ChoreMonitor GetChoreMonitor(Character character)
+        {
+            Daddy daddy = character as Daddy;
+            return daddy ? daddy.daddyWatch.GetComponentInChildren<ChoreMonitor>(true) : null;
         }
 
 
