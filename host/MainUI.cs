@@ -17,7 +17,7 @@ namespace Host
             new GameObject("EventSystem").AddComponent<EventSystem>();
             var canvasGo = new GameObject("Canvas");
             var canvas = canvasGo.AddComponent<Canvas>();
-            Transform root = canvasGo.transform;
+            Transform root = canvasGo.AddComponent<RectTransform>();
 
             var prompt = new GameObject("Prompt");
             prompt.transform.SetParent(root, false);
@@ -44,12 +44,15 @@ namespace Host
             Scenes.Set(create, "loading_screen", general);
             Scenes.Set(join, "loading_screen", general);
 
+            // The shared cursor: it serves each member without a cursor of their own, within the canvas.
             var cursor = new GameObject("Cursor");
             cursor.SetActive(false);
             cursor.transform.SetParent(root, false);
-            var welverenCursor = cursor.AddComponent<WELVERENCursor>();
-            welverenCursor.circleCursor = new GameObject("Circle");
-            welverenCursor.circleCursor.transform.SetParent(cursor.transform, false);
+            var welverenCursor = cursor.AddComponent<RectTransform>().gameObject.AddComponent<WELVERENCursor>();
+            Scenes.Set(welverenCursor, "type", System.Enum.Parse(Scenes.Get(welverenCursor, "type").GetType(), "Shared"));
+            welverenCursor.border = (RectTransform)root;
+            Prefabs.Slots(cursor, welverenCursor, "tooltip");
+            welverenCursor.circleCursor.AddComponent<Animator>();
             Scenes.Set(main, "cursor", welverenCursor);
 
             // The main panels: the play menu first, swapped for the others by MainMenu.

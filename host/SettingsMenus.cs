@@ -280,6 +280,7 @@ namespace Host
             slider.maxValue = max;
             slider.minValue = min;
             slider.onValueChanged.AddPersistentListener(onChange);
+            slider.handleRect = Child<RectTransform>(go, "Handle");
             go.AddComponent<Button>();
             var w = go.AddComponent<WELVERENSlider>();
             Set(w, "p_slider", slider);

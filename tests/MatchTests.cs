@@ -333,6 +333,39 @@ public class MatchTests
         Assert.True(Engine.StepUntil(() => Panel() == "Splitscreen"));
     }
 
+    /// <summary>The main menu's cursor is the shared one: back in the lobby after a match, the pad's stick moves it, and A held on the points slider with the stick pushed steps it by the mode's step.</summary>
+    [Fact]
+    public void BackInTheSplitscreenLobbyThePadsStickMovesTheMenuCursorAndSlidesTheRules()
+    {
+        var pad = StartLocalMatch("Gamemodes/PointParty");
+        var hud = Player(0).PlayerHUD;
+        Input.TapKey(KeyCode.Escape);
+        EngineLoop.Step(2);
+        UIInput.Click(Find("Quit", hud));
+        EngineLoop.Step();
+        UIInput.Click(Find("Accept", Find("QuitPrompt", hud).transform));
+        Assert.True(Engine.StepUntil(() => Panel() == "Splitscreen" && Object.FindObjectsOfType<Local_Lobby>().Length == 1, 900));
+        UIInput.Click(Find("GameRulesButton", Object.FindObjectsOfType<Local_Lobby>().First()));
+        EngineLoop.Step(2);
+        var points = Find("PointsToWin", Object.FindObjectsOfType<GameRules_Menu>().Single()).GetComponent<UnityEngine.UI.Slider>();
+
+        var cursor = WELVERENCursor.SharedCursor;
+        float x = cursor.transform.position.x;
+        pad.SetAxis("Left Stick X", 1f, true);
+        EngineLoop.Step(5);
+        pad.Release("Left Stick X");
+        Assert.True(cursor.transform.position.x > x);
+
+        UIInput.PointAt(points.gameObject);
+        pad.Press("A", true);
+        EngineLoop.Step(2);
+        float before = points.value;
+        pad.SetAxis("Left Stick X", 1f, true);
+        Assert.True(Engine.StepUntil(() => points.value != before, 20));
+        Assert.Equal(before + GamemodeSettings.instance.ReferenceData.gamemodeSettings.MenuSettingsAllowed.pointsToWinIncrementAmount, points.value);
+        Assert.Equal(points.value, GamemodeSettings.instance.ActiveSettings.Options.pointsToWin);
+    }
+
     [Fact]
     public void APadPlayersPauseOpensOnlyItsGamepadControls()
     {
