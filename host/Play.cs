@@ -61,10 +61,11 @@ namespace Host
             return go;
         }
 
-        /// <summary>OG Daddy's vacuum: the item with its battery, suck effect and zone (off until it runs), and the four power lights it glows.</summary>
+        /// <summary>OG Daddy's vacuum: the item (not baby food) with its battery, suck effect and zone (off until it runs), and the four power lights it glows.</summary>
         static GameObject Vacuum()
         {
             var vacuum = World.Item<Vacuum>(null, "Vacuum", Vector3.zero);
+            vacuum.CanFeedToBaby = false;
             Prefabs.Slots(vacuum.gameObject, vacuum, "jiggler");
             vacuum.suckZoneTransform.gameObject.SetActive(false);
             for (int i = 0; i < vacuum.powerLights.powerLights.Length; i++)

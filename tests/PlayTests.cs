@@ -63,10 +63,10 @@ public class PlayTests
     [Fact]
     public void BabyWithItsPerkIsRobbedWavedAtAndHuggedByTheDaddyAndDrownsOnTheDaddysWatchWithTheDamageCounted()
     {
-        // Daddy skin powers off, so the daddy's hands are empty (OG Daddy's vacuum would be fed to the baby).
-        StartMatch(true, customize: save => save.SetBabyPerkOne(0), options: o => o.SetSkinBuffs(Perk_ArrowSelection.BuffOption.Baby_Only));
+        StartMatch(true, customize: save => save.SetBabyPerkOne(0));
         var baby = Active<Baby>();
         var daddy = Active<Daddy>();
+        Assert.IsType<Vacuum>(daddy.inventory.curItem); // OG Daddy's, which is no baby food
         Assert.NotNull(baby.GetComponent<BabyPerks.EarlyWalker>());
 
         var tablet = Object.FindObjectsOfType<Tablet>().Single();
