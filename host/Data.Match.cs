@@ -25,9 +25,9 @@ namespace Host
         public static readonly string PointParty = "{\"GamemodePrefabPath\":\"Resources/Gamemode/PointParty\",\"GamemodeName\":\"Point Party\",\"LoadScreenPrefabName\":\"Playful\","
             + Teams("[12]", "[12]", "{\"AllowFreeForAllEdit\":true,\"AllowXPointsWinsEdit\":true,\"pointsToWinIncrementAmount\":100,\"MinPoints\":100,\"MaxPoints\":10000,\"PointsToWin_title\":\"Party Points to Win\"}") + ",\"options\":{\"TimeLimit\":5,\"XPartyPointsWins\":true,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":true,\"pointsToWin\":1000,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
 
-        /// <summary>Daddy's Nightmare: the babies run the generators, the daddies hunt.</summary>
+        /// <summary>Daddy's Nightmare: the babies run the generators, the daddies hunt with the mode's kit (skin powers for babies only, so no skin item joins the kit).</summary>
         public static readonly string Nightmare = "{\"GamemodePrefabPath\":\"Resources/Gamemode/DaddysNightmare\",\"GamemodeName\":\"Daddy's Nightmare\",\"LoadScreenPrefabName\":\"Playful\","
-            + Teams("[]", "[]", "{\"AllowPointsToWinEdit\":false}") + ",\"options\":{\"TimeLimit\":5,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":false,\"pointsToWin\":1,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
+            + Teams("[]", "[]", "{\"AllowPointsToWinEdit\":false}") + ",\"options\":{\"TimeLimit\":5,\"skinBuffs\":2,\"AllowBabyRespawns\":true,\"AllowDaddyRespawns\":false,\"pointsToWin\":1,\"respawnTime\":3},\"bonusOptions\":{\"BabyHealth\":100,\"DaddyHealth\":100}}";
 
         /// <summary>The teams with the stats they track, and what the rules menu may edit (menuSettings: its toggles, the points slider's range, step and title).</summary>
         static string Teams(string babyStats, string daddyStats, string menu) => "\"teams\":[{\"type\":0,\"TeamName\":\"Babies\",\"toTrack\":" + babyStats + "},{\"type\":1,\"TeamName\":\"Daddies\",\"toTrack\":" + daddyStats + "}],\"menuSettings\":" + menu + ",\"mapOptions\":{}";

@@ -255,9 +255,8 @@ public class MatchTests
         EngineLoop.Step(3);
         var daddy = Player(0);
         Assert.Equal("NightmareSky", RenderSettings.skybox.name);
-        Assert.IsType<Vacuum>(daddy.inventory.GetItem(0)); // OG Daddy's
-        Assert.IsType<DaddyWand>(daddy.inventory.GetItem(1));
-        Assert.IsType<Flashlight>(daddy.inventory.GetItem(2));
+        Assert.IsType<DaddyWand>(daddy.inventory.GetItem(0));
+        Assert.IsType<Flashlight>(daddy.inventory.GetItem(1));
         var generators = Object.FindObjectsOfType<NightmareGenerator>();
         Assert.Equal(3, generators.Length);
         for (int i = 0; i < 2; i++)
