@@ -69,8 +69,10 @@ namespace Host
             Connection(panels, play);
             Scenes.Set(create, "main_panels", panels);
 
-            // The title screen; its connecting screen closes it once connected, which opens the main panels.
+            // The title screen, active as the scene opens, so its Start adds party member 0 before the background's Start
+            // reads the cached save; its connecting screen closes it once connected, which opens the main panels.
             var splash = Menu<SplashScreen>(root, "SplashScreen");
+            splash.gameObject.SetActive(true);
             Scenes.Set(splash, "anim", splash.gameObject.AddComponent<Animator>());
             Scenes.Set(splash, "connecting", Scenes.Child<CanvasGroup>(splash.gameObject, "Connecting"));
             var connecting = Scenes.Child<ConnectingScreen>(splash.gameObject, "ConnectingScreen");

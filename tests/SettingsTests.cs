@@ -33,7 +33,7 @@ public class SettingsTests
 
     // ---------- 18: customization ----------
 
-    static GameObject Item(Customization_Menu menu, string name) =>
+    internal static GameObject Item(Customization_Menu menu, string name) =>
         menu.GetComponentsInChildren<Customization_Button>(true).First(b => b.gameObject.activeInHierarchy && b.SkinData.skinDisplayName == name).gameObject;
 
     [Fact]

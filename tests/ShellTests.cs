@@ -112,6 +112,28 @@ public class ShellTests
     }
 
     [Fact]
+    public void TheNextStartShowsTheSavedLookOnTheMenuBackground()
+    {
+        Engine.Fresh();
+        ConnectToTheMainMenu();
+        UIInput.Click(UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == "CustomizeButton").gameObject);
+        EngineLoop.Step();
+        var menu = UnityEngine.Object.FindObjectsOfType<Customization_Menu>().Single();
+        UIInput.Click(((WELVERENButton)Host.Scenes.Get(menu, "babySkin_button")).gameObject);
+        UIInput.Click(SettingsTests.Item(menu, "Tree Baby"));
+        UIInput.Click(menu.GetComponentInParent<CustomizationConfigurer>().transform.Find("Back").gameObject);
+        EngineLoop.Step(90);
+
+        EngineLoop.Reset();
+        Host.Scenes.Register();
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+        Engine.Boot();
+        Assert.Equal("Tree Baby", BackgroundAnimatorController.instance.backgroundSkins[0].CurrentSkin.skinDisplayName);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void TheMenuBackgroundShowsThePlayersLooksAndItsShotsAndTheNewsQuietsTheMusic()
     {
         Engine.Fresh();
