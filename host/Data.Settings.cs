@@ -56,7 +56,7 @@ namespace Host
         public static Skin_List DaddySkins() => WithModels(Skins(("OG Daddy", StatId.NONE, 0), ("Tree Daddy", StatId.Daddy_Wins, 5)));
         public static Skin_List BabySkins() => WithModels(Skins(("OG Baby", StatId.NONE, 0), ("Tree Baby", StatId.NONE, 0)));
         public static Skin_List Hats() => Skins(("No Hat", StatId.NONE, 0), ("Cone Hat", StatId.NONE, 0), ("Crown", StatId.Baby_Wins, 10));
-        public static Skin_List Glasses() => Skins(("No Glasses", StatId.NONE, 0), ("8-Bit Glasses", StatId.NONE, 0));
+        public static Skin_List Glasses() => Skins(("No Glasses", StatId.NONE, 0), ("8-Bit Glasses", StatId.NONE, 0), ("Discord Glasses", StatId.DISCORD, 1));
         /// <summary>The perks in the order of the ids DaddyPerk.CreatePerk and BabyPerk.CreatePerk map.</summary>
         public static Perk_List DaddyPerks() => Perks(("Daddy Long Arms", StatId.NONE, 0), ("Deft Daddy", StatId.NONE, 0), ("Daddy Senses", StatId.NONE, 0), ("Trashy Daddy", StatId.TOILET_PLUNGED, 3));
         public static Perk_List BabyPerks() => Perks(("Early Walker", StatId.NONE, 0), ("Secret Stash", StatId.BLEACH_DRANK, 1), ("Unvaccinated", StatId.LOCKED_FOR_PLAYTEST, 1), ("Baby Ruth", StatId.Baby_Wins, 10));

@@ -273,4 +273,41 @@ public class SocialTests
             Environment.SetEnvironmentVariable("DISCORD_RUNNING", null);
         }
     }
+
+    /// <summary>Opens customization for player one and picks the baby glasses by name: the save's glasses after the click.</summary>
+    static string PickBabyGlasses(string name)
+    {
+        Click("CustomizeButton");
+        EngineLoop.Step();
+        var menu = UnityEngine.Object.FindObjectsOfType<Customization_Menu>().Single();
+        UIInput.Click(((WELVERENButton)Host.Scenes.Get(menu, "babyGlasses_button")).gameObject);
+        UIInput.Click(SettingsTests.Item(menu, name));
+        return PartyManager.instance.PartyMembers[0].GameSaveData.CustomizationSave.babyGlassesName;
+    }
+
+    [Fact]
+    public void DiscordRunningWhenTheCloudSaveLoadsUnlocksTheDiscordGlasses()
+    {
+        Engine.Fresh();
+        Environment.SetEnvironmentVariable("STEAM_ENABLED", "1");
+        try
+        {
+            ConnectToTheMainMenu();
+            Assert.NotEqual("Discord Glasses", PickBabyGlasses("Discord Glasses"));
+            PartyManager.instance.PartyMembers[0].SaveGame();
+            EngineLoop.Step(2);
+
+            Environment.SetEnvironmentVariable("DISCORD_RUNNING", "1");
+            EngineLoop.Reset();
+            Host.Scenes.Register();
+            ConnectToTheMainMenu();
+            Assert.True(Engine.StepUntil(() => ((SteamPartyMember)PartyManager.instance.PartyMembers[0]).CloudSaveState == SteamPartyMember.CloudSave.Idle));
+            Assert.Equal("Discord Glasses", PickBabyGlasses("Discord Glasses"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("STEAM_ENABLED", null);
+            Environment.SetEnvironmentVariable("DISCORD_RUNNING", null);
+        }
+    }
 }
