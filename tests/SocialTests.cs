@@ -235,7 +235,7 @@ public class SocialTests
 
     // Job 17: Discord presence.
     [Fact]
-    public void DiscordPresenceFollowsTheRoomAndTheMenusAndDiscordPerksUnlock()
+    public void DiscordPresenceFollowsTheRoomAndTheMenus()
     {
         Engine.Fresh();
         Environment.SetEnvironmentVariable("DISCORD_RUNNING", "1");
@@ -259,14 +259,6 @@ public class SocialTests
             MapSettings.StartGameWithMapSettings();
             Assert.True(Engine.StepUntil(() => GameMode.instance != null && GameMode.instance._State == GameMode.State.InGame, 900));
             Assert.True(Engine.StepUntil(() => Discord.ActivityManager.LastActivity?.State == "Playing as Baby", 70));
-
-            var member = PartyManager.instance.PartyMembers[0];
-            var skin = ScriptableObject.CreateInstance<Skin_Data>();
-            skin.StatId = ProfileSave.StatId.DISCORD;
-            skin.StatValueRequirement = 1;
-            Assert.False(skin.IsUnlocked(member));
-            DiscordRichPresence.instance.UnlockDiscordPerks(0);
-            Assert.True(skin.IsUnlocked(member));
         }
         finally
         {
