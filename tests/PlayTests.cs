@@ -47,7 +47,7 @@ public class PlayTests
     static T Active<T>() where T : Character => Character.ActiveCharacters.OfType<T>().Single();
 
     /// <summary>In the main menu's customization, opens a list by its button and clicks the skin or perk of that name.</summary>
-    static void Pick(string list, string name)
+    internal static void Pick(string list, string name)
     {
         UIInput.Click(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "CustomizeButton").gameObject);
         EngineLoop.Step();

@@ -24,7 +24,7 @@ public class SettingsTests
     }
 
     /// <summary>Restarts the program on the same data folder: the save is read back by a new party member.</summary>
-    static void Restart()
+    internal static void Restart()
     {
         EngineLoop.Reset();
         Host.Scenes.Register();
@@ -33,7 +33,7 @@ public class SettingsTests
 
     // ---------- 18: customization ----------
 
-    internal static GameObject Item(Customization_Menu menu, string name) =>
+    static GameObject Item(Customization_Menu menu, string name) =>
         menu.GetComponentsInChildren<Customization_Button>(true).First(b => b.gameObject.activeInHierarchy && b.SkinData.skinDisplayName == name).gameObject;
 
     [Fact]

@@ -116,19 +116,13 @@ public class ShellTests
     {
         Engine.Fresh();
         ConnectToTheMainMenu();
-        UIInput.Click(UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == "CustomizeButton").gameObject);
-        EngineLoop.Step();
-        var menu = UnityEngine.Object.FindObjectsOfType<Customization_Menu>().Single();
-        UIInput.Click(((WELVERENButton)Host.Scenes.Get(menu, "babySkin_button")).gameObject);
-        UIInput.Click(SettingsTests.Item(menu, "Tree Baby"));
-        UIInput.Click(menu.GetComponentInParent<CustomizationConfigurer>().transform.Find("Back").gameObject);
+        PlayTests.Pick("babySkin_button", "Tree Baby");
+        UIInput.Click(UnityEngine.Object.FindObjectsOfType<CustomizationConfigurer>().Single().transform.Find("Back").gameObject);
         EngineLoop.Step(90);
 
-        EngineLoop.Reset();
-        Host.Scenes.Register();
         var errors = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
-        Engine.Boot();
+        SettingsTests.Restart();
         Assert.Equal("Tree Baby", BackgroundAnimatorController.instance.backgroundSkins[0].CurrentSkin.skinDisplayName);
         Assert.Empty(errors);
     }

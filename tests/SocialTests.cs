@@ -266,14 +266,10 @@ public class SocialTests
         }
     }
 
-    /// <summary>Opens customization for player one and picks the baby glasses by name: the save's glasses after the click.</summary>
+    /// <summary>Picks the baby glasses by name in player one's customization: the save's glasses after the click.</summary>
     static string PickBabyGlasses(string name)
     {
-        Click("CustomizeButton");
-        EngineLoop.Step();
-        var menu = UnityEngine.Object.FindObjectsOfType<Customization_Menu>().Single();
-        UIInput.Click(((WELVERENButton)Host.Scenes.Get(menu, "babyGlasses_button")).gameObject);
-        UIInput.Click(SettingsTests.Item(menu, name));
+        PlayTests.Pick("babyGlasses_button", name);
         return PartyManager.instance.PartyMembers[0].GameSaveData.CustomizationSave.babyGlassesName;
     }
 
