@@ -80,6 +80,7 @@ namespace BabyPerks
                 }
                 else
                 {
+                    poop = Instantiate(poopPrefab, transform.position, Quaternion.identity);
                     poop.phoView.ViewID = poopIds[i];
                 }
                 poop.myIBS = this;
