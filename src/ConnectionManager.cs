@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Photon.Pun;
+using Photon.Realtime;
 
 /// <summary>
 /// Shows connection status and hides the reconnect button until connected.
@@ -25,15 +26,15 @@ public class ConnectionManager : MonoBehaviour
         connectionState.color = connectingCol;
         reconnect.gameObject.SetActive(false);
 
-        // Waits one frame at a time with no timeout until connected.
-        while (!PhotonNetwork.IsConnected)
+        // Waits one frame at a time until connected or disconnected.
+        while (!PhotonNetwork.IsConnected && PhotonNetwork.NetworkClientState != ClientState.Disconnected)
         {
             connectionState.text = "Connecting...";
 
             yield return null;
         }
 
-        // Always true after the loop, so the failure branch is never reached.
+        // False after the loop only when the client has disconnected.
         if (PhotonNetwork.IsConnected)
         {
             connectionState.text = "";
@@ -44,6 +45,13 @@ public class ConnectionManager : MonoBehaviour
             connectionState.text = "Failed to connect to server.";
             connectionState.color = failedCol;
             reconnect.gameObject.SetActive(true);
+
+            // Starts over once a new attempt begins, so a later connection clears the failure.
+            while (PhotonNetwork.NetworkClientState == ClientState.Disconnected)
+            {
+                yield return null;
+            }
+            StartCoroutine(ShowStatus());
         }
     }
 

@@ -11,6 +11,7 @@ namespace Photon.Pun
 {
     public static class PhotonNetwork
     {
+        // In the order of ClientState's values.
         private enum State { Disconnected, Connecting, Master, JoiningLobby, Lobby, Joining, Joined, Leaving, Disconnecting }
 
         internal const int MaxViewIds = 1000;
@@ -71,6 +72,7 @@ namespace Photon.Pun
             }
         }
 
+        public static ClientState NetworkClientState { get { return offline ? (room != null ? ClientState.Joined : ClientState.ConnectedToMasterServer) : (ClientState)state; } }
         public static bool IsConnected { get { return offline || state >= State.Master; } }
         public static bool IsConnectedAndReady { get { return offline || state == State.Master || state == State.Lobby || state == State.Joined; } }
         public static bool InLobby { get { return !offline && state == State.Lobby; } }

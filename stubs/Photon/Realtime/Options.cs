@@ -12,6 +12,19 @@ namespace Photon.Realtime
         public string[] CustomRoomPropertiesForLobby;
     }
 
+    public enum ClientState
+    {
+        Disconnected,
+        ConnectingToMasterServer,
+        ConnectedToMasterServer,
+        JoiningLobby,
+        JoinedLobby,
+        Joining,
+        Joined,
+        Leaving,
+        Disconnecting
+    }
+
     public enum LobbyType
     {
         Default,
