@@ -53,8 +53,13 @@ public class CrayonLine : MonoBehaviour
         // dragging.
         this.positions = new List<Vector3>();
 
-        this.positions.Add(transform.parent.InverseTransformPoint(myCrayonLineRenderer.transform.position));
-        this.positions.Add(transform.parent.InverseTransformPoint(myCrayonLineRenderer.transform.position));
+        Vector3 startPoint = myCrayonLineRenderer.transform.position;
+        if (transform.parent)
+        {
+            startPoint = transform.parent.InverseTransformPoint(startPoint);
+        }
+        this.positions.Add(startPoint);
+        this.positions.Add(startPoint);
 
         lineRenderer = gameObject.AddComponent<LineRenderer>();
         // Points are in parent local space, so the line follows the surface it is drawn on.
