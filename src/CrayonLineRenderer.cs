@@ -61,7 +61,12 @@ public class CrayonLineRenderer : MonoBehaviour
     public void StopDrawing()
     {
         this.enabled = false;
-        // Only drops the reference; the line keeps its moving tip and is not completed.
+        // Adds its segments to the total used, unless Update already did when the budget ran out.
+        if (currentLine && currentSegments < maxSegments)
+        {
+            currentSegments += currentLine.SegmentsDrawn;
+        }
+        // Drops the reference; the line keeps its moving tip and is not completed.
         currentLine = null;
     }
 
