@@ -13,7 +13,7 @@ namespace DaddyPerks
             // Only the owning client spawns it, so other clients don't each create a copy.
             if (myDaddy.phoView.IsMine)
             {
-                string daddySensesTriggerPath = @"Perks" + Path.DirectorySeparatorChar + @"Daddy" + Path.DirectorySeparatorChar + @"DaddySensesTrigger";
+                string daddySensesTriggerPath = @"Perks" + "/" + @"Daddy" + "/" + @"DaddySensesTrigger";
                 Debug.Log("Spawning Daddy Senses Trigger");
                 WELVEREN.DaddySensesTrigger daddySenses = Instantiate(Resources.Load<GameObject>(daddySensesTriggerPath)).GetComponent<WELVEREN.DaddySensesTrigger>();
                 daddySenses.SetDaddy(myDaddy);
