@@ -8,7 +8,7 @@ public class DoorController : MonoBehaviour
     public void OpenLivingRoomKitchenDoor()
     {
         livingRoomToKitchenDoor.GetComponent<Rigidbody>().WakeUp();
-        livingRoomToOfficeDoor.GetComponent<Rigidbody>().isKinematic = false;
+        livingRoomToKitchenDoor.GetComponent<Rigidbody>().isKinematic = false;
 
         // Moves the door through the joint's angular drive. The impulse below starts the swing at
         // once.
