@@ -11,16 +11,18 @@ public class EndScreen_Stat : MonoBehaviour
     public List<EndScreen_StatBox> statBoxes;
 
     private ProfileSave.StatId currentStat;
+    private bool hasStat;
 
     public void SetStat(ProfileSave.StatId StatId)
     {
         // Skips the title update when the stat is unchanged.
-        if (currentStat == StatId)
+        if (hasStat && currentStat == StatId)
         {
             return;
         }
 
         currentStat = StatId;
+        hasStat = true;
         StatTitle.text = StatId.ToString();
 
     }
