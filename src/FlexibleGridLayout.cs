@@ -14,7 +14,7 @@ public class FlexibleGridLayout : LayoutGroup
 
         // Uses a square grid that fits all children: 5 children give a root of 2.24, so the grid
         // is 3x3.
-        float squareRoot = Mathf.Sqrt(transform.childCount);
+        float squareRoot = Mathf.Sqrt(rectChildren.Count);
 
         rows = Mathf.CeilToInt(squareRoot);
         columns = Mathf.CeilToInt(squareRoot);
