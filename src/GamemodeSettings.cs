@@ -228,6 +228,7 @@ public class GamemodeSettings_JSON
         GamemodeDescription = toCopy.GamemodeDescription;
         DaddyMessage = toCopy.DaddyMessage;
         BabyMessage = toCopy.BabyMessage;
+        LoadScreenPrefabName = toCopy.LoadScreenPrefabName;
 
         options = new MainOptions(toCopy.Options);
         bonusOptions = new BonusOptions(toCopy.bonusOptions);
@@ -376,6 +377,11 @@ public class GamemodeSettings_JSON
             AllowCameraSettingsEdit = toCopy.AllowCameraSettingsEdit;
             AllowTimeOfDayEdit = toCopy.AllowTimeOfDayEdit;
             AllowFreeForAllEdit = toCopy.AllowFreeForAllEdit;
+            AllowXPointsWinsEdit = toCopy.AllowXPointsWinsEdit;
+            pointsToWinIncrementAmount = toCopy.pointsToWinIncrementAmount;
+            MinPoints = toCopy.MinPoints;
+            MaxPoints = toCopy.MaxPoints;
+            PointsToWin_title = toCopy.PointsToWin_title;
         }
     }
 }
