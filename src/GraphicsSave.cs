@@ -468,6 +468,7 @@ public class GraphicsSave : SaveFile
         UpdateAllPPFXProfiles();
         ApplyResolution();
         ApplyScreenMode();
+        ApplyResolutionScaling();
         ApplyTextureQuality();
         ApplyAntiAliasing();
         ApplyVSync();
