@@ -29,6 +29,7 @@ public class IKTargetAnimator : MonoBehaviour
                 yield return null;
             }
         }
+        yield return null;
         StartCoroutine(PlayIKAnimation());
     }
 
