@@ -15,11 +15,11 @@ public class LateUpdateParticleSystem : MonoBehaviour
 
     /// <summary>
     /// Steps the system by hand after other updates, scaled by speed. After Stop it keeps stepping
-    /// while more than one particle remains, so existing particles finish.
+    /// while any particle remains, so existing particles finish.
     /// </summary>
     private void LateUpdate()
     {
-        if (isPlaying || particleSystem.particleCount > 1)
+        if (isPlaying || particleSystem.particleCount > 0)
         {
             particleSystem.Simulate(Time.deltaTime * speed, effectChilden, false, false);
         }
