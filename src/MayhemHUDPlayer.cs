@@ -22,6 +22,7 @@ public class MayhemHUDPlayer : MonoBehaviour
 
     public void SetColor(int teamId)
     {
-        color.color = WELVEREN.GameMode.GetTeamColor(teamId);
+        if (color != null)
+            color.color = WELVEREN.GameMode.GetTeamColor(teamId);
     }
 }
