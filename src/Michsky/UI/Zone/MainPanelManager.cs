@@ -138,7 +138,7 @@ namespace Michsky.UI.Zone
         /// </summary>
         public void PrevPage()
         {
-            Debug.Log("going to previous page" + currentPanel.CanClose());
+            if (currentPanel != null) Debug.Log("going to previous page" + currentPanel.CanClose());
             if (currentPanel != null && !currentPanel.CanClose(PrevPage))
             {
                 return;
@@ -154,7 +154,7 @@ namespace Michsky.UI.Zone
             }
             else
             {
-                currentPanel.CloseMenu();
+                if (currentPanel != null) currentPanel.CloseMenu();
                 for (int i=panels.Count-1; i >= 0; i--)
                 {
                     if (panels[i].gameObject.activeSelf)
