@@ -17,9 +17,12 @@ public class Popup : MonoBehaviour
         gameObject.SetActive(true);
         pic.sprite = icon;
         this.info.text = info;
+        Color c = pic.color;
+        c.a = 1f;
+        pic.color = c;
+        this.info.color = new Color(this.info.color.r, this.info.color.g, this.info.color.b, 1f);
         yield return new WaitForSeconds(time);
         float timer = 0;
-        Color c = pic.color;
         while (timer < 1)
         {
             timer += Time.deltaTime;
