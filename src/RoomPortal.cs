@@ -44,7 +44,7 @@ public class RoomPortal : MonoBehaviour
     [Foldout("Room Portal Debug", true)]
     private Renderer[] renderers;
 
-    private bool rendererState;
+    private bool rendererState = true;
 
     [SerializeField]
     public List<RoomOcclusion> linkedRooms = new List<RoomOcclusion>();
