@@ -58,10 +58,12 @@ public class SoundManager : MonoBehaviour
 
         if (WELVEREN.Character.ActiveCharacters.Count == 0) return;
 
+        bool anyInRange = false;
         for (int i = 0; i < WELVEREN.Character.ActiveCharacters.Count; i++)
         {
-            if (Vector3.Distance(target.transform.position, WELVEREN.Character.ActiveCharacters[i].cameras.GetCurrentPosition()) > hardDistanceLimit) return;
+            if (Vector3.Distance(target.transform.position, WELVEREN.Character.ActiveCharacters[i].cameras.GetCurrentPosition()) <= hardDistanceLimit) anyInRange = true;
         }
+        if (!anyInRange) return;
 
         target.GetComponent<AkGameObj>()?.SetPosition();
 
