@@ -54,7 +54,12 @@ public class StateSystem
 
         if (stream.IsReading)
         {
-            SetState(Type.GetType((string) stream.ReceiveNext()));
+            string typeName = stream.ReceiveNext() as string;
+            Type receivedType = typeName != null ? Type.GetType(typeName, false) : null;
+            if (receivedType != null && typeof(State).IsAssignableFrom(receivedType) && !receivedType.IsAbstract)
+            {
+                SetState(receivedType);
+            }
         }
         else
         {
