@@ -55,6 +55,7 @@ public class SyncRoomObject : MonoBehaviour
     {
         if (!phoView.IsMine)
         {
+            Initialize();
             UpdateTransform();
         }
         else if (phoView.IsMine && !initialized)
