@@ -20,7 +20,7 @@ public class VelocitySpeedLimit : MonoBehaviour
 
     void SetMaxVelocity(float maxVelocity)
     {
-        // A zero limit leaves the squared limit at 0, so any motion is rescaled to speed 0.
+        // A zero limit leaves the squared limit at 0, which means no speed cap.
         if (maxVelocity.Equals(0f))
             return;
 
@@ -33,8 +33,8 @@ public class VelocitySpeedLimit : MonoBehaviour
     {
         var v = rb.velocity;
 
-        // With a zero or negative limit every moving body is set to zero speed or reversed.
-        if (v.sqrMagnitude > sqrMaxVelocity)
+        // With a negative limit every moving body is reversed.
+        if (sqrMaxVelocity > 0f && v.sqrMagnitude > sqrMaxVelocity)
             rb.velocity = v.normalized * maxVelocity;
 
         if (maxAngularVelocityLimit > 0f)
