@@ -103,7 +103,7 @@ namespace WELVEREN
 
             // Turns the character toward the vent's yaw over enterTransitionTime, zeroing pitch
             // and roll.
-            myCharacter.transform.eulerAngles = new Vector3(0, Mathf.LerpAngle(currentAngle.y, targetAngle.y, (Time.time - enterEnteredStateTime) / enterTransitionTime));
+            myCharacter.transform.eulerAngles = new Vector3(0, Mathf.LerpAngle(currentAngle.y, targetAngle.eulerAngles.y, (Time.time - enterEnteredStateTime) / enterTransitionTime));
             myCharacter.transform.localScale = Vector3.Lerp(Vector3.one, transformScale, (Time.time - enterEnteredStateTime) / enterTransitionTime);
         }
         protected override void EnterControllingState()
