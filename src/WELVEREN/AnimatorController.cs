@@ -42,9 +42,9 @@ namespace WELVEREN
                 timer += Time.deltaTime * (regrow ? -2 : 1);
 
                 //Clamp timer down
-                if(timer > 1)
+                if(timer > scaleTime)
                 {
-                    timer = 1;
+                    timer = scaleTime;
                 }
 
                 // The Lerp fraction is clamped to 0–1, so a negative timer during regrow gives a
