@@ -26,7 +26,7 @@ namespace WELVEREN
 
         protected void UpdatePosition(Baby myBaby)
         {
-             myDaddy.cameras.WorldToViewportPoint(myBaby.transform.position + Vector3.up * upOffset);
+            positionHelper = myDaddy.cameras.WorldToViewportPoint(myBaby.transform.position + Vector3.up * upOffset);
             rect.anchoredPosition =  positionHelper;
         }
 
@@ -44,9 +44,17 @@ namespace WELVEREN
             }
             else
             {
+                if ((object)myBaby != null)
+                {
+                    ClearBaby();
+                }
+
                 // After clearing, it follows the last baby while shrinking; scale below 0.1 counts
                 // as gone and the widget hides.
-                UpdatePosition(prevBaby);
+                if (prevBaby != null)
+                {
+                    UpdatePosition(prevBaby);
+                }
 
                 transform.localScale = Vector3.Lerp(transform.localScale, Vector3.zero, Time.deltaTime * 4);
                 if (transform.localScale.x < 0.1f)
