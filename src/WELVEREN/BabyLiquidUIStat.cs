@@ -65,6 +65,11 @@ namespace WELVEREN
             // values.
             liquidMaterial = Instantiate(img.material);
             img.material = liquidMaterial;
+            if (statType == StatType.MaxEnergy)
+            {
+                baseMat = Instantiate(baseMat);
+                altMat = Instantiate(altMat);
+            }
             if (character == null)
             {
                 character = GetComponentInParent<CharacterUI>().Character;
@@ -215,8 +220,8 @@ namespace WELVEREN
             }
             else if (statType == StatType.MaxEnergy)
             {
-                // The alt material shows suffocating outside water. These are shared assets, not
-                // per-widget copies.
+                // The alt material shows suffocating outside water. These are per-widget copies of
+                // the assets.
                 if (character.stats.IsDrowning() == false && character.stats.IsSuffocating() == true)
                 {
                     if (usingAltMaterial == false)
