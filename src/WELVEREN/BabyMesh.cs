@@ -26,6 +26,7 @@ namespace WELVEREN
 
 		public Transform hatHolder;
 		public Transform glassesHolder;
+		private GameObject shownHat;
 
 		[SerializeField]
 		private bool shouldPreventColorChanges = false;
@@ -66,7 +67,7 @@ namespace WELVEREN
 			// them by mesh index.
 			CacheMaterials();
 
-			shouldPreventColorChanges = true;
+			shouldPreventColorChanges = false;
 		}
 
 		public virtual void SetActive(bool active, Character character, IKController iKController)
@@ -97,11 +98,16 @@ namespace WELVEREN
 			}
 
 			// Searches inactive children too and shows only the first renderer whose name matches;
-			// others are left as they are.
+			// the hat shown before is hidden, others are left as they are.
+			if (shownHat)
+			{
+				shownHat.SetActive(false);
+			}
 			foreach (MeshRenderer child in hatHolder.GetComponentsInChildren<MeshRenderer>(true))
 			{
 				if (child.gameObject.name == hatName)
 				{
+					shownHat = child.gameObject;
 					child.gameObject.SetActive(true);
 					return;
 				}
