@@ -77,9 +77,9 @@ namespace WELVEREN
         {
             for (int i = 0; i < cosmeticBalls.Count; i++)
             {
-                // This uses <= rather than <, so after the increment in Reload one ball more than
-                // the ammo count stays visible.
-                cosmeticBalls[i].gameObject.SetActive(i <= ammo);
+                // This uses < so that after the increment in Reload exactly as many balls as the
+                // ammo count stay visible.
+                cosmeticBalls[i].gameObject.SetActive(i < ammo);
             }
         }
 
