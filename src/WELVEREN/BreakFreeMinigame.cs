@@ -49,6 +49,11 @@ namespace WELVEREN
         [SerializeField]
         private Transform controlDisplay;
 
+        private void Awake()
+        {
+            normalHit = targetAreaImage.color;
+        }
+
         private void Start()
         {
             myCharacter = GetComponentInParent<CharacterUI>().Character;
@@ -57,7 +62,6 @@ namespace WELVEREN
             // The hit window is read once from the anchors' y range; moving the anchors later does
             // not change it.
             targetArea = new Vector2(targetAreaTransform.anchorMin.y, targetAreaTransform.anchorMax.y);
-            normalHit = targetAreaImage.color;
             jiggler = GetComponent<FJiggling_Simple>();
             controlSprite.SetCharacter(myCharacter);
             // Starts hidden after caching its references; it is shown by enabling the object,
