@@ -86,9 +86,9 @@ namespace WELVEREN
                     if (pooledBuff.GetState() == WELVEREN.Buff.State.Inactive)
                     {
                         pooledBuff.SetState(WELVEREN.Buff.State.Active);
-                        // Unlike Buff, this checks only IsMine. A locally owned bot has no HUD, so
-                        // this path would reach a null buffHUD.
-                        if (myCharacter.phoView.IsMine)
+                        // Like Buff, this guards on ownership and bot status because buffHUD is null
+                        // for all other characters.
+                        if (myCharacter.phoView.IsMine && !myCharacter.IsBot())
                         {
                             buffHUD.Add(pooledBuff);
                         }
@@ -183,11 +183,12 @@ namespace WELVEREN
         {
             Buff buff = GetPooledBuff(type);
 
-            // Only the owner deactivates by type. Without a HUD here, buffHUD.Remove would fail.
+            // Only the owner deactivates by type; only a non-bot owner has a HUD to update.
             if (buff != null && myCharacter.phoView.IsMine)
             {
                 buff.SetState(WELVEREN.Buff.State.Inactive);
-                buffHUD.Remove(buff);
+                if (!myCharacter.IsBot())
+                    buffHUD.Remove(buff);
             }
             
         }
