@@ -165,6 +165,7 @@ namespace WELVEREN
                 Swimming swimming = exited as Swimming;
                 if(swimming.GetCharacter()!=null)
                 {
+                    swimming.GetCharacter().stats.SetDrowning(false);
                     if (!AllowDaddies && swimming.GetCharacter().characterType == CharacterType.Daddy) return;
                     if (!AllowBabies && swimming.GetCharacter().characterType == CharacterType.Baby) return;
                     if (!swimmers.Contains(swimming)) swimmers.Add(swimming);
@@ -211,6 +212,7 @@ namespace WELVEREN
                     swimmers.RemoveAt(i); i--;continue;
                 }
                 if (swimmers[i].GetCharacter() == null) continue;
+                if (!vehiclesInTheZone.Contains(swimmers[i])) continue;
                 swimmers[i].GetCharacter().cameras.SetCamInWater(swimmers[i].GetCharacter().cameras.GetCurrentTransform().transform.position.y  <=  WaterHeight);  
                 
             }
@@ -220,6 +222,7 @@ namespace WELVEREN
         {
             base.OnDisable();
             curBodies.Clear();
+            curBodiesList.Clear();
         }
 
         protected override void OnItemEntered(Item  entered)
