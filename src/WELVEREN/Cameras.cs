@@ -204,6 +204,7 @@ namespace WELVEREN
 			// Rebuilds the viewports when the first party member's border or split mode changes.
 			if (this.save != null && (this.save.GraphicsSave.splitscreenBorderPercentage != this.cachedSplitscreenBorder || this.save.GraphicsSave.splitscreenMode != this.cachedSplitscreenMode))
 			{
+				this.SetPlayerLayer(this.myCharacter.playerId);
 				this.InitializeCams(this.myCharacter.playerId);
 			}
 		}
@@ -623,6 +624,10 @@ namespace WELVEREN
 		{
 			// Field of view always follows the first party member's setting and overrides the
 			// per-mode values set in SetMode.
+			if (!PartyManager.instance)
+			{
+				return;
+			}
 			float fovScaling = PartyManager.instance.PartyMembers[0].GameSaveData.GraphicsSave.fovScaling;
 			this.camera.fieldOfView = fovScaling;
 			this.uiCam.fieldOfView = fovScaling;
