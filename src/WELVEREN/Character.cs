@@ -463,7 +463,7 @@ namespace WELVEREN
 
             if (id >= specialMovesList.perks.Length || id < 0) { return; }
 
-            SpecialMove asset = Resources.Load<SpecialMove>("SpecialMoves" + System.IO.Path.DirectorySeparatorChar + specialMovesList.perks[id].PerkName);
+            SpecialMove asset = Resources.Load<SpecialMove>("SpecialMoves/" + specialMovesList.perks[id].PerkName);
             if (asset == null)
             {
                 Debug.LogError("Special move resource is not there.");
@@ -1276,7 +1276,7 @@ namespace WELVEREN
         [PunRPC]
         public void Buff(string BuffName, float lifeTime)
         {
-            string buffPath = "Buffs\\" + BuffName;
+            string buffPath = "Buffs/" + BuffName;
             Debug.Log("LOADING BUFF: " + buffPath);
             Buff buff = Resources.Load<Buff>(buffPath);
             buffManager.Buff(buff, lifeTime * intialBuffduration);
@@ -1457,7 +1457,7 @@ namespace WELVEREN
         {
             if (GameMode.instance.Settings.Options.IsFreeForAll)
             {
-                return c == myCharacter;
+                return c == this;
             }
             else
             {
@@ -2189,8 +2189,11 @@ namespace WELVEREN
                 chatSystem = PhotonNetwork.Instantiate("Chat/ChatSystem", Vector3.zero, Quaternion.identity, 0).GetComponent<ChatSystem>();
                 chatSystem.GetComponent<PhotonView>().RPC("Initialize", RpcTarget.All, phoView.ViewID);
 
-                PlayerHUD.breakFreeMiniGame.OnCompleteSuccess += BreakFreeFromController;
-                PlayerHUD.breakFreeMiniGame.OnCompleteSuccess += BreakFreeFromHugger;
+                if (playerId != -1)
+                {
+                    PlayerHUD.breakFreeMiniGame.OnCompleteSuccess += BreakFreeFromController;
+                    PlayerHUD.breakFreeMiniGame.OnCompleteSuccess += BreakFreeFromHugger;
+                }
             }
          
 
