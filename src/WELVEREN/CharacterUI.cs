@@ -265,6 +265,7 @@ namespace WELVEREN {
 		}
 
 		void Update() {
+			if (myCharacter == null) return;
 			Update_BreakFreeMiniGame();
             // Tab toggles the tab menu only while the pause menu is closed; opening it locks input
             // to this character's party member.
