@@ -1,6 +1,5 @@
 using Photon.Pun;
 using UnityEngine;
-using System.IO;
 
 namespace WELVEREN
 {
@@ -11,7 +10,7 @@ namespace WELVEREN
             base.Apply();
             if (myCharacter.phoView.IsMine)
             {
-                Item_Data iData = Resources.Load<Item_Data>("ScriptableObjects" + Path.DirectorySeparatorChar + "ConeHat_ItemData");
+                Item_Data iData = Resources.Load<Item_Data>("ScriptableObjects/ConeHat_ItemData");
                 // One item is picked at random from the ConeHat list. The list must not be empty.
                 myCharacter.SpawnItemIntoInventory(iData.itemResourceData[Random.Range(0, iData.itemResourceData.Count)]);
             }
