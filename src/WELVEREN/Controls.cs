@@ -482,7 +482,7 @@ namespace WELVEREN
 
             // Mathf.Sign returns 1 for zero, so going from 0 to any negative value counts as a
             // switch in direction.
-            if (Mathf.Sign(moveVertical) != Mathf.Sign(prevVertical))
+            if (moveVertical != 0f && Mathf.Sign(moveVertical) != Mathf.Sign(prevVertical))
                 cancelVertical = true; //we switched directions
             else if (Mathf.Sign(prevVertical) == 1f && moveVertical > prevVertical) //cancel if we are moving faster than before
                 cancelVertical = true; //we kept going up, we are moving faster
@@ -490,7 +490,7 @@ namespace WELVEREN
                 cancelVertical = true; //we keep going down, we are moving faster
 
 
-            if (Mathf.Sign(moveHorizontal) != Mathf.Sign(prevHorizontal))
+            if (moveHorizontal != 0f && Mathf.Sign(moveHorizontal) != Mathf.Sign(prevHorizontal))
                 cancelHorizontal = true; //we switched directions
             else if (Mathf.Sign(prevHorizontal) == 1f && moveHorizontal > prevHorizontal) //cancel if we are moving faster than before
                 cancelHorizontal = true; //we kept going up, we are moving faster
