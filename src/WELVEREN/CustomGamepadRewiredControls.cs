@@ -39,9 +39,8 @@ namespace WELVEREN
 
         protected override void Update()
         {
-            // Re-read every frame so that plugging in or removing a pad updates the buttons, but
-            // this reads player before the null check below.
-            if (player.controllers.joystickCount > 0)
+            // Re-read every frame so that plugging in or removing a pad updates the buttons.
+            if (player != null && player.controllers.joystickCount > 0)
             {
                 gamepadController = player.controllers.Joysticks[0];
                 gamepadControllerMap = player.controllers.maps.GetMap(gamepadController.type, gamepadController.id,
