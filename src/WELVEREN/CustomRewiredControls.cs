@@ -160,12 +160,10 @@ namespace WELVEREN
 
         virtual protected void Update()
         {
-            keyboardController = player.controllers.GetController(ControllerType.Keyboard, 0);
-            mouseController = player.controllers.GetController(ControllerType.Mouse, 0);
-            // This check comes after player has already been used above, so it does not protect
-            // those calls.
             if (player != null)
             {
+                keyboardController = player.controllers.GetController(ControllerType.Keyboard, 0);
+                mouseController = player.controllers.GetController(ControllerType.Mouse, 0);
                 if (keyboardController == null || mouseController == null)
                 {
                     disabler.SetControllerConnected(false);
