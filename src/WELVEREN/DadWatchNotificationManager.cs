@@ -67,7 +67,13 @@ namespace WELVEREN
             {
                 for (int i = 0; i < notifications.Count; i++)
                 {
-                    notifications[i].anchoredPosition = new Vector2(notifications[i].anchoredPosition.x, Mathf.Lerp(notifications[i].anchoredPosition.y, i * -100, Time.deltaTime * 6));
+                    float target = i * -100;
+                    float y = Mathf.Lerp(notifications[i].anchoredPosition.y, target, Time.deltaTime * 6);
+                    if (Mathf.Abs(y - target) < 0.01f)
+                    {
+                        y = target;
+                    }
+                    notifications[i].anchoredPosition = new Vector2(notifications[i].anchoredPosition.x, y);
                 }
                 yield return null;
             }
