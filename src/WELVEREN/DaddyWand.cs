@@ -84,7 +84,8 @@ namespace WELVEREN
             // straight flight.
             rb.velocity = transform.forward * bulletSpeed;
 
-            // No code shown here increases distanceTraveled.
+            // The distance covered this physics step is added to distanceTraveled.
+            distanceTraveled += bulletSpeed * Time.fixedDeltaTime;
             if (distanceTraveled >= lifeTimeDistance)
             {
                 Explode();
