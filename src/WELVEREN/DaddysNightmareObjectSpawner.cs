@@ -25,6 +25,7 @@ namespace WELVEREN
 
         [FoldoutAttribute("Data")] [SerializeField] private Item_Resources_Data brownDrinkData;
         [FoldoutAttribute("Data")] [SerializeField] private Item_Resources_Data potionData;
+        private bool brownDrinksSpawned;
         /// <summary>
         /// Only logs setup problems in the editor. spawnRooms must match map.rooms one to one, in
         /// the same order and with the same names.
@@ -149,8 +150,8 @@ namespace WELVEREN
         }
 
         /// <summary>
-        /// Puts one evil box in a randomly chosen room, then a brown drink at every brown drink
-        /// spawn point in the remaining rooms.
+        /// Puts one evil box in a randomly chosen room, then, on the first call only, a brown drink
+        /// at every brown drink spawn point in the remaining rooms.
         /// </summary>
         public void SpawnEvilBox()
         {
@@ -168,6 +169,12 @@ namespace WELVEREN
             int t = Random.Range(0, possibleSpawns.Count);
             Transform spawnPoint = possibleSpawns[t];
             PhotonNetwork.Instantiate(evilBoxData.prefabPath, spawnPoint.position, spawnPoint.rotation);
+
+            if (brownDrinksSpawned)
+            {
+                return;
+            }
+            brownDrinksSpawned = true;
 
             // The list is reused for the brown drink spawn points.
             possibleSpawns.Clear();
