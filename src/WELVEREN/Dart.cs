@@ -200,7 +200,7 @@ namespace WELVEREN
                         {
                             (cc.GetCharacter() as Daddy).phoView.RPC("ChangeHealth", RpcTarget.All, -5f, shooter.phoView.ViewID);
                         }
-                        else if(myGun.myCharacter.characterType == CharacterType.Baby)
+                        else if(cc.GetCharacter().characterType == CharacterType.Baby)
                         {
                             (cc.GetCharacter() as Baby).phoView.RPC("ChangeHealth", RpcTarget.All, -5f, shooter.phoView.ViewID);
                         }
