@@ -11,7 +11,7 @@ namespace WELVEREN
 
         #region Privates
         private string dartGun_Fire = "DartGun_Fire";
-        private float timer = 0;
+        private float timer = float.NegativeInfinity;
         #endregion
 
         #region Public Vars
@@ -39,9 +39,9 @@ namespace WELVEREN
         #endregion
         protected override void SetShootState(ShootState shootState)
         {
-            // The Shooting state is refused while timer is below 0.4. Nothing shown here advances
+            // The Shooting state is refused until 0.4 seconds have passed since Fire last set
             // timer.
-            if(shootState == ShootState.Shooting && timer < 0.4f)
+            if(shootState == ShootState.Shooting && Time.time - timer < 0.4f)
             {
                 return;
             }
@@ -51,6 +51,7 @@ namespace WELVEREN
         protected override void Fire()
         {
             base.Fire();
+            timer = Time.time;
             PlaySound(dartGun_Fire);
             toPlay.Play();
         }
