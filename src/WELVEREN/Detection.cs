@@ -421,6 +421,13 @@ namespace WELVEREN
                         welverenFromRay = GetWELVERENObjectFromRaycast(hit);
                         if (welverenFromRay is Character)
                         {
+                            if (myCharacter.detectionColliders != null)
+                            {
+                                for (int i = 0; i < myCharacter.detectionColliders.Length; i++)
+                                {
+                                    myCharacter.detectionColliders[i].enabled = true;
+                                }
+                            }
                             return welverenFromRay;
                         }
 
@@ -501,7 +508,7 @@ namespace WELVEREN
                         {
                             return welverenFromRay;
                         }
-                        else if (myCharacter.characterType == CharacterType.Daddy && myCharacter.ediblebyDaddy == true || welverenFromRay.DaddyUseable)
+                        else if (myCharacter.characterType == CharacterType.Daddy && (myCharacter.ediblebyDaddy == true || welverenFromRay.DaddyUseable))
                         {
                             return welverenFromRay;
                         }
