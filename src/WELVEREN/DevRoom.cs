@@ -9,7 +9,7 @@ namespace WELVEREN
     /// <summary>
     /// Test scene that connects, joins or creates a room, and spawns a character through an RPC.
     /// </summary>
-    public class DevRoom : MonoBehaviour
+    public class DevRoom : MonoBehaviourPunCallbacks
     {
         public GameObject[] playerPrefabs;
 
@@ -19,15 +19,19 @@ namespace WELVEREN
 
         void Start()
         {
-            // The On... methods are named callbacks; whether they fire depends on how the
-            // callbacks are registered.
+            // The On... methods are Photon callbacks, registered through MonoBehaviourPunCallbacks.
             PhotonNetwork.ConnectUsingSettings();
             phoView = GetComponent<PhotonView>();
         }
 
-        void OnConnectedToMaster()
+        public override void OnConnectedToMaster()
         {
             PhotonNetwork.JoinRandomRoom();
+        }
+
+        public override void OnJoinRandomFailed(short returnCode, string message)
+        {
+            OnPhotonRandomJoinFailed();
         }
 
         void OnPhotonRandomJoinFailed()
@@ -36,7 +40,7 @@ namespace WELVEREN
             PhotonNetwork.CreateRoom("Room" + Guid.NewGuid().ToString());
         }
 
-        void OnJoinedRoom()
+        public override void OnJoinedRoom()
         {
             // These ids are the character view, the IK view and a third view, and id 3 is the
             // player id, which is always 0 here.
@@ -50,11 +54,11 @@ namespace WELVEREN
             // team 0.
             if (PhotonNetwork.CurrentRoom.PlayerCount == 2)
             {
-                phoView.RPC("SpawnCharacter", RpcTarget.All, 1, spawnPos.position, Quaternion.identity, ids, string.Empty, 1, false);
+                phoView.RPC("SpawnCharacter", RpcTarget.AllBuffered, 1, spawnPos.position, Quaternion.identity, ids, string.Empty, 1, false);
             }
             else
             {
-                phoView.RPC("SpawnCharacter", RpcTarget.All, 0, spawnPos.position, Quaternion.identity, ids, string.Empty, 0, false);
+                phoView.RPC("SpawnCharacter", RpcTarget.AllBuffered, 0, spawnPos.position, Quaternion.identity, ids, string.Empty, 0, false);
             }
         }
 
