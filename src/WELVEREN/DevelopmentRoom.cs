@@ -156,7 +156,8 @@ namespace WELVEREN
             // Incoming messages are paused until the scene has loaded, so buffered SpawnCharacter
             // RPCs are not run against the old scene. They are resumed in
             // SceneManager_sceneLoaded.
-            PhotonNetwork.IsMessageQueueRunning = false;
+            if (!string.IsNullOrEmpty(sceneToLoad))
+                PhotonNetwork.IsMessageQueueRunning = false;
             // The creator is master and loads the scene from OnCreatedRoom instead, so this check
             // stops it loading the scene twice.
             if (!PhotonNetwork.IsMasterClient)
@@ -184,8 +185,7 @@ namespace WELVEREN
                 return;
             PhotonNetwork.IsMessageQueueRunning = true;
 
-            // If no scene is configured, no load happens, so the automatic spawn never occurs and
-            // the queue stays paused.
+            // If no scene is configured, no load happens, so the automatic spawn never occurs.
             if (!string.IsNullOrEmpty(sceneToLoad))
                 StartCoroutine(SendSpawnCharacter((int)startCharacter));
         }
