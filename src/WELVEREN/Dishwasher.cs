@@ -332,7 +332,7 @@ namespace WELVEREN
                 {
                     SetWasherState(State.Off);
                 }
-                else if ((!closed && !isOn) || (!closed && isOn && runTimer < startTime))
+                else if ((!closed && !isOn) || (!closed && isOn && (runTimer < startTime || state == State.Complete)))
                 {
                     SetWasherState(State.DoorAjar);
                 }
