@@ -56,7 +56,7 @@ namespace WELVEREN
             if (col == null)
                 return;
             Character character = col.GetCharacter();
-            if (characters.Contains(character))
+            if (col.colliderType == CharacterColliderType.Main && characters.Contains(character))
             {
                 characters.Remove(character);
             }
