@@ -36,14 +36,14 @@ namespace WELVEREN
                 if(i == myCharacter.inventory.currentSlot) {
                     HighlightSlot(i);
                 }
-                // Every slot is filled from the current slot's item, not from slot i.
-                Item itemAtSlot = myCharacter.inventory.GetItem(myCharacter.inventory.currentSlot);
+                // Every slot is filled from its own item; only the current slot sets the name.
+                Item itemAtSlot = myCharacter.inventory.GetItem(i);
                 if (itemAtSlot != null) {
                     FillSlot(itemAtSlot.uiSprite, i);
-                    SetItemName(itemAtSlot.GetWELVERENName());
+                    if (i == myCharacter.inventory.currentSlot) SetItemName(itemAtSlot.GetWELVERENName());
                 } else {
                     FillSlot(null, i);
-                    SetItemName(string.Empty);
+                    if (i == myCharacter.inventory.currentSlot) SetItemName(string.Empty);
                 }
             }
         }
