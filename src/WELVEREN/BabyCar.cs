@@ -669,6 +669,13 @@ namespace WELVEREN
 				Update_DrivingSounds();
 				Update_DriftingSounds();
 			}
+			else
+			{
+				ResetTorque();
+				curSteerAngle = 0f;
+				frontLeft.steerAngle = 0f;
+				frontRight.steerAngle = 0f;
+			}
 
 			// Keeps the driver fixed in the seat each frame. Rotation is reset only in third
 			// person, leaving first-person look free.

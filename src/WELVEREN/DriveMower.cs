@@ -816,6 +816,10 @@ namespace WELVEREN
             {
                 smoke.Stop();
                 jiggler.enabled = false;
+                ResetTorque();
+                curSteerAngle = 0f;
+                frontLeft.steerAngle = 0f;
+                frontRight.steerAngle = 0f;
             }
             // The rider is pinned to the seat every frame; rotation is reset only in third person
             // so first-person look is kept.
