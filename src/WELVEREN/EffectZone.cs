@@ -126,7 +126,7 @@ namespace WELVEREN
                 {
                     // A deactivated collider never raises OnTriggerExit, so the entry is pruned
                     // here. i-- keeps the index on the element that shifted down.
-                    if (!characterColliderInTheZone[i].gameObject.activeSelf)
+                    if (characterColliderInTheZone[i] == null || !characterColliderInTheZone[i].gameObject.activeSelf)
                     {
                         Character removed = inTheZone[i];
                         inTheZone.RemoveAt(i);
@@ -286,9 +286,11 @@ namespace WELVEREN
         /// </summary>
         protected virtual void OnTriggerExit(Collider other)
         {
-            if (other.CompareTag(StaticStrings.OBJECTTAG))
+            if (other.CompareTag(StaticStrings.OBJECTTAG) || other.gameObject.layer == Item.ITEMLAYER)
             {
-                WELVERENObject entry = other.attachedRigidbody.GetComponent<WELVERENObject>();
+                Rigidbody r = other.attachedRigidbody;
+                if (r == null) { return; }
+                WELVERENObject entry = r.GetComponent<WELVERENObject>();
                 if(entry as Item)
                 {
                     if (!HitItems) { return; }
