@@ -137,7 +137,10 @@ namespace WELVEREN
         {
             if (type == EffectType.Smoke)
             {
-                smoke.Stop();
+                if (smoke != null)
+                {
+                    smoke.Stop();
+                }
             }
             if (type == EffectType.Gas)
             {
