@@ -13,15 +13,21 @@ namespace WELVEREN
         {
             base.PostClimbEnter(characterThatEnteredTrigger);
             myCharacter = characterThatEnteredTrigger;
-            // Subscribes every time someone climbs, without unsubscribing, so one character can
-            // trigger entry several times.
-            characterThatEnteredTrigger.movement.onExitClimbingState += EnterVehicleFromTrigger;
+            // Subscribes when someone climbs and unsubscribes once that character leaves the climb,
+            // so each climb triggers entry once, as the character that climbed.
+            void OnExitClimb()
+            {
+                characterThatEnteredTrigger.movement.onExitClimbingState -= OnExitClimb;
+                myCharacter = characterThatEnteredTrigger;
+                EnterVehicleFromTrigger();
+            }
+            characterThatEnteredTrigger.movement.onExitClimbingState += OnExitClimb;
         }
 
         void EnterVehicleFromTrigger()
         {
 
-            // Enters as whichever character climbed most recently.
+            // Enters as the character that is leaving the climb.
             vehicleToEnter.InteractRPC(myCharacter.phoView.ViewID);
         }
     }
