@@ -68,11 +68,12 @@ namespace WELVEREN
 		}
 
 		/// <summary>
-		/// Destroying the local object also removes the networked object on all clients.
+		/// Destroying the owner's object also removes the networked object on all clients.
 		/// </summary>
 		private void OnDestroy()
 		{
-			PhotonNetwork.Destroy(base.gameObject);
+			if (phoView != null && phoView.IsMine)
+				PhotonNetwork.Destroy(base.gameObject);
 		}
 	}
 }

@@ -42,7 +42,8 @@ namespace WELVEREN {
         }
 
         private void OnDestroy() {
-            PhotonNetwork.Destroy(gameObject);
+            if (phoView != null && phoView.IsMine)
+                PhotonNetwork.Destroy(gameObject);
         }
 
         void Update() {
