@@ -64,15 +64,15 @@ namespace WELVEREN
 
 		protected void SetState(State state)
 		{
-			// The timer resets on every state change. That is why the Finished branch always sees
-			// 0 and leaves the zone active.
+			// The timer resets on every state change, so the Finished branch turns the zone off
+			// directly.
 			timer = 0f;
 			this.state = state;
 			switch(state)
 			{
 				case State.Finished:
 					if(zone != null)
-						zone.gameObject.SetActive(timer < triggerActiveTime);
+						zone.gameObject.SetActive(false);
 
 					// With DestroyOnUse, the object lives 5 more seconds so the particles can
 					// finish. Otherwise the state returns to None, ready for the next Explode
