@@ -65,7 +65,7 @@ namespace WELVEREN
 
             while (timer < 1f)
             {
-                timer = timer + (Time.deltaTime * 2);
+                timer = timer + (Time.deltaTime / duration);
                 fade.a = 1f - timer;
                 textComponent.color = fade;
                 yield return null;
@@ -207,6 +207,9 @@ namespace WELVEREN
                 timer += (Time.deltaTime * inverseTime);
                 yield return null;
             }
+
+            transform.position = targetPos;
+            transform.rotation = targetRot;
         }
 
         public static Vector3 Clamped(this Vector3 vector3, float minMag, float maxMag)
