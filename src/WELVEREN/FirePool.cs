@@ -64,7 +64,9 @@ namespace WELVEREN
 			else if(instance.liveFires.Count > instance.MAX_FIRES)
 			{
 				Debug.Log("MAX FIRES REACHED");
-				Fire moved = instance.liveFires[UnityEngine.Random.Range(0, instance.liveFires.Count)];
+				Fire moved = instance.liveFires[0];
+				instance.liveFires.RemoveAt(0);
+				instance.liveFires.Add(moved);
 				moved.transform.position = position;
 				CalculateFireSound(moved);
 			}
