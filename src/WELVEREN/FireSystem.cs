@@ -12,6 +12,8 @@ namespace WELVEREN
 
         public EffectZone fireZonePrefab;
         Stack<EffectZone> pooledZones = new Stack<EffectZone>();
+        List<EffectZone> zones = new List<EffectZone>();
+        List<int> liveFires = new List<int>();
 
         Vector3 firePos = new Vector3(0, 1, 0);
 
@@ -59,20 +61,36 @@ namespace WELVEREN
             EffectZone zone = GetZone();
             zone.transform.position = position;
             zone.gameObject.SetActive(true);
+            zones.Add(zone);
+            liveFires.Add(currentFireCount);
 
             currentFireCount++;
         }
         public void ExtinguishFire(int id)
         {
-            // Refreshes the array from the live particles before one slot is edited; the count is
+            // Refreshes the array from the live particles before the fire's slot is removed; the count is
             // logged.
-            Debug.Log(fire.GetParticles(particles));
-            ParticleSystem.Particle p = particles[id];
+            int count = fire.GetParticles(particles);
+            Debug.Log(count);
+            int index = liveFires.IndexOf(id);
+            if (index < 0)
+            {
+                return;
+            }
+            for (int i = index; i < count - 1; i++)
+            {
+                particles[i] = particles[i + 1];
+            }
             // A negative remaining lifetime makes the system remove the particle on its next
-            // update.
-            p.remainingLifetime = -1;
-            particles[id] = p;
-            fire.SetParticles(particles);
+            // update; stale copies past the live ones die too, so AddFire cannot revive them.
+            for (int i = count - 1; i < currentFireCount; i++)
+            {
+                particles[i].remainingLifetime = -1;
+            }
+            fire.SetParticles(particles, count - 1);
+            liveFires.RemoveAt(index);
+            zones[id].gameObject.SetActive(false);
+            pooledZones.Push(zones[id]);
 
             Debug.Log("Extinguishing.");
             toExtinguish++;

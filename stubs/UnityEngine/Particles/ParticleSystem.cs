@@ -1,4 +1,5 @@
 // Stand-in for Unity's ParticleSystem (UnityEngine.ParticleSystemModule): play state, module settings and a real particle list; nothing is simulated or drawn.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -161,10 +162,12 @@ namespace UnityEngine
             return n;
         }
 
-        public void SetParticles(Particle[] particles)
+        public void SetParticles(Particle[] particles) => SetParticles(particles, particles.Length);
+
+        public void SetParticles(Particle[] particles, int size)
         {
             this.particles.Clear();
-            foreach (Particle p in particles)
+            foreach (Particle p in new ArraySegment<Particle>(particles, 0, size))
             {
                 if (p.remainingLifetime > 0f && this.particles.Count < maxParticles) this.particles.Add(p);
             }
