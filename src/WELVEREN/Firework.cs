@@ -33,6 +33,9 @@ namespace WELVEREN {
         }
         protected override void OnDestroy () {
             base.OnDestroy ();
+            // Scene unload or leaving the room tears the firework down without an explosion.
+            if (!gameObject.scene.isLoaded || !PhotonNetwork.InRoom)
+                return;
             Explosion silloy = Instantiate(explosion, transform.position, Quaternion.identity);
         }
     }

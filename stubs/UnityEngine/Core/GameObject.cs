@@ -28,6 +28,7 @@ namespace UnityEngine
         }
 
         public Transform transform { get; internal set; }
+        public Scene scene => new Scene { data = sceneData };
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }

@@ -161,11 +161,11 @@ namespace UnityEngine.SceneManagement
 
         private static void Unload(SceneData s)
         {
+            s.loaded = false;
             foreach (GameObject g in EngineLoop.objects.ToArray())
             {
                 if (g.sceneData == s && g.transform.parentT == null) EngineLoop.DestroyNow(g);
             }
-            s.loaded = false;
             loaded.Remove(s);
             if (active == s) active = loaded.Count > 0 ? loaded[0] : null;
         }
