@@ -129,7 +129,6 @@ namespace WELVEREN
             {
                 // Only a thrown float attaches on impact; dropped or falling ones do not.
                 if (dropState != DropType.Thrown) return;
-				base.OnCollisionEnter(other);
 				CharacterCollider cc = other.gameObject.GetComponent<CharacterCollider>();
 				CheckCharacterHit(cc);
 
