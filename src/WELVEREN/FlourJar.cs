@@ -73,7 +73,7 @@ namespace WELVEREN
 
 
             // A radius-2 sweep upward from the jar.
-            RaycastHit[] hits = Physics.SphereCastAll(transform.position, 2f, Vector3.up, mask);
+            RaycastHit[] hits = Physics.SphereCastAll(transform.position, 2f, Vector3.up, Mathf.Infinity, mask);
 
 
             for (int i = 0; i < hits.Length; i++)
