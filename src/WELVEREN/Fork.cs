@@ -150,6 +150,8 @@ namespace WELVEREN
                 // Only the first usable hit is acted on; each branch breaks out of the loop after
                 // one splat.
                 int numHits = Physics.RaycastNonAlloc(stabCastRay, hitResults, stabRaycastLength, stabbable);
+                System.Array.Sort(hitResults, 0, numHits,
+                    System.Collections.Generic.Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance)));
 
                 //Loop over hit results to determine if they're in the ragdoll layer, then stab in them
                 for (int i = 0; i < numHits; i++)
@@ -321,7 +323,7 @@ namespace WELVEREN
         {
             // Only the Daddy's owning client counts the achievement stat, so each stab is counted
             // once.
-            if (myCharacter.characterType == CharacterType.Daddy && myCharacter.phoView.IsMine)
+            if (myCharacter && myCharacter.characterType == CharacterType.Daddy && myCharacter.phoView.IsMine)
             {
                 Debug.Log("gayyy");
                 WELVERENAchievementManager.IncrementStatForAchievement(myCharacter.LinkedPartyMember, DaddyThatKillsPeopleAchIden, onStabAchievementStat, 25);
