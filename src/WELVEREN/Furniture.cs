@@ -45,7 +45,7 @@ namespace WELVEREN
                     return true;
                 }
 
-                Character isCharacter = rb.GetComponent<Character>();
+                Character isCharacter = col.collider.attachedRigidbody.GetComponent<Character>();
 
                 if (!isCharacter)
                     isCharacter = col.collider.attachedRigidbody.GetComponent<CharacterCollider>()?.GetCharacter();
