@@ -390,8 +390,9 @@ namespace WELVEREN
             // A disconnect during loading or play returns to menus with the disconnect context.
             if (gameState == GameState.InGame || gameState == GameState.LoadingGame)
             {
-                LoadMenu_Context = LoadMenuContext.Disconnect;
                 LoadMenus();
+                // Set after LoadMenus picks one from the room type; the menu scene reads it once loaded.
+                LoadMenu_Context = LoadMenuContext.Disconnect;
             }
         }
 
