@@ -721,7 +721,14 @@ namespace WELVEREN
             if (numTeamsWithPlayers < 2)
             {
                 Debug.LogError("SETTING TO ONE MINUTE REMAINING");
-                gamemodeTimer = timeLimit - 60f;
+                if (timeLimit == float.MaxValue)
+                {
+                    timeLimit = gamemodeTimer + 60f;
+                }
+                else
+                {
+                    gamemodeTimer = timeLimit - 60f;
+                }
             }
         }
 
