@@ -191,7 +191,7 @@ namespace WELVEREN
             }
             base.EditControl(toEdit);
             //Remove existing mapping
-            for (int i = 0; i < CurrentJoystickMap.AllMaps.Count; i++)
+            for (int i = CurrentJoystickMap.AllMaps.Count - 1; i >= 0; i--)
             {
                 if (CurrentJoystickMap.AllMaps[i].actionDescriptiveName == toEdit.ActionDescriptiveName)
                 {
