@@ -122,6 +122,11 @@ namespace WELVEREN
                 return;
             }
 
+            if (isLocked)
+            {
+                return;
+            }
+
             Debug.Log("Item entered garage door");
 
             cooldownTimer = 0f;
