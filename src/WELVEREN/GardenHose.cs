@@ -143,7 +143,7 @@ namespace WELVEREN
                 // The raycast collider is checked once per overlapped collider. If it belongs to
                 // the holder, the return ends the whole loop, so any colliders not yet reached are
                 // not pushed.
-                characterCol = raycastHit.collider.GetComponent<CharacterCollider>();
+                characterCol = raycastHit.collider ? raycastHit.collider.GetComponent<CharacterCollider>() : null;
                 if (characterCol)
                 {
                     if (characterCol.GetCharacter() == GetCharacter())
