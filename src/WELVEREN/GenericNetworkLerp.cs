@@ -152,6 +152,7 @@ namespace WELVEREN
                 {
                     RequestPhotonView();
                     rb.isKinematic = false;
+                    cachedState = false;
                 }
             }
         }
