@@ -155,7 +155,7 @@ namespace WELVEREN
             {
                 // Snaps the dial to its end pose, because the lerp in Update may stop a frame
                 // short of it.
-                transform.localRotation = startRot;
+                toRotate.localRotation = startRot;
                 PlaySound(activeSound, false);
                 targetEmissiveColor = orange * 2f;
 
@@ -164,7 +164,7 @@ namespace WELVEREN
             }
             else if (dialState == DialState.Off)
             {
-                transform.localRotation = targetRot;
+                toRotate.localRotation = targetRot;
                 PlaySound(stopActiveSound, false);
                 targetEmissiveColor = startEmissiveColor;
 
@@ -230,19 +230,19 @@ namespace WELVEREN
             base.Update();
 
             // Only when the dial is turning (may be redundant to check).
-            if (dialState == DialState.TurningOff || dialState == DialState.On)
+            if (dialState == DialState.TurningOff || (dialState == DialState.On && targetState == DialState.On))
             {
                 if (targetState == DialState.Off)
                 {
                     // timer goes from 0 to 1 at turnSpeed per second; at 4 the turn takes about
                     // 0.25 s.
                     timer += Time.deltaTime * turnSpeed;
-                    transform.localRotation = Quaternion.Lerp(startRot, targetRot, timer);
+                    toRotate.localRotation = Quaternion.Lerp(startRot, targetRot, timer);
                 }
                 else if (targetState == DialState.On)
                 {
                     timer += Time.deltaTime * turnSpeed;
-                    transform.localRotation = Quaternion.Lerp(targetRot, startRot, timer);
+                    toRotate.localRotation = Quaternion.Lerp(targetRot, startRot, timer);
                 }
 
                 // At timer 1 the dial commits to targetState. SetDialState resets timer to 0 and
