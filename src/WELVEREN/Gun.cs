@@ -305,6 +305,7 @@ namespace WELVEREN
                 {
                     T toRet = bulletPool[i];
                     bulletPool.RemoveAt(i);
+                    toRet.gameObject.SetActive(true);
                     return toRet;
                 }
             }
