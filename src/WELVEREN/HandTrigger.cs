@@ -22,6 +22,7 @@ namespace WELVEREN
         public ParticleSystemArray punchEffect;
         Character target;
         bool hit;
+        Coroutine attackRoutine;
 
 		void Awake()
 		{
@@ -44,7 +45,7 @@ namespace WELVEREN
             }
 
             type = newType;			
-			StartCoroutine(ActivateTriggerIEnumerator());
+			attackRoutine = StartCoroutine(ActivateTriggerIEnumerator());
 		}
 
 		public void ActivateTrigger(HandTrigger.Type newType, Character newTarget)
@@ -56,7 +57,7 @@ namespace WELVEREN
 
 			type = newType;
             target = newTarget;
-            StartCoroutine(ActivateTriggerIEnumerator());
+            attackRoutine = StartCoroutine(ActivateTriggerIEnumerator());
 		}
 
 		IEnumerator ActivateTriggerIEnumerator()
@@ -159,6 +160,12 @@ namespace WELVEREN
                 // Force is based on the hand's velocity, 25 times over, as an instant velocity
                 // change.
                 characterCollider.rb.AddForce(myCharacter.bodyParts.ragdollRightHand.velocity * 25, ForceMode.VelocityChange);
+
+                if (attackRoutine != null)
+                {
+                    StopCoroutine(attackRoutine);
+                    attackRoutine = null;
+                }
 
                 trigger.enabled = false;
                 type = Type.None;
