@@ -54,9 +54,12 @@ namespace WELVEREN
             passedOutDebuff = GetComponent<PassedOutDebuff>();
             targetArea = new Vector2(targetAreaTransform.anchorMin.y, targetAreaTransform.anchorMax.y);
 
-            normalHit = targetAreaImage.color;
-
             jiggler = GetComponent<FJiggling_Simple>();
+        }
+
+        private void Awake()
+        {
+            normalHit = targetAreaImage.color;
         }
 
         private void OnEnable()
