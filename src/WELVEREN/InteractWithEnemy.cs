@@ -35,9 +35,9 @@ namespace WELVEREN
             GetCharacter().myAI.agent.SetDestination(targetEnemy.transform.position);
             if((Vector3.Distance(GetCharacter().transform.position, targetEnemy.transform.position) < GetCharacter().myAI.attackDistance))
             {
-                // actionStarted is never set here, so InteractButtonDown repeats on every frame
-                // the bot stays in range until the event ends.
+                // actionStarted is set here, so InteractButtonDown runs only once per event.
                 targetEnemy.InteractButtonDown(GetCharacter());
+                actionStarted = true;
                 canBeCompleted = true;
             }
             
