@@ -680,7 +680,7 @@ namespace WELVEREN
             SetState(InventoryState.PickingUp);
             // Picking up an inventory item while holding one moves the hand to an empty slot
             // first.
-            if(curItem != null && pickingUp.AddToInventoryOnPickup())
+            if(curItem != null && pickingUp.AddToInventoryOnPickup() && !IsFull())
             {
                 SwitchItem(GetFirstAvailableSlot());
             }
