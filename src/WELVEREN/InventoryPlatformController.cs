@@ -32,7 +32,7 @@ namespace WELVEREN
                 enabled = false;
                 return;
             }
-            dPadInventory.gameObject.SetActive(characterUI.Character.LinkedPartyMember.UsingController());
+            dPadInventory.gameObject.SetActive(characterUI.Character.characterType != CharacterType.Baby && characterUI.Character.LinkedPartyMember.UsingController());
             keyboardInventory.gameObject.SetActive(!dPadInventory.gameObject.activeSelf);
 
             // Makes 100 units of room when any party member uses a controller, except for babies.
