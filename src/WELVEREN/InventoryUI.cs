@@ -26,6 +26,9 @@ namespace WELVEREN {
         }
 
         private void Update() {
+            if (!myCharacter) {
+                return;
+            }
             if (myCharacter.inventory.curItem != null) {
                 itemText.text = myCharacter.inventory.curItem.GetUIText();
             } else {
@@ -46,7 +49,8 @@ namespace WELVEREN {
             UpdateSlots();
         }
         private void OnDestroy() {
-            myCharacter.inventory.onInventoryUpdated -= UpdateSlots;
+            if (myCharacter != null)
+                myCharacter.inventory.onInventoryUpdated -= UpdateSlots;
         }
 
         public void UpdateSlots() {
