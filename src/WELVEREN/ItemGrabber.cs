@@ -25,7 +25,7 @@ namespace WELVEREN {
         protected float shootDistance = 1.25f;
         [Foldout("Grabber Properties", false)]
         [SerializeField]
-        LayerMask raycastLayers = 1 << (CHARACTER_LAYER | ITEMLAYER);
+        LayerMask raycastLayers = (1 << CHARACTER_LAYER) | (1 << ITEMLAYER);
         [SerializeField]
         [Foldout("Grabber Properties", false)]
         protected float shootSpeed = 10f;
@@ -361,7 +361,9 @@ namespace WELVEREN {
             Item p_itemUnderControl_test = null;
             // A view ID of -1 means no target.
             if (itemUnderControlView != -1) {
-                p_itemUnderControl_test = PhotonView.Find(itemUnderControlView).GetComponent<Item>();
+                PhotonView foundView = PhotonView.Find(itemUnderControlView);
+                if (foundView != null)
+                    p_itemUnderControl_test = foundView.GetComponent<Item>();
             }
             if (p_itemUnderControl_test != p_itemUnderControl)
                 SetItemUnderControl(p_itemUnderControl_test);

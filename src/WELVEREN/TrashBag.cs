@@ -269,7 +269,7 @@ namespace WELVEREN
 
             int toReceive = (int)stream.ReceiveNext();
 
-            SetPendingEat(toReceive == -1 ? null : PhotonView.Find(toReceive).GetComponent<Item>());
+            SetPendingEat(toReceive == -1 ? null : PhotonView.Find(toReceive)?.GetComponent<Item>());
         }
     }
 }
