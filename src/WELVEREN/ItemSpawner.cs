@@ -165,11 +165,11 @@ namespace WELVEREN {
                 return;
             }
 
-            totalWeight += itemsWithNonZeroWeight; // extra weight for the default item (URP)
+            totalWeight += itemsWithNonZeroWeight; // extra weight for the default item (URP), not part of the draw below
 
 
 
-            int randomNumber = Random.Range(0, totalWeight);
+            int randomNumber = Random.Range(0, totalWeight - itemsWithNonZeroWeight);
             int weightIterator = 0;
 
 
