@@ -179,7 +179,7 @@ namespace WELVEREN
 			{
 				SetKey(null);
 			}
-			else
+			else if (currentKey == null || currentKey.phoView.ViewID != c)
 			{
 				// Assumes the view exists locally and carries a Key component.
 				SetKey(PhotonView.Find(c).GetComponent<Key>());
