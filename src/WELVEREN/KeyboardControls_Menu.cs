@@ -178,6 +178,7 @@ namespace WELVEREN
                 {
                     var id = CurrentKeyboardMap.AllMaps[i].id;
                     CurrentKeyboardMap.DeleteElementMap(id);
+                    i--;
                 }
             }
             for (int i = 0; i < CurrentMouseMap.AllMaps.Count; i++)
@@ -186,6 +187,7 @@ namespace WELVEREN
                 {
                     var id = CurrentMouseMap.AllMaps[i].id;
                     CurrentMouseMap.DeleteElementMap(id);
+                    i--;
                 }
             }
             // Define our contexts for which to edit controls
