@@ -12,6 +12,7 @@ namespace WELVEREN
 		public enum SwitchState { On, Off, TurningOn, TurningOff };
 		public bool isOn = false;
 
+		[SerializeField]
 		Material lightOn, lightOff;
 		public Lamp lamp;
 
