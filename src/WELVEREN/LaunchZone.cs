@@ -11,9 +11,9 @@ namespace WELVEREN
         {
             for (int i = 0; i < inTheZone.Count; i++)
             {
-                // Each physics step adds launchForce × fixedDeltaTime as acceleration. Example: 15
-                // × 0.02 = 0.3 at a 0.02 s step.
-                inTheZone[i].Rigidbody.AddForce(Vector3.up * launchForce * Time.fixedDeltaTime, ForceMode.Acceleration);
+                // Each physics step adds launchForce as acceleration. Example: 15
+                // units/s² upward, independent of the step size.
+                inTheZone[i].Rigidbody.AddForce(Vector3.up * launchForce, ForceMode.Acceleration);
             }
         }
     }
