@@ -12,10 +12,11 @@ namespace WELVEREN
         static List<LightBehaviour> activeLightBehaviours = new List<LightBehaviour>();
 
         /// <summary>
-        /// Counts AddPower calls across all lights; it is never reset here, so it carries over for
-        /// the life of the process.
+        /// Counts AddPower calls across all lights; it starts again from zero when a different
+        /// game mode instance calls AddPower.
         /// </summary>
         private static int DNPowerLevel = 0;
+        private static object powerGameMode;
         [SerializeField] Material lightOn;
         [SerializeField] Material lightOff;
 
@@ -82,6 +83,11 @@ namespace WELVEREN
         /// </summary>
         public static void AddPower()
         {
+            if (!ReferenceEquals(powerGameMode, GameMode.instance))
+            {
+                powerGameMode = GameMode.instance;
+                DNPowerLevel = 0;
+            }
             DNPowerLevel += 1;
             for (int i = 0; i < activeLightBehaviours.Count; i++)
             {
