@@ -249,7 +249,7 @@ namespace WELVEREN
             {
                 liquidVolume.gameObject.SetActive(false);
             }
-            base.Disable();
+            base.Disable(disableImmediate);
         }
 
         protected override void EnterDisabledState()

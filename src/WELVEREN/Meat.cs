@@ -104,7 +104,7 @@ namespace WELVEREN
             }
 
             // Cooking stopped on a success state fires onSuccessfulCook with the last character.
-            if (cookStates[currentState].successState)
+            if (currentState != SPOILED && cookStates[currentState].successState)
                 OnSuccessfulCook();
 
             BeginSpoil();
@@ -269,7 +269,7 @@ namespace WELVEREN
                 StopCoroutine(spoilRoutine);
             }
 
-            base.Disable();
+            base.Disable(disableImmediate);
         }
 
         public bool IsCooking()
