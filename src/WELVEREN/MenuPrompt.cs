@@ -25,6 +25,7 @@ namespace WELVEREN
         {
             this.promptText.text = promptText;
             onPromptComplete = callback;
+            gameObject.SetActive(true);
             prompt.gameObject.SetActive(true);
         }
 
