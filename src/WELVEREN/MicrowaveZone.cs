@@ -73,6 +73,8 @@ namespace WELVEREN
                 itemsInTheZone[i].gameObject.SetActive(false);
             }
 
+            metals.Clear();
+
             myMicrowave.Explode();
             gameObject.SetActive(false);
         }
