@@ -22,8 +22,8 @@ namespace WELVEREN
 			GameMode.ScorePointPartyPoints(toBuff, 100, "Milk Belly");
 			toBuff.PlaySound(growSoundEvent, false);
 			// Only the first apply makes the vehicle and the poopy buff, so re-applying while the
-			// vehicle exists just scores and plays the sound again.
-			if(toBuff && milkBellyVehicle == null)
+			// vehicle (or, on other clients, the poopy buff) exists just scores and plays the sound again.
+			if(toBuff && (toBuff.phoView.IsMine ? milkBellyVehicle == null : myPoopyBuff == null))
 			{
 				// A -1 lifetime is passed so the poopy buff lasts as long as this one; RemoveBuff
 				// takes it off by this handle.
@@ -48,6 +48,7 @@ namespace WELVEREN
 			if(toBuff.characterType == CharacterType.Baby)
 			{
 				toBuff.buffManager.Remove(myPoopyBuff);
+				myPoopyBuff = null;
 				ScaleBodyDown();
 
 				if(toBuff.phoView.IsMine && milkBellyVehicle)
