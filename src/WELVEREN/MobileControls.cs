@@ -115,7 +115,7 @@ namespace WELVEREN
 
             // Loads the prefab from Resources and keeps the single copy in the static instance; a
             // second call only logs an error and leaves the existing one in place.
-            instance = Instantiate(Resources.Load<MobileControls>("Mobile\\MobileControls"));
+            instance = Instantiate(Resources.Load<MobileControls>("Mobile/MobileControls"));
         }
 
         public static void CreateEditMode()
@@ -126,7 +126,7 @@ namespace WELVEREN
                 return;
             }
 
-            instance = Instantiate(Resources.Load<MobileControls>("Mobile\\MobileControls"));
+            instance = Instantiate(Resources.Load<MobileControls>("Mobile/MobileControls"));
             // Switches to edit mode straight after instantiation so that the in-game Update logic
             // never runs without a character.
             instance.SetEditMode(EditState.EditMode);
