@@ -195,13 +195,13 @@ namespace WELVEREN
                 {
                     return;
                 }
-                GetBabyMesh().UpdatedHat("");
+                if (GetBabyMesh() != null) GetBabyMesh().UpdatedHat("");
                 Destroy(currentHat.gameObject);
             }
 
             if (String.IsNullOrEmpty(HatName))
             {
-                GetBabyMesh().UpdatedHat("");
+                if (GetBabyMesh() != null) GetBabyMesh().UpdatedHat("");
                 return;
             }
 
@@ -209,7 +209,7 @@ namespace WELVEREN
 
             if (currentHat_data == null)
             {
-                GetBabyMesh().UpdatedHat("");
+                if (GetBabyMesh() != null) GetBabyMesh().UpdatedHat("");
                 return;
             }
             GameObject prefab = currentHat_data.SkinPrefab;
@@ -227,7 +227,7 @@ namespace WELVEREN
             if (currentHat == null)
                 return;
 
-            if (currentModel.hatHolder == null)
+            if (currentModel == null || currentModel.hatHolder == null)
                 return;
 
             currentHat.transform.parent = currentModel.hatHolder.transform;
@@ -276,7 +276,7 @@ namespace WELVEREN
             if (currentGlasses == null)
                 return;
 
-            if (currentModel.glassesHolder == null)
+            if (currentModel == null || currentModel.glassesHolder == null)
                 return;
 
             currentGlasses.transform.parent = currentModel.glassesHolder.transform;
