@@ -336,7 +336,7 @@ namespace WELVEREN
             stream.SendNext(movement.CurrentMovementState);
             if(movement.CurrentMovementState == Movement.MovementState.Climbing)
             {
-                stream.SendNext(movement.ClimbTrigger.photonView.ViewID);
+                stream.SendNext(movement.ClimbTrigger ? movement.ClimbTrigger.photonView.ViewID : -1);
                 stream.SendNext(movement.ClimbXPoint);
             }
             cameras.PhotonUpdate(stream);

@@ -319,6 +319,7 @@ namespace WELVEREN
             climbingStartRotation = myCharacter.transform.rotation;
             climbingTargetPosition = targetPos;
             climbingTargetRotation = targetRot;
+            climbTrigger = null;
             SetMovementState(MovementState.Climbing);
         }
 
@@ -405,7 +406,7 @@ namespace WELVEREN
                         climbInterpolateTimer += Time.deltaTime * myCharacter.animController.GetAnimatorSpeed() * 5;
                         // The target is recomputed every frame, so the lerp follows a moving climb
                         // point, offset sideways by xPoint.
-                        myCharacter.transform.position = Vector3.Lerp(climbingStartPosition, climbTrigger.climbPoint.position + (climbTrigger.climbPoint.right * xPoint), climbInterpolateTimer);
+                        myCharacter.transform.position = Vector3.Lerp(climbingStartPosition, climbTrigger != null ? climbTrigger.climbPoint.position + (climbTrigger.climbPoint.right * xPoint) : climbingTargetPosition, climbInterpolateTimer);
                         if (climbInterpolateTimer >= 1)
                         {
                             atClimbingTarget = true;
@@ -625,7 +626,7 @@ namespace WELVEREN
             else if (movementState == MovementState.Climbing)
             {
 
-                if (atClimbingTarget)
+                if (atClimbingTarget && climbTrigger != null)
                 {
                     Vector3 velocity = myCharacter.animController.GetLastAnimDelta();
                     // Taking the absolute value of forward motion means the animation delta can
@@ -636,7 +637,7 @@ namespace WELVEREN
                     myCharacter.transform.localPosition = climbLocalPos;
                 }
                 
-                myCharacter.transform.rotation = climbTrigger.climbPoint.rotation;                
+                myCharacter.transform.rotation = climbTrigger != null ? climbTrigger.climbPoint.rotation : climbingTargetRotation;
             }
 
         }
