@@ -93,12 +93,12 @@ namespace WELVEREN
             if (item.myCharacter && main.gameObject.activeSelf && item.myCharacter.controls.GetControlType() == Controls.Type.Joystick)
             {
                 Debug.Log("Up in here tho");
-                Vector2 unitCirclePoint = item.myCharacter.controls.LookDirection.normalized; //joystick input
-                // The direction is normalized, so its length is 1 for any input and 0 only when
-                // the stick is centered; with deadZone below 1 this passes for any held direction.
+                Vector2 unitCirclePoint = item.myCharacter.controls.LookDirection; //joystick input
+                // The raw stick length is compared with deadZone, so small nudges or drift
+                // select nothing; the direction is normalized only when choosing a button.
                 if (unitCirclePoint.magnitude > deadZone)
                 {
-                    NoteButton closestButton = GetClosestButton(unitCirclePoint);
+                    NoteButton closestButton = GetClosestButton(unitCirclePoint.normalized);
                     if (closestButton != null && closestButton != prevSelected)
                     {
                         prevSelected?.Deselect();
