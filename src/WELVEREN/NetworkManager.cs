@@ -646,7 +646,7 @@ namespace WELVEREN
             UpdateRoomCounts();
             evaluateReservedSlotsPending = true;
             evaluationTimer = 0;
-            WELVERENOnCreatedRoom?.Invoke(RoomType.Custom);
+            WELVERENOnCreatedRoom?.Invoke(GetCurrentRoomType());
         }
         private void SetOfflineMode(bool state)
         {            
