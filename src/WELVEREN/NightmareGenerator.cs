@@ -62,7 +62,7 @@ namespace WELVEREN
         public void TurnOn(Character c)
         {
             Debug.LogError("WHAT?: " + IsFull());
-            if (!IsFull())
+            if (!IsFull() || isRunning)
             {
                 return;
             }
@@ -79,6 +79,10 @@ namespace WELVEREN
         public void TurnOnRPC()
         {
             Debug.LogError("WHAT2?: " + IsFull());
+            if (isRunning)
+            {
+                return;
+            }
             isRunning = true;
             jiggleWiggle.enabled = true;
             smoke.Play();
