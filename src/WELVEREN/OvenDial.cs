@@ -77,9 +77,15 @@ namespace WELVEREN
             startEmissiveColor = targetEmissiveColor;
 
             startRot = toRotate.localRotation;
-            // The off pose is a fixed rotation (-90, 0, -90) and does not depend on startRot. It
-            // is applied to the rigidbody rotation, which is in world space.
+            // The off pose is a fixed local rotation (-90, 0, -90) and does not depend on startRot.
+            // It is converted to world space before it is applied to the rigidbody rotation.
             targetRot = Quaternion.Euler(-90, 0, -90);
+        }
+
+        private Quaternion ToWorld(Quaternion local)
+        {
+            Transform parent = toRotate.parent;
+            return parent != null ? parent.rotation * local : local;
         }
 
         public override bool IsDetectableByCharacter(Character detector)
@@ -153,7 +159,7 @@ namespace WELVEREN
             else if (dialState == DialState.On)// On
             {
                 // Snaps the rigidbody to its end pose, because the lerp may stop short of it.
-                GetRigidbody().rotation = startRot;
+                GetRigidbody().rotation = ToWorld(startRot);
                 PlaySound(activeSound);
                 
                 targetEmissiveColor = orange * 2f;
@@ -163,7 +169,7 @@ namespace WELVEREN
             }
             else if (dialState == DialState.Off)
             {
-                GetRigidbody().rotation = targetRot;
+                GetRigidbody().rotation = ToWorld(targetRot);
                 PlaySound(stopActiveSound);
                 
                 targetEmissiveColor = startEmissiveColor;
@@ -218,12 +224,12 @@ namespace WELVEREN
                     timer += Time.deltaTime * turnSpeed;
                     // The rigidbody rotation is driven by timer from 0 to 1 at turnSpeed per
                     // second; at 4 the turn takes about 0.25 s.
-                    GetRigidbody().rotation = Quaternion.Lerp(startRot, targetRot, timer);
+                    GetRigidbody().rotation = ToWorld(Quaternion.Lerp(startRot, targetRot, timer));
                 }
                 else if (targetState == DialState.On)
                 {
                     timer += Time.deltaTime * turnSpeed;
-                    GetRigidbody().rotation = Quaternion.Lerp(targetRot, startRot, timer);
+                    GetRigidbody().rotation = ToWorld(Quaternion.Lerp(targetRot, startRot, timer));
                 }
 
                 if (timer >= 1f)
@@ -292,6 +298,14 @@ namespace WELVEREN
                 if (state == InteractState.None)
                 {
                     Debug.Log("SEtting dial state via network.");
+                    if (networkDialState == DialState.Turning)
+                    {
+                        targetState = dialState == DialState.Off ? DialState.On : DialState.Off;
+                    }
+                    else
+                    {
+                        targetState = networkDialState;
+                    }
                     SetDialState(networkDialState);
                 }
             }
