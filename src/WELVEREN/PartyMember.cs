@@ -361,6 +361,7 @@ namespace WELVEREN
             // gameId.
             SetGameId(gameId);
             SetDefaults();
+            NetworkPlayers.SetPartyMemberName(WELVEREN_Name, gameId); // Pass the default name to the networking system.
             this.player = player;
             // The input player is stored before anything reads controls, because GetControllerType
             // and UsingController dereference it.
