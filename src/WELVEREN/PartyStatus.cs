@@ -6,8 +6,8 @@ namespace WELVEREN
     public class PartyStatus : MonoBehaviour
     {
         /// <summary>
-        /// Text is appended to on every frame and never cleared, so its contents grow without bound
-        /// while this component is enabled.
+        /// Text is replaced on every frame with the current lobby type while this component is
+        /// enabled.
         /// </summary>
         public Text statusText;
 
@@ -15,9 +15,8 @@ namespace WELVEREN
 
         private void Update()
         {
-            // Appends a new line with the current lobby type each frame rather than replacing the
-            // text.
-            statusText.text += nextLine + NetworkManager.CurrentLobbyType.ToString();
+            // Replaces the text with the current lobby type each frame.
+            statusText.text = NetworkManager.CurrentLobbyType.ToString();
         }
     }
 }
