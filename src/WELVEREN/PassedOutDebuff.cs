@@ -61,7 +61,7 @@ namespace WELVEREN
                     toBuff.stats.sickness = Mathf.Clamp(toBuff.stats.sickness, 0f, 25f);
                     toBuff.ChangeEnergy(25);
                     toBuff.stats.oxygen = 100;
-                    if(toBuff.PlayerHUD.heartRestartGame.PerfectCount())
+                    if(toBuff.PlayerHUD && toBuff.PlayerHUD.heartRestartGame.PerfectCount())
                     {
                         toBuff.ChangeEnergy(75f);
                     }
