@@ -217,7 +217,7 @@ namespace WELVEREN
 
 		protected override void ExitEnteringState()
 		{
-			base.ExitExitingState();
+			base.ExitEnteringState();
 			enterEffect.Play();
 			Destroy(pentagramEffect);
 		}
@@ -734,7 +734,7 @@ namespace WELVEREN
 			{
 				// Remote copies ease toward the received position at a rate of deltaTime × 4
 				// instead of snapping to each packet.
-				fireBeam_LinePositions[1] = Vector3.Lerp(fireBeam_LinePositions[1], NetworkPosition, Time.deltaTime * 4);
+				fireBeam_LinePositions[1] = Vector3.Lerp(fireBeam_LinePositions[1], networkBeamPos, Time.deltaTime * 4);
 			}
 
 			fireBeam_LineRenderer.SetPositions(fireBeam_LinePositions);
@@ -766,7 +766,7 @@ namespace WELVEREN
 				}
 				else
 				{
-					fireBeam_LineEndEffect.transform.position = Vector3.Lerp(fireBeam_LineEndEffect.transform.position, NetworkPosition, Time.deltaTime * 4);
+					fireBeam_LineEndEffect.transform.position = Vector3.Lerp(fireBeam_LineEndEffect.transform.position, networkBeamPos, Time.deltaTime * 4);
 				}
 				fireBeam_LineEndEffect.Play();
 				fireBeam_LineEndEffect.Simulate(Time.deltaTime, true, false);
