@@ -46,7 +46,7 @@ namespace WELVEREN
             {
                 Debug.LogError("A plastic bag could not be found! Oh no! Canceling buff");
                 SetState(State.Inactive);
-                SoundManager.SetRTPC(chokeRTPC, 0, myBag.gameObject);
+                SoundManager.SetRTPC(chokeRTPC, 0, toBuff.gameObject);
                 return;
             }
             GameMode.ScorePointPartyPoints(toBuff, 100, "Suffocating in plastic");
