@@ -110,18 +110,21 @@ namespace WELVEREN
         protected override void SplatWorld(bool RPCOthers, Vector3 position, Quaternion rotation)
         {
             base.SplatWorld(RPCOthers, position, rotation);
+            timer = 0;
             jiggle.StartJiggle();
         }
 
         protected override void SplatPhotonObject(PhotonView photonObjectHit, bool RPCOthers, Vector3 localPosition, Quaternion localRotation, bool usePositions = false)
         {
             base.SplatPhotonObject(photonObjectHit, RPCOthers, localPosition, localRotation, usePositions);
+            timer = 0;
             jiggle.StartJiggle();
         }
 
         protected override void SplatCharacter(CharacterCollider ccHit, bool RPCOthers, Vector3 localPosition, Quaternion localRotation, bool usePositions = false)
         {
             base.SplatCharacter(ccHit, RPCOthers, localPosition, localRotation, usePositions);
+            timer = 0;
             jiggle.StartJiggle();
         }
 
@@ -300,13 +303,18 @@ namespace WELVEREN
         }
 
         /// <summary>
-        /// Write order must match ReadStream: grab rotation, base data, then state.
+        /// Write order must match ReadStream: grab rotation, base data, state, then the toilet view
+        /// ID while unclogging.
         /// </summary>
         protected override void WriteStream(PhotonStream stream)
         {
             stream.SendNext(targetGrabRotation);
             base.WriteStream(stream);
             stream.SendNext(_State);
+            if (_State == PlungerState.Unclogging)
+            {
+                stream.SendNext(unclogging.GetComponent<PhotonView>().ViewID);
+            }
         }
 
         protected override void ReadStream(PhotonStream stream)
@@ -316,13 +324,16 @@ namespace WELVEREN
             PlungerState tempState = (PlungerState)stream.ReceiveNext();
             // A remote copy only starts unclogging when the state changes to Unclogging, so the
             // animation is not restarted every update.
-            if (tempState == PlungerState.Unclogging && _State != PlungerState.Unclogging)
+            if (tempState == PlungerState.Unclogging)
             {
-                // An extra value is read here as a toilet view ID, while WriteStream sends nothing
-                // after the state.
-                Toilet toilet = PhotonView.Find((int)stream.ReceiveNext()).GetComponent<Toilet>();
-                unclogging = toilet;
-                Unclog();
+                // The toilet view ID is sent after the state while unclogging.
+                int toiletId = (int)stream.ReceiveNext();
+                if (_State != PlungerState.Unclogging)
+                {
+                    Toilet toilet = PhotonView.Find(toiletId).GetComponent<Toilet>();
+                    unclogging = toilet;
+                    Unclog();
+                }
             }
         }
     }
