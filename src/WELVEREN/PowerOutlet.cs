@@ -198,6 +198,7 @@ namespace WELVEREN
                     SetOutletState(OutletState.Zapping);
                     return;
                 }
+                return;
             }
             else if (outletState == OutletState.Covering)
             {
@@ -221,6 +222,7 @@ namespace WELVEREN
                     }
                     return;
                 }
+                return;
             }
             else if (outletState == OutletState.Zapping)
             {
@@ -271,10 +273,7 @@ namespace WELVEREN
             {
                 if (character_item is OutletCover)
                 {
-                    GameMode.ScorePointPartyPoints(GetCharacter().myCharacter, this.coverPoints, coveredOutlet);
                     SetOutletState(OutletState.Covering);
-
-                    GameMode.ScorePointPartyPoints(myCharacter, this.coverPoints, coveredOutlet);
                     return;
                 }
             }
@@ -386,9 +385,6 @@ namespace WELVEREN
             }
             else if (outletState == OutletState.Covered)
             {
-                GameMode.ScorePointPartyPoints(this.myCharacter, coverPoints, coveredOutlet);
-                GameMode.ScorePointPartyPoints(GetCharacter().myCharacter, this.coverPoints, coveredOutlet);
-
                 PlaySound(coverSound);
                 this.coveredMesh.SetActive(true);
                 rightHandTarget = null;
@@ -475,7 +471,6 @@ namespace WELVEREN
             {
                 // Finds the cover by view id on every client and consumes one of its uses.
                 OutletCover cover = PhotonView.Find(outletCoverViewId).GetComponent<OutletCover>();
-                GameMode.ScorePointPartyPoints(this.myCharacter, coverPoints, coveredOutlet);
                 cover.LoseAmmo();
             }
 
