@@ -216,14 +216,13 @@ namespace WELVEREN
                 }
             
 
-                characterCol = raycastHit.collider.GetComponent<CharacterCollider>();
+                characterCol = col.GetComponent<CharacterCollider>();
                 if(characterCol)
                 {
-                    // Hitting itself ends the whole pass for this frame, so later colliders get no
-                    // push.
+                    // Its own colliders are skipped, so the other colliders are still handled.
                     if(characterCol.GetCharacter() == toBuff)
                     {
-                        return;
+                        continue;
                     }
 
                     // Only the owner sends the knockdown RPC, and only to an animated, not already
@@ -246,7 +245,7 @@ namespace WELVEREN
                 }
 
 
-                Item item = raycastHit.collider.attachedRigidbody?.GetComponent<Item>();
+                Item item = col.attachedRigidbody?.GetComponent<Item>();
                 if(item)
                 {
                     item.SendBreakItem(toBuff);
