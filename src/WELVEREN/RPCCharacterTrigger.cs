@@ -11,7 +11,8 @@ namespace WELVEREN
         protected override void Triggered(CharacterCollider c, Collider other, Vector3 hitPoint)
         {
             // Needs a CharacterCollider; a raycast hit on a plain collider passes null here.
-            c.GetCharacter().phoView.RPC(rpcCall, RpcTarget.All, c.GetCharacter().phoView.ViewID);
+            if (c != null)
+                c.GetCharacter().phoView.RPC(rpcCall, RpcTarget.All, c.GetCharacter().phoView.ViewID);
             base.Triggered(c, other, hitPoint);
         }
     }

@@ -13,7 +13,8 @@ namespace WELVEREN
         {
             // The RPC goes through the hit character's view, while the user and item view IDs are
             // its arguments.
-            c.GetCharacter().phoView.RPC(rpcCall, RpcTarget.All, myCharacter.phoView.ViewID, myItem.phoView.ViewID);
+            if (c != null)
+                c.GetCharacter().phoView.RPC(rpcCall, RpcTarget.All, myCharacter.phoView.ViewID, myItem.phoView.ViewID);
             base.Triggered(c, other, hitPoint);
         }
     }
