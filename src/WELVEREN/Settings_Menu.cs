@@ -80,9 +80,9 @@ namespace WELVEREN
                         callOnClose?.Invoke();
                     }, () =>
                     {
-                        // Points the cache at the live save so CanSave reports no changes during
-                        // the close that follows.
-                        cached_save = player_save;
+                        // Restores the views from the cache so the unsaved edits are discarded
+                        // before the close that follows.
+                        RevertChanges();
                         forceCloseNextTime = true;
                         callOnClose?.Invoke();
                     });
@@ -95,7 +95,7 @@ namespace WELVEREN
                         callOnClose?.Invoke();
                     }, () =>
                     {
-                        cached_save = player_save;
+                        RevertChanges();
                         forceCloseNextTime = true;
                         callOnClose?.Invoke();
                     });
