@@ -206,6 +206,10 @@ namespace WELVEREN
                     drainLoop.Stop(waterPlug.gameObject);
                 }
             }
+            else
+            {
+                drainLoop.Stop(waterPlug.gameObject);
+            }
         }
 
         public bool IsOverflowing()
