@@ -96,9 +96,13 @@ namespace WELVEREN
         {
             ClearAll();
 
-            // When the key is missing this gives 0. A saved index that is out of range is not
-            // checked before it is used.
+            // When the key is missing this gives 0. A saved index that is out of range falls back
+            // to the first skin.
             curElement = PlayerPrefs.GetInt(myName);
+            if (curElement < 0 || curElement >= elements.Length)
+            {
+                curElement = 0;
+            }
             NetworkPlayers.SetLocalPlayerProperty(myName, curElement);
             elements[curElement].mesh.SetActive(true);
         }
