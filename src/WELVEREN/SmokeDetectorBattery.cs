@@ -35,9 +35,10 @@ namespace WELVEREN
         /// </summary>
         public override void PickUp(int characterId)
         {
+            bool wasSeated = cappedState == SmokeDetectorCap.CapState.Capped;
             base.PickUp(characterId);
             SetCapState(SmokeDetectorCap.CapState.Loose);
-            if (myDetector)
+            if (myDetector && wasSeated)
             {
                 myDetector.RemoveBattery();
             }
