@@ -97,8 +97,8 @@ namespace WELVEREN
             // For example, a factor of 2 gives a mass of 4.
             GetRigidbody().mass = scaleFactor * gameObject.transform.localScale.x;
 
-            // The scale is rebuilt from scaleFactor every frame, so a scale received from the
-            // network only holds until the next ItemUpdate.
+            // The scale is rebuilt from scaleFactor every frame, and a scale received from the
+            // network also sets scaleFactor.
             transform.localScale = Vector3.one * scaleFactor;
         }
 
@@ -216,6 +216,7 @@ namespace WELVEREN
         {
             base.ReadStream(stream);
             transform.localScale = (Vector3)stream.ReceiveNext();
+            scaleFactor = transform.localScale.x;
         }
     }
 }
