@@ -158,7 +158,11 @@ namespace WELVEREN
 			if (fallbackController != null)
 			{
 				currentMap = player.controllers.maps.GetMap(fallbackController.type, fallbackController.id, category, layout);
-				// The fallback map is not null-checked, unlike the first lookup.
+				// The fallback map may be missing as well.
+				if (currentMap == null)
+				{
+					return string.Empty;
+				}
 				for (int j = 0; j < currentMap.AllMaps.Count; j++)
 				{
 					if (currentMap.AllMaps[j].actionDescriptiveName == action)
