@@ -28,6 +28,8 @@ namespace WELVEREN
         [SerializeField]
         private FireSource fireSource;
 
+        private bool emptyHandled = false;
+
         /// <summary>
         /// Replaces the base entry, so particleZone is not played; regZone is used instead.
         /// </summary>
@@ -39,6 +41,7 @@ namespace WELVEREN
             rightHandTarget = GetCharacter().iKController.commonHandTargets.rightHandShoot;
             // Each use starts unlit; fire must be picked up again during this use.
             fireSpray.firedUp = false;
+            emptyHandled = lifeTime <= 0;
             if (lifeTime > 0)
             {
                 regZone.Play();
@@ -100,9 +103,10 @@ namespace WELVEREN
             }
 
             //Stop shooting ?
-            if ((lifeTime <= 0f) || (fireSpray.firedUp && !fireSource.GetBurning()))
+            if ((lifeTime <= 0f && !emptyHandled) || (fireSpray.firedUp && !fireSource.GetBurning()))
             {
                 Debug.Log("AYYYY");
+                emptyHandled = lifeTime <= 0f;
                 fireZone.Stop();
                 PlaySound(fireLoopStop);
 
