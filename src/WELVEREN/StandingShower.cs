@@ -39,21 +39,21 @@ namespace WELVEREN
 
         void Update_TemperatureZone()
         {
-            if (temperatureValve._ValveState != TemperatureValve.ValveState.Neutral && shutOffValve._ValveState != Valve.ValveState.Off)
+            if (shutOffValve._ValveState != Valve.ValveState.Off)
             {
-                // Inside this branch the state is Hot or Cold, so the zone is always turned on.
+                // Inside this branch the zone is turned on only for Hot or Cold.
                 temperatureZone.gameObject.SetActive(temperatureValve._ValveState == TemperatureValve.ValveState.Cold || temperatureValve._ValveState == TemperatureValve.ValveState.Hot);
 
                 if (temperatureValve._ValveState == TemperatureValve.ValveState.Hot)
                 {
+                    showerWater.Play();
                     showerWaterSpray.gameObject.SetActive(true);
                     temperatureZone.ChangeToHot();
                     showerWaterSpray.ChangeToHot();
                 }
                 else if (temperatureValve._ValveState == TemperatureValve.ValveState.Cold)
                 {
-                    // Play is called every frame while Cold. Hot does not call it, so water only
-                    // shows in Hot if it was already playing.
+                    // Play is called every frame while the water runs.
                     showerWater.Play();
                     showerWaterSpray.gameObject.SetActive(true);
                     temperatureZone.ChangeToCold();
