@@ -153,9 +153,8 @@ namespace WELVEREN
             int sickDmg = (sickness > 0 ? -1 : 0) - Mathf.RoundToInt(sickness * 2 * sicknessRate);
             sicknessDamageSinceTick = 0;
             int fire = (int)burningFreezingDamageSinceTick;
-            // Only the whole part is removed, scaled by tickMultiplier, so fractions carry over;
-            // at multiplier 1, -10.7 leaves -0.7.
-            burningFreezingDamageSinceTick -= (fire / tickMultiplier);
+            // Only the whole part is removed, so fractions carry over; -10.7 leaves -0.7.
+            burningFreezingDamageSinceTick -= fire;
             if (myCharacter.characterType == CharacterType.Baby && !myCharacter.dead)
             {
                 // Scores only for a living baby; the amount is made positive for scoring.
@@ -218,8 +217,8 @@ namespace WELVEREN
         void UpdateBurningFreezingDamage()
         {
             // Burning or on fire costs 5 per second unless drowning, and freezing costs another 5;
-            // both can stack to -10.
-            burningFreezingDamageSinceTick += (((isBurning || onFire) && !isDrowning ? -5 : 0) + (isFreezing ? -5 : 0)) * Time.deltaTime;
+            // both can stack to -10, scaled by tickMultiplier.
+            burningFreezingDamageSinceTick += (((isBurning || onFire) && !isDrowning ? -5 : 0) + (isFreezing ? -5 : 0)) * Time.deltaTime * tickMultiplier;
             if (isBurning && !onFire && !isDrowning && !isFreezing)
             {
                 // Burning must continue for mustBurnForLength seconds before the fire buff is
