@@ -38,10 +38,9 @@ namespace WELVEREN
 
         public void ItemEntered(Item i)
         {
-            if (toStore.Contains(i))
+            if (toStore.Contains(i) && !currentlyStored.Contains(i))
             {
-                // No duplicate check: an item entering twice counts twice and can complete the
-                // chore early.
+                // An item already counted as stored is not counted again.
                 currentlyStored.Add(i);
                 if (currentlyStored.Count == toStore.Count)
                 {
@@ -57,7 +56,8 @@ namespace WELVEREN
 
         public void ItemExited(Item i)
         {
-            if (currentlyStored.Contains(i))
+            // The box being left still holds the item here; another box holding it keeps it stored.
+            if (currentlyStored.Contains(i) && storageBoxes.FindAll(b => b.Contains(i)).Count < 2)
             {
                 currentlyStored.Remove(i);
             } 
