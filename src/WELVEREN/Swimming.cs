@@ -111,11 +111,11 @@ namespace WELVEREN
         {
             if (myBuoys.Contains(buoy))
                 myBuoys.Remove(buoy);
-            // Only the owning peer sends the exit, so a single ExitSwimming RPC reaches all peers
-            // instead of one per client.
+            // Only the owning peer starts the exit grace period, so a single ExitSwimming RPC
+            // reaches all peers instead of one per client.
             if (myBuoys.Count == 0 && myCharacter != null && myCharacter.phoView.IsMine)
             {
-                phoView.RPC("ExitSwimming", RpcTarget.All);
+                noZonesCheck = 0.0f;
             }
         }
         protected override void OnDestroy()
@@ -230,8 +230,8 @@ namespace WELVEREN
             }
 
             // Exit waits until no buoyancy trigger has been registered for more than 0.5 s, so a
-            // brief gap between overlapping triggers does not end the swim. The timer is never
-            // reset in the shown code.
+            // brief gap between overlapping triggers does not end the swim. The timer restarts
+            // when the last trigger is removed.
             if (myBuoys.Count == 0&& myCharacter.phoView.IsMine)
             {
                 noZonesCheck += Time.deltaTime;
@@ -328,11 +328,10 @@ namespace WELVEREN
 
             if (myBuoys.Count > 0)
             {
-                // When the chest is above the surface, vertical speed is zeroed so the swimmer
+                // When the chest is above the surface, upward speed is removed so the swimmer
                 // cannot climb out of the water by swimming up.
                 if (ChestOutOfWater())
                 {
-                    velocity.y = 0;
                     velocity.y = Mathf.Clamp(velocity.y, -10, 0);
                 }
             }
