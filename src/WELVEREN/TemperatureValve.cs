@@ -263,9 +263,8 @@ namespace WELVEREN
             if(_ValveState == ValveState.TurningOff)
             {
                 timer += Time.deltaTime * interactTurnSpeed;
-                // This Lerp writes to transform, while the origin and the final snap use toRotate;
-                // the two differ only when toRotate is assigned.
-                transform.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_off, timer);
+                // This Lerp writes to toRotate, the same transform the origin and the final snap use.
+                toRotate.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_off, timer);
                 if(timer >= 1f)
                 {
                     SetOff();
@@ -274,7 +273,7 @@ namespace WELVEREN
             else if(_ValveState == ValveState.TurningNeutral)
             {
                 timer += Time.deltaTime * interactTurnSpeed;
-                transform.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_neutral, timer);
+                toRotate.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_neutral, timer);
                 if (timer >= 1f)
                 {
                     SetNeutral();
@@ -283,7 +282,7 @@ namespace WELVEREN
             else if(_ValveState == ValveState.TurningHot)
             {
                 timer += Time.deltaTime * interactTurnSpeed;
-                transform.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_hot, timer);
+                toRotate.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_hot, timer);
                 if (timer >= 1f)
                 {
                     SetHot();
@@ -292,7 +291,7 @@ namespace WELVEREN
             else if(_ValveState == ValveState.TurningCold)
             {
                 timer += Time.deltaTime * interactTurnSpeed;
-                transform.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_cold, timer);
+                toRotate.localRotation = Quaternion.Lerp(lastLocalRotation, localRotation_cold, timer);
                 if (timer >= 1f)
                 {
                     SetCold();
