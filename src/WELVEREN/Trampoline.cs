@@ -26,9 +26,13 @@ namespace WELVEREN
             {
                 bounceCount = 1;
             }
+            else
+            {
+                bounceCount++;
+            }
 
             ragdollBounce = true;
-            seat.forward = (GetCharacter().transform.position + (GetCharacter().cameras.GetForwardVector() * 10)).RemoveY(seat.position.y);
+            seat.forward = (GetCharacter().transform.position + (GetCharacter().cameras.GetForwardVector() * 10)).RemoveY(seat.position.y) - seat.position;
         }
         Character prevCharacter;
         protected override void EnterExitingState()
