@@ -144,14 +144,14 @@ namespace WELVEREN {
 
         /// <summary>
         /// Toggles collision between the can colliders and the occupant's ragdoll colliders, so the
-        /// thrown-out character does not hit the can on exit. Note that both loops take their bound
-        /// from charColliders.Length.
+        /// thrown-out character does not hit the can on exit. The inner loops take their bound
+        /// from the ragdoll collider count.
         /// </summary>
         private void SetCollidersOff(bool set) {
             collidersOff = set;
             if (collidersOff) {
                 for (int i = 0; i < charColliders.Length; i++) {
-                    for (int j = 0; j < charColliders.Length; j++) {
+                    for (int j = 0; j < myCharacter.ragdoll.ragdollColliders.Length; j++) {
                         Physics.IgnoreCollision(charColliders[i], myCharacter.ragdoll.ragdollColliders[j], true);
                     }
                 }
@@ -163,7 +163,7 @@ namespace WELVEREN {
                 }
 
                 for (int i = 0; i < charColliders.Length; i++) {
-                    for (int j = 0; j < charColliders.Length; j++) {
+                    for (int j = 0; j < lastCharacter.ragdoll.ragdollColliders.Length; j++) {
                         Physics.IgnoreCollision(charColliders[i], lastCharacter.ragdoll.ragdollColliders[j], false);
                     }
                 }
@@ -713,7 +713,7 @@ namespace WELVEREN {
         protected override void WriteStream(PhotonStream stream) {
             base.WriteStream(stream);
             // On the owner, prediction is always cleared. The pose is only sent while in use, and
-            // ReadStream on the receiving side expects it.
+            // ReadStream on the receiving side reads it only while its copy is in use too.
             predicting = false;
             if (myItem.GetItemState() != Item.ItemState.BeingUsed) {
                 return;
@@ -725,6 +725,10 @@ namespace WELVEREN {
 
         protected override void ReadStream(PhotonStream stream) {
             base.ReadStream(stream);
+
+            if (myItem.GetItemState() != Item.ItemState.BeingUsed) {
+                return;
+            }
 
             Vector3 pos = (Vector3) stream.ReceiveNext();
 
