@@ -107,11 +107,11 @@ namespace WELVEREN
 
 		protected override void SetCharacter(Character myCharacter)
 		{
-			if(myCharacter)
+			if(this.myCharacter)
 			{
 				// Removing before adding keeps a single subscription when the same character is
 				// set again.
-				myCharacter.animController.animatorEventHandler -= new AnimatorController.HandleAnimationEvent(HandleAnimatorEvent);
+				this.myCharacter.animController.animatorEventHandler -= new AnimatorController.HandleAnimationEvent(HandleAnimatorEvent);
 			}
 
 			base.SetCharacter(myCharacter);
