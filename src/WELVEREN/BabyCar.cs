@@ -473,7 +473,7 @@ namespace WELVEREN
 			}
 
 			// Stopping sound
-			if (!isGrounded || (drivingSoundPlaying && GetRigidbody().velocity.magnitude < 2f))
+			if (drivingSoundPlaying && (!isGrounded || (GetRigidbody().velocity.magnitude < 2f && Mathf.Abs(myCharacter.controls.moveVertical) <= 0.1f)))
 			{
 				drivingSoundPlaying = false;
 				PlaySound(drivingStopSoundEvent, false, null);

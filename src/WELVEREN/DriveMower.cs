@@ -581,9 +581,9 @@ namespace WELVEREN
                     PlaySound(drivingReverseStartSoundEvent);
                 }
             }
-            // Stops the loop when airborne or once speed drops below 2 m/s so the start event can
-            // fire again on the next press.
-            if (isGrounded == false || (drivingSoundPlaying && GetRigidbody().velocity.magnitude < 2f))
+            // Stops the loop once when airborne, or below 2 m/s with the stick released, so the start
+            // event can fire again on the next press.
+            if (drivingSoundPlaying && (isGrounded == false || (GetRigidbody().velocity.magnitude < 2f && Mathf.Abs(myCharacter.controls.moveVertical) <= 0.1f)))
             {
                 drivingSoundPlaying = false;
                 PlaySound(drivingStopSoundEvent);

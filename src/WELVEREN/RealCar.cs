@@ -168,7 +168,7 @@ namespace WELVEREN {
 
 
             if (myCharacter.controls.runButton && isGrounded)
-                GetRigidbody().AddForce(transform.forward * Mathf.Sign(myCharacter.controls.moveVertical) * exhaustBoost, ForceMode.VelocityChange);
+                GetRigidbody().AddForce(transform.forward * (myCharacter.controls.moveVertical == 0 ? 0 : Mathf.Sign(myCharacter.controls.moveVertical)) * exhaustBoost, ForceMode.VelocityChange);
         }
 
         [PunRPC]

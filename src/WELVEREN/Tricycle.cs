@@ -206,7 +206,7 @@ namespace WELVEREN
 			// Holding run drives at full maxSpeed in the stick's direction; otherwise torque
 			// scales with stick input, e.g. 0.5 * 15 = 7.5. Only the three front colliders are
 			// powered.
-			curMotorTorque = myCharacter.controls.runButton ? Mathf.Sign(myCharacter.controls.moveVertical) * maxSpeed : myCharacter.controls.moveVertical * speed;
+			curMotorTorque = myCharacter.controls.runButton ? (myCharacter.controls.moveVertical == 0 ? 0 : Mathf.Sign(myCharacter.controls.moveVertical)) * maxSpeed : myCharacter.controls.moveVertical * speed;
 			Front.motorTorque = curMotorTorque;
 			Front2.motorTorque = curMotorTorque;
 			Front3.motorTorque = curMotorTorque;
@@ -381,7 +381,7 @@ namespace WELVEREN
 			}
 
 			//Stop sound
-			if (isGrounded == false || (drivingSoundPlaying && GetRigidbody().velocity.magnitude < 2f))
+			if (drivingSoundPlaying && (isGrounded == false || (GetRigidbody().velocity.magnitude < 2f && Mathf.Abs(myCharacter.controls.moveVertical) <= 0.1f)))
 			{
 				drivingSoundPlaying = false;
 
