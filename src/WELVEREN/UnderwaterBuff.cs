@@ -13,7 +13,7 @@ namespace WELVEREN
 		protected override void ApplyBuff()
 		{
 			base.ApplyBuff();
-			// The shared table is rebuilt here because OnDestroy clears it.
+			// The shared table is created here on first use.
 			if (UnderwaterBuff.localVehicles == null)
 			{
 				UnderwaterBuff.localVehicles = new Dictionary<int, Swimming>();
@@ -83,11 +83,14 @@ namespace WELVEREN
 		}
 
 		/// <summary>
-		/// The vehicle table is static, so destroying any one buff clears it for all players.
+		/// The vehicle table is static, so destroying a buff removes only its own player's entry.
 		/// </summary>
 		private void OnDestroy()
 		{
-			UnderwaterBuff.localVehicles = null;
+			if (UnderwaterBuff.localVehicles != null && this.toBuff != null)
+			{
+				UnderwaterBuff.localVehicles.Remove(this.toBuff.playerId);
+			}
 		}
 
 		private static Dictionary<int, Swimming> localVehicles;
