@@ -219,8 +219,6 @@ namespace WELVEREN
 			// base behaviour.
 			if(queuedActionImmediately)
 			{
-				base.EnterBeingUsedState();
-
 				Debug.LogError("EATING VACUM");
 				return;
 			}
@@ -245,7 +243,6 @@ namespace WELVEREN
 
 			if(queuedActionImmediately)
 			{
-				base.ExitBeingUsedState();
 				return;
 			}
 
