@@ -124,6 +124,7 @@ namespace WELVEREN
         protected float enterEnteredStateTime;
         private Vector3 networkVelocity;
         private Vector3 networkAngularVelocity;
+        private Transform defaultSeat;
         public bool ShouldForceThirdPerson()
         {
             return forceThirdPerson;
@@ -135,6 +136,7 @@ namespace WELVEREN
             AddObservedComponents();
             // Respawn point used by CheckFallOutOfMap.
             initialPosition = transform.position;
+            defaultSeat = seat;
         }
 
         protected override void Start()
@@ -299,6 +301,7 @@ namespace WELVEREN
             }
             if (ControlImmediately)
             {
+                ChooseSeat();
                 SetVehicleState(VehicleState.Controlled, character);
             }
             else
@@ -464,15 +467,7 @@ namespace WELVEREN
 
         protected virtual void EnterEnteringState()
         {
-            if ((myCharacter.characterType == CharacterType.Baby) && babySeat != null)
-            {
-                // The type-specific seat overwrites seat and stays in place for later riders.
-                seat = babySeat;
-            }
-            if ((myCharacter.characterType == CharacterType.Daddy) && daddySeat != null)
-            {
-                seat = daddySeat;
-            }
+            ChooseSeat();
 
             enterCompleteTime = Time.time + enterTransitionTime;
             enterEnteredStateTime = Time.time;
@@ -481,6 +476,23 @@ namespace WELVEREN
             if(seatPosAnimationName != string.Empty)
             {
                 myCharacter.animController.SetTrigger(seatPosAnimationName);
+            }
+        }
+        private void ChooseSeat()
+        {
+            // The type-specific seat is used for this rider only; others get the configured seat,
+            // or the one a subclass chose before calling the base entry.
+            if (seat == babySeat || seat == daddySeat)
+            {
+                seat = defaultSeat;
+            }
+            if ((myCharacter.characterType == CharacterType.Baby) && babySeat != null)
+            {
+                seat = babySeat;
+            }
+            if ((myCharacter.characterType == CharacterType.Daddy) && daddySeat != null)
+            {
+                seat = daddySeat;
             }
         }
         protected virtual void UpdateEnteringState()
