@@ -69,6 +69,7 @@ namespace WELVEREN
         private void Update_CanvasWidthHeight()
         {
             if (!adjustWidthHeight) { return; }
+            if (PartyManager.instance == null) { return; }
 
             // Horizontal splitscreen matches height (1); other modes match width (0).
             scaler.matchWidthOrHeight = PartyManager.instance.PartyMembers[0].GameSaveData.GraphicsSave.splitscreenMode != GraphicsSave.SplitscreenMode.Horizontal ? 0 : 1;
