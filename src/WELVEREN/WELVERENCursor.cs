@@ -117,6 +117,13 @@ namespace WELVEREN
                 if (WELVERENCursor.Cursors[GAME_ID] == this)
                     WELVERENCursor.Cursors[GAME_ID] = null;
             }
+            else if (WELVERENCursor.SharedCursor == this)
+            {
+                WELVERENCursor.SharedCursor = null;
+                foreach (var other in FindObjectsOfType<WELVERENCursor>())
+                    if (other != this && other.type != Type.Independent && other.isActiveAndEnabled)
+                        WELVERENCursor.SharedCursor = other;
+            }
         }
         private void Awake()
         {
@@ -187,7 +194,7 @@ namespace WELVEREN
                     out mapSlot
                 );
 
-            cursorObj.position = cursorObj.transform.parent.TransformPoint(mapSlot);
+            cursorObj.position = border.TransformPoint(mapSlot);
         }
         /// <summary>
         /// Only player 1 (GameId 0) owns the system mouse, so only that cursor hides and locks it
