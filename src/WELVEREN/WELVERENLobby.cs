@@ -113,9 +113,9 @@ namespace WELVEREN
 
         protected void PoolUnusedSlots(int slotsUsed)
         {
-            // PoolSlot removes from slots, so the list shrinks as this loop walks it and the entry
-            // after each removed one is skipped.
-            for(int i = slotsUsed; i < slots.Count; i++)
+            // PoolSlot removes from slots, so the list shrinks as this loop walks it; walking
+            // from the end keeps the remaining indices valid.
+            for(int i = slots.Count - 1; i >= slotsUsed; i--)
             {
                 PoolSlot(slots[i]);
             }
