@@ -32,6 +32,7 @@ namespace WELVEREN
             this.background.color = background;
             this.text.text = message;
             gameObject.SetActive(true);
+            StartCoroutine(Animate());
         }
         public RectTransform MyRectum()
         {
