@@ -226,18 +226,21 @@ namespace WELVEREN
                 // Held items are skipped so they are not pulled out of the holder.
                 if (itemsInTheZone[i].myCharacter != null)
                     continue;
+
+                // Items get an itemsFloating entry only when makeStuffFloat is set; others are skipped.
+                ItemFloatProperties ifp;
+                if (!itemsFloating.TryGetValue(itemsInTheZone[i], out ifp))
+                    continue;
                 
                 if (currentState == State.Filling || currentState == State.Drain)
                 {
                     // While the level moves, the bounds are re-read every step so floating items
                     // follow the surface.
-                    itemsFloating[itemsInTheZone[i]].UpdateMinAndMax(
+                    ifp.UpdateMinAndMax(
                         minOscillationWorldHeight.position.y, maxOscillationWorldHeight.position.y);
                 }
 
-                // Needs an itemsFloating entry for every item in the zone, which exists only when
-                // makeStuffFloat is set.
-                itemsFloating[itemsInTheZone[i]].Oscillate(oscillateSpeed);
+                ifp.Oscillate(oscillateSpeed);
             }
         }
 
