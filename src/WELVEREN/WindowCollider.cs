@@ -58,7 +58,7 @@ namespace WELVEREN
 
             // Points go only to a baby character, either the item itself or whoever last held the
             // item.
-            if (r.TryGetComponent(out Item item))
+            if (r && r.TryGetComponent(out Item item))
             {
                 Character c;
                 if (item is Character)
