@@ -22,7 +22,11 @@ namespace WELVEREN
 		protected override void ReadStream(PhotonStream stream)
 		{
 			base.ReadStream(stream);
-			this.SetPower((bool)stream.ReceiveNext());
+			bool receivedOn = (bool)stream.ReceiveNext();
+			if (receivedOn != this.isOn)
+			{
+				this.SetPower(receivedOn);
+			}
 		}
 
 		private void Update()
