@@ -89,6 +89,26 @@ public class NetworkTests
         Assert.Equal("Play", Panel());
     }
 
+    [Fact]
+    public void BackOnThePlayMenuALostConnectionShowsTheFailureUntilReconnected()
+    {
+        Online();
+        var manager = Find<ConnectionManager>();
+        PhotonNetwork.Disconnect();
+        Assert.True(Engine.StepUntil(() => NetworkManager.instance.Status == NetworkManager.ConnectingStatus.Not_Connected));
+        Input.TapKey(KeyCode.E);
+        EngineLoop.Step(2);
+        Input.TapKey(KeyCode.Q);
+        EngineLoop.Step(2);
+        Assert.Equal("Play", Panel());
+        Assert.Equal("Failed to connect to server.", manager.connectionState.text);
+        Assert.True(manager.reconnect.gameObject.activeSelf);
+
+        UIInput.Click(Find("QuickPlay"));
+        Assert.True(Engine.StepUntil(() => manager.connectionState.text == ""));
+        Assert.False(manager.reconnect.gameObject.activeSelf);
+    }
+
     /// <summary>Clicks quick play and records the matchmaking status text's changes until the condition holds.</summary>
     static List<string> QuickPlay(Func<bool> until, int frames)
     {
