@@ -322,6 +322,7 @@ public class SettingsTests
         Assert.Equal(800, Screen.width);
         Assert.Equal(1, QualitySettings.masterTextureLimit);
         Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+        Assert.Equal(150, QualitySettings.resolutionScalingFixedDPIFactor);
         Assert.False(PPFXProfiles.GetPPFXProfile(0).bloom.enabled);
         Assert.Equal(1.5f / 60, Time.fixedDeltaTime, 4);
         Assert.Equal(GraphicsSave.SplitscreenMode.Horizontal, Member.GameSaveData.GraphicsSave.splitscreenMode);
