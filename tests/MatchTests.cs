@@ -161,6 +161,21 @@ public class MatchTests
     }
 
     [Fact]
+    public void ChangingTheSplitscreenBorderOrModeInAMatchKeepsEachPlayersLayerHiddenFromItsOwnCamera()
+    {
+        StartLocalMatch();
+        var camera = Player(0).cameras.Camera;
+        int mask = camera.cullingMask;
+        PartyManager.instance.PartyMembers[0].GameSaveData.GraphicsSave.SetSplitScreenBorderPercent(10);
+        EngineLoop.Step();
+        Assert.Equal(0.95f, camera.rect.width, 3);
+        Assert.Equal(mask, camera.cullingMask);
+        PartyManager.instance.PartyMembers[0].GameSaveData.GraphicsSave.SetSplitScreenMode(true);
+        EngineLoop.Step();
+        Assert.Equal(mask, camera.cullingMask);
+    }
+
+    [Fact]
     public void ClassicTimeOutGivesTheDaddiesTheRoundAndReturnsToTheSplitscreenLobby()
     {
         StartLocalMatch();
