@@ -209,6 +209,26 @@ public class DevToolsTests
     }
 
     [Fact]
+    public void FireTesterPutsOutItsFiresAndTheirHeatInOrder()
+    {
+        Engine.Fresh();
+        Engine.Load(Host.DevTools.FireScene);
+        var fire = Object.FindObjectsOfType<FireSystem>().Single().fire;
+        int Heat() => Object.FindObjectsOfType<TemperatureZone>().Count(z => z.name.StartsWith("FireZone"));
+        // 0 adds a fire with its heat, 1 puts out the oldest: three, one out, then one in and one out twice.
+        foreach (var key in new[] { KeyCode.Alpha0, KeyCode.Alpha0, KeyCode.Alpha0, KeyCode.Alpha1, KeyCode.Alpha0, KeyCode.Alpha1, KeyCode.Alpha0 })
+        {
+            Input.TapKey(key);
+            EngineLoop.Step();
+        }
+        Assert.Equal(3, fire.particleCount);
+        Assert.Equal(3, Heat());
+        var left = new ParticleSystem.Particle[10];
+        fire.GetParticles(left);
+        Assert.Equal(new[] { 3f, 4f, 5f }, left.Take(3).Select(p => p.position.x));
+    }
+
+    [Fact]
     public void CharacterKillerRespawnsPlayerOneAsDaddyOnZeroAndAsBabyOnNine()
     {
         Engine.Fresh();
