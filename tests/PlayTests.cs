@@ -118,6 +118,7 @@ public class PlayTests
         Assert.True(daddy.buffManager.ContainsBuff(typeof(PassedOutDebuff)));
         var game = daddy.PlayerHUD.heartRestartGame;
         Assert.True(game.gameObject.activeSelf);
+        Assert.Equal(Color.white, game.targetAreaImage.color);
         for (int beat = 0; beat < 3; beat++)
         {
             Assert.True(Engine.StepUntil(() => game.slider.value > 0.47f && game.slider.value < 0.53f, 120));
