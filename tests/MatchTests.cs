@@ -291,6 +291,19 @@ public class MatchTests
     }
 
     [Fact]
+    public void PressingStartOnARunningGeneratorDoesNotStartItAgain()
+    {
+        StartLocalMatch("Gamemodes/DaddysNightmare");
+        EngineLoop.Step(3);
+        var generator = Object.FindObjectsOfType<NightmareGenerator>()[0];
+        generator.FillTank(0.75f);
+        generator.TurnOn(Player(0));
+        generator.TurnOn(Player(0));
+        EngineLoop.Step();
+        Assert.Single(AkSoundEngine.Posted, p => p.Name == "Generator_On");
+    }
+
+    [Fact]
     public void NightmareGoesToTheBabiesWhenEveryDaddyIsDead()
     {
         StartLocalMatch("Gamemodes/DaddysNightmare");
