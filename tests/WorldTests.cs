@@ -214,7 +214,7 @@ public class WorldTests
         Assert.True(baby.mLook.ThirdPersonYRotater.eulerAngles.y > yaw + 5f);
     }
 
-    /// <summary>Job 30: a baby under the pool's water runs out of oxygen, then loses health until it drowns.</summary>
+    /// <summary>Job 30: a baby under the pool's water runs out of oxygen, then loses health until it drowns; a ball that falls in lies there without errors.</summary>
     [Fact]
     public void ABabyInThePoolLosesItsOxygenAndDrowns()
     {
@@ -223,7 +223,13 @@ public class WorldTests
         Place(baby, pool.transform.position + Vector3.down * 0.5f);
         Assert.Contains(baby, pool.InTheZone);
         Assert.True(baby.stats.IsDrowning());
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+        var ball = Object.FindObjectsOfType<Baseball>().Single();
+        ball.transform.position = pool.transform.position; // it falls in
         EngineLoop.Step(60);
+        Assert.Contains(ball, pool.ItemsInTheZone);
+        Assert.Empty(errors);
         Assert.True(baby.stats.oxygen < 95f);
         Assert.Equal(100f, baby.stats.health);
         Assert.True(Engine.StepUntil(() => baby.stats.oxygen <= 0f && baby.stats.health < 100f, 900));
