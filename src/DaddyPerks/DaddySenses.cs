@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using WELVEREN;
 
@@ -13,7 +12,7 @@ namespace DaddyPerks
             // Only the owning client spawns it, so other clients don't each create a copy.
             if (myDaddy.phoView.IsMine)
             {
-                string daddySensesTriggerPath = @"Perks" + "/" + @"Daddy" + "/" + @"DaddySensesTrigger";
+                string daddySensesTriggerPath = "Perks/Daddy/DaddySensesTrigger";
                 Debug.Log("Spawning Daddy Senses Trigger");
                 WELVEREN.DaddySensesTrigger daddySenses = Instantiate(Resources.Load<GameObject>(daddySensesTriggerPath)).GetComponent<WELVEREN.DaddySensesTrigger>();
                 daddySenses.SetDaddy(myDaddy);
