@@ -11,8 +11,6 @@ namespace WELVEREN
         /// </summary>
         public Text statusText;
 
-        private string nextLine = "\n";
-
         private void Update()
         {
             // Replaces the text with the current lobby type each frame.
