@@ -144,7 +144,6 @@ namespace WELVEREN {
 
             // 1. Find total weight
             int totalWeight = 0;
-            int itemsWithNonZeroWeight = 0;
             for (int i = 0; i < list.itemResourceData.Count; ++i)
             {
                 int weight = GetItemWeight( list.itemResourceData[i] );
@@ -152,7 +151,6 @@ namespace WELVEREN {
                 if (weight != 0 )
                 {
                     totalWeight += weight;
-                    ++itemsWithNonZeroWeight;
                 }
             }
 
@@ -165,11 +163,9 @@ namespace WELVEREN {
                 return;
             }
 
-            totalWeight += itemsWithNonZeroWeight; // extra weight for the default item (URP), not part of the draw below
 
 
-
-            int randomNumber = Random.Range(0, totalWeight - itemsWithNonZeroWeight);
+            int randomNumber = Random.Range(0, totalWeight);
             int weightIterator = 0;
 
 
