@@ -15,8 +15,8 @@ namespace WELVEREN
             {
                 // The laser pointer is spawned only by the owner; the other clients receive it
                 // through Photon.
-                LaserLight bobAlguien = PhotonNetwork.Instantiate(laserPointer.prefabPath, Vector3.zero, Quaternion.identity).gameObject.GetComponent<LaserLight>();
-                GameManager.instance.StartCoroutine(WaitToPickUP(bobAlguien));
+                LaserLight laserLight = PhotonNetwork.Instantiate(laserPointer.prefabPath, Vector3.zero, Quaternion.identity).gameObject.GetComponent<LaserLight>();
+                GameManager.instance.StartCoroutine(WaitToPickUP(laserLight));
             }
         }
 

@@ -36,7 +36,7 @@ namespace WELVEREN {
             // Scene unload or leaving the room tears the firework down without an explosion.
             if (!gameObject.scene.isLoaded || !PhotonNetwork.InRoom)
                 return;
-            Explosion silloy = Instantiate(explosion, transform.position, Quaternion.identity);
+            Instantiate(explosion, transform.position, Quaternion.identity);
         }
     }
 }
