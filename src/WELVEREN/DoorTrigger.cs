@@ -14,7 +14,7 @@ namespace WELVEREN {
 		public float timer;
 
 		[SerializeField]
-		LayerMask toCast = 1 << 21;
+		LayerMask toCast = 1 << Layers.Character;
 
 		float speed = 2.0f;
 		Quaternion startRot;

@@ -81,8 +81,8 @@ namespace WELVEREN
             if (hiddenliquid)
             {
                 liquidVolume.gameObject.SetActive(true);
-                // Moves the liquid to layer 5 while it pours.
-                liquidVolume.gameObject.layer = 5;
+                // Moves the liquid to the UI layer while it pours.
+                liquidVolume.gameObject.layer = Layers.UI;
             }
             pourEffect.Play();
             // Only the owner drains the level; other clients get the final level through StopPour.

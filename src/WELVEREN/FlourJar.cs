@@ -68,8 +68,8 @@ namespace WELVEREN
             Debug.Log("FLOUR SMOKE!!", gameObject);
             PlaySound(flourSmoke);
 
-            // Layer 21 is the only layer checked.
-            LayerMask mask = 1 << 21;
+            // The character layer is the only layer checked.
+            LayerMask mask = 1 << Layers.Character;
 
 
             // A radius-2 sweep upward from the jar.

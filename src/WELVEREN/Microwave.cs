@@ -371,7 +371,7 @@ namespace WELVEREN
 
 			// Removing the hinge and enabling gravity plus an impulse sends the door flying free.
 			Destroy(myDoor.GetComponent<HingeJoint>());
-			myDoor.gameObject.layer = 0;
+			myDoor.gameObject.layer = Layers.Default;
 			myDoor.SetRoomAsParent();
 			myDoor.GetRigidbody().useGravity = true;
 			myDoor.GetRigidbody().AddForce(-Vector3.right * 3, ForceMode.Impulse);

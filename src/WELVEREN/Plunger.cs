@@ -270,7 +270,7 @@ namespace WELVEREN
                 return;
             }
 
-            if (other.gameObject.layer == 11)//interactable
+            if (other.gameObject.layer == Layers.Furniture)//interactable
             {
                 Toilet toilet = other.gameObject.GetComponentInParent<Toilet>();
                 if (toilet != null)

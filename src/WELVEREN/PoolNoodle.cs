@@ -67,7 +67,7 @@ namespace WELVEREN
                 GetCharacter().animController.SetTrigger("NoodleAttack");
                 PlaySound(poolNoodleSwing);
 
-                this.gameObject.layer = 20;
+                this.gameObject.layer = Layers.Item;
             }
         }
 

@@ -9,8 +9,7 @@ namespace WELVEREN
 
         void Awake()
         {
-            // Layer 2 is Unity's built-in Ignore Raycast layer.
-            gameObject.layer = 2;
+            gameObject.layer = Layers.IgnoreRaycast;
             // myChore must be assigned, and each box registers itself once.
             if (!myChore.scoreBoxes.Contains(this))
             {

@@ -276,7 +276,7 @@ namespace WELVEREN
 		{
 			for (int i = 0; i < headMeshes.Length; i++)
 			{
-				headMeshes[i].gameObject.layer = 0;
+				headMeshes[i].gameObject.layer = Layers.Default;
 			}
 			GameObject currentHat = myCharacter.modelSwapper.GetCurrentHat();
 			if (currentHat != null)
