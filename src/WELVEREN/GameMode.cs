@@ -496,7 +496,7 @@ namespace WELVEREN
 
             if (PhotonNetwork.IsMasterClient)
             {
-                GameObject firePool = PhotonNetwork.Instantiate("FIRE_POOL", Vector3.zero, Quaternion.identity, 0);
+                PhotonNetwork.Instantiate("FIRE_POOL", Vector3.zero, Quaternion.identity, 0);
             }
 
             Map.instance.LoadWeather(gamemode.MapOptions.weather);
