@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using WELVEREN;
 using Xunit;
 
-/// <summary>Jobs 1 and 2: the boot sequence, the title screen and the connection.</summary>
+/// <summary>The boot sequence, the title screen and the connection.</summary>
 public class BootTests
 {
     [Fact]

@@ -9,7 +9,7 @@ using WELVEREN;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 38 (mobile touch controls), 39 (AI bots) and 40 (developer and debug tools).</summary>
+/// <summary>Mobile touch controls, AI bots, and developer and debug tools.</summary>
 public class DevToolsTests
 {
     static GameObject Under(Component root, string name) => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
@@ -22,7 +22,7 @@ public class DevToolsTests
         Assert.True(Engine.StepUntil(() => SceneManager.GetActiveScene().name == Host.DevTools.MapScene && PhotonNetwork.InRoom));
     }
 
-    // Job 38: mobile controls.
+    // Mobile controls.
 
     [Fact]
     public void TouchButtonsPressTheirRewiredActions()
@@ -105,7 +105,7 @@ public class DevToolsTests
         Assert.Equal("Throw", Under(MobileControls.instance, "ToScaleName").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
 
-    // Job 39: AI bots.
+    // AI bots.
 
     [Fact]
     public void BotWalksToAFreeItemAndCancelsByRpcWhenThePlayerTakesIt()
@@ -151,7 +151,7 @@ public class DevToolsTests
         Assert.Equal(Inventory.InventoryState.None, bot.myCharacter.inventory.GetInventoryState());
     }
 
-    // Job 40: developer and debug tools.
+    // Developer and debug tools.
 
     [Fact]
     public void DeveloperModeMakesTheOfflineLocalRoomWithTheDevPlayers()

@@ -9,7 +9,7 @@ using WELVEREN;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>A local match, lobby to game over (jobs 6, 26, 25, 33, 34, 37).</summary>
+/// <summary>A local match, lobby to game over.</summary>
 public class MatchTests
 {
     internal static GameObject Find(string name, Component under = null) =>

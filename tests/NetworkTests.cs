@@ -11,7 +11,7 @@ using WELVEREN;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 7-10: region and counters, matchmaking, custom games, the online lobby.</summary>
+/// <summary>Region and counters, matchmaking, custom games, the online lobby.</summary>
 public class NetworkTests
 {
     /// <summary>Starts the program and connects from the title screen, until the play menu is open.</summary>

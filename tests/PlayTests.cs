@@ -6,7 +6,7 @@ using WELVEREN;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Playing a match as the baby and the daddy: stats, hugs, pass-out and revive, buffs, skins and special moves (jobs 27, 28, 32, 35).</summary>
+/// <summary>Playing a match as the baby and the daddy: stats, hugs, pass-out and revive, buffs, skins and special moves.</summary>
 public class PlayTests
 {
     /// <summary>Boots to a local room (with a pad player as the daddy when asked), lets each member's customization and the

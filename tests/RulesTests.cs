@@ -8,7 +8,7 @@ using WELVEREN;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 11-13: the host's game rules, map settings and item spawn rules, from the online lobby into the match.</summary>
+/// <summary>The host's game rules, map settings and item spawn rules, from the online lobby into the match.</summary>
 public class RulesTests
 {
     static GameObject Find(string name, Component under) => under.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;

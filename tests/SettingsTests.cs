@@ -7,7 +7,7 @@ using WELVEREN;
 using Xunit;
 using static Host.Scenes;
 
-/// <summary>Jobs 18-24: customization, progression and achievements, saves, and the settings menus.</summary>
+/// <summary>Customization, progression and achievements, saves, and the settings menus.</summary>
 public class SettingsTests
 {
     static PartyMember Member => PartyManager.instance.PartyMembers[0];

@@ -6,7 +6,7 @@ using Rewired;
 using WELVEREN;
 using Xunit;
 
-/// <summary>Jobs 3 and 4: sign-in and identity, the main-menu shell.</summary>
+/// <summary>Sign-in and identity, the main-menu shell.</summary>
 public class ShellTests
 {
     internal static void ConnectToTheMainMenu()

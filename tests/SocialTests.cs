@@ -10,7 +10,7 @@ using UnityEngine;
 using WELVEREN;
 using Xunit;
 
-/// <summary>Jobs 14-17: invites and cross-play, player safety, chat, Discord presence.</summary>
+/// <summary>Invites and cross-play, player safety, chat, Discord presence.</summary>
 public class SocialTests
 {
     static void ConnectToTheMainMenu()
@@ -51,7 +51,7 @@ public class SocialTests
 
     static WELVERENPromptMenu MainPrompt => UnityEngine.Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
 
-    // Job 14: invites and cross-play.
+    // Invites and cross-play.
     [Fact]
     public void SteamInviteOpensTheOverlayAndAnAcceptedInviteReconnectsAndJoins()
     {
@@ -104,7 +104,7 @@ public class SocialTests
         }
     }
 
-    // Job 15: player safety.
+    // Player safety.
     [Fact]
     public void ProfileShowsNameAndWinsAndMuteAndBlockFlipTheButtonsAndTheBlockIsSaved()
     {
@@ -166,7 +166,7 @@ public class SocialTests
         Assert.Equal(PartyManager.instance.PartyMembers[0].WELVEREN_Name, label.text);
     }
 
-    // Job 16: chat.
+    // Chat.
     [Fact]
     public void MenuChatSendsEscapedLinesCountsUnreadAndDropsMutedAndBlockedSenders()
     {
@@ -233,7 +233,7 @@ public class SocialTests
         Assert.False(box.gameObject.activeSelf);
     }
 
-    // Job 17: Discord presence.
+    // Discord presence.
     [Fact]
     public void DiscordPresenceFollowsTheRoomAndTheMenus()
     {

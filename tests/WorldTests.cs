@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using WELVEREN;
 using Xunit;
 
-/// <summary>The house's items, hazards, vehicles and the character's controls in a local match (jobs 29, 30, 31, 36).</summary>
+/// <summary>The house's items, hazards, vehicles and the character's controls in a local match.</summary>
 public class WorldTests
 {
     /// <summary>A local match from the play menu's splitscreen button; returns the baby once it is spawned.</summary>
@@ -34,7 +34,7 @@ public class WorldTests
         EngineLoop.Step(5);
     }
 
-    /// <summary>Job 29: the baby looks at the candy, the prompt shows, Interact picks it up, held ObjectAction eats it.</summary>
+    /// <summary>The baby looks at the candy, the prompt shows, Interact picks it up, held ObjectAction eats it.</summary>
     [Fact]
     public void TheBabyPicksUpTheCandyItLooksAtAndEatsIt()
     {
@@ -59,7 +59,7 @@ public class WorldTests
         Assert.Equal(5, baby.stats.sickness);
     }
 
-    /// <summary>Job 29: in Point Party the baby drinks the cup of water dry by holding ObjectAction; the cup turns edible and the HUD pops up the drink's points.</summary>
+    /// <summary>In Point Party the baby drinks the cup of water dry by holding ObjectAction; the cup turns edible and the HUD pops up the drink's points.</summary>
     [Fact]
     public void TheBabyDrinksTheCupDryForPoints()
     {
@@ -82,7 +82,7 @@ public class WorldTests
         Assert.Equal(new[] { "+12", "Drank Cup" }, popup.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
     }
 
-    /// <summary>Job 29: Throw starts the throw; the animation's "throwItem" event lets the ball fly toward the aim.</summary>
+    /// <summary>Throw starts the throw; the animation's "throwItem" event lets the ball fly toward the aim.</summary>
     [Fact]
     public void AThrownBallLeavesTheHandOnTheThrowEvent()
     {
@@ -104,7 +104,7 @@ public class WorldTests
         Assert.Same(baby, ball.GetLastCharacter());
     }
 
-    /// <summary>Job 29: the kitchen's plate, thrown hard against the porch, breaks: its broken model shows and its shard lies free to pick up.</summary>
+    /// <summary>The kitchen's plate, thrown hard against the porch, breaks: its broken model shows and its shard lies free to pick up.</summary>
     [Fact]
     public void AThrownPlateBreaksIntoAShard()
     {
@@ -124,7 +124,7 @@ public class WorldTests
         Assert.Equal(Item.ItemState.Detectable, shard.GetItemState());
     }
 
-    /// <summary>Job 29: a second pick-up takes the next slot, the D-pad switches back, and a held Drop carries the item until it is let go.</summary>
+    /// <summary>A second pick-up takes the next slot, the D-pad switches back, and a held Drop carries the item until it is let go.</summary>
     [Fact]
     public void ItemsSwitchByTheDpadAndDropWhenLetGo()
     {
@@ -157,7 +157,7 @@ public class WorldTests
         Assert.True(baby.inventory.HasItem(ball));
     }
 
-    /// <summary>Job 29: Interact on a drawer reaches for its handle and slides it open.</summary>
+    /// <summary>Interact on a drawer reaches for its handle and slides it open.</summary>
     [Fact]
     public void InteractOpensTheDrawer()
     {
@@ -172,7 +172,7 @@ public class WorldTests
         Assert.Equal("Close", drawer.DetectedMessages[0]);
     }
 
-    /// <summary>Job 36: the baby starts crawling; the move axis walks it (root motion parameters), Run runs, Crouch stands it up,
+    /// <summary>The baby starts crawling; the move axis walks it (root motion parameters), Run runs, Crouch stands it up,
     /// Jump launches it, CameraToggle switches to third person (the host's camera rule allows both) and the look axis turns the view.</summary>
     [Fact]
     public void TheControlsMoveTheBabyChangeItsStanceAndTurnTheCamera()
@@ -214,7 +214,7 @@ public class WorldTests
         Assert.True(baby.mLook.ThirdPersonYRotater.eulerAngles.y > yaw + 5f);
     }
 
-    /// <summary>Job 30: a baby under the pool's water runs out of oxygen, then loses health until it drowns; a ball that falls in lies there without errors.</summary>
+    /// <summary>A baby under the pool's water runs out of oxygen, then loses health until it drowns; a ball that falls in lies there without errors.</summary>
     [Fact]
     public void ABabyInThePoolLosesItsOxygenAndDrowns()
     {
@@ -236,7 +236,7 @@ public class WorldTests
         Assert.True(Engine.StepUntil(() => baby.dead, 1800));
     }
 
-    /// <summary>Job 30: a baby left in the oven catches fire; burning, it leaves a fire from the pool at its feet whose heat burns it further,
+    /// <summary>A baby left in the oven catches fire; burning, it leaves a fire from the pool at its feet whose heat burns it further,
     /// and getting into the bathtub puts it out.</summary>
     [Fact]
     public void ABabyCatchesFireInTheOvenAndTheBathPutsItOut()
@@ -263,8 +263,8 @@ public class WorldTests
         Assert.False(baby.buffManager.ContainsBuff(typeof(FireBuff)));
     }
 
-    /// <summary>Job 30: the lit lamp dropped into the bathtub explodes; the blast hurts the baby beside the tub, the HUD pops up the damage,
-    /// and it knocks the baby down until it gets up again (job 36).</summary>
+    /// <summary>The lit lamp dropped into the bathtub explodes; the blast hurts the baby beside the tub, the HUD pops up the damage,
+    /// and it knocks the baby down until it gets up again.</summary>
     [Fact]
     public void ALitLampDroppedInTheBathExplodesAndKnocksTheBabyDown()
     {
@@ -291,7 +291,7 @@ public class WorldTests
         Assert.False(baby.dead);
     }
 
-    /// <summary>Job 30: the kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
+    /// <summary>The kitchen's freezer freezes a baby inside until it dies, which unlocks the achievement the code names.</summary>
     [Fact]
     public void TheFreezerFreezesABabyToDeathAndUnlocksItsAchievement()
     {
@@ -312,7 +312,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>Job 30: a baby holding a fork uses the power outlet: it is zapped (electrocuted buff, ragdoll) and dies; the outlet stays spent.</summary>
+    /// <summary>A baby holding a fork uses the power outlet: it is zapped (electrocuted buff, ragdoll) and dies; the outlet stays spent.</summary>
     [Fact]
     public void AForkInThePowerOutletZapsTheBaby()
     {
@@ -335,7 +335,7 @@ public class WorldTests
         Assert.False(outlet.IsDetectableByCharacter(baby));
     }
 
-    /// <summary>Job 31: the baby climbs onto the push mower (Entering, then Controlled) and takes its rider's buff, steers it, rides
+    /// <summary>The baby climbs onto the push mower (Entering, then Controlled) and takes its rider's buff, steers it, rides
     /// until the tank is empty, jumps off (losing the buff), and refills it from the gas can by holding Interact at the tank.</summary>
     [Fact]
     public void TheBabyRidesTheMowerUntilItsGasRunsOutAndRefillsIt()
@@ -382,7 +382,7 @@ public class WorldTests
         Assert.True(can.lifeTime < 10f);
     }
 
-    /// <summary>Job 31: after the baby jumps off the push mower it can get on again.</summary>
+    /// <summary>After the baby jumps off the push mower it can get on again.</summary>
     [Fact]
     public void TheBabyGetsBackOnTheMowerAfterJumpingOff()
     {
@@ -399,7 +399,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>Jobs 31 and 36: in an online custom game the baby rides the mower forward; the views stream the mower's rider and pose,
+    /// <summary>In an online custom game the baby rides the mower forward; the views stream the mower's rider and pose,
     /// the baby's controls and its position without error, as the owner writes them for the others.</summary>
     [Fact]
     public void OnlineTheViewsStreamTheRiderTheControlsAndThePosition()
