@@ -89,7 +89,7 @@ namespace Host
             var canvas = new GameObject("Canvas", typeof(RectTransform));
             canvas.AddComponent<Canvas>();
             Scenes.Child<StayingAlive>(canvas, "Heartbeat");
-            // The item browser: its list (the first row is the one the others are copied from), and the chosen item's details.
+            // The item browser: its list (a hidden row that the rows are copied from), and the chosen item's details.
             var items = Scenes.Child<ItemDadabase>(canvas, "ItemDadabase");
             items.itemList = Rect(items.gameObject, "ItemList", Vector2.zero, Vector2.one).gameObject;
             items.itemListParent = items.itemList.transform;
@@ -97,6 +97,7 @@ namespace Host
             row.itemName = Scenes.Child<TextMeshProUGUI>(row.gameObject, "Name");
             row.gameObject.AddComponent<Button>().onClick.AddPersistentListener(row.OpenItemDetail);
             items.itemElementPrefab = row;
+            row.gameObject.SetActive(false);
             items.itemDetail = Inactive(items.gameObject, "ItemDetail");
             items.itemName = Scenes.Child<TextMeshProUGUI>(items.itemDetail, "ItemName");
             items.healthValue = Scenes.Child<TextMeshProUGUI>(items.itemDetail, "Health");

@@ -28,9 +28,6 @@ public class ItemDadabase : MonoBehaviour
 	void Start ()
 	{
 		itemElementPool = new List<ItemDadabase_ItemElement>();
-		// The prefab reference itself is slot 0, so the first item's name is written into that
-		// object rather than into a copy.
-		itemElementPool.Add(itemElementPrefab);
 
 		ReloadList();
 	}

@@ -268,7 +268,10 @@ public class DevToolsTests
         Input.TapKey(KeyCode.Equals);
         EngineLoop.Step();
         Assert.False(Engine.Root("UICamera").GetComponent<Camera>().enabled);
-        // The item browser: a row opens its item's details.
+        // The item browser: each item has a row shown, the first too, and a row opens its item's details.
+        var first = Under(Engine.Root("Canvas").transform, "ItemElement_0");
+        Assert.True(first.activeInHierarchy);
+        Assert.Equal("Book", first.GetComponent<ItemDadabase_ItemElement>().itemName.text);
         UIInput.Click(Under(Engine.Root("Canvas").transform, "ItemElement_2"));
         Assert.Equal("Toaster", Under(Engine.Root("Canvas").transform, "ItemName").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
