@@ -8,7 +8,7 @@ namespace Host
 {
     public static class World
     {
-        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp, mower, a cupboard to hide in and climb onto and the chore of putting the ball in the toy box,
+        /// <summary>Places the objects in the map's rooms: the nursery's toys, pool, bathtub, lamp, mower, a cupboard to hide in and climb onto, a free-swinging door with its lock and the chore of putting the ball in the toy box,
         /// the kitchen's freezer, oven and a plate that breaks into a shard.</summary>
         public static void Build(Room[] rooms)
         {
@@ -57,6 +57,14 @@ namespace Host
             new GameObject("ClimbPoint").transform.SetParent(ledge, false);
             new GameObject("ExitPoint").transform.SetParent(ledge, false);
             cupboard.myClimb = ledge.gameObject.AddComponent<ClimbTrigger>();
+
+            var swingDoor = new GameObject("AutomaticDoor", typeof(Rigidbody)).AddComponent<AutomaticDoor>();
+            swingDoor.transform.SetParent(nursery.transform, false);
+            swingDoor.transform.localPosition = new Vector3(-4, 0.5f, -2.5f);
+            Scenes.Set(swingDoor, "connectedRooms", new[] { nursery });
+            var doorLock = Item<AutoDoorLock>(nursery, "DoorLock", new Vector3(-4.6f, 0.5f, -2.5f), Layers.Furniture);
+            doorLock.autoDoor = swingDoor;
+            doorLock.rightHandTarget = Scenes.Child<HandTarget>(doorLock.gameObject, "Knob");
 
             // The chore of putting the baseball away in the toy box, built inactive so it wakes with its lists.
             var chore = new GameObject("PutTheToysAway");

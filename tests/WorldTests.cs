@@ -157,6 +157,23 @@ public class WorldTests
         Assert.True(baby.inventory.HasItem(ball));
     }
 
+    /// <summary>Interact on the door's lock locks the door still; again, it unlocks it to swing free.</summary>
+    [Fact]
+    public void TheDoorsLockLocksTheDoorAndUnlocksItToSwingAgain()
+    {
+        var baby = Match();
+        var doorLock = Object.FindObjectsOfType<AutoDoorLock>()[0];
+        Place(baby, doorLock.transform.position + Vector3.forward * -2);
+        foreach (bool locked in new[] { true, false })
+        {
+            Assert.True(Engine.StepUntil(() => baby.detection.CurrentDetectedObject == doorLock, 60));
+            ReInput.PressButton(0, "Interact");
+            Assert.True(Engine.StepUntil(() => doorLock.autoDoor.locked == locked, 60));
+            Assert.Equal(locked, doorLock.autoDoor.rb.isKinematic);
+            Assert.True(Engine.StepUntil(() => doorLock.GetInteractState() == Interactable.InteractState.None, 60));
+        }
+    }
+
     /// <summary>Interact on a drawer reaches for its handle and slides it open.</summary>
     [Fact]
     public void InteractOpensTheDrawer()

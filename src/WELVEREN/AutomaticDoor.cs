@@ -111,9 +111,8 @@ namespace WELVEREN
 
         public void EnableDoor()
         {
-            // Runs while still disabled, so SetKinematic ignores it and the body stays kinematic.
-            SetKinematic(false);
             isDisabled = false;
+            SetKinematic(false);
         }
 
         public void SetKinematic(bool state)
