@@ -231,6 +231,10 @@ public class SocialTests
         member.GameSaveData.GameplaySave.SetShowChat(false);
         member.SaveGame();
         Assert.False(box.gameObject.activeSelf);
+        // Hidden here, the bubble still writes its text and state for the others, who may show it.
+        var written = WorldTests.Written(box.chatSystem.phoView);
+        Assert.Equal("hi daddy", written.ReceiveNext());
+        Assert.Equal(typeof(WELVEREN.ChatBoxStates.Disabled).ToString(), written.ReceiveNext());
     }
 
     // Discord presence.

@@ -447,7 +447,7 @@ public class WorldTests
     }
 
     /// <summary>What a view's observed components write for the other clients, as PUN serializes it.</summary>
-    static PhotonStream Written(PhotonView view)
+    internal static PhotonStream Written(PhotonView view)
     {
         var stream = (PhotonStream)System.Activator.CreateInstance(typeof(PhotonStream), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { true }, null);
         foreach (IPunObservable observed in view.ObservedComponents)

@@ -83,10 +83,6 @@ namespace WELVEREN {
         }
 
         public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info) {
-            // An inactive bubble skips both the text sync and the state sync.
-            if (!gameObject.activeSelf) {
-                return;
-            }
             // RealSync sends the current text when writing and returns the received text when
             // reading, so both sides go through SetCurrentChat.
             SetCurrentChat(chatBoxText.text.RealSync(stream));
