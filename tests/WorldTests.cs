@@ -399,6 +399,36 @@ public class WorldTests
         Assert.True(can.lifeTime < 10f);
     }
 
+    /// <summary>The baby, then the daddy, fill the mower's tank from the one gas can: the gauge shows on the canvas of whoever fills.</summary>
+    [Fact]
+    public void TheGasGaugeShowsOnTheCanvasOfWhoeverFillsTheTank()
+    {
+        MatchTests.StartLocalMatch();
+        var can = Object.FindObjectsOfType<GasCan>()[0];
+        var tank = Object.FindObjectsOfType<GasTank>()[0];
+        Vector3 spot = can.transform.position;
+        foreach (int id in new[] { 1, 0 })
+        {
+            var filler = MatchTests.Player(id);
+            Place(filler, spot + Vector3.forward * -2);
+            ReInput.PressButton(id, "Interact");
+            Assert.True(Engine.StepUntil(() => filler.inventory.curItem == can, 60));
+            Place(filler, tank.transform.position + Vector3.forward * -2);
+            ReInput.PressButton(id, "Interact");
+            EngineLoop.Step(2);
+            Assert.Same(filler.PlayerHUD.CanvasRect, Object.FindObjectsOfType<GasTankUI>(true).Single().transform.parent);
+            // The filler walks off, lets go of the can and it lies back on its spot.
+            Place(filler, new Vector3(0, 0.5f, -3 - id * 3));
+            ReInput.PressButton(id, "Drop", true);
+            EngineLoop.Step(3);
+            ReInput.ReleaseButton(id, "Drop");
+            Assert.True(Engine.StepUntil(() => !filler.inventory.HasItem(can), 10));
+            can.SetPosition(spot);
+            can.GetRigidbody().velocity = Vector3.zero;
+            EngineLoop.Step(60);
+        }
+    }
+
     /// <summary>After the baby jumps off the push mower it can get on again.</summary>
     [Fact]
     public void TheBabyGetsBackOnTheMowerAfterJumpingOff()

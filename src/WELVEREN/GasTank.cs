@@ -51,8 +51,8 @@ namespace WELVEREN
             if(activeUI == null)
             {
                 activeUI = Instantiate<GasTankUI>(tankUI);
-                activeUI.SetTarget(c, toFill, uiTarget);
             }
+            activeUI.SetTarget(c, toFill, uiTarget);
             activeUI.gameObject.SetActive(true);
             base.InteractButtonDown(c, held);
         }
