@@ -229,6 +229,15 @@ public class WorldTests
         ReInput.SetAxis(0, "Look Horizontal", 1f, true);
         EngineLoop.Step(6);
         Assert.True(baby.mLook.ThirdPersonYRotater.eulerAngles.y > yaw + 5f);
+
+        // Interact held into the pause menu no longer counts as held.
+        ReInput.PressButton(0, "Interact", true);
+        EngineLoop.Step(2);
+        Assert.True(baby.controls.interactHeld);
+        ReInput.PressButton(0, "Pause");
+        EngineLoop.Step(2);
+        Assert.True(baby.PlayerHUD.IsPaused);
+        Assert.False(baby.controls.interactHeld);
     }
 
     /// <summary>A baby under the pool's water runs out of oxygen, then loses health until it drowns; a ball that falls in lies there without errors.</summary>

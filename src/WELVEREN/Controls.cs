@@ -369,25 +369,25 @@ namespace WELVEREN
             return pause;
         }
 
-        /// <summary>
-        /// Leaves several flags as they were, such as runButtonDown, jumpButton, interactHeld,
-        /// crouchHeld and the d-pad flags.
-        /// </summary>
         public void ResetAll()
         {
             runButton = false;
+            runButtonDown = false;
             interactDown = false;
             interactUp = false;
+            interactHeld = false;
 
             actionUp = false;
             actionHeld = false;
             actionDown = false;
 
             jumpButtonDown = false;
+            jumpButton = false;
 
             Tab_Down = false;
             toggleCameraView = false;
             changeStance = false;
+            crouchHeld = false;
 
             nextWatchScreen = false;
             prevWatchScreen = false;
@@ -401,6 +401,11 @@ namespace WELVEREN
             dropUp = false;
 
             danceHeld = false;
+            danceDown = false;
+            danceUp = false;
+
+            leftDown = rightDown = downDown = upDown = false;
+            DpadUP = DpadRIGHT = DpadDOWN = DpadLEFT = false;
 
             moveHorizontal = 0f;
             moveVertical = 0f;
