@@ -123,6 +123,15 @@ public class MatchTests
     }
 
     [Fact]
+    public void UnpluggingTheJoinedPlayersPadTellsThatAControllerDisconnected()
+    {
+        var pad = ToPlayMenuWithTwoPlayers();
+        ReInput.DisconnectJoystick(pad);
+        Assert.True(Engine.StepUntil(() => Prompt.State == Prompt.Prompting.Prompting, 10));
+        Assert.Equal("Controller Disconnected", Object.FindObjectsOfType<WELVERENPromptMenu>().First(p => p.name == "MainPrompt").title.text);
+    }
+
+    [Fact]
     public void TheThirdLocalPlayerHoldingBackLeavesTheParty()
     {
         var pads = ToPlayMenu(2);

@@ -322,6 +322,7 @@ namespace WELVEREN
             for (int i = 0; i < PartyMembers.Count; i++)
             {
 				DisablePlayersControllerMaps(PartyMembers[i].RewiredPlayer);
+				PartyMembers[i].RewiredPlayer.isPlaying = false;
 				Destroy(PartyMembers[i].gameObject);
             }
 			PartyMembers.Clear();
@@ -446,10 +447,9 @@ namespace WELVEREN
 			Debug.Log("Controller removed.");
 			for (int i = 0; i < ReInput.players.playerCount; i++)
 			{
-				Rewired.Player player = ReInput.players.GetPlayer(0);
-				if (player.isPlaying)
+				Rewired.Player player = ReInput.players.GetPlayer(i);
+				if (player.isPlaying && player.controllers.ContainsController(args.controller))
 				{
-					player.controllers.ContainsController(args.controller);
 					if (player.controllers.hasKeyboard)
 						return;
 					if (player.controllers.joystickCount == 1)
