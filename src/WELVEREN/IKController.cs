@@ -551,7 +551,7 @@ namespace WELVEREN
                     {
                         myCharacter.animController.SetRightHandClosed(true);
                     }
-                    else if (currentInteractableTarget != myCharacter.GetInteractables()[0] && currentInteractableTarget.GetInteractState() == Interactable.InteractState.None)
+                    else if (currentInteractableTarget != null && currentInteractableTarget != myCharacter.GetInteractables()[0] && currentInteractableTarget.GetInteractState() == Interactable.InteractState.None)
                     {
                         if (currentInteractableTarget.rightHandTarget != null)
                         {
@@ -762,9 +762,9 @@ namespace WELVEREN
                         SetHandState(ref leftHandState, ref leftHandSettings, HandState.Stretching, myCharacter.inventory.leftHandShard.rightHandTarget);
                     }
                 }
-                else if (rightHandState == HandState.Stretched)
+                else if (leftHandState == HandState.Stretched)
                 {
-                    SetHandState(ref rightHandState, ref rightHandSettings, HandState.Retracting, rightHandSettings.GetCurrentTarget());
+                    SetHandState(ref leftHandState, ref leftHandSettings, HandState.Retracting, leftHandSettings.GetCurrentTarget());
                 }
             }
             else if (myCharacter.inventory.curItem && myCharacter.myVehicle==null)
