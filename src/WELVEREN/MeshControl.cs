@@ -234,7 +234,7 @@ namespace WELVEREN
             {
                 meshes[i].transform.localScale = Vector3.zero;
             }
-            while (timer < 1)
+            while (timer < 1 && meshes.Count > 0)
             {
                 // Each mesh waits its own frame, so with 3 meshes timer advances three frames per
                 // loop and meshes grow in turn.
