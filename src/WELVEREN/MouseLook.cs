@@ -224,6 +224,7 @@ namespace WELVEREN
                     // if character is exiting our car while they're still in the zone
                     if (myCharacter.myVehicle == null || !cameraZone.ContainsVehicle(myCharacter.myVehicle))
                     {
+                        if (TOTALOVERRIDEPOINT == cameraZone.TotalOverride) TOTALOVERRIDEPOINT = null;
                         SetCameraZone(null);
                     }
                 }
@@ -237,6 +238,7 @@ namespace WELVEREN
             if (wasPaused && !myCharacter.IsPaused())
             {
                 TOTALOVERRIDEPOINT = null;
+                wasPaused = false;
             }
 
             if(mouseLookState == MouseLookState.Controlled)
