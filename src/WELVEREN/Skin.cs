@@ -135,7 +135,7 @@ namespace WELVEREN
 
         public void Unlock(int skinId)
         {
-            elements[skinId].Unlock(myName);
+            elements[skinId].Unlock(elements[skinId].name);
         }
 
         /// <summary>
