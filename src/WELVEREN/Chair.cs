@@ -110,7 +110,7 @@ namespace WELVEREN
 					if (useImpactSurfaceSwitch)
 					{
 						string surface = GroundedColliderString(col.collider);
-						AkSoundEngine.SetSwitch(col.collider.material.GetCharacterSurfaceType(), surface, myCharacter.gameObject);
+						AkSoundEngine.SetSwitch("Surfaces", surface, gameObject);
 					}
 					PlaySound(impactSoundEvent, false);
 
