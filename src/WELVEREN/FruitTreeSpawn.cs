@@ -100,15 +100,14 @@ namespace WELVEREN
 
         private void SpawnFruit()
         {
-            // The depletion check runs on every client before the ownership check, so all clients
-            // stop by themselves.
+            // Only the owner's roll limits the spawns; the others follow its RPCs.
+            if (!phoView.IsMine) return;
+
             if (spawnedCount >= amountToSpawn && maxSpawns != -1)
             {
                 spawnState = SpawnState.Depleted;
                 return;
             }
-
-            if (!phoView.IsMine) return;
 
             // The view ID is allocated by the sender so all clients give the fruit the same
             // PhotonView.
