@@ -314,7 +314,7 @@ namespace WELVEREN
         {
             if (button && curItem)
             {
-                curItem.ThrowButtonDown();
+                curItem.ThrowButtonHeld();
             }
         }
 

@@ -858,6 +858,13 @@ namespace WELVEREN
         }
 
         /// <summary>
+        /// Holding the throw button after the press does nothing more for a plain item.
+        /// </summary>
+        public virtual void ThrowButtonHeld()
+        {
+        }
+
+        /// <summary>
         /// The holder's client throws toward what the camera aims at, on every client.
         /// </summary>
         public void ThrowEvent()
