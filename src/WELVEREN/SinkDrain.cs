@@ -128,7 +128,7 @@ public class SinkDrain : WELVERENObject
 			{
 				return;
 			}
-			GameMode.ScorePointPartyPoints(sinkFaucet.LastInteracted, valvePoints, onSwitch);
+			GameMode.ScorePointPartyPoints(sinkFaucet ? sinkFaucet.LastInteracted : null, valvePoints, onSwitch);
 			canScoreNextTime = Time.time + scoreCooldown;
 		}
 		if (leakable != null)
@@ -137,7 +137,7 @@ public class SinkDrain : WELVERENObject
 			{
 				return;
 			}
-			GameMode.ScorePointPartyPoints(sinkFaucet.LastInteracted, valvePoints, onSwitch);
+			GameMode.ScorePointPartyPoints(sinkFaucet ? sinkFaucet.LastInteracted : null, valvePoints, onSwitch);
 			canScoreNextTime = Time.time + scoreCooldown;
 		}
 	}
