@@ -62,10 +62,6 @@ namespace WELVEREN
 
             Character character = c.GetCharacter();
 
-            // This reset runs on every client and for every character collider, before the owner
-            // and type checks.
-            character.stats.SetTemperatureState(Stats.TemperatureState.Resetting);
-
             if (!character.phoView.IsMine) return;
 
             if (c.colliderType == CharacterColliderType.Main && character.characterType == CharacterType.Baby)
