@@ -128,7 +128,7 @@ public class MatchTests
         var pad = ToPlayMenuWithTwoPlayers();
         ReInput.DisconnectJoystick(pad);
         Assert.True(Engine.StepUntil(() => Prompt.State == Prompt.Prompting.Prompting, 10));
-        Assert.Equal("Controller Disconnected", Object.FindObjectsOfType<WELVERENPromptMenu>().First(p => p.name == "MainPrompt").title.text);
+        Assert.Equal("Controller Disconnected", NetworkTests.MainPrompt.title.text);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class NetworkTests
 
     static string Text(string name, Component under) => Find(name, under).GetComponent<TextMeshProUGUI>().text;
 
-    static WELVERENPromptMenu MainPrompt => Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
+    internal static WELVERENPromptMenu MainPrompt => Object.FindObjectsOfType<WELVERENPromptMenu>(true).First(p => p.name == "MainPrompt");
 
     /// <summary>From the play menu: the custom games button, then the list's create button, a name, the code switch on, accept; until in the room.</summary>
     internal static void CreateCustomGame(string name)
